@@ -10,6 +10,7 @@ namespace FileHandling.Logging
     Error,
     Warning,
     Info,
-    Verbose
+    Verbose,
+    Information = Info, INFORMATION = Info, DataTelegrams = Verbose
   }
 }

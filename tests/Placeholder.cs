@@ -1,0 +1,1 @@
+namespace Tests { public class Placeholder { [Xunit.Fact] public void Runs() { } } }
