@@ -130,7 +130,7 @@ namespace FileHandling.Coding
 							int dwIndex = strLine.IndexOf(aclMapRecords[bLabel].strLabel);
 
 							// If label was not found, continue with next label.
-							if (dwIndex <= 0)
+							if (dwIndex < 0)
 							{
 								continue;
 							}
