@@ -321,6 +321,28 @@ namespace UserThreading
     }
 
     /// <summary>
+    /// Detaches the native timer resources: a one-shot native event whose callback terminates its host thread.
+    /// </summary>
+    public static void Detach()
+    {
+      //  Attention: THROWS EXCEPTIONS...
+      try
+      {
+        // No handle is kept, so this event cannot be killed from managed code afterwards.
+        NativeUserTimer.CallbackDelegate clNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
+        int sdwNativeTimerHandle = (int)NativeUserTimer.dwTimeSetEvent(1, 0, clNativeCallback, 0,
+          NativeUserTimer.cdwTIME_ONESHOT | NativeUserTimer.cdwTIME_CALLBACK_FUNCTION);
+
+        if (sdwNativeTimerHandle == (int)NativeUserTimer.cdwINVALID_TIMER_ID)
+          throw new UserTimerException("Native timer event could not be created.");
+      }
+      catch (Exception clException)
+      {
+        throw new UserTimerException("Detaching user timer resources failed.", clException);
+      }
+    }
+
+    /// <summary>
     /// Native callback that logs the event and terminates its host thread.
     /// </summary>
     private static void DetachCallback(uint dwTimerId, uint dwMsg, uint dwUser, uint dwParam1, uint dwParam2)
