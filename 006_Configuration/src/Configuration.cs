@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Collections.Generic;
-using UserException;
+using UserExceptions;
 using FileHandling;
 using ConversionCollection;
 
