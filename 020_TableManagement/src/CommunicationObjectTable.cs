@@ -11,6 +11,11 @@ namespace TableManagement
 
         public const byte cbEntrySize = 4;
 
+        /// <summary>
+        /// Number of the first internal object; object number N is entry N - 256 of the list.
+        /// </summary>
+        public const ushort cwInternalObjectNumberStart = 256;
+
         public ushort wRamFlagsPointer;
         public List<CommunicationObject> clCommunicationObjects;
 

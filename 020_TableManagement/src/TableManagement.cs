@@ -359,11 +359,11 @@ namespace TableManagement
 							// The communication object table starts with two words, the object
 							// count and the RAM flags pointer. That is why its end adds two
 							// pointer sizes instead of one length size.
-							m_clCommunicationObjectTable.wAddressEnd = (UInt16)(m_clCommunicationObjectTable.wAddressStart + (m_clCommunicationObjectTable.wLength * CommunicationObjectTable.cbtEntrySize) + (Table.cwPointerSize * 2) - 1);
+							m_clCommunicationObjectTable.wAddressEnd = (UInt16)(m_clCommunicationObjectTable.wAddressStart + (m_clCommunicationObjectTable.wLength * CommunicationObjectTable.cbEntrySize) + (Table.cwPointerSize * 2) - 1);
 						}
 						if((clFileRecord.wAddress >= m_clCommunicationObjectTable.wAddressStart) && (clFileRecord.wAddress <= m_clCommunicationObjectTable.wAddressEnd))
 						{
-							while(wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - CommunicationObjectTable.cbtEntrySize))
+							while(wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - CommunicationObjectTable.cbEntrySize))
 							{
 								CommunicationObject clCommunicationObject = new CommunicationObject();
 
@@ -444,7 +444,7 @@ namespace TableManagement
 								}
 								
 								m_clCommunicationObjectTable.clCommunicationObjects.Add(clCommunicationObject);			
-								wAddressTemp += CommunicationObjectTable.cbtEntrySize;
+								wAddressTemp += CommunicationObjectTable.cbEntrySize;
 							}
 						}
 
