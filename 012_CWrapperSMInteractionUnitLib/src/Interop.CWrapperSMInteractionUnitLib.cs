@@ -1766,7 +1766,7 @@ namespace CWrapperSMInteractionUnitLib {
         /// not run a second time for this instance.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            this.ReleaseEventSinks();
             System.GC.SuppressFinalize(this);
         }
     }

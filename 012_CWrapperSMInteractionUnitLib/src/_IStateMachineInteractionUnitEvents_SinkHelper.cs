@@ -411,9 +411,10 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bCheck2ndButton.
         /// </summary>
-        public void Vs_bCheck2ndButton(ref byte a) {
+        public void Vs_bCheck2ndButton(out byte a) {
+            a = 0;
             if ((this.m_Vs_bCheck2ndButtonDelegate != null)) {
-                // The COM side passes a by reference, but the handler gets it as out. The handler
+                // The handler gets a as out. The handler
                 // must assign a value, and it cannot read the value the caller passed in. With no
                 // handler, a returns unchanged.
                 this.m_Vs_bCheck2ndButtonDelegate(out a);
@@ -423,7 +424,8 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bCheckLogicFunction.
         /// </summary>
-        public void Vs_bCheckLogicFunction(ref byte a, ref byte b, ref byte c) {
+        public void Vs_bCheckLogicFunction(ref byte a, ref byte b, out byte c) {
+            c = 0;
             if ((this.m_Vs_bCheckLogicFunctionDelegate != null)) {
                 // a and b are passed in for the handler to read, while c is out only: the handler
                 // must assign it, and the old value of c is not visible to the handler.
@@ -434,10 +436,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bCheckRemoteActivity.
         /// </summary>
-        public void Vs_bCheckRemoteActivity(ref byte a) {
+        public void Vs_bCheckRemoteActivity(out byte a) {
+            a = 0;
             if ((this.m_Vs_bCheckRemoteActivityDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back as the caller set it.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bCheckRemoteActivityDelegate(out a);
             }
         }
@@ -445,10 +448,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bGetActuatorState.
         /// </summary>
-        public void Vs_bGetActuatorState(ref byte a) {
+        public void Vs_bGetActuatorState(out byte a) {
+            a = 0;
             if ((this.m_Vs_bGetActuatorStateDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bGetActuatorStateDelegate(out a);
             }
         }
@@ -456,10 +460,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bGetButtonValue.
         /// </summary>
-        public void Vs_bGetButtonValue(ref byte a) {
+        public void Vs_bGetButtonValue(out byte a) {
+            a = 0;
             if ((this.m_Vs_bGetButtonValueDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bGetButtonValueDelegate(out a);
             }
         }
@@ -467,10 +472,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bGetSceneNumber.
         /// </summary>
-        public void Vs_bGetSceneNumber(ref byte a) {
+        public void Vs_bGetSceneNumber(out byte a) {
+            a = 0;
             if ((this.m_Vs_bGetSceneNumberDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bGetSceneNumberDelegate(out a);
             }
         }
@@ -478,10 +484,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bIrGetButtonFunction.
         /// </summary>
-        public void Vs_bIrGetButtonFunction(ref byte a) {
+        public void Vs_bIrGetButtonFunction(out byte a) {
+            a = 0;
             if ((this.m_Vs_bIrGetButtonFunctionDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bIrGetButtonFunctionDelegate(out a);
             }
         }
@@ -489,7 +496,8 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bReadObjectValue.
         /// </summary>
-        public void Vs_bReadObjectValue(ref byte a, ref byte b) {
+        public void Vs_bReadObjectValue(ref byte a, out byte b) {
+            b = 0;
             if ((this.m_Vs_bReadObjectValueDelegate != null)) {
                 // a carries the input to the handler and b is out only. After a handler runs, the
                 // caller always receives the handler's value in b.
@@ -500,10 +508,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bRequestNextSceneObjectValue.
         /// </summary>
-        public void Vs_bRequestNextSceneObjectValue(ref byte a) {
+        public void Vs_bRequestNextSceneObjectValue(out byte a) {
+            a = 0;
             if ((this.m_Vs_bRequestNextSceneObjectValueDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bRequestNextSceneObjectValueDelegate(out a);
             }
         }
@@ -511,10 +520,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_bWriteNextSceneObjectValue.
         /// </summary>
-        public void Vs_bWriteNextSceneObjectValue(ref byte a) {
+        public void Vs_bWriteNextSceneObjectValue(out byte a) {
+            a = 0;
             if ((this.m_Vs_bWriteNextSceneObjectValueDelegate != null)) {
                 // Out forwarding: the handler must assign a value and cannot see the caller's
-                // value. With no handler attached, a goes back unchanged.
+                // value. With no handler attached, a goes back as 0.
                 this.m_Vs_bWriteNextSceneObjectValueDelegate(out a);
             }
         }
@@ -522,10 +532,11 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: Vs_wIrGetLockTimer.
         /// </summary>
-        public void Vs_wIrGetLockTimer(ref ushort a) {
+        public void Vs_wIrGetLockTimer(out ushort a) {
+            a = 0;
             if ((this.m_Vs_wIrGetLockTimerDelegate != null)) {
                 // The ushort is forwarded as out, so the handler must supply the full 16-bit
-                // value. With no handler attached, the caller's value is returned as it came.
+                // value. With no handler attached, 0 is returned.
                 this.m_Vs_wIrGetLockTimerDelegate(out a);
             }
         }
@@ -533,10 +544,13 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: GetStaticConfiguration.
         /// </summary>
-        public void GetStaticConfiguration(ref byte a, ref byte b, ref ushort c) {
+        public void GetStaticConfiguration(out byte a, out byte b, out ushort c) {
+            a = 0;
+            b = 0;
+            c = 0;
             if ((this.m_GetStaticConfigurationDelegate != null)) {
                 // All three values are out parameters, so a handler must fill every one of them.
-                // With no handler attached, the caller keeps whatever it placed in a, b and c.
+                // With no handler attached, a, b and c come back as 0.
                 this.m_GetStaticConfigurationDelegate(out a, out b, out c);
             }
         }
@@ -544,7 +558,12 @@ namespace CWrapperSMInteractionUnitLib {
         /// <summary>
         /// Wrap to call the Automation delegate: GetDynamicConfiguration.
         /// </summary>
-        public void GetDynamicConfiguration(ref byte a, ref byte b, ref byte c, ref byte d, ref byte e, ref uint f) {
+        public void GetDynamicConfiguration(ref byte a, out byte b, out byte c, out byte d, out byte e, out uint f) {
+            b = 0;
+            c = 0;
+            d = 0;
+            e = 0;
+            f = 0;
             if ((this.m_GetDynamicConfigurationDelegate != null)) {
                 // Only a goes to the handler as input. b through f are out parameters, so the
                 // handler cannot see what the caller put there and must assign all five before it
