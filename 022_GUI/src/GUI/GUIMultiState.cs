@@ -151,7 +151,7 @@ namespace GUI {
 					throw new GUIException("Invalid value of m_bState in GUIMultiState.Draw: " + m_bState.ToString());
 				}
 
-				if ( this.m_aenViewMode[this.m_bState] == Configuration.ViewMode.Marking ) {
+				if ( this.m_aenViewMode[this.m_bState] == Configuration.ViewMode.Text ) {
 					Font clStringFont = GUI.CreateFont(FontSizeAndStyle.Large);
 					StringFormat myFormat = new StringFormat();
 					RectangleF clRectangle;
@@ -245,7 +245,7 @@ namespace GUI {
 			if ( m_enControlType == ControlType.SwitchControl  ){
 				m_bState = bDPT2_001ToState(abValue);
 			}
-			else if ( m_clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.SemiDPT20102Byte ){
+			else if ( m_clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.Konnex ){
 				byte _bState = bDpt20_102ToState ( abValue );
 				// States at or above StateCount are dropped and the previous state is kept, but
 				// the redraw still happens.

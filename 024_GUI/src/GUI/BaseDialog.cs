@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using GUIControls;
 using Configuration;
-using GUIValueConversion;
 
 #endregion
 

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using Configuration;
 using GUIControls;
 using AlarmHandling;
-using Logger;
 
 namespace GUI
 {

@@ -7,10 +7,8 @@ using System.Windows.Forms;
 
 using GUIControls;
 using Configuration;
-using GUIValueConversion;
 using ConversionCollection;
 
-using BL.Enumerations;
 
 #endregion
 

@@ -7,11 +7,9 @@ using System.Windows.Forms;
 
 using AlarmHandling;
 using Configuration;
-using Configuration.CommonWrapper;
 
 using GUIControls;
 
-using Logger;
 
 namespace GUI
 {
@@ -92,7 +90,7 @@ namespace GUI
                 AlarmMessage clAlarmMessage = m_clAlarmMessageDictionary.clFirst;
 
                 string strAlarmText;
-                if (clAlarmMessage.clMessage.enAlarmDataPointType == EnAlarmDataPointType.Digital)
+                if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.DPT1)
                 {
                     // digital
                     strAlarmText =

@@ -155,12 +155,12 @@ namespace GUI
                 // Start and stop are both taken from the outer entries only, so entries in the
                 // middle never affect the shown range.
                 m_clStatistics.Items[0].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStart + ": " + 
+                    GUI.clGeneralSettings.strCaptionHistoryStart + ": " + 
                     stEarliestValue.stEarliestSwitchTime.ToShortDateString() + " " +
                     stEarliestValue.stEarliestSwitchTime.ToLongTimeString();
                 
                 m_clStatistics.Items[1].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStop + ": " + 
+                    GUI.clGeneralSettings.strCaptionHistoryStop + ": " + 
                     stLatestValue.stLatestSwitchTime.ToShortDateString() + " " +
                     stLatestValue.stLatestSwitchTime.ToLongTimeString();
                 
@@ -172,24 +172,24 @@ namespace GUI
                 }
 
                 m_clStatistics.Items[2].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionNumberOfRecords
+                    GUI.clGeneralSettings.strCaptionNumberOfRecords
                     + ": " + m_sdwNrOfEntries.ToString();
             }
             else
             {
                 m_clStatistics.Items[0].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStart;
+                    GUI.clGeneralSettings.strCaptionHistoryStart;
                 m_clStatistics.Items[1].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStop;
+                    GUI.clGeneralSettings.strCaptionHistoryStop;
                 m_clStatistics.Items[2].Text = 
-                    TouchPanel2Preview.GUI.clGeneralSettings.strCaptionNumberOfRecords + ": 0";
+                    GUI.clGeneralSettings.strCaptionNumberOfRecords + ": 0";
             }
 
             // While recording, the history keeps growing, so the fourth row warns that the shown
             // figures may be stale.
             if ( m_enOperatingMode == Mode.Recording )
             {
-                m_clStatistics.Items[3].Text = TouchPanel2Preview.GUI.clGeneralSettings.strTextDataNotUpToDate;
+                m_clStatistics.Items[3].Text = GUI.clGeneralSettings.strTextDataNotUpToDate;
             }
             else
             {
@@ -440,10 +440,10 @@ namespace GUI
             this.SuspendLayout();
 
             // Create group label.
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clGrpLblOperatingMode = new GUIGroupLabel( 0, 0, 3, 1, false );
-                m_clGrpLblOperatingMode.strCaption = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionOperatingMode;
+                m_clGrpLblOperatingMode.strCaption = GUI.clGeneralSettings.strCaptionOperatingMode;
                 Controls.Add( m_clGrpLblOperatingMode );
             }
 
@@ -456,9 +456,9 @@ namespace GUI
             clButtonConfiguation.enViewMode = ViewMode.Text;
 
             // create the buttons.
-            clButtonConfiguation.strMarkingButtonOn = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionRecordButton;
+            clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionRecordButton;
 
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clOperatingModeRecord = (GUIButton)CreateInteractionUnit( 0, 0, clButtonConfiguation, false );
                 m_clOperatingModeRecord.boSuppressTitle = true;
@@ -466,13 +466,13 @@ namespace GUI
             else
             {
                 m_clOperatingModeRecord = (GUIButton)CreateInteractionUnit( 0, 0, clButtonConfiguation, false );
-                m_clOperatingModeRecord.Text = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionOperatingMode;
+                m_clOperatingModeRecord.Text = GUI.clGeneralSettings.strCaptionOperatingMode;
                 m_clOperatingModeRecord.boSuppressTitle = false;
             }
 
-            clButtonConfiguation.strMarkingButtonOn = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionPlayButton;
+            clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionPlayButton;
 
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clOperatingModePlay = (GUIButton)CreateInteractionUnit( 1, 0, clButtonConfiguation, false );
             }
@@ -483,8 +483,8 @@ namespace GUI
 
             m_clOperatingModePlay.boSuppressTitle = true;
 
-            clButtonConfiguation.strMarkingButtonOn = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionStopButton;
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionStopButton;
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clOperatingModeStop = (GUIButton)CreateInteractionUnit( 2, 0, clButtonConfiguation, false );
             }
@@ -495,19 +495,19 @@ namespace GUI
             m_clOperatingModeStop.boSuppressTitle = true;
 
             // create the drop down box
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clIntervalEnd = new GUIControls.GUIComboBox( 
-                    this, TouchPanel2Preview.GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false );
+                    this, GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false );
             }
             else
             {
                 m_clIntervalEnd = new GUIControls.GUIComboBox( 
-                    this, TouchPanel2Preview.GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 0, 1, 1, 1, false );
+                    this, GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 0, 1, 1, 1, false );
             }
 
-            m_clIntervalEnd.Items.Add( TouchPanel2Preview.GUI.clGeneralSettings.strCaptionStopRecording );
-            m_clIntervalEnd.Items.Add( TouchPanel2Preview.GUI.clGeneralSettings.strCaptionContinuousMode );
+            m_clIntervalEnd.Items.Add( GUI.clGeneralSettings.strCaptionStopRecording );
+            m_clIntervalEnd.Items.Add( GUI.clGeneralSettings.strCaptionContinuousMode );
             Controls.Add( m_clIntervalEnd );
 
 
@@ -518,12 +518,12 @@ namespace GUI
             clButtonConfiguation.enFunction = ButtonFunction.Generic;
             clButtonConfiguation.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
             clButtonConfiguation.enViewMode = ViewMode.Symbol;
-            clButtonConfiguation.strCaption = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionDeleteRecords;
+            clButtonConfiguation.strCaption = GUI.clGeneralSettings.strCaptionDeleteRecords;
             // Refers to the symbol file shown on the delete button, since this button uses symbol
             // view.
             clButtonConfiguation.wSymbolButtonOnFileRef = 1;
 
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clDeleteRecords = (GUIButton)CreateInteractionUnit( 2, 1, clButtonConfiguation, false );
             }
@@ -533,15 +533,15 @@ namespace GUI
             }
 
             // Create record history list
-            if ( TouchPanel2Preview.GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
             {
                 m_clStatistics = new GUIListView( 
-                    this, TouchPanel2Preview.GUI.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false );
+                    this, GUI.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false );
             }
             else
             {
                 m_clStatistics = new GUIListView( 
-                    this, TouchPanel2Preview.GUI.clGeneralSettings.strCaptionRecordHistory, 3, 0, 2, 2, false );
+                    this, GUI.clGeneralSettings.strCaptionRecordHistory, 3, 0, 2, 2, false );
             }
 
             // The list must hold exactly four items in this order; RefreshStatistics and
@@ -555,20 +555,20 @@ namespace GUI
             ListViewItem itemNrOfRecords = new ListViewItem();
             ListViewItem itemNote = new ListViewItem();
 
-            System.Drawing.Color clItemBackgroundColor = TouchPanel2Preview.GUI.clColorControlBackground;
-            System.Drawing.Color clItemTextColor = TouchPanel2Preview.GUI.clTextColorStatus;
+            System.Drawing.Color clItemBackgroundColor = GUI.clColorControlBackground;
+            System.Drawing.Color clItemTextColor = GUI.clTextColorStatus;
 
             itemHistoryStart.BackColor = clItemBackgroundColor;
             itemHistoryStart.ForeColor = clItemTextColor;
-            itemHistoryStart.Text = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStart;
+            itemHistoryStart.Text = GUI.clGeneralSettings.strCaptionHistoryStart;
             
             itemHistoryStop.BackColor = clItemBackgroundColor;
             itemHistoryStop.ForeColor = clItemTextColor;
-            itemHistoryStop.Text = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionHistoryStop;
+            itemHistoryStop.Text = GUI.clGeneralSettings.strCaptionHistoryStop;
             
             itemNrOfRecords.BackColor = clItemBackgroundColor;
             itemNrOfRecords.ForeColor = clItemTextColor;
-            itemNrOfRecords.Text = TouchPanel2Preview.GUI.clGeneralSettings.strCaptionNumberOfRecords;
+            itemNrOfRecords.Text = GUI.clGeneralSettings.strCaptionNumberOfRecords;
             
             itemNote.BackColor = clItemBackgroundColor;
             itemNote.ForeColor = clItemTextColor;

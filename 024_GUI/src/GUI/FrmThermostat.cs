@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using GUIControls;
-using GUIDialogs;
 using Configuration;
 using TemperatureControl;
 #pragma warning disable 0660, 0661

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Configuration;
-using Communication;
 
 namespace GUI
 {
@@ -118,7 +117,7 @@ namespace GUI
             // text string(s) or icon must be painted on the copy and used for painting the image
 
             //  decide if there is text or an icon
-            if (clConfigFunction.enViewMode == FunctionViewMode.TextButton)
+            if (clConfigFunction.enViewMode == ViewMode.Text)
             {
                 // The caption matches the state and is centred in the function area, which is
                 // taller for large controls.

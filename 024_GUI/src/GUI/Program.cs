@@ -4,12 +4,8 @@ using System.IO;
 using System.Windows.Forms;
 using Configuration;
 using GUIControls;
-using GUIValueConversion;
 using Timing.Exceptions;
 using FileHandling.Logging;
-using BL.Common.Interfaces;
-using BL.Timer;
-using ApiModules.GUIAlarm;
 using PreviewWindow;
 
 namespace GUI
@@ -22,6 +18,11 @@ namespace GUI
 		public static FileLoggerTxt clLogFile = null;
 
 		public static event TimerTick WatchTimerTickEvent;
+
+		/// <summary>
+		/// Marks an object or text reference of the configuration that is not set.
+		/// </summary>
+		public const UInt16 LastValue_UInt16 = UInt16.MaxValue;
 
 		public static AlarmHandlerProxy clAlarmHandlerProxy;
 

@@ -86,4 +86,15 @@ namespace GUI
 			}
 		}
 	}
+
+	/// <summary>
+	/// Thrown by StringParsing when a time or date string cannot be parsed.
+	/// </summary>
+	public class InvalidStringException : UserExceptions.UserException
+	{
+		public InvalidStringException(string strMessage, Exception clInnerException)
+			: base(strMessage, clInnerException)
+		{
+		}
+	}
 }

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ConversionCollection;
 using Configuration;
 using GUIControls;
-using Touch2_Generics;
 //PRQA S 3120 -- not in namespace GUI
 namespace GUI
 {
@@ -268,7 +267,7 @@ namespace GUI
 
             // Landscape moves every control 20 px left and 84 px down, which makes room above for
             // the layout the orientation needs.
-            if (enDisplayOrientation == GUIConstants.enDisplayOrientation.Portrait)
+            if (enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 iOffsetX = 0;
                 iOffsetY = 0;
@@ -284,7 +283,7 @@ namespace GUI
                 // The label sits csdwTitleHeight above the Monday checkbox, so the two always stay
                 // together.
                 m_clGrpLblDays.Location = new Point(272 + iOffsetX, 129 - csdwTitleHeight + iOffsetY);
-                if (enDisplayOrientation == GUIConstants.enDisplayOrientation.Portrait)
+                if (enDisplayOrientation == DisplayOrientation.Portrait)
                     m_clGrpLblDays.Size = new Size(242, csdwTitleHeight);
                 else
                     m_clGrpLblDays.Size = new Size(205, csdwTitleHeight);
@@ -334,7 +333,7 @@ namespace GUI
                 m_clChkBxSunday.Enabled = m_boEditEnabled;
 
                 m_clChkBxLocked = new GUICheckBox();
-                if (enDisplayOrientation == GUIConstants.enDisplayOrientation.Portrait)
+                if (enDisplayOrientation == DisplayOrientation.Portrait)
                 {
                     m_clChkBxLocked.Location = new Point(cwFunctionBorderLeft + 16, 411 + iOffsetY);
                 }
@@ -390,7 +389,7 @@ namespace GUI
                     UpdateSwitchTimes();
                 }
             
-            if (enDisplayOrientation == GUIConstants.enDisplayOrientation.Portrait)
+            if (enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clKeyboard = new NumericalKeyboard(this, new Point(561, 129));
             }
@@ -400,7 +399,7 @@ namespace GUI
 
             }
 
-            if (enDisplayOrientation == GUIConstants.enDisplayOrientation.Portrait)
+            if (enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clBtnSave = new GUIGenericButton(m_clBmpBtnDlgReleased, m_clBmpBtnDlgPushed, m_clBmpBtnDlgLocked,
                     new Point(561, 411), false);
@@ -478,7 +477,7 @@ namespace GUI
             {
                 int nCharPos;
 
-                if (chKey == (char)GUIConstants.enTouch2SpecialKeys.Backspace)
+                if (chKey == (char)8) // BackSpace
                 {
                     if (m_clSwitchValueNumeric.SelectionStart > 0)
                         nCharPos = m_clSwitchValueNumeric.SelectionStart - 1;
@@ -882,7 +881,7 @@ namespace GUI
                             m_clSwitchValueNumeric.Visible = true;
 
                             // MIN_OT_1.1
-                            if (GUI.clGeneralSettings.enScenePhilosophy == GUIConstants.enScenePhilosophy.OT)
+                            if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
                             {
                                 // set scene number in OT style: 1 .. 64
                                 byte bySceneNumber = (byte)(clSwitchTimeLocal.abValue[0] + 1);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.IO;
-using ThermostatSettings;
 using ConversionCollection;
 using ExternalGetTemparatureValue;
 using Configuration;
@@ -1613,7 +1612,7 @@ namespace TemperatureControl
             }
 
             //cyclic send of control values
-            if (m_clThermostatConfiguration.enOutputCycleTime != TimerValues.Value_0)
+            if (m_clThermostatConfiguration.enOutputCycleTime != OutputCycleTime.Inactive)
             {
                 // The cyclic send ignores the change threshold and the output filter, and it does
                 // not update m_abLastOutput.
@@ -1684,7 +1683,7 @@ namespace TemperatureControl
 
             // With no cyclic temperature send configured, the timer stays frozen. It is then never
             // 0, so only delta sends happen.
-            if (m_clThermostatConfiguration.enTempCycleTime != TimerValues.Value_0)
+            if (m_clThermostatConfiguration.enTempCycleTime != OutputCycleTime.Inactive)
             {
                 if (m_dwTempOutputTimer > 0)
                 {
@@ -2454,7 +2453,7 @@ namespace TemperatureControl
                 if (((m_clThermostatConfiguration.enDeltaTempAutoSend != DeltaTempAutoSend._No)
                    && (Math.Abs(m_flRoomTemperature - m_flLastSentTemperature)
                                         >= ((byte)m_clThermostatConfiguration.enDeltaTempAutoSend / (10f))))
-                   || ((m_clThermostatConfiguration.enTempCycleTime != TimerValues.Value_0)
+                   || ((m_clThermostatConfiguration.enTempCycleTime != OutputCycleTime.Inactive)
                    && (m_dwTempOutputTimer == 0)))
                 {
                     byte[] abTemp = TypeConversion.abDoubleToByteArrayEIS5(m_flRoomTemperature);
@@ -2462,7 +2461,7 @@ namespace TemperatureControl
                     m_flLastSentTemperature = m_flRoomTemperature;
 
                     //write temp cycle timer
-                    if (m_clThermostatConfiguration.enTempCycleTime != TimerValues.Value_0)
+                    if (m_clThermostatConfiguration.enTempCycleTime != OutputCycleTime.Inactive)
                     {
                         // Any send, including one triggered by a delta, restarts the cyclic timer.
                         m_dwTempOutputTimer = (uint)(((byte)m_clThermostatConfiguration.enTempCycleTime) * 6);
