@@ -70,7 +70,7 @@ namespace Tests.Configuration
         /// <summary>
         /// Writes config.hex: the start indicator at 0x4800 (its size word covers the whole
         /// configuration), then the blocks, in records of 16 bytes, then the end record.
-        /// wSizeCorrection is added to the declared size.
+        /// iSizeCorrection is added to the declared size.
         /// </summary>
         public static string strWrite(string strDirectory, ushort wVersion, int iSizeCorrection, params byte[][] aabBlocks)
         {
