@@ -1104,6 +1104,11 @@ namespace GUI
                     }
                 }
 
+                if (clGeneralSettings == null)
+                {
+                    throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
+                }
+
                 SetFonts();
 
                 #endregion               
@@ -1191,11 +1196,6 @@ namespace GUI
 
                 Graphics graphicsSystemPushed = Graphics.FromImage(clImageBtnSystemPushed);
                 graphicsSystemPushed.DrawString(clGeneralSettings.strCaptionSystemButton, Font, new SolidBrush(TextColor), rText, drawFormat);
-
-                if (clGeneralSettings == null)
-                {
-                    throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
-                }
 
                 if (clGeneralSettings.wStandardPageID == cwUserUndefined)
                 {

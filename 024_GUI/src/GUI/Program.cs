@@ -85,17 +85,14 @@ namespace GUI
 					throw new GUIException("Unexpected Exception in Program.StartApplication: GeneralSettings not found!");
 				}
 
-				new GUI(strRootPath);
-
 				clMdiParent = new PreviewWindow.PreviewWnd(hwindow,strRootPath);
-
-				
-				clStartPage = GUI.Build(clConfiguration);
+				// The layout of the GUI is computed from the orientation, so it is set first.
 				PreviewWindow.PreviewWnd.SetOrientation(clGeneralSettings.enOrientation);
+
+				new GUI(strRootPath);
+				clStartPage = GUI.Build(clConfiguration);
 			}
-			// Path.Combine returns the second path as given because it starts with a backslash, so
-			// strRootPath is not used.
-			clLogFile = new FileLoggerTxt(Path.Combine(strRootPath, @"\Application Data\Eib\Gui\LogFile.txt"), LogLevel.INFORMATION, 0, true);
+			clLogFile = new FileLoggerTxt(Path.Combine(strRootPath, @"Application Data\Eib\Gui\LogFile.txt"), LogLevel.INFORMATION, 0, true);
 			Application.Run(clMdiParent);
 		}
 

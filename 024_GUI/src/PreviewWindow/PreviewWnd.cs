@@ -200,17 +200,6 @@ namespace PreviewWindow
             base.Dispose(boDisposing);
         }
 
-        protected override void OnClosed(EventArgs e)
-        {
-            // A zero handle means there is no host to notify.
-            if (m_hWndCaller != IntPtr.Zero)
-            {
-                PostMessage(m_hWndCaller, PWM_CLOSED, 0, 0);
-            }
-
-            base.OnClosed(e);
-        }
-
         public string ImageDirectory
         {
             get
@@ -227,7 +216,7 @@ namespace PreviewWindow
 
         public void ReloadImageData(string strDirectory)
         {
-            if (strDirectory != "")
+            if (!string.IsNullOrEmpty(strDirectory))
             {
                 // Hide all MDI child forms to ensure that they get reloaded.
                 foreach (Form child in GUI.Program.clMdiParent.MdiChildren)
@@ -238,6 +227,7 @@ namespace PreviewWindow
                 // if there is a new directory (and a new config version), load it anew
                 m_clConfiguration = new Config(strDirectory, strDirectory, LogLevel.Error);
                 m_clConfiguration.Read();
+                GUI.Program.clConfiguration = m_clConfiguration;
 
                 GeneralSettings generalSettings = null;
                 // If several GeneralSettings units exist, the last one found is used. If none is
