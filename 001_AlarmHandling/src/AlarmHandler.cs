@@ -146,7 +146,7 @@ namespace AlarmHandling
                 {
                     switch (clAlarmMessage.clMessage.enAlarmDataPointType)
                     {
-                        case DataPointTypeAlarm.Dpt_1_001:
+                        case DataPointTypeAlarm.DPT1:
                             if (abObjectValue.Length != 1)
                             {
                                 throw new Exceptions.AlarmHandlerException("Invalid object value width [byte]: " + abObjectValue.Length + "; object number: " + bObjectNumber);
@@ -154,7 +154,7 @@ namespace AlarmHandling
                             // Only bit 0 carries the switch state; the other bits are masked off
                             // before the comparison. The caller's buffer is modified in place.
                             abObjectValue[0] &= 0x01;
-                            if (clAlarmMessage.clMessage.enAlarmTrigger.Equals(OnOffTelegram.OnOffTelegram_Off) == true)
+                            if (clAlarmMessage.clMessage.enAlarmTrigger.Equals(OnOffTelegram.Off) == true)
                             {
                                 // For an Off-triggered alarm the bit is inverted so that 1 always
                                 // means "alarm active" below; a received 0 then raises the alarm
@@ -172,7 +172,7 @@ namespace AlarmHandling
                             break;
                         // A DPT 16.001 telegram is a 14-byte text; every such telegram counts as
                         // an appearance, since this type has no "cleared" value.
-                        case DataPointTypeAlarm.Dpt_16_001:
+                        case DataPointTypeAlarm.DPT16:
                             if (abObjectValue.Length != 14)
                             {
                                 throw new Exceptions.AlarmHandlerException("Invalid object value width [byte]: " + abObjectValue.Length + "; object number: " + bObjectNumber);
@@ -191,7 +191,7 @@ namespace AlarmHandling
                         throw new Exceptions.AlarmHandlerException("Invalid object value width [byte]: " + abObjectValue.Length + "; object number: " + bObjectNumber);
                     }
                     abObjectValue[0] &= 0x01;
-                    if (clAlarmMessage.clMessage.enExternalConfirmationTrigger.Equals(OnOffTelegram.OnOffTelegram_Off) == true)
+                    if (clAlarmMessage.clMessage.enExternalConfirmationTrigger.Equals(OnOffTelegram.Off) == true)
                     {
                         // Same inversion as for appearance: with an Off trigger a received 0
                         // confirms the alarm. A non-confirming value is ignored rather than
@@ -422,25 +422,25 @@ namespace AlarmHandling
                 int sdwBuzzerTimeout = -1;
                 switch (clAlarmMessage.clMessage.enBuzzerTimeout)
                 {
-                    case BuzzerTimeout.BuzzerTimeout_1_min:
+                    case BuzzerTimeout.OneMinute:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 1, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_2_min:
+                    case BuzzerTimeout.TwoMinutes:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 2, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_5_min:
+                    case BuzzerTimeout.FiveMinutes:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 5, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_10_min:
+                    case BuzzerTimeout.TenMinutes:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 10, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_30_min:
+                    case BuzzerTimeout.ThirtyMinutes:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 30, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_60_min:
+                    case BuzzerTimeout.SixtyMinutes:
                         sdwBuzzerTimeout = (int)new TimeSpan(0, 60, 0).TotalMilliseconds;
                         break;
-                    case BuzzerTimeout.BuzzerTimeout_endless:
+                    case BuzzerTimeout.UnilConfirmation:
                         sdwBuzzerTimeout = Timeout.Infinite;
                         break;
                     default:
@@ -603,15 +603,15 @@ namespace AlarmHandling
 
                     switch (clAlarmMessage.clMessage.enAlarmDataPointType)
                     {
-                        case DataPointTypeAlarm.Dpt_1_001:
+                        case DataPointTypeAlarm.DPT1:
                             {
                                 abSignalValue = new byte[1];
                                 switch (clAlarmMessage.clMessage.enConfirmationValue)
                                 {
-                                    case OnOffTelegram.OnOffTelegram_Off:
+                                    case OnOffTelegram.Off:
                                         abSignalValue[0] = 0x00;
                                         break;
-                                    case OnOffTelegram.OnOffTelegram_On:
+                                    case OnOffTelegram.On:
                                         abSignalValue[0] = 0x01;
                                         break;
                                     default:
@@ -619,7 +619,7 @@ namespace AlarmHandling
                                 }
                             }
                             break;
-                        case DataPointTypeAlarm.Dpt_16_001:
+                        case DataPointTypeAlarm.DPT16:
                             {
                                 abSignalValue = TypeConversion.abStringToDPT16(clAlarmMessage.clMessage.strConfirmationString);
                             }
@@ -681,7 +681,7 @@ namespace AlarmHandling
                 {
                     case AlarmMessage.Trigger.Appeared:
                     case AlarmMessage.Trigger.ReAppeared:
-                        if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.Dpt_16_001)
+                        if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.DPT16)
                         {
                             strMessageHistoryEntry = strMessageHistoryEntry + "; " + clAlarmMessage.strRuntimeMessage;
                         }
@@ -693,7 +693,7 @@ namespace AlarmHandling
                         break;
 
                     case AlarmMessage.Trigger.Confirmed:
-                        if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.Dpt_16_001)
+                        if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.DPT16)
                         {
                             strMessageHistoryEntry = strMessageHistoryEntry + "; " + clAlarmMessage.clMessage.strConfirmationString;
                         }

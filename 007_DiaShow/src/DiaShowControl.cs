@@ -23,7 +23,7 @@ namespace DiaShow
 	{
 		/// <summary>
 		/// Floor for the image change delay in ms; a smaller requested delay is raised to this
-		/// value in AlwaysFullscreen mode.
+		/// value in NoStandBy mode.
 		/// </summary>
 		public const int csdwImageChangeDelayMin	= 1000;
 
@@ -104,7 +104,7 @@ namespace DiaShow
 
 				switch ( enStandByMode )
 				{
-					case StandByMode.AlwaysFullscreen:
+					case StandByMode.NoStandBy:
 						// Set delay.
 						if ( sdwImageChangeDelay < csdwImageChangeDelayMin )
 						{

@@ -237,12 +237,12 @@ namespace Locking
             {
                 switch (clLockModule.enLockTrigger) 
                 {
-                    case LockTrigger.InverseSignal:
+                    case LockTrigger.LockOffReleaseOn:
                         // Only bit 0 counts, and it is inverted: 0x03 becomes 0 (Released) and
                         // 0x02 becomes 1 (Locked).
                         abObjectValue[0] = (byte)(((abObjectValue[0] & 1) ^ 1));
                         break;
-                    case LockTrigger.DirectSignal:
+                    case LockTrigger.LockOnReleaseOff:
                         abObjectValue[0] = (byte)(((abObjectValue[0] & 1)));
                         break;
                     default:

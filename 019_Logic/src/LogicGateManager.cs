@@ -529,13 +529,13 @@ namespace Logic
 
                     switch (enLockingState)
                     {
-                        case LockingState.OFF:
-                        case LockingState.ON:
+                        case LockingState.Released:
+                        case LockingState.Locked:
                             // gate is currently locked
                             if (clLogicGateInternal.boIsLocked == true)
                             {
                                 // keep the lock if gate is locked again
-                                if (enLockingState == LockingState.ON)
+                                if (enLockingState == LockingState.Locked)
                                 {
                                     clLogicGateInternal.boIsLocked = true;
                                 }
@@ -559,17 +559,17 @@ namespace Logic
                             else
                             {
                                 // select according to locking behavior
-                                if (enLockingState == LockingState.ON)
+                                if (enLockingState == LockingState.Locked)
                                 {
                                     clLogicGateInternal.boIsLocked = true;
 
                                     switch (clLogicGateInternal.clLogicGate.enGateLockBehavior)
                                     {
-                                        case LockBehavior.USE_LAST_VALUE:
+                                        case LockBehavior.KeepStateAndLock:
                                             {
                                                 break;
                                             }
-                                        case LockBehavior.SEND_OFF:
+                                        case LockBehavior.OffUpThenLock:
                                             {
                                                 // The forced value is written to the current output,
                                                 // so it also becomes the last sent value once it is
@@ -581,7 +581,7 @@ namespace Logic
                                                 SendOutput(clLogicGateInternal);
                                                 break;
                                             }
-                                        case LockBehavior.SEND_ON:
+                                        case LockBehavior.OnDownThenLock:
                                             {
                                                 clLogicGateInternal.bOutputValueCurrent = 1;
                                                 clLogicGateInternal.boSendOutputAllways = true;
@@ -669,22 +669,22 @@ namespace Logic
                 if (clLogicGateInternal.clLogicGate.boFilterEnable == true)
                 {
                     // check if filter is set to allow passage only for a high/true value
-                    if (clLogicGateInternal.clLogicGate.enFilterType == FilterType.ALLOW_ONLY_TRUE_VALUES 
-                    && clLogicGateInternal.bOutputValueCurrent != 0)
+                    if (clLogicGateInternal.clLogicGate.enFilterType == FilterType.SendOnlyOn 
+                    && clLogicGateInternal.bOutputValueCurrent != 1)
                     {
                         return false;
                     }
 
                     // check if filter is set to allow passage only for a low/false value
-                    if (clLogicGateInternal.clLogicGate.enFilterType == FilterType.ALLOW_ONLY_FALSE_VALUES
-                    && clLogicGateInternal.bOutputValueCurrent != 1)
+                    if (clLogicGateInternal.clLogicGate.enFilterType == FilterType.SendOnlyOff
+                    && clLogicGateInternal.bOutputValueCurrent != 0)
                     {
                         return false;
                     }
                 }
 
                 // check if only changed values need to be send
-                if (clLogicGateInternal.clLogicGate.enOutputTrigger == OutputTrigger.CHANGED_VALUE)
+                if (clLogicGateInternal.clLogicGate.enOutputTrigger == OutputTrigger.OutputChanged)
                 {
                     // test for first value -> the first calculated value is not sent
                     if (clLogicGateInternal.bOutputValueLast == LogicGateInternal.cbInvalidValue)
@@ -735,8 +735,8 @@ namespace Logic
                         {
                             // Only bit 0 is kept, so an inverted 0 gives 1 and an inverted 1 gives
                             // 0, never 0xFF or 0xFE.
-                            case InputOutputLogic.INVERTED: abObjectValue[0] = (byte)(~clLogicGateInternal.bOutputValueCurrent & 0x01); break;
-                            case InputOutputLogic.NORMAL: abObjectValue[0] = (byte)(clLogicGateInternal.bOutputValueCurrent & 0x01); break;
+                            case InputOutputLogic.Inverted: abObjectValue[0] = (byte)(~clLogicGateInternal.bOutputValueCurrent & 0x01); break;
+                            case InputOutputLogic.Normal: abObjectValue[0] = (byte)(clLogicGateInternal.bOutputValueCurrent & 0x01); break;
                             default:
                                 {
                                     throw new LogicGateManagerException("Invalid output logic: " + clLogicGateInternal.clLogicGate.clOutput.enOutputLogic);
@@ -746,7 +746,7 @@ namespace Logic
                         // select according to object type
                         switch (clLogicGateInternal.clLogicGate.clOutput.enObjectType)
                         {
-                            case ObjectType.MULTICAST:
+                            case ObjectType.External:
                                 {
                                     // writing of communication object can only be performed if a valid object number is assigned
                                     if (clLogicGateInternal.clLogicGate.clOutput.wObjectReferenceExternal != m_cwInvalidCommunicationObjectNumber 
@@ -764,7 +764,7 @@ namespace Logic
 
                                     break;
                                 }
-                            case ObjectType.INTERNAL:
+                            case ObjectType.Internal:
                                 {
                                     // writing of internal object can only be performed if a valid object number is assigned
                                     if (clLogicGateInternal.clLogicGate.clOutput.wObjectReferenceInternal != m_cwInvalidCommunicationObjectNumber
@@ -829,8 +829,8 @@ namespace Logic
                                         {
                                             // Masking with 0x01 makes an inverted input a single
                                             // bit, so the AND accumulator never gains high bits.
-                                            case InputOutputLogic.INVERTED: clLogicGateInternal.bOutputValueCurrent &= (byte)(~clLogicGateInternal.abInputValues[input] & 0x01); break;
-                                            case InputOutputLogic.NORMAL: clLogicGateInternal.bOutputValueCurrent &= (byte)(clLogicGateInternal.abInputValues[input] & 0x01); break;
+                                            case InputOutputLogic.Inverted: clLogicGateInternal.bOutputValueCurrent &= (byte)(~clLogicGateInternal.abInputValues[input] & 0x01); break;
+                                            case InputOutputLogic.Normal: clLogicGateInternal.bOutputValueCurrent &= (byte)(clLogicGateInternal.abInputValues[input] & 0x01); break;
                                             default:
                                                 {
                                                     throw new LogicGateManagerException("Invalid input logic: " + clLogicGateInternal.clLogicGate.aclInputs[input].enInputLogic);
@@ -854,8 +854,8 @@ namespace Logic
                                         // select according to input inversion logic
                                         switch (clLogicGateInternal.clLogicGate.aclInputs[input].enInputLogic)
                                         {
-                                            case InputOutputLogic.INVERTED:  clLogicGateInternal.bOutputValueCurrent |= (byte)(~clLogicGateInternal.abInputValues[input] & 0x01); break;
-                                            case InputOutputLogic.NORMAL: clLogicGateInternal.bOutputValueCurrent |= (byte)(clLogicGateInternal.abInputValues[input] & 0x01); break;
+                                            case InputOutputLogic.Inverted:  clLogicGateInternal.bOutputValueCurrent |= (byte)(~clLogicGateInternal.abInputValues[input] & 0x01); break;
+                                            case InputOutputLogic.Normal: clLogicGateInternal.bOutputValueCurrent |= (byte)(clLogicGateInternal.abInputValues[input] & 0x01); break;
                                             default:
                                                 {
                                                     throw new LogicGateManagerException("Invalid input logic: " + clLogicGateInternal.clLogicGate.aclInputs[input].enInputLogic);
@@ -922,7 +922,7 @@ namespace Logic
                                     switch (clInput.enObjectType)
                                     {
                                         // external object
-                                        case ObjectType.MULTICAST:
+                                        case ObjectType.External:
                                             {
                                                 try
                                                 {
@@ -943,7 +943,7 @@ namespace Logic
                                                 break;
                                             }
                                         // internal object
-                                        case ObjectType.INTERNAL:
+                                        case ObjectType.Internal:
                                             {
                                                 try
                                                 {

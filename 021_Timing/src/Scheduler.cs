@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using Configuration.TimerModule;
+using static Configuration.TimerModule;
 using Timing.Exceptions;
 using ComparerCollection;
 using FileHandling.Logging;
