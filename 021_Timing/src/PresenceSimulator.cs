@@ -1036,7 +1036,7 @@ namespace Timing
 
                 switch (m_clPresenceSimulationInternal.clPresenceSimulation.enRecordingMode)
                 {
-                    case RecordingMode.Stop:
+                    case RecordingMode.AutoStop:
                     {
                         // Stop mode ends recording through the public path, so the bus stop object
                         // is written. That path changes the mode asynchronously, so the files may
@@ -1045,7 +1045,7 @@ namespace Timing
                         RecordingFilesReOrganize();
                         break;
                     }
-                    case RecordingMode.Circular:
+                    case RecordingMode.Continuing:
                     {
                         // Circular mode stops, trims old entries, then resumes recording and arms
                         // the next auto stop. Entering Recording already arms one through
@@ -1266,27 +1266,27 @@ namespace Timing
 
                         switch (m_clPresenceSimulationInternal.clPresenceSimulation.enPlayingStartDelay)
                         {
-                            case PlayingStartDelay.oSec:
+                            case PlayingStartDelay.None:
                             {
                                 clDelay = TimeSpan.Zero;
                                 break;
                             }
-                            case PlayingStartDelay.tenSec:
+                            case PlayingStartDelay.TenSeconds:
                             {
                                 clDelay = new TimeSpan(0, 0, 10);
                                 break;
                             }
-                            case PlayingStartDelay.thirtySec:
+                            case PlayingStartDelay.ThirtySeconds:
                             {
                                 clDelay = new TimeSpan(0, 0, 30);
                                 break;
                             }
-                            case PlayingStartDelay.oneMin:
+                            case PlayingStartDelay.OneMinute:
                             {
                                 clDelay = new TimeSpan(0, 1, 0);
                                 break;
                             }
-                            case PlayingStartDelay.twoMin:
+                            case PlayingStartDelay.TwoMinutes:
                             {
                                 clDelay = new TimeSpan(0, 2, 0);
                                 break;
@@ -1368,22 +1368,22 @@ namespace Timing
             {
                 switch (clChannelInternal.clChannel.enDataType)
                 {
-                    case DataTypePresSimu.dt1Bit:
-                    case DataTypePresSimu.dt8BitEnum:
-                    case DataTypePresSimu.dt8BitUnsigned:
-                    case DataTypePresSimu.dt8BitSigned:
+                    case DataTypePresSimu.OneBit:
+                    case DataTypePresSimu.TwoBit:
+                    case DataTypePresSimu.FourBit:
+                    case DataTypePresSimu.OneByte:
                     {
                         return 1;
                     }
-                    case DataTypePresSimu.dt16BitSigned:
+                    case DataTypePresSimu.TwoBytes:
                     {
                         return 2;
                     }
-                    case DataTypePresSimu.dt32BitSigned:
+                    case DataTypePresSimu.FourBytes:
                     {
                         return 4;
                     }
-                    case DataTypePresSimu.dt14BitFloat:
+                    case DataTypePresSimu.FourteenBytes:
                     {
                         return 14;
                     }
@@ -1439,25 +1439,25 @@ namespace Timing
             {
                 switch (clChannelInternal.clChannel.enDataType)
                 {
-                    case DataTypePresSimu.dt1Bit:
+                    case DataTypePresSimu.OneBit:
                     {
                         abObjectValue[0] &= 1;
-                        goto case DataTypePresSimu.dt8BitUnsigned;
+                        goto case DataTypePresSimu.FourBit;
                     }
-                    case DataTypePresSimu.dt8BitEnum:
+                    case DataTypePresSimu.TwoBit:
                     {
                         abObjectValue[0] &= 3;
-                        goto case DataTypePresSimu.dt8BitUnsigned;
+                        goto case DataTypePresSimu.FourBit;
                     }
-                    case DataTypePresSimu.dt8BitUnsigned:
+                    case DataTypePresSimu.FourBit:
                     {
                         abObjectValue[0] &= 15;
                         break;
                     }
-                    case DataTypePresSimu.dt8BitSigned:
-                    case DataTypePresSimu.dt16BitSigned:
-                    case DataTypePresSimu.dt32BitSigned:
-                    case DataTypePresSimu.dt14BitFloat:
+                    case DataTypePresSimu.OneByte:
+                    case DataTypePresSimu.TwoBytes:
+                    case DataTypePresSimu.FourBytes:
+                    case DataTypePresSimu.FourteenBytes:
                     {
                         break;
                     }

@@ -597,8 +597,8 @@ namespace Timing
                         // or
                         // Active
                         //--------------
-                        case Locking.LockingState.Inactive:
-                        case Locking.LockingState.Active:
+                        case Locking.LockingState.Released:
+                        case Locking.LockingState.Locked:
 
                             //--------------
                             // If system 
@@ -610,7 +610,7 @@ namespace Timing
                                 // If the system
                                 // becomes locked
                                 //--------------
-                                if (enLockingState == Locking.LockingState.Active)
+                                if (enLockingState == Locking.LockingState.Locked)
                                 {
                                     // Save it permanently
                                     m_clTimerModuleInternal.boIsLocked = true;
@@ -640,7 +640,7 @@ namespace Timing
                                 // If the system
                                 // becomes locked
                                 //--------------
-                                if (enLockingState == Locking.LockingState.Active)
+                                if (enLockingState == Locking.LockingState.Locked)
                                 {
                                     // Save it permanently
                                     m_clTimerModuleInternal.boIsLocked = true;
@@ -705,8 +705,8 @@ namespace Timing
                         // or
                         // Active
                         //--------------
-                        case Locking.LockingState.Inactive:
-                        case Locking.LockingState.Active:
+                        case Locking.LockingState.Released:
+                        case Locking.LockingState.Locked:
 
                             //--------------
                             // If channel 
@@ -718,7 +718,7 @@ namespace Timing
                                 // If the channel
                                 // becomes locked
                                 //--------------
-                                if (enLockingState == Locking.LockingState.Active)
+                                if (enLockingState == Locking.LockingState.Locked)
                                 {
                                     // Save it permanently
                                     clChannelInternal.boIsLocked = true;
@@ -755,7 +755,7 @@ namespace Timing
                                 // If the channel
                                 // becomes locked
                                 //--------------
-                                if (enLockingState == Locking.LockingState.Active)
+                                if (enLockingState == Locking.LockingState.Locked)
                                 {
                                     // Save it permanently
                                     clChannelInternal.boIsLocked = true;
@@ -766,7 +766,7 @@ namespace Timing
                                         //------------------------
                                         // On / off
                                         //------------------------
-                                        case TimeChannelFunc.OnOff:
+                                        case TimeChannelFunc.Switch:
                                             //------------------------
                                             // Perform lock behavior
                                             //------------------------
@@ -775,14 +775,14 @@ namespace Timing
                                                 //------------------------
                                                 // No action
                                                 //------------------------
-                                                case LockBehavior.NoAction:
+                                                case LockBehavior.KeepStateAndLock:
                                                     // NoAction leaves the output at its last value.
                                                     break;
 
                                                 //------------------------
                                                 // On
                                                 //------------------------
-                                                case LockBehavior.On:
+                                                case LockBehavior.OnDownThenLock:
                                                     // Generate channel value
                                                     byte[] abValueLockOn = new byte[1];
                                                     // Writes 1 when the channel is locked with behaviour
@@ -803,7 +803,7 @@ namespace Timing
                                                 //------------------------
                                                 // Off
                                                 //------------------------
-                                                case LockBehavior.Off:
+                                                case LockBehavior.OffUpThenLock:
                                                     // Generate channel value
                                                     byte[] abValueLockOff = new byte[1];
                                                     // Writes 0 when the channel is locked with behaviour
@@ -963,7 +963,7 @@ namespace Timing
                         //------------------------
                         // On / off
                         //------------------------
-                        case TimeChannelFunc.OnOff:
+                        case TimeChannelFunc.Switch:
                             // Generate channel value
                             byte[] abValueOnOff = new byte[1];
                             // Only bit 0 is kept. For example, a stored 0x03 is sent as 1 and 0x02
@@ -993,19 +993,19 @@ namespace Timing
                             // time value are sent: 1, 2 or 4.
                             switch (clChannel.clChannel.enValueType)
                             {
-                                case DataPointTypeValueView.DpType1Bit:
-                                case DataPointTypeValueView.DpType1Byte:
-                                case DataPointTypeValueView.DpType1ByteNoSpecialSemantic:
+                                case DataPointTypeValueView.EightBitSignedValue:
+                                case DataPointTypeValueView.EightBitPercentAngle:
+                                case DataPointTypeValueView.EightBitUnsignedValue:
                                     abValueValue = new byte[1];
                                     break;
-                                case DataPointTypeValueView.DpType2Byte:
-                                case DataPointTypeValueView.DpType2ByteFloat:
-                                case DataPointTypeValueView.DpType2ByteNoSpecialSemantic:
+                                case DataPointTypeValueView.TwoOctetSignedValue:
+                                case DataPointTypeValueView.TwoOctetFloatValue:
+                                case DataPointTypeValueView.TwoOctetUnsignedValue:
                                     abValueValue = new byte[2];
                                     break;
-                                case DataPointTypeValueView.DpType4ByteFloat:
-                                case DataPointTypeValueView.DpType4ByteSigned:
-                                case DataPointTypeValueView.DpType4ByteUnsigned:
+                                case DataPointTypeValueView.FourOctetFloatValue:
+                                case DataPointTypeValueView.FourOctetSignedValue:
+                                case DataPointTypeValueView.FourOctetUnsignedValue:
                                     abValueValue = new byte[4];
                                     break;
                                 default:
@@ -1032,7 +1032,7 @@ namespace Timing
                         //------------------------
                         // Scenes
                         //------------------------
-                        case TimeChannelFunc.Scenes:
+                        case TimeChannelFunc.Scene:
                             // The scene philosophy is a global setting taken from GeneralSettings
                             // in Init(), so Init() must have run first.
                             switch (m_clGeneralSettings.enScenePhilosophy)
@@ -1040,7 +1040,7 @@ namespace Timing
                                 //------------------------
                                 // New scene concept
                                 //------------------------
-                                case ScenePhilosophy.NewSceneConcept:
+                                case ScenePhilosophy.NewConcept:
 
                                     //------------------------
                                     // Generate channel value
@@ -1067,7 +1067,7 @@ namespace Timing
                                 // Old scene concept
                                 // (state machine)
                                 //------------------------
-                                case ScenePhilosophy.OldSceneConcept:
+                                case ScenePhilosophy.OldConcept:
 
                                     //------------------------
                                     // Get related instance
@@ -1121,7 +1121,7 @@ namespace Timing
                                 //------------------------
                                 // Single object
                                 //------------------------
-                                case ThermostatInputObjects.SingleObject:
+                                case ThermostatInputObjects.Konnex:
 
                                     //------------------------
                                     // Generate channel value
@@ -1141,21 +1141,21 @@ namespace Timing
                                         //------------------------
                                         // Standby
                                         //------------------------
-                                        case SetPointMode.Standby:
+                                        case SetPointMode.StandBy:
                                             // Standby maps to Absent, 2.
                                             abValueThermostat[0] = cbDPT20HvacModeAbsent;
                                             break;
                                         //------------------------
                                         // Economy
                                         //------------------------
-                                        case SetPointMode.Economy:
+                                        case SetPointMode.Night:
                                             // Economy maps to Night, 3.
                                             abValueThermostat[0] = cbDPT20HvacModeNight;
                                             break;
                                         //------------------------
                                         // Day
                                         //------------------------
-                                        case SetPointMode.Day:
+                                        case SetPointMode.BuildingProtection:
                                             // Day maps to FrostHeatProtection, 4.
                                             abValueThermostat[0] = cbDPT20HvacModeFrostHeatProtection;
                                             break;
@@ -1203,7 +1203,7 @@ namespace Timing
                                         switch ((SetPointMode)clTimerEvent.clSwitchTime.abValue[0])
                                         {
                                             // Standby
-                                            case SetPointMode.Standby:
+                                            case SetPointMode.StandBy:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1276,7 +1276,7 @@ namespace Timing
                                                 break;
 
                                             // Economy
-                                            case SetPointMode.Economy:
+                                            case SetPointMode.Night:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1315,7 +1315,7 @@ namespace Timing
                                                 break;
 
                                             // Day 
-                                            case SetPointMode.Day:
+                                            case SetPointMode.BuildingProtection:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1408,7 +1408,7 @@ namespace Timing
                         //------------------------
                         // On / off
                         //------------------------
-                        case TimeChannelFunc.OnOff:
+                        case TimeChannelFunc.Switch:
                             // Generate channel value
                             byte[] abValueOnOff = new byte[1];
                             // Same bit-0 mask as the direct path; 0x03 is stored as 1.
@@ -1436,19 +1436,19 @@ namespace Timing
                             // Same width table as PerformSwitchAction.
                             switch (clChannel.clChannel.enValueType)
                             {
-                                case DataPointTypeValueView.DpType1Bit:
-                                case DataPointTypeValueView.DpType1Byte:
-                                case DataPointTypeValueView.DpType1ByteNoSpecialSemantic:
+                                case DataPointTypeValueView.EightBitSignedValue:
+                                case DataPointTypeValueView.EightBitPercentAngle:
+                                case DataPointTypeValueView.EightBitUnsignedValue:
                                     abValueValue = new byte[1];
                                     break;
-                                case DataPointTypeValueView.DpType2Byte:
-                                case DataPointTypeValueView.DpType2ByteFloat:
-                                case DataPointTypeValueView.DpType2ByteNoSpecialSemantic:
+                                case DataPointTypeValueView.TwoOctetSignedValue:
+                                case DataPointTypeValueView.TwoOctetFloatValue:
+                                case DataPointTypeValueView.TwoOctetUnsignedValue:
                                     abValueValue = new byte[2];
                                     break;
-                                case DataPointTypeValueView.DpType4ByteFloat:
-                                case DataPointTypeValueView.DpType4ByteSigned:
-                                case DataPointTypeValueView.DpType4ByteUnsigned:
+                                case DataPointTypeValueView.FourOctetFloatValue:
+                                case DataPointTypeValueView.FourOctetSignedValue:
+                                case DataPointTypeValueView.FourOctetUnsignedValue:
                                     abValueValue = new byte[4];
                                     break;
                                 default:
@@ -1474,7 +1474,7 @@ namespace Timing
                         //------------------------
                         // Scenes
                         //------------------------
-                        case TimeChannelFunc.Scenes:
+                        case TimeChannelFunc.Scene:
                             // Uses the same GeneralSettings, so Init() must have run.
                             switch (m_clGeneralSettings.enScenePhilosophy)
                             {
@@ -1482,7 +1482,7 @@ namespace Timing
                                 // Old scene concept
                                 // (state machine)
                                 //------------------------
-                                case ScenePhilosophy.OldSceneConcept:
+                                case ScenePhilosophy.OldConcept:
                                     //------------------------
                                     // Nothing to do
                                     //------------------------
@@ -1491,7 +1491,7 @@ namespace Timing
                                 //------------------------
                                 // New scene concept
                                 //------------------------
-                                case ScenePhilosophy.NewSceneConcept:
+                                case ScenePhilosophy.NewConcept:
                                     //------------------------
                                     // Generate channel value
                                     //------------------------
@@ -1529,7 +1529,7 @@ namespace Timing
                                 //------------------------
                                 // Single object
                                 //------------------------
-                                case ThermostatInputObjects.SingleObject:
+                                case ThermostatInputObjects.Konnex:
 
                                     //------------------------
                                     // Generate channel value
@@ -1547,19 +1547,19 @@ namespace Timing
                                         //------------------------
                                         // Standby
                                         //------------------------
-                                        case SetPointMode.Standby:
+                                        case SetPointMode.StandBy:
                                             abValueThermostat[0] = cbDPT20HvacModeAbsent;
                                             break;
                                         //------------------------
                                         // Economy
                                         //------------------------
-                                        case SetPointMode.Economy:
+                                        case SetPointMode.Night:
                                             abValueThermostat[0] = cbDPT20HvacModeNight;
                                             break;
                                         //------------------------
                                         // Day
                                         //------------------------
-                                        case SetPointMode.Day:
+                                        case SetPointMode.BuildingProtection:
                                             abValueThermostat[0] = cbDPT20HvacModeFrostHeatProtection;
                                             break;
                                         //------------------------
@@ -1604,7 +1604,7 @@ namespace Timing
                                         switch ((SetPointMode)clTimerEvent.clSwitchTime.abValue[0])
                                         {
                                             // Standby
-                                            case SetPointMode.Standby:
+                                            case SetPointMode.StandBy:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1673,7 +1673,7 @@ namespace Timing
                                                 break;
 
                                             // Economy
-                                            case SetPointMode.Economy:
+                                            case SetPointMode.Night:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1710,7 +1710,7 @@ namespace Timing
                                                 break;
 
                                             // Day 
-                                            case SetPointMode.Day:
+                                            case SetPointMode.BuildingProtection:
                                                 //------------------------
                                                 // HVAC mode 2
                                                 //------------------------
@@ -1795,7 +1795,7 @@ namespace Timing
                     // or
                     // Value
                     //------------------------
-                    case TimeChannelFunc.OnOff:
+                    case TimeChannelFunc.Switch:
                     case TimeChannelFunc.Value:
 
                         //------------------------
@@ -1815,7 +1815,7 @@ namespace Timing
                     //------------------------
                     // Scenes
                     //------------------------
-                    case TimeChannelFunc.Scenes:
+                    case TimeChannelFunc.Scene:
                         //------------------------
                         // Check scene philosophy
                         //------------------------
@@ -1824,7 +1824,7 @@ namespace Timing
                             //------------------------
                             // New scene concept
                             //------------------------
-                            case ScenePhilosophy.NewSceneConcept:
+                            case ScenePhilosophy.NewConcept:
                                 //------------------------
                                 // Perform switch action
                                 //------------------------
@@ -1843,7 +1843,7 @@ namespace Timing
                             // Old scene concept
                             // (state machine)
                             //------------------------
-                            case ScenePhilosophy.OldSceneConcept:
+                            case ScenePhilosophy.OldConcept:
 
                                 //------------------------
                                 // Get related instance
@@ -1893,7 +1893,7 @@ namespace Timing
                             //------------------------
                             // Single object
                             //------------------------
-                            case ThermostatInputObjects.SingleObject:
+                            case ThermostatInputObjects.Konnex:
 
                                 //------------------------
                                 // Perform switch action
