@@ -515,7 +515,7 @@ namespace VisualStateInterface
 
 					#region Shutter FAIR
 
-					if ((clButton.enFunction == Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR || clButton.enFunction == Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR) && clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.P_2BUTTON)
+					if ((clButton.enFunction == Configuration.ButtonFunction.ShutterUpBeamIT || clButton.enFunction == Configuration.ButtonFunction.ShutterDownBeamIT) && clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.TwoButton)
 					{
 						clEventShutter = new StateMachineEventInteractionUnit();
 						clEventShutter.enEvent = clEvent.enEvent;
@@ -606,7 +606,7 @@ namespace VisualStateInterface
 
 					switch (enLockingState)
 					{
-						case Locking.LockingState.Unlocked:
+						case Locking.LockingState.Released:
 						case Locking.LockingState.Locked:
 							break;
 						default:
@@ -622,7 +622,7 @@ namespace VisualStateInterface
 
 					#region Two-button philosophy
 
-					if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.P_2BUTTON)
+					if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.TwoButton)
 					{
 						clEventLock = new StateMachineEventInteractionUnit();
 						clEventLock.enEvent = clEvent.enEvent;
@@ -751,7 +751,7 @@ namespace VisualStateInterface
 					{
 						try
 						{
-							if (clSceneValueObject.wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot) this.m_clInteractionUnitsByExternalObjects.Add(clSceneValueObject.wObjectReferenceExternal, clSceneValueObject);
+							if (clSceneValueObject.wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference) this.m_clInteractionUnitsByExternalObjects.Add(clSceneValueObject.wObjectReferenceExternal, clSceneValueObject);
 						}
 						catch (ArgumentException clException)
 						{
@@ -815,7 +815,7 @@ namespace VisualStateInterface
 				// process buttons
 				foreach (Configuration.TButton clButton in clButtons)
 				{
-					if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.P_2BUTTON)
+					if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.TwoButton)
 					{
 						#region Two-button philosophy
 
@@ -827,79 +827,60 @@ namespace VisualStateInterface
 						clButtonAdditional.wStateMachineInstance++;
 
 						// customize additional button
-						clButtonAdditional.enLockBehavior = Configuration.LockBehavior.BLOCK;
+						clButtonAdditional.enLockBehavior = Configuration.LockBehavior.KeepStateAndLock;
 						clButtonAdditional.boSendOnUnlock = false;
 
 						switch (clButton.enFunction)
 						{
-							case Configuration.ButtonFunction.T2_ONOFF:
+							case Configuration.ButtonFunction.SwitchTwoButton:
 
-								if (this.m_clGeneralSettings.enButtonFunctionLeft == Configuration.ButtonFunctionLeft.FORWARDS_RIGHT_BACKWARDS)
+								if (this.m_clGeneralSettings.enButtonFunctionLeft == Configuration.ButtonFunctionLeft.On)
 								{
 									// buttons are in forwards/backwards mode
 
-									clButtonStatic.enFunction = Configuration.ButtonFunction.T1_FORWARDS;
-									clButtonAdditional.enFunction = Configuration.ButtonFunction.T1_BACKWARDS;
+									clButtonStatic.enFunction = Configuration.ButtonFunction.SwitchOn;
+									clButtonAdditional.enFunction = Configuration.ButtonFunction.SwitchOff;
 								}
 								else
 								{
 									// buttons are in backwards/forwards mode
 
-									clButtonStatic.enFunction = Configuration.ButtonFunction.T1_BACKWARDS;
-									clButtonAdditional.enFunction = Configuration.ButtonFunction.T1_FORWARDS;
+									clButtonStatic.enFunction = Configuration.ButtonFunction.SwitchOff;
+									clButtonAdditional.enFunction = Configuration.ButtonFunction.SwitchOn;
 								}
 
 								break;
 
-							case Configuration.ButtonFunction.T2_ROLLING_SHUTTER:
+							case Configuration.ButtonFunction.ShutterTwoButton:
 
-								if (this.m_clGeneralSettings.enButtonFunctionLeft == Configuration.ButtonFunctionLeft.FORWARDS_RIGHT_BACKWARDS)
+								if (this.m_clGeneralSettings.enButtonFunctionLeft == Configuration.ButtonFunctionLeft.On)
 								{
 									// buttons are in forwards/backwards mode
 
-									clButtonStatic.enFunction = Configuration.ButtonFunction.ROLLING_SHUTTER_UP;
-									clButtonAdditional.enFunction = Configuration.ButtonFunction.ROLLING_SHUTTER_DOWN;
-								}
-								else
-								{
-									// buttons are in backwards/forwards mode
-
-									clButtonStatic.enFunction = Configuration.ButtonFunction.ROLLING_SHUTTER_DOWN;
-									clButtonAdditional.enFunction = Configuration.ButtonFunction.ROLLING_SHUTTER_UP;
-								}
-
-								break;
-
-							case Configuration.ButtonFunction.T2_SHUTTER_SF_FAIR:
-
-								if (this.m_clGeneralSettings.enButtonFunctionLeft == Configuration.ButtonFunctionLeft.FORWARDS_RIGHT_BACKWARDS)
-								{
-									// buttons are in forwards/backwards mode
-
-									if (this.m_clGeneralSettings.enShutterPhilosophy == Configuration.ShutterPhilosophy.SF)
+									if (this.m_clGeneralSettings.enShutterPhilosophy == Configuration.ShutterPhilosophy.EIB)
 									{
-										clButtonStatic.enFunction = Configuration.ButtonFunction.SF_SHUTTER_UP;
-										clButtonAdditional.enFunction = Configuration.ButtonFunction.SF_SHUTTER_DOWN;
+										clButtonStatic.enFunction = Configuration.ButtonFunction.ShutterUpEIB;
+										clButtonAdditional.enFunction = Configuration.ButtonFunction.ShutterDownEIB;
 									}
 									else
 									{
-										clButtonStatic.enFunction = Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR;
-										clButtonAdditional.enFunction = Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR;
+										clButtonStatic.enFunction = Configuration.ButtonFunction.ShutterUpBeamIT;
+										clButtonAdditional.enFunction = Configuration.ButtonFunction.ShutterDownBeamIT;
 									}
 								}
 								else
 								{
 									// buttons are in backwards/forwards mode
 
-									if (this.m_clGeneralSettings.enShutterPhilosophy == Configuration.ShutterPhilosophy.SF)
+									if (this.m_clGeneralSettings.enShutterPhilosophy == Configuration.ShutterPhilosophy.EIB)
 									{
-										clButtonStatic.enFunction = Configuration.ButtonFunction.SF_SHUTTER_DOWN;
-										clButtonAdditional.enFunction = Configuration.ButtonFunction.SF_SHUTTER_UP;
+										clButtonStatic.enFunction = Configuration.ButtonFunction.ShutterDownEIB;
+										clButtonAdditional.enFunction = Configuration.ButtonFunction.ShutterUpEIB;
 									}
 									else
 									{
-										clButtonStatic.enFunction = Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR;
-										clButtonAdditional.enFunction = Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR;
+										clButtonStatic.enFunction = Configuration.ButtonFunction.ShutterDownBeamIT;
+										clButtonAdditional.enFunction = Configuration.ButtonFunction.ShutterUpBeamIT;
 									}
 								}
 
@@ -914,7 +895,7 @@ namespace VisualStateInterface
 
 						try
 						{
-							if (clButtonStatic.wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot) this.m_clInteractionUnitsByExternalObjects.Add(clButtonStatic.wObjectReferenceExternal, clButtonStatic);
+							if (clButtonStatic.wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference) this.m_clInteractionUnitsByExternalObjects.Add(clButtonStatic.wObjectReferenceExternal, clButtonStatic);
 						}
 						catch (ArgumentException clException)
 						{
@@ -924,14 +905,14 @@ namespace VisualStateInterface
 						clButtonAllocated = null;
 						try
 						{
-							if (clButtonStatic.enFunction == Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR || clButtonStatic.enFunction == Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR)
+							if (clButtonStatic.enFunction == Configuration.ButtonFunction.ShutterUpBeamIT || clButtonStatic.enFunction == Configuration.ButtonFunction.ShutterDownBeamIT)
 							{
 								clButtonAllocated = new StateMachineButton(clButtonStatic);
 
 								// set internal button type
 								clButtonAllocated.enEventObject = VisualStateInterface.Definitions.InteractionUnit.Events.E_OBJECT_01_SHUTTER;
 
-								if (clButtonAllocated.wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+								if (clButtonAllocated.wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 								{
 									// increment rolling shutter object number for shutter FAIR objects
 									clButtonAllocated.wObjectReferenceExternal++;
@@ -949,7 +930,7 @@ namespace VisualStateInterface
 						clButtonAllocated = null;
 						try
 						{
-							if (clButtonStatic.wObjectReferenceInternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+							if (clButtonStatic.wObjectReferenceInternal != Configuration.InteractionUnit.cwInvalidReference)
 							{
 								// This is a separate copy so the lock variant carries
 								// E_OBJECT_24_LOCK without changing the press event of the static
@@ -999,36 +980,40 @@ namespace VisualStateInterface
 						boIrBuiltIn = false;
 						switch (clButton.enFunction)
 						{
-							case Configuration.ButtonFunction.T1_TOGGLE:
-							case Configuration.ButtonFunction.T1_FORWARDS:
-							case Configuration.ButtonFunction.T1_BACKWARDS:
-							case Configuration.ButtonFunction.SF_XYZ_VALUE_SWITCH:
-							case Configuration.ButtonFunction.SL_XYZ_VALUE_SWITCH:
-							case Configuration.ButtonFunction.ROLLING_SHUTTER_UP:
-							case Configuration.ButtonFunction.ROLLING_SHUTTER_DOWN:
-							case Configuration.ButtonFunction.SF_SHUTTER_UP:
-							case Configuration.ButtonFunction.SF_SHUTTER_DOWN:
-							case Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR:
-							case Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR:
-							case Configuration.ButtonFunction.SL_SCENE_0_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_1_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_2_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_3_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_4_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_5_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_6_RECALL:
-							case Configuration.ButtonFunction.SL_SCENE_7_RECALL:
-							case Configuration.ButtonFunction.SL_LED_BRIGHTNESS:
-							case Configuration.ButtonFunction.SL_LED_COLOR:
-							case Configuration.ButtonFunction.T1_SHUTTER:
+							case Configuration.ButtonFunction.SwitchToggle:
+							case Configuration.ButtonFunction.SwitchOn:
+							case Configuration.ButtonFunction.SwitchOff:
+							case Configuration.ButtonFunction.SendValue8bit:
+							case Configuration.ButtonFunction.PushOnReleaseOff:
+							case Configuration.ButtonFunction.PushOffReleaseOn:
+							case Configuration.ButtonFunction.DimOnBrighter:
+							case Configuration.ButtonFunction.ShutterUpEIB:
+							case Configuration.ButtonFunction.ShutterDownEIB:
+							case Configuration.ButtonFunction.ShutterUpBeamIT:
+							case Configuration.ButtonFunction.ShutterDownBeamIT:
+							case Configuration.ButtonFunction.Scene1:
+							case Configuration.ButtonFunction.Scene2:
+							case Configuration.ButtonFunction.Scene3:
+							case Configuration.ButtonFunction.Scene4:
+							case Configuration.ButtonFunction.Scene5:
+							case Configuration.ButtonFunction.Scene6:
+							case Configuration.ButtonFunction.Scene7:
+							case Configuration.ButtonFunction.Scene8:
+							case Configuration.ButtonFunction.SceneRecall:
+							case Configuration.ButtonFunction.SceneRecallSave:
+							case Configuration.ButtonFunction.DimOffDarker:
 
-								// Functions marked here are registered. NO_FUNCTION and MAX are
-								// accepted but not registered, and any other value is an error.
+								// Functions marked here are registered. Functions without a state machine
+								// rule are accepted but not registered, and any other value is an error.
 								boIrBuiltIn = true;
 								break;
 
-							case Configuration.ButtonFunction.NO_FUNCTION:
-							case Configuration.ButtonFunction.MAX:
+							case Configuration.ButtonFunction.Navigation:
+							case Configuration.ButtonFunction.Browser:
+							case Configuration.ButtonFunction.ValueSet:
+							case Configuration.ButtonFunction.SwitchControl:
+							case Configuration.ButtonFunction.ThermostatControl:
+							case Configuration.ButtonFunction.Generic:
 
 								boIrBuiltIn = false;
 								break;
@@ -1042,7 +1027,7 @@ namespace VisualStateInterface
 						{
 							try
 							{
-								if (clButtonStatic.wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot) this.m_clInteractionUnitsByExternalObjects.Add(clButtonStatic.wObjectReferenceExternal, clButtonStatic);
+								if (clButtonStatic.wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference) this.m_clInteractionUnitsByExternalObjects.Add(clButtonStatic.wObjectReferenceExternal, clButtonStatic);
 							}
 							catch (ArgumentException clException)
 							{
@@ -1052,14 +1037,14 @@ namespace VisualStateInterface
 							clButtonAllocated = null;
 							try
 							{
-								if (clButtonStatic.enFunction == Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR || clButtonStatic.enFunction == Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR)
+								if (clButtonStatic.enFunction == Configuration.ButtonFunction.ShutterUpBeamIT || clButtonStatic.enFunction == Configuration.ButtonFunction.ShutterDownBeamIT)
 								{
 									clButtonAllocated = new StateMachineButton(clButtonStatic);
 
 									// set internal button type
 									clButtonAllocated.enEventObject = VisualStateInterface.Definitions.InteractionUnit.Events.E_OBJECT_01_SHUTTER;
 
-									if (clButtonAllocated.wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+									if (clButtonAllocated.wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 									{
 										// increment rolling shutter object number for shutter FAIR objects
 										clButtonAllocated.wObjectReferenceExternal++;
@@ -1077,7 +1062,7 @@ namespace VisualStateInterface
 							clButtonAllocated = null;
 							try
 							{
-								if (clButtonStatic.wObjectReferenceInternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+								if (clButtonStatic.wObjectReferenceInternal != Configuration.InteractionUnit.cwInvalidReference)
 								{
 									clButtonAllocated = new StateMachineButton(clButtonStatic);
 

@@ -24,7 +24,7 @@ namespace VisualStateInterface
 				for (bI = 0; bI < this.m_abSceneBuffer.Length; bI++)
 				{
 					// delete value if scene value shall be taken into account
-					if (this.m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION) this.m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.PENDING;
+					if (this.m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked) this.m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueDeleted;
 				}
 
 				// store deletion in configuration
@@ -58,11 +58,11 @@ namespace VisualStateInterface
 
 						for (bI = 0; bI < m_abSceneBuffer.Length; bI++)
 						{
-							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx1)
+							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width1Bit)
 							{
 								m_abSceneBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue1Bit;
 							}
-							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8)
+							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit)
 							{
 								m_abSceneBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue8Bit;
 							}
@@ -109,18 +109,18 @@ namespace VisualStateInterface
 				for (bI = 0; bI < this.m_abSceneBuffer.Length; bI++)
 				{
 					// convert previously ordered object to requested object
-					if (m_abSceneBuffer[bI] == (byte)Configuration.SceneValue1Bit.PENDING)
+					if (m_abSceneBuffer[bI] == (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 					{
-						m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.REQUEST;
+						m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueUndeleted;
 					}
 
 					// check for scene objects without update
-					if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8 && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION)
+					if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked)
 					{
 						if ((m_wSceneObjectUpdateFlags & (ushort)(1 << bI)) == 0)
 						{
 							// no update, value is not read
-							m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.PENDING;
+							m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueDeleted;
 						}
 					}
 				}
@@ -132,10 +132,10 @@ namespace VisualStateInterface
 				for (bI = 0; bI < this.m_abSceneBuffer.Length; bI++)
 				{
 					// check wether scene value shall be taken into account
-					if ((m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION) && (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.PENDING))
+					if ((m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked) && (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted))
 					{
 						bObjectNumber = 0;
-						if (m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+						if (m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 						{
 							bObjectNumber = (byte)m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal;
 						}
@@ -152,10 +152,10 @@ namespace VisualStateInterface
 						else throw new Exceptions.VisualStateInterfaceException("Only object width 1..8bit is supported.");
 
 						// keep value apart from no interaction state
-						if (bObjectValue == (byte)Configuration.SceneValue1Bit.NO_INTERACTION) bObjectValue--;
+						if (bObjectValue == (byte)Configuration.SceneValue1Bit.SceneValueLocked) bObjectValue--;
 
 						// keep value apart from pending state
-						if (bObjectValue == (byte)Configuration.SceneValue1Bit.PENDING) bObjectValue++;
+						if (bObjectValue == (byte)Configuration.SceneValue1Bit.SceneValueDeleted) bObjectValue++;
 
 						// write to scene buffer
 						m_abSceneBuffer[bI] = bObjectValue;
@@ -193,30 +193,30 @@ namespace VisualStateInterface
 				{
 					if (bAccessNumber == 0)
 					{
-						if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION)
+						if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked)
 						{
 							// check for scene objects with update
-							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8 && (m_wSceneObjectUpdateFlags & (ushort)(1 << bI)) != 0)
+							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit && (m_wSceneObjectUpdateFlags & (ushort)(1 << bI)) != 0)
 							{
 								// update request required
-								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.REQUEST;
+								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueUndeleted;
 							}
 							else
 							{
 								// value is determined by the following read access
-								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.PENDING;
+								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueDeleted;
 							}
 						}
 					}
 					else
 					{
 						// check single bit scene objects with update
-						if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx1 && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION)
+						if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width1Bit && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked)
 						{
 							if ((m_wSceneObjectUpdateFlags & (ushort)(1 << bI)) != 0)
 							{
 								// update request required
-								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.REQUEST;
+								m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueUndeleted;
 							}
 						}
 					}
@@ -229,7 +229,7 @@ namespace VisualStateInterface
 				for (bI = 0; bI < this.m_abTempBuffer.Length; bI++)
 				{
 					// check wether scene value shall be taken into account
-					if (m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+					if (m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 					{
 						bObjectNumber = (byte)m_clSceneConfiguration.aclSceneValueObjects[bI].wObjectReferenceExternal;
 
@@ -242,10 +242,10 @@ namespace VisualStateInterface
 						else throw new Exceptions.VisualStateInterfaceException("Only object width 1..8bit is supported.");
 
 						// keep value apart from no interaction state
-						if (bObjectValue == (byte)Configuration.SceneValue1Bit.NO_INTERACTION) bObjectValue--;
+						if (bObjectValue == (byte)Configuration.SceneValue1Bit.SceneValueLocked) bObjectValue--;
 
 						// keep value apart from pending state
-						if (bObjectValue == (byte)Configuration.SceneValue1Bit.PENDING) bObjectValue++;
+						if (bObjectValue == (byte)Configuration.SceneValue1Bit.SceneValueDeleted) bObjectValue++;
 
 						// write to temp buffer
 						m_abTempBuffer[bI] = bObjectValue;
@@ -257,7 +257,7 @@ namespace VisualStateInterface
 					if (bAccessNumber == 0)
 					{
 						// do not overwrite values without interaction or pending states
-						if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.PENDING)
+						if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 						{
 							// accept value
 							m_abSceneBuffer[bI] = m_abTempBuffer[bI];
@@ -265,10 +265,10 @@ namespace VisualStateInterface
 					}
 					else
 					{
-						if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8)
+						if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit)
 						{
 							// do not overwrite values without interaction or pending states
-							if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.PENDING)
+							if (m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && m_abSceneBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 							{
 								// prove wether value has changed since last access
 								if (this.m_abSceneBuffer[bI] != this.m_abTempBuffer[bI])
@@ -279,14 +279,14 @@ namespace VisualStateInterface
 								else
 								{
 									// value not changed because of same store command
-									m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.PENDING;
+									m_abSceneBuffer[bI] = (byte)Configuration.SceneValue1Bit.SceneValueDeleted;
 								}
 							}
 						}
 						else
 						{
 							// accept values in case of requested states
-							if (m_abSceneBuffer[bI] == (byte)Configuration.SceneValue1Bit.REQUEST)
+							if (m_abSceneBuffer[bI] == (byte)Configuration.SceneValue1Bit.SceneValueUndeleted)
 							{
 								m_abSceneBuffer[bI] = m_abTempBuffer[bI];
 							}
@@ -330,11 +330,11 @@ namespace VisualStateInterface
 						// load all scene values to buffer to not overwrite pending values (scene timer)
 						for (bI = 0; bI < m_abTempBuffer.Length; bI++)
 						{
-							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx1)
+							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width1Bit)
 							{
 								m_abTempBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue1Bit;
 							}
-							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8)
+							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit)
 							{
 								m_abTempBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue8Bit;
 							}
@@ -345,7 +345,7 @@ namespace VisualStateInterface
 						for (bI = 0; bI < m_abTempBuffer.Length; bI++)
 						{
 							// do not overwrite with values without interaction or pending states
-							if (m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.PENDING)
+							if (m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 							{
 								// store to buffer
 								m_abSceneBuffer[bI] = m_abTempBuffer[bI];
@@ -427,11 +427,11 @@ namespace VisualStateInterface
 						// load temp buffer to prevent overwriting of unchanged values by blocked scene requests due to busbusy
 						for (bI = 0; bI < m_abTempBuffer.Length; bI++)
 						{
-							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx1)
+							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width1Bit)
 							{
 								m_abTempBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue1Bit;
 							}
-							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8)
+							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit)
 							{
 								m_abTempBuffer[bI] = (byte)m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue8Bit;
 							}
@@ -442,7 +442,7 @@ namespace VisualStateInterface
 						for (bI = 0; bI < m_abTempBuffer.Length; bI++)
 						{
 							// do not overwrite with values without interaction or pending states
-							if (m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.PENDING)
+							if (m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 							{
 								// store data to buffer
 								m_abSceneBuffer[bI] = m_abTempBuffer[bI];
@@ -454,11 +454,11 @@ namespace VisualStateInterface
 						// save buffer to configuration
 						for (bI = 0; bI < m_abSceneBuffer.Length; bI++)
 						{
-							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx1)
+							if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width1Bit)
 							{
 								m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue1Bit = (Configuration.SceneValue1Bit)m_abSceneBuffer[bI];
 							}
-							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.bitx8)
+							else if (m_clSceneConfiguration.aclSceneValueObjects[bI].enSceneValueType == Configuration.SceneValueType.Width8Bit)
 							{
 								m_clSceneConfiguration.aclScenes[bSceneNumber][bI].enSceneValue8Bit = (Configuration.SceneValue8Bit)m_abSceneBuffer[bI];
 							}
@@ -501,9 +501,9 @@ namespace VisualStateInterface
 				while (this.m_bCurrentSceneValue < this.m_clSceneConfiguration.aclSceneValueObjects.Length)
 				{
 					// check wether scene value shall be taken into account
-					if (this.m_abSceneBuffer[m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].enSceneValueType != Configuration.SceneValueType.bitx1))
+					if (this.m_abSceneBuffer[m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].enSceneValueType != Configuration.SceneValueType.Width1Bit))
 					{
-						if (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+						if (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 						{
 							bObjectNumber = (byte)m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal;
 						}
@@ -559,9 +559,9 @@ namespace VisualStateInterface
 				while (this.m_bCurrentSceneValue < this.m_clSceneConfiguration.aclSceneValueObjects.Length)
 				{
 					// check wether scene value shall be taken into account
-					if (this.m_abSceneBuffer[m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.NO_INTERACTION && this.m_abSceneBuffer[this.m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.PENDING)
+					if (this.m_abSceneBuffer[m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && this.m_abSceneBuffer[this.m_bCurrentSceneValue] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
 					{
-						if (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+						if (m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal != Configuration.InteractionUnit.cwInvalidReference)
 						{
 							bObjectNumber = (byte)m_clSceneConfiguration.aclSceneValueObjects[this.m_bCurrentSceneValue].wObjectReferenceExternal;
 						}
@@ -663,16 +663,16 @@ namespace VisualStateInterface
 
 							switch (clButton.enFunction)
 							{
-								case Configuration.ButtonFunction.SL_SCENE_0_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_1_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_2_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_3_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_4_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_5_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_6_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_7_RECALL:
-								case Configuration.ButtonFunction.SL_LED_BRIGHTNESS:
-								case Configuration.ButtonFunction.SL_LED_COLOR:
+								case Configuration.ButtonFunction.Scene1:
+								case Configuration.ButtonFunction.Scene2:
+								case Configuration.ButtonFunction.Scene3:
+								case Configuration.ButtonFunction.Scene4:
+								case Configuration.ButtonFunction.Scene5:
+								case Configuration.ButtonFunction.Scene6:
+								case Configuration.ButtonFunction.Scene7:
+								case Configuration.ButtonFunction.Scene8:
+								case Configuration.ButtonFunction.SceneRecall:
+								case Configuration.ButtonFunction.SceneRecallSave:
 
 									this.StoringSceneIndication(m_clInstanceMemoryInteractionUnit.bInstance, SceneInformation.Idle);
 									break;
@@ -683,7 +683,7 @@ namespace VisualStateInterface
 
 							if (clButton.boLockable == true)
 							{
-								LockingIndication(m_clInstanceMemoryInteractionUnit.bInstance, Locking.LockingState.Unlocked);
+								LockingIndication(m_clInstanceMemoryInteractionUnit.bInstance, Locking.LockingState.Released);
 
 								// On unlock, read object 0 and write it back to send the current
 								// value again.
@@ -733,16 +733,16 @@ namespace VisualStateInterface
 
 							switch (clButton.enFunction)
 							{
-								case Configuration.ButtonFunction.SL_SCENE_0_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_1_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_2_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_3_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_4_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_5_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_6_RECALL:
-								case Configuration.ButtonFunction.SL_SCENE_7_RECALL:
-								case Configuration.ButtonFunction.SL_LED_BRIGHTNESS:
-								case Configuration.ButtonFunction.SL_LED_COLOR:
+								case Configuration.ButtonFunction.Scene1:
+								case Configuration.ButtonFunction.Scene2:
+								case Configuration.ButtonFunction.Scene3:
+								case Configuration.ButtonFunction.Scene4:
+								case Configuration.ButtonFunction.Scene5:
+								case Configuration.ButtonFunction.Scene6:
+								case Configuration.ButtonFunction.Scene7:
+								case Configuration.ButtonFunction.Scene8:
+								case Configuration.ButtonFunction.SceneRecall:
+								case Configuration.ButtonFunction.SceneRecallSave:
 
 									switch (bFlashingMode)
 									{
@@ -858,7 +858,7 @@ namespace VisualStateInterface
 
 				// For FAIR pairs, the partner instance gets the matching object event so both
 				// halves of the pair stay in step.
-				if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.P_2BUTTON && (clButton.enFunction == Configuration.ButtonFunction.SF_SHUTTER_UP_FAIR || clButton.enFunction == Configuration.ButtonFunction.SF_SHUTTER_DOWN_FAIR))
+				if (clButton.enControlPhilosophy == Configuration.ButtonControlPhilosophy.TwoButton && (clButton.enFunction == Configuration.ButtonFunction.ShutterUpBeamIT || clButton.enFunction == Configuration.ButtonFunction.ShutterDownBeamIT))
 				{
 					// init event
 					clEvent = new StateMachineEventInteractionUnit();
@@ -1020,14 +1020,14 @@ namespace VisualStateInterface
 								{
 									switch (((StateMachineButton)clInteractionUnitIterator).enFunction)
 									{
-										case Configuration.ButtonFunction.SL_SCENE_0_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_1_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_2_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_3_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_4_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_5_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_6_RECALL:
-										case Configuration.ButtonFunction.SL_SCENE_7_RECALL:
+										case Configuration.ButtonFunction.Scene1:
+										case Configuration.ButtonFunction.Scene2:
+										case Configuration.ButtonFunction.Scene3:
+										case Configuration.ButtonFunction.Scene4:
+										case Configuration.ButtonFunction.Scene5:
+										case Configuration.ButtonFunction.Scene6:
+										case Configuration.ButtonFunction.Scene7:
+										case Configuration.ButtonFunction.Scene8:
 
 											// propagate
 											clEventSceneTerminatedBroadcast = new StateMachineEventInteractionUnit();

@@ -100,7 +100,7 @@ namespace VisualStateInterface
 				{
 					// add mapping offset to visual state internal object ID
 					wDummy = m_clInteractionUnitsByInstances[(ushort)m_clInstanceMemoryInteractionUnit.bInstance].wObjectReferenceExternal;
-					if (wDummy != Configuration.InteractionUnit.m_cwObjectReferenceEmptySlot)
+					if (wDummy != Configuration.InteractionUnit.cwInvalidReference)
 					{
 						wDummy += bObjectNumber;
 

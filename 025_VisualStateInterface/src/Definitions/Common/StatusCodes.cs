@@ -15,6 +15,9 @@ namespace VisualStateInterface.Definitions.Common
         SES_TYPE_ERR,
         SES_EMPTY,
         SES_BUFFER_OVERFLOW,
-        SES_SIGNAL_QUEUE_FULL
+        SES_SIGNAL_QUEUE_FULL,
+        Success = SES_OKAY,
+        // Answer to the scene iteration callbacks that no scene value is left; apart from the indexes 0..14 (cbSCENE_IDLE).
+        Busy = 0xFF
     };
 }

@@ -33,6 +33,9 @@ namespace VisualStateInterface.Definitions.InteractionUnit
         E_OBJECT_27_ACTUATOR = 24,
         E_OBJECT_28_ACTUATOR = 25,
         E_SCENE_NEXT_VALUE = 26,
-        E_SCENE_TERMINATED = 27
+        E_SCENE_TERMINATED = 27,
+        // The names the GUI and the timer handler use: a press (Push, MinValue) and its release (Release, Timer).
+        Push = E_BUTTON_PUSHED, MinValue = E_BUTTON_PUSHED,
+        Release = E_BUTTON_RELEASED, Timer = E_BUTTON_RELEASED
     };
 }
