@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 using GUIControls;
 using Configuration;
+using static GUI.GUI;
 
 #endregion
 
@@ -66,7 +67,7 @@ namespace GUI
 			InitializeComponent();
 
 			// Set the width of an unit, depending on the display orientation.
-			if (GUI.enDisplayOrientation == enDisplayOrientation.Landscape)
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
 			{
 				m_sdwUnitWidth = 256;
 			}

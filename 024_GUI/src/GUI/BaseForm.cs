@@ -494,7 +494,7 @@ namespace GUI
         do
         {
           //Switch by execution order.
-          if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.LeftToRight)
+          if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.DownThenRight)
           {
             if (m_wLine < m_wLinesPerPage - 1)
             {
@@ -693,14 +693,14 @@ namespace GUI
                 clGeneratedUnit = clGUIButton;
 
                 //Create guiinfotip here
-                if (((clButton.enFunction >= ButtonFunction.SceneConfigLocalButton1) &&
-                  (clButton.enFunction <= ButtonFunction.SceneConfigArchive)) ||
+                if (((clButton.enFunction >= ButtonFunction.Scene1) &&
+                  (clButton.enFunction <= ButtonFunction.Scene8)) ||
                   (clButton.enFunction == ButtonFunction.SceneRecallSave))
                 {
                   // The tip is 80 px tall with its top 120 px above the button, leaving a 40 px
                   // gap, and is inset by the left border. If the button is 200 px wide and each
                   // border is 10 px, the tip is 180 px wide. The range test above relies on the
-                  // ButtonFunction order from SceneConfigLocalButton1 to SceneConfigArchive.
+                  // ButtonFunction order from Scene1 to Scene8.
                   Size clSize = new Size(clGUIButton.Width - GUI.cwFunctionBorderLeft - GUI.cwFunctionBorderRight, 80);
                   Point clPoint = new Point(clGUIButton.Location.X + GUI.cwFunctionBorderLeft, clGUIButton.Location.Y - 120);
                   clGUIButton.clUserInfoTip = new GUITextBox(this, null, clPoint, clSize);

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GUIControls;
+using static GUI.GUI;
 
 
 namespace GUI

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Configuration;
 using GUIControls;
 using AlarmHandling;
+using static GUI.GUI;
 
 namespace GUI
 {

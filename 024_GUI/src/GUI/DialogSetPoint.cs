@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using GUIControls;
 using Configuration;
 using ConversionCollection;
+using static GUI.GUI;
 
 
 #endregion

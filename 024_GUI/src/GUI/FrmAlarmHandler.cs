@@ -9,6 +9,7 @@ using AlarmHandling;
 using Configuration;
 
 using GUIControls;
+using static GUI.GUI;
 
 
 namespace GUI

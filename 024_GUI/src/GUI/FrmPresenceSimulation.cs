@@ -6,6 +6,7 @@ namespace GUI
     using Timing.Exceptions;
     using GUIControls;
     using AsynchronousSupporting;
+    using static GUI;
 
     using System.Windows.Forms;
 
@@ -440,7 +441,7 @@ namespace GUI
             this.SuspendLayout();
 
             // Create group label.
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clGrpLblOperatingMode = new GUIGroupLabel( 0, 0, 3, 1, false );
                 m_clGrpLblOperatingMode.strCaption = GUI.clGeneralSettings.strCaptionOperatingMode;
@@ -458,7 +459,7 @@ namespace GUI
             // create the buttons.
             clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionRecordButton;
 
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clOperatingModeRecord = (GUIButton)CreateInteractionUnit( 0, 0, clButtonConfiguation, false );
                 m_clOperatingModeRecord.boSuppressTitle = true;
@@ -472,7 +473,7 @@ namespace GUI
 
             clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionPlayButton;
 
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clOperatingModePlay = (GUIButton)CreateInteractionUnit( 1, 0, clButtonConfiguation, false );
             }
@@ -484,7 +485,7 @@ namespace GUI
             m_clOperatingModePlay.boSuppressTitle = true;
 
             clButtonConfiguation.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionStopButton;
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clOperatingModeStop = (GUIButton)CreateInteractionUnit( 2, 0, clButtonConfiguation, false );
             }
@@ -495,7 +496,7 @@ namespace GUI
             m_clOperatingModeStop.boSuppressTitle = true;
 
             // create the drop down box
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clIntervalEnd = new GUIControls.GUIComboBox( 
                     this, GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false );
@@ -523,7 +524,7 @@ namespace GUI
             // view.
             clButtonConfiguation.wSymbolButtonOnFileRef = 1;
 
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clDeleteRecords = (GUIButton)CreateInteractionUnit( 2, 1, clButtonConfiguation, false );
             }
@@ -533,7 +534,7 @@ namespace GUI
             }
 
             // Create record history list
-            if ( GUI.enDisplayOrientation == Orientation.PortraitUp )
+            if ( GUI.enDisplayOrientation == DisplayOrientation.Portrait )
             {
                 m_clStatistics = new GUIListView( 
                     this, GUI.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false );

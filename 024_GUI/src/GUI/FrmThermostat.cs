@@ -6,6 +6,7 @@ using System.IO;
 using GUIControls;
 using Configuration;
 using TemperatureControl;
+using static GUI.GUI;
 #pragma warning disable 0660, 0661
 
 namespace GUI
@@ -353,7 +354,7 @@ namespace GUI
         /// </summary>
         private void m_clThermostatProxy_RoomTemperatureReport(float flTemperature)
         {
-            if (m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.RealTemperature)
+            if (m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Actual)
             {
                 //0.5-step
                 flTemperature = (int) (flTemperature * 2.0f + 0.5) ;
@@ -856,7 +857,7 @@ namespace GUI
         private float flGetStepSize()
         {
             float flStepSize;
-            if (m_clThermostatConfiguration.enStepSize == StepSize.HalfDegree)
+            if (m_clThermostatConfiguration.enStepSize == StepSize.HalfAKelvin)
             {
                 flStepSize = 0.5f;
             }

@@ -141,6 +141,11 @@ namespace GUI
         public static Bitmap clImageBtnShortcutFullPushed;
         public static Bitmap clImageDialogButtonReleased;
         public static Bitmap clImageDialogButtonPushed;
+
+        /// <summary>
+        /// Symbol slots of a thermostat control (GUIMultiState); a state at or above StateCount is not shown.
+        /// </summary>
+        public enum StateThermostat : byte { StateStandby, StateDay, StateEmergency, StateNight, StateCount, StateNoState = StateCount }
         public static Bitmap clImageStatusLarge;
         public static Bitmap clImageStatusSmall;
         public static Bitmap[] aclStateSmall;

@@ -373,7 +373,7 @@ namespace GUI
             // A two-button control is split at half the control width. A press exactly on the
             // middle counts as left; for example, width 100 gives X 0..50 as left. One-button
             // controls always report left.
-            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.TwoButtons)
+            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.TwoButton)
             {
                 int OFFSET = this.Width / 2;
                 return (clMouseEventArgs.X <= OFFSET);
@@ -436,9 +436,9 @@ namespace GUI
         /// <param name="enSceneEvent">scene event to be handled</param>
         public void SetSceneState(VisualStateInterface.SceneInformation enSceneEvent)
         {
-            // With scene control disabled, the scene events only show or hide the information tip.
+            // With the new scene concept (no scene control), the scene events only show or hide the information tip.
             // No state is kept.
-            if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.Disabled)
+            if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
             { // no scene control
                 switch (enSceneEvent)
                 {

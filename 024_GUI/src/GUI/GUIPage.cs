@@ -219,7 +219,7 @@ namespace GUI
 
                         // Main-area shortcuts of the first page are copied onto sub pages after
                         // the first, so every sub page shows the same shortcut bar.
-                        if (clShortcutButton.enShortcutLocation == ShortcutLocation.Main && wSubPageNr > 1)
+                        if (clShortcutButton.enShortcutLocation == ShortcutLocation.ShortcutBar && wSubPageNr > 1)
                         {
                             GUIShortcutButton clNewShortcutButton = new GUIShortcutButton(clShortcutButton);
                             // A sub page reports the shortcut count of the series' first page.

@@ -26,6 +26,11 @@ namespace GUI
 
 		public static AlarmHandlerProxy clAlarmHandlerProxy;
 
+		/// <summary>
+		/// The preview has no bus coupler: the controls that read or write bus objects find none.
+		/// </summary>
+		public static BcuInterfacing.BcuInterface clBcuInterface = null;
+
 		public static Form clStartPage = null;
 
 		private static System.Threading.Timer clWatchIntervall = null;
@@ -109,6 +114,14 @@ namespace GUI
         public static void LogException(PresenceSimulatorException clPresenceSimulatorException)
         {
         }
+
+		/// <summary>
+		/// Shows the exception and its message in a message box of the GUI.
+		/// </summary>
+		public static void ViewAndLogException(Exception clException)
+		{
+			Touch2MessageBox.Show(clException.GetType().ToString() + ": " + clException.Message, MessageBoxButtons.OK);
+		}
 		
 		public static void Exit()
 		{

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 using GUIControls;
 using Configuration;
+using static GUI.GUI;
 
 #endregion
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ConversionCollection;
 using Configuration;
 using GUIControls;
+using static GUI.GUI;
 //PRQA S 3120 -- not in namespace GUI
 namespace GUI
 {

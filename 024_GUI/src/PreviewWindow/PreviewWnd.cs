@@ -258,7 +258,7 @@ namespace PreviewWindow
         public static void SetOrientation(Configuration.Orientation enOrientation)
         {
             // Set global orientation variable
-            if ((enOrientation == Configuration.Orientation.Zero) || (enOrientation == Configuration.Orientation.Six))
+            if ((enOrientation == Configuration.Orientation.Twelve) || (enOrientation == Configuration.Orientation.Six))
             {
                 GUI.GUI.enDisplayOrientation = DisplayOrientation.Landscape;
                 GUI.Program.clMdiParent.ClientSize = new Size(804, 508);

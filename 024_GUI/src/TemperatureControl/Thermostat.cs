@@ -1577,7 +1577,7 @@ namespace TemperatureControl
             {
                 // The filter timer is shared by both channels. A send on channel 0 delays channel
                 // 1 by the same minute.
-                if ((m_clThermostatConfiguration.enOutputFilter == OuputFilter.No) ||
+                if ((m_clThermostatConfiguration.enOutputFilter == OuputFilter.NoLimits) ||
                     (m_dwOutputFilterTimer == 0))
                 {
                     // The last-sent value is only updated when a telegram actually goes out. A
@@ -1594,12 +1594,12 @@ namespace TemperatureControl
             if ((m_clThermostatConfiguration.enHeatCool == HeatCool.HeatTwoStage) ||
                 (m_clThermostatConfiguration.enHeatCool == HeatCool.CoolTwoStage) ||
                 ((m_clThermostatConfiguration.enHeatCool == HeatCool.HeatAndCool) &&
-                 (m_clThermostatConfiguration.enHeatCoolMapping == HeatCoolMapping.Separated)))
+                 (m_clThermostatConfiguration.enHeatCoolMapping == HeatCoolMapping.Seperate)))
             {
                 if ((Math.Abs(m_abObjectOutput[1] - m_abLastOutput[1]) >= m_abDeltaOutput[1]) &&
                     (m_abDeltaOutput[1] > 0))
                 {
-                    if ((m_clThermostatConfiguration.enOutputFilter == OuputFilter.No) ||
+                    if ((m_clThermostatConfiguration.enOutputFilter == OuputFilter.NoLimits) ||
                         (m_dwOutputFilterTimer == 0))
                     {
                         m_dwOutputFilterTimer = 6; // ten seconds (10s*x)
@@ -1785,7 +1785,7 @@ namespace TemperatureControl
                 case RegulatorMode.Cool:
 
                     if ((m_clThermostatConfiguration.enHeatCool == HeatCool.HeatAndCool) &&
-                       (m_clThermostatConfiguration.enHeatCoolMapping == HeatCoolMapping.Separated))
+                       (m_clThermostatConfiguration.enHeatCoolMapping == HeatCoolMapping.Seperate))
                     {
                         if (m_clThermostatConfiguration.enHeatCoolMode2 == HeatCoolMode.PIControlSwitching)
                         {
@@ -2029,7 +2029,7 @@ namespace TemperatureControl
             }
 
             //detect 2pipe
-            if (m_clThermostatConfiguration.enHeatCoolModeDisplay == HeatCoolModeDisplay.TwoPipe)
+            if (m_clThermostatConfiguration.enHeatCoolModeDisplay == HeatCoolModeDisplay.ModeActive)
             {
                 enRegulatorModeDisplayed = m_enRegulatorMode;
             }
@@ -2424,7 +2424,7 @@ namespace TemperatureControl
                     CorrectTemperature();
                 }
 
-                if (m_clThermostatConfiguration.enOffsetSign == OffsetSign.Positive)
+                if (m_clThermostatConfiguration.enOffsetSign == OffsetSign.IncreaseValue)
                 {
                     // The user offset is configured in tenths of a kelvin. Example: 5 gives 0.5 K.
                     m_flRoomTemperature += (m_clThermostatConfiguration.bTempOffset / 10f);
@@ -2450,7 +2450,7 @@ namespace TemperatureControl
                 // A new value is sent when it has changed by the configured amount in tenths of a
                 // kelvin, or when the cyclic timer has expired. Example: 5 sends on a change of
                 // 0.5 K.
-                if (((m_clThermostatConfiguration.enDeltaTempAutoSend != DeltaTempAutoSend._No)
+                if (((m_clThermostatConfiguration.enDeltaTempAutoSend != DeltaTempAutoSend.Inactive)
                    && (Math.Abs(m_flRoomTemperature - m_flLastSentTemperature)
                                         >= ((byte)m_clThermostatConfiguration.enDeltaTempAutoSend / (10f))))
                    || ((m_clThermostatConfiguration.enTempCycleTime != OutputCycleTime.Inactive)
