@@ -935,7 +935,9 @@ namespace GUI
                 throw new GUIException("The File: " + strFileName + " does not exist");
             }
             
-            Bitmap clBitmap = new Bitmap(strFileName);
+            // Read through a stream, as the icons are: the file name itself is not mapped to the
+            // host's paths when GDI+ opens it.
+            Bitmap clBitmap = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(strFileName)));
 
             return clBitmap;
         }

@@ -65,7 +65,7 @@ namespace GUI
 			else
 			{
 				// With no arguments a local configuration is loaded for a stand-alone preview.
-				string strServicePath = @"C:\Temp\PlugIn";
+				string strServicePath = @"\Temp\PlugIn";
 
 				strRootPath = strServicePath;
 				clConfiguration = new Configuration.Config(strServicePath, strServicePath, LogLevel.Error);
@@ -96,6 +96,8 @@ namespace GUI
 
 				new GUI(strRootPath);
 				clStartPage = GUI.Build(clConfiguration);
+				// Shown at once too: a host without a window manager never activates the frame.
+				clStartPage.Show();
 			}
 			clLogFile = new FileLoggerTxt(Path.Combine(strRootPath, @"Application Data\Eib\Gui\LogFile.txt"), LogLevel.INFORMATION, 0, true);
 			Application.Run(clMdiParent);
