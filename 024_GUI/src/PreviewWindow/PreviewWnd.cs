@@ -151,6 +151,15 @@ namespace PreviewWindow
                     // Only the low 16 bits of WParam are kept as the language. A nonzero LParam
                     // redraws at once.
                     m_wLanguage = (UInt16)((int)m.WParam);
+                    // As on the panel, a known language is stored in the image's general settings
+                    // and the image is read again, so the texts come in that language.
+                    if ((m_clConfiguration != null) && (GUI.GUI.clGeneralSettings.wLanguageID != m_wLanguage) &&
+                        (m_clConfiguration.strGetLanguageName(m_wLanguage) != null))
+                    {
+                        GUI.GUI.clGeneralSettings.wLanguageID = m_wLanguage;
+                        m_clConfiguration.Write();
+                        ReloadImageData(ImageDirectory);
+                    }
                     if ((int)m.LParam != 0)
                     {
                         RefreshPreview();
