@@ -2,18 +2,14 @@
  * Stand-in for the sound functions of coredll.dll (Windows CE) that SoundPlaying (009) imports:
  * sndPlaySound, PlaySound, waveOutSetVolume, waveOutGetVolume.
  * Nothing is played: the stand-in records the file it was asked to play, the flags and the volume,
- * and answers with them (stub_sound_state, for tests). A file name that cannot be opened fails as on the
- * device; device paths ("\Windows\x.wav") are looked up with '/' for '\'.
+ * and answers with them (stub_sound_state, for tests).
  */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
-#include <unistd.h>
 
 #define SND_ASYNC    0x00000001u
-#define SND_LOOP     0x00000008u
-#define SND_FILENAME 0x00020000u
 
 static pthread_mutex_t g_lock = PTHREAD_MUTEX_INITIALIZER;
 static char g_playing[1024];          /* file now playing, "" when stopped */
@@ -23,9 +19,6 @@ static uint32_t g_plays;              /* number of sounds started */
 
 static int play(const char *name, uint32_t flags)
 {
-    char path[sizeof g_playing];
-    size_t i;
-
     pthread_mutex_lock(&g_lock);
     if (name == NULL) {
         /* No sound: stop the one playing (also a looping one). */
@@ -34,16 +27,7 @@ static int play(const char *name, uint32_t flags)
         pthread_mutex_unlock(&g_lock);
         return 1;
     }
-    strncpy(path, name, sizeof path - 1);
-    path[sizeof path - 1] = '\0';
-    for (i = 0; path[i] != '\0'; i++)
-        if (path[i] == '\\')
-            path[i] = '/';
-    if ((flags & SND_FILENAME) && access(path, R_OK) != 0) {
-        pthread_mutex_unlock(&g_lock);
-        return 0;
-    }
-    strcpy(g_playing, name);
+    snprintf(g_playing, sizeof g_playing, "%s", name);
     g_flags = flags;
     g_plays++;
     /* A synchronous sound has ended when the call returns. */
