@@ -205,7 +205,7 @@ namespace Locking
             try
             {
                 // A unit without an external object (ushort.MaxValue) starts from a zero byte,
-                // which becomes Released for DirectSignal and Locked for InverseSignal.
+                // which becomes Released for LockOnReleaseOff and Locked for LockOffReleaseOn.
                 byte[] abObjectValue = new byte[1];
                 if (clLockModule.wObjectReferenceExternal != ushort.MaxValue)
                 {
