@@ -10,7 +10,8 @@ namespace Tests.Preview
     /// Writes a configuration image for the preview: the sample's skin (sample/EtsPlugIn/System), general
     /// settings (landscape, no passwords, start page 1), a function page "Home" of 13 buttons (two sub pages)
     /// with a browser shortcut button, and the four predefined pages: thermostat (2), presence simulation (3),
-    /// time switch (4, one channel with one switch time at 06:30 on Monday) and alarms (5). Texts in
+    /// time switch (4, one channel with one switch time at 06:30 on Monday) and, when asked, alarms (5: its
+    /// page polls for alarms on a timer as long as the process runs, so its window is left open). Texts in
     /// English (language 1) and German (language 2).
     /// </summary>
     internal static class PreviewImage
@@ -18,25 +19,28 @@ namespace Tests.Preview
         public const ushort cwHomePage = 1, cwThermostatPage = 2, cwPresencePage = 3, cwTimeSwitchPage = 4, cwAlarmPage = 5;
         public const ushort cwTextHome = 1, cwTextLight = 2, cwTextWeather = 3, cwTextLink = 4;
 
-        public static string strWrite(string strDirectory, bool boGeneralSettings)
+        public static string strWrite(string strDirectory, bool boGeneralSettings, bool boAlarmPage)
         {
             CopyDirectory(Path.Combine(strSampleDirectory(), "System"), Path.Combine(strDirectory, "System"));
             WriteTexts(strDirectory, 1, "en=English", "Home", "Light", "Weather", "http://127.0.0.1/weather");
             WriteTexts(strDirectory, 2, "de=Deutsch", "Start", "Licht", "Wetter", "http://127.0.0.1/wetter");
 
+            // The shortcut button first, as the designer writes it: it stands on the first sub page's bar,
+            // which every further sub page copies.
             List<byte[]> clHomeUnits = new List<byte[]>();
+            clHomeUnits.Add(abButton(cwTextWeather, 224, cwTextLink, 0xFFFF));
             for (int i = 0; i < 13; i++)
             {
                 clHomeUnits.Add(abButton(cwTextLight, 0, ConfigImage.cwNoText, (ushort)i));
             }
-            clHomeUnits.Add(abButton(cwTextWeather, 224, cwTextLink, 0xFFFF));
 
             List<byte[]> clPages = new List<byte[]>();
             if (boGeneralSettings)
             {
                 clPages.Add(ConfigImage.abPage(0x20, ConfigImage.cwNoText, 0x10, abGeneralSettings()));
             }
-            clPages.Add(ConfigImage.abPage(0x21, cwTextHome, cwHomePage, clHomeUnits.ToArray()));
+            // Page with the shortcut bar visible (the browser button stands there).
+            clPages.Add(ConfigImage.abBlock(0x21, cwTextHome, new byte[] { 1, 0, (byte)cwHomePage, 0xFF, 0xFF, 1, 0, 0xFF, 0xFF }, clHomeUnits.ToArray()));
             clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwThermostatPage, ConfigImage.abBlock(0x40, ConfigImage.cwNoText, abThermostat())));
             clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwPresencePage,
                 ConfigImage.abBlock(0x46, ConfigImage.cwNoText, new byte[] { 0, 0, 0, 0, 20, 0xFF, 0xFF },
@@ -45,8 +49,11 @@ namespace Tests.Preview
                 ConfigImage.abBlock(0x41, ConfigImage.cwNoText, new byte[] { 1, 0, 0xFF, 0xFF, 0, 30, 0xFF, 0xFF },
                     ConfigImage.abBlock(0x42, cwTextLight, new byte[] { 0, 0, 0, 0, 0, 0, 0xFF, 0xFF, 0, 0, 0, 31, 0xFF, 0xFF },
                         ConfigImage.abBlock(0x43, ConfigImage.cwNoText, new byte[] { 0, 0, 0, 1, 6, 30, 0, 0x01 })))));
-            clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwAlarmPage,
-                ConfigImage.abBlock(0x44, ConfigImage.cwNoText, new byte[] { 0, 10, 0, 0xFF, 0xFF, 0 })));
+            if (boAlarmPage)
+            {
+                clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwAlarmPage,
+                    ConfigImage.abBlock(0x44, ConfigImage.cwNoText, new byte[] { 0, 10, 0, 0xFF, 0xFF, 0 })));
+            }
             return ConfigImage.strWrite(strDirectory, 0x0202, 0, clPages.ToArray());
         }
 

@@ -40,19 +40,26 @@ namespace Tests.Preview
 
         public void Dispose()
         {
-            if (m_clWnd != null)
+            // The windows stay, hidden: pages that poll on timers need their handles. Each window hands the
+            // buttons' static events its handlers; the program makes one window, the tests one each.
+            if (m_clWnd != null && !m_clWnd.IsDisposed)
             {
-                m_clWnd.Dispose();
+                m_clWnd.Hide();
+            }
+            foreach (Type clType in new[] { typeof(GUIButton), typeof(GUISystemButton), typeof(GUIShortcutButton) })
+            {
+                clType.GetField("PushedEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
             Directory.Delete(m_strBase, true);
         }
 
         /// <summary>The preview window as Program.Main makes it (hWndHost zero: stand-alone), with an image in base\3.</summary>
-        private PreviewWnd clPreview(IntPtr hWndHost, bool boGeneralSettings)
+        private PreviewWnd clPreview(IntPtr hWndHost, bool boGeneralSettings, bool boAlarmPage = false)
         {
-            PreviewImage.strWrite(Path.Combine(m_strBase, "3"), boGeneralSettings);
+            PreviewImage.strWrite(Path.Combine(m_strBase, "3"), boGeneralSettings, boAlarmPage);
             m_clWnd = new PreviewWnd(hWndHost, m_strBase);
             m_clProgram.GetField("clMdiParent").SetValue(null, m_clWnd);
+            m_clWnd.Show();
             return m_clWnd;
         }
 
@@ -96,8 +103,8 @@ namespace Tests.Preview
         [Fact]
         public void ImageBuildsEveryPageAndStartsOnTheStandardPage()
         {
-            PreviewWnd clWnd = clPreview(IntPtr.Zero, true);
-            clWnd.ReloadImageData(clWnd.ImageDirectory);
+            PreviewWnd clWnd = clPreview(IntPtr.Zero, true, true);
+            clWnd.ReloadImageData(Path.Combine(m_strBase, "3"));
 
             GUIPage clHome = (GUIPage)GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
             Assert.Same(clHome, m_clProgram.GetField("clStartPage").GetValue(null));
@@ -118,7 +125,6 @@ namespace Tests.Preview
         {
             PreviewWnd clWnd = clPreview(m_hHost, true);
             int iFirst = stub_user32_posted(-1, out _, out _, out _, out _);
-            clWnd.Show();
             Assert.Equal((IntPtr)1, Send(clWnd, PWM_QUERY, 0, 0));
 
             Send(clWnd, PWM_NEWIMAGE, 3, 1);
@@ -159,8 +165,9 @@ namespace Tests.Preview
                     DialogEditURL clDialog = clForm as DialogEditURL;
                     if (clDialog != null)
                     {
-                        clDialog.strTextUpper = "Forecast";
-                        clDialog.strTextLower = "http://127.0.0.1/forecast";
+                        // Typed into the boxes; the dialog takes them over as their focus leaves.
+                        ((TextBox)Field(clDialog, "m_clMessageTextBox")).Text = clDialog.strTextUpper = "Forecast";
+                        ((TextBox)Field(clDialog, "m_clLowerTextBox")).Text = clDialog.strTextLower = "http://127.0.0.1/forecast";
                     }
                     if (clForm.Modal)
                     {
@@ -182,7 +189,7 @@ namespace Tests.Preview
         public void TimeSwitchPageSavesTheEditedSwitchTimeIntoTheConfiguration()
         {
             PreviewWnd clWnd = clPreview(IntPtr.Zero, true);
-            clWnd.ReloadImageData(clWnd.ImageDirectory);
+            clWnd.ReloadImageData(Path.Combine(m_strBase, "3"));
             FrmTimeSwitch clPage = (FrmTimeSwitch)GUI.GUI.clGUIPages[PreviewImage.cwTimeSwitchPage];
             clPage.Show();
 
@@ -200,7 +207,7 @@ namespace Tests.Preview
         public void ImageWithoutGeneralSettingsIsRefused()
         {
             PreviewWnd clWnd = clPreview(IntPtr.Zero, false);
-            Assert.Throws<ConfigurationException>(() => clWnd.ReloadImageData(clWnd.ImageDirectory));
+            Assert.Throws<ConfigurationException>(() => clWnd.ReloadImageData(Path.Combine(m_strBase, "3")));
         }
 
         [Fact]

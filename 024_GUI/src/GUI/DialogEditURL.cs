@@ -205,7 +205,9 @@ namespace GUI
             DialogResult clDialogResult;
             // Callers read strTextUpper and strTextLower after this returns; DialogResult alone
             // does not carry the edited text.
-            clDialogResult = base.ShowDialog();
+            // Form's own ShowDialog: the preview's message boxes return at once without being
+            // shown, but this dialog is there to be edited.
+            clDialogResult = ((Form)this).ShowDialog();
             return clDialogResult;
         }
 
