@@ -8,7 +8,7 @@ namespace Tests.Preview
 {
     /// <summary>
     /// Writes a configuration image for the preview: the sample's skin (sample/EtsPlugIn/System), general
-    /// settings (landscape, no passwords, start page 1), a function page "Home" of 13 buttons (two sub pages)
+    /// settings (landscape, no passwords, start page 1, navigation page 6 linking the others), a function page "Home" of 13 buttons (two sub pages)
     /// with a browser shortcut button, and the four predefined pages: thermostat (2), presence simulation (3),
     /// time switch (4, one channel with one switch time at 06:30 on Monday) and, when asked, alarms (5: its
     /// page polls for alarms on a timer as long as the process runs, so its window is left open). Texts in
@@ -16,14 +16,16 @@ namespace Tests.Preview
     /// </summary>
     internal static class PreviewImage
     {
-        public const ushort cwHomePage = 1, cwThermostatPage = 2, cwPresencePage = 3, cwTimeSwitchPage = 4, cwAlarmPage = 5;
-        public const ushort cwTextHome = 1, cwTextLight = 2, cwTextWeather = 3, cwTextLink = 4;
+        public const ushort cwHomePage = 1, cwThermostatPage = 2, cwPresencePage = 3, cwTimeSwitchPage = 4, cwAlarmPage = 5, cwMenuPage = 6;
+        public const ushort cwTextHome = 1, cwTextLight = 2, cwTextWeather = 3, cwTextLink = 4, cwTextMenu = 5;
 
         public static string strWrite(string strDirectory, bool boGeneralSettings, bool boAlarmPage)
         {
             CopyDirectory(Path.Combine(strSampleDirectory(), "System"), Path.Combine(strDirectory, "System"));
-            WriteTexts(strDirectory, 1, "en=English", "Home", "Light", "Weather", "http://127.0.0.1/weather");
-            WriteTexts(strDirectory, 2, "de=Deutsch", "Start", "Licht", "Wetter", "http://127.0.0.1/wetter");
+            WriteTexts(strDirectory, 1, "en=English", "Home", "Light", "Weather", "http://127.0.0.1/weather", "Menu",
+                "Thermostat", "Presence", "Time switch", "Alarms");
+            WriteTexts(strDirectory, 2, "de=Deutsch", "Start", "Licht", "Wetter", "http://127.0.0.1/wetter", "Menü",
+                "Thermostat", "Anwesenheit", "Zeitschaltuhr", "Alarme");
 
             // The shortcut button first, as the designer writes it: it stands on the first sub page's bar,
             // which every further sub page copies.
@@ -41,6 +43,12 @@ namespace Tests.Preview
             }
             // Page with the shortcut bar visible (the browser button stands there).
             clPages.Add(ConfigImage.abBlock(0x21, cwTextHome, new byte[] { 1, 0, (byte)cwHomePage, 0xFF, 0xFF, 1, 0, 0xFF, 0xFF }, clHomeUnits.ToArray()));
+            // The navigation page (the main bar's Home) links every other page.
+            clPages.Add(ConfigImage.abPage(0x22, cwTextMenu, cwMenuPage, abButton(cwTextHome, 208, ConfigImage.cwNoText, 0xFFFF, cwHomePage),
+                abButton(cwTextMenu + 1, 208, ConfigImage.cwNoText, 0xFFFF, cwThermostatPage),
+                abButton(cwTextMenu + 2, 208, ConfigImage.cwNoText, 0xFFFF, cwPresencePage),
+                abButton(cwTextMenu + 3, 208, ConfigImage.cwNoText, 0xFFFF, cwTimeSwitchPage),
+                abButton(cwTextMenu + 4, 208, ConfigImage.cwNoText, 0xFFFF, cwAlarmPage)));
             clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwThermostatPage, ConfigImage.abBlock(0x40, ConfigImage.cwNoText, abThermostat())));
             clPages.Add(ConfigImage.abPage(0x23, ConfigImage.cwNoText, cwPresencePage,
                 ConfigImage.abBlock(0x46, ConfigImage.cwNoText, new byte[] { 0, 0, 0, 0, 20, 0xFF, 0xFF },
@@ -58,12 +66,13 @@ namespace Tests.Preview
         }
 
         /// <summary>
-        /// Button (block size 39): caption, function (0 switch, 224 browser), browser link text, external object.
+        /// Button (block size 39): caption, function (0 switch, 208 navigation, 224 browser), browser link text,
+        /// external object, destination page.
         /// </summary>
-        private static byte[] abButton(ushort wCaption, byte bFunction, ushort wLink, ushort wObject)
+        private static byte[] abButton(ushort wCaption, byte bFunction, ushort wLink, ushort wObject, ushort wDestination = 0xFFFF)
         {
             byte[] abPayload = { 1, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF,
-                0, 1, bFunction, 0, 0, 0xFF, 0xFF, (byte)(wLink >> 8), (byte)wLink, 0, 0, 0xFF, 0xFF, 0, 0,
+                0, 1, bFunction, 0, 0, (byte)(wDestination >> 8), (byte)wDestination, (byte)(wLink >> 8), (byte)wLink, 0, 0, 0xFF, 0xFF, 0, 0,
                 (byte)(wObject >> 8), (byte)wObject, 0xFF, 0xFF };
             return ConfigImage.abBlock(0x30, wCaption, abPayload);
         }
@@ -72,6 +81,7 @@ namespace Tests.Preview
         private static byte[] abGeneralSettings()
         {
             byte[] abBlock = ConfigImage.abGeneralSettings(1, cwHomePage);
+            abBlock[5 + 1] = (byte)cwMenuPage;
             // Payload offsets (the block's header is 5 bytes): runtime language change, FTP, extended
             // character set, font sizes and styles, orientation, the scene, shutter, button settings and
             // every password flag.

@@ -118,6 +118,12 @@ namespace Tests.Preview
             Assert.IsType<FrmAlarmHandler>(GUI.GUI.clGUIPages[PreviewImage.cwAlarmPage]);
             // Landscape image: the panel's 800x480 screen in the frame.
             Assert.Equal(new System.Drawing.Size(804, 508), clWnd.ClientSize);
+
+            // Navigation: the navigation page's link opens the thermostat page.
+            GUIShortcutButton clLink = GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Controls.OfType<GUIShortcutButton>()
+                .First(clButton => ((TButton)clButton.Tag).wDestinationPageID == PreviewImage.cwThermostatPage);
+            Call(clLink, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.True(GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage].Visible);
         }
 
         [Fact]
