@@ -119,7 +119,11 @@ namespace Tests.Preview
             // Landscape image: the panel's 800x480 screen in the frame.
             Assert.Equal(new System.Drawing.Size(804, 508), clWnd.ClientSize);
 
-            // Navigation: the navigation page's link opens the thermostat page.
+            // Navigation: the main bar's navigation home button opens the navigation page, whose link opens
+            // the thermostat page.
+            GUISystemButton clNavigationHome = clHome.Controls.OfType<GUISystemButton>().First(clButton => clButton.enButtonType == SystemButtonType.NavigationHome);
+            Call(clNavigationHome, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.True(GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Visible);
             GUIShortcutButton clLink = GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Controls.OfType<GUIShortcutButton>()
                 .First(clButton => ((TButton)clButton.Tag).wDestinationPageID == PreviewImage.cwThermostatPage);
             Call(clLink, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
