@@ -9,7 +9,7 @@ using TableManagement;
 using FileHandling;
 using AlarmHandling;
 using Timing;
-using UserException;
+using UserExceptions;
 using Commissioning;
 
 namespace BusinessLogic

@@ -1,4 +1,3 @@
-using FileHandling.TextFile;
 using FileHandling.Logging;
 
 namespace ExternalGetTemparatureValue{

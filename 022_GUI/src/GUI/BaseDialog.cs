@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using FileHandling.Logging;
 
 using Configuration;
-using DevicesCommon;
 
 namespace GUI
 {

@@ -2,10 +2,7 @@ using System;
 
 using Configuration;
 using FileHandling.Logging;
-using BaseExceptions;
-using MaskDesigner;
 using Logic;
-using Translation;
 
 using System.Windows.Forms;
 using System.Drawing;

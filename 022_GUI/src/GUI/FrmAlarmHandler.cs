@@ -6,7 +6,7 @@ using Microsoft.WindowsCE.Forms;
 using Configuration;
 using GUIControls;
 using AlarmHandling;
-using UserException;
+using UserExceptions;
 
 namespace GUI
 {

@@ -5,19 +5,17 @@ using DeviceSettings;
 using System.IO;
 
 using GUIControls;
-using GUI.DatabaseViewLogic;
-using GUI.Localization;
 
 using Configuration;
 using Commissioning;
-using Utils;
+using SystemInformation = Commissioning.SystemInformation;
 
 namespace GUI
 {
 	/// <summary>
 	/// Page for exchanging commissioning data and slideshow pictures with a USB stick.
 	/// </summary>
-	public class FrmDataExchange : GUI.BasePage
+	public class FrmDataExchange : BasePage
 	{
 		#region private member
 

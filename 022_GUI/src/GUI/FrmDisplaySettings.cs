@@ -3,15 +3,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using VisualStateInterface;
-using Settings;
 using DeviceSettings;
 using BusinessLogic;
 using BcuInterfacing;
 using FileHandling.Logging;
-using ValueConversion;
 using Configuration;
-using BcuInterfacing.Datapoints;
-using BraneRia;
 using System.Threading;
 
 namespace GUI{

@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Functions;
 using Configuration;
-using Utility;
 using FileHandling;
 using FileHandling.Coding;
 

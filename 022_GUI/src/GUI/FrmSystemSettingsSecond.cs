@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Reflection;
 
-using BSLLib;
 
 
 using GUIControls;

@@ -4,8 +4,9 @@ using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using Configuration;
 using Commissioning;
+using SystemInformation = Commissioning.SystemInformation;
 using GUIControls;
-using UserException;
+using UserExceptions;
 using System.Threading;
 
 namespace GUI

@@ -2,15 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Windows.NetCF.Forms;
 
 using Configuration;
-using BuildingSupport;
 using VisualStateInterface;
-using AsynchronousSupport;
 using GUIControls;
 using System.IO;
-using UserException;
+using UserExceptions;
 
 namespace GUI
 {

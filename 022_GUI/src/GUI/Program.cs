@@ -24,6 +24,7 @@ using TableManagement;
 using TemperatureControl;
 using UserThreading;
 using Timer = System.Threading.Timer;
+using Thermostat = TemperatureControl.Thermostat;
 
 
 
@@ -161,7 +162,7 @@ namespace GUI
             clFrmStandBy.DisplayStateChanged(boOff);            
         }
 
-        public static ReleaseStartWindow clStartUpWindow;
+        public static DebugStartWindow clStartUpWindow;
 
         public static System.Windows.Forms.Form clStartPage;
 
@@ -262,7 +263,7 @@ namespace GUI
 				}
 
                 // Startup page and general init
-                clStartUpWindow = new ReleaseStartWindow(clLogFile);
+                clStartUpWindow = new DebugStartWindow(clLogFile);
 
                 m_boStartup = true;
                 m_clLockWatchDogRetrigger = new Object();

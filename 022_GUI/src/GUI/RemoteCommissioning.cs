@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using UserException;
+using UserExceptions;
 using Commissioning;
 using FileHandling.Logging;
 using System.Windows.Forms;

@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Threading;
-using FileHandling.TextFile;
 using FileHandling.Logging;
 using Configuration;
-using BraneRia;
 
 namespace GUI{
 	#region Delegates

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using GUIControls;
 using TemperatureControl;
 using Configuration;
+using Thermostat = TemperatureControl.Thermostat;
 
 namespace GUI
 {

@@ -11,7 +11,7 @@ using Microsoft.WindowsCE.Forms;
 
 using Configuration;
 using AlarmHandling;
-using UserException;
+using UserExceptions;
 using BslProg;
 using GUIControls;
 using ConversionCollection;

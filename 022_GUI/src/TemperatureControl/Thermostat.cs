@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using UserException;
+using UserExceptions;
 using ConversionCollection;
 using System.IO;
 using FileHandling.Logging;

@@ -3,13 +3,9 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using CYRIVO.CommonDialogs;
-using CYRIVO.Touch2.IoPorts;
-using CYRIVO.Touch2.Graphics;
-using CYRIVO.Touch2.Configuration;
-using CYRIVO.Touch2.UserEvents;
+using Configuration;
 
-namespace CYRIVO.Touch2.GUI
+namespace GUI
 {
 	/// <summary>
 	/// First of two settings sub-pages. It holds the sub-forms it opened so that any click can
