@@ -36,7 +36,7 @@ namespace GUI
 		public BaseDialog()
 		{
 			InitializeComponent();
-			if(GUI.enDisplayOrientation == eOrientation.ePortrait)
+			if(GUI.enDisplayOrientation == DisplayOrientation.Portrait)
 				m_sdwUnitWidth  = 256;
 			else
 				m_sdwUnitWidth  = 224; 

@@ -8,6 +8,8 @@ using GUIControls;
 using AlarmHandling;
 using UserExceptions;
 
+using static GUI.GUI;
+
 namespace GUI
 {
 	/// <summary>
@@ -364,7 +366,7 @@ namespace GUI
         /// </summary>
         private void GenerateControls()
         {
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 // Rotated layout uses a fixed width of 768 minus the side borders and a fixed
                 // height of 367; the normal layout fills down to the bottom border instead.
@@ -397,7 +399,7 @@ namespace GUI
             clColumnHeaderAlarmText.Text = GUI.clGeneralSettings.strColumnTitleAlarm;
             clColumnHeaderTime.Text = GUI.clGeneralSettings.strColumnTitleTime;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clColumnHeaderAlarmText.Width = 480;
                 clColumnHeaderTime.Width = 250;

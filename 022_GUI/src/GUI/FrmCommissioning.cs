@@ -325,7 +325,7 @@ namespace GUI
             clAddrView.boVisible = true;
             clAddrView.strCaption = GUI.clGeneralSettings.strCaptionPhysicalAddress;
 
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 // The vertical and horizontal layouts use different grid cells; the first two
                 // arguments are grid positions.
@@ -350,7 +350,7 @@ namespace GUI
             clProgramButtonView.wOffSymbolFileRef    = 2;
             clProgramButtonView.wOnSymbolFileRef     = 1;
             clProgramButtonView.strCaption           = GUI.clGeneralSettings.strCaptionProgramButton;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clLearnMode = (GUIBoolState)CreateInteractionUnit(0, 1, clProgramButtonView,  true);
             }
@@ -371,7 +371,7 @@ namespace GUI
             
                         
             GUIButton clToggleLearnControl;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 clToggleLearnControl = (GUIButton)CreateInteractionUnit(0, 2, clToggleLearnMode, false);    
             }
@@ -391,7 +391,7 @@ namespace GUI
             clTButton.enViewMode  = ViewMode.eViewModeSymbolAndText;
             clTButton.wSymbolButtonOnFileRef  = 1;
             clTButton.strCaption  = GUI.clGeneralSettings.strCaptionReadCommissioningButton;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clButtonReadConfiguration = (GUIButton)CreateInteractionUnit(0, 3, clTButton, false);            
             }
@@ -403,7 +403,7 @@ namespace GUI
 			m_clButtonReadConfiguration.Click += new EventHandler(clButtonReadConfiguration_Click);
 
             // Create Treeview
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clTreeView = new GUITreeView(this, GUI.clGeneralSettings.strCaptionSourcePath,
                                                      0,1,

@@ -9,6 +9,8 @@ using DeviceSettings;
 using Timing;
 using FileHandling.Logging;
 
+using static GUI.GUI;
+
 namespace GUI
 {
     /// <summary>
@@ -312,7 +314,7 @@ namespace GUI
 
             m_clChkBxAutoSwitchSummerWinterTime = new GUIControls.GUICheckBox();
             m_clChkBxAutoSwitchSummerWinterTime.Text = GUI.clGeneralSettings.strCaptionSummerWinterTime;
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clChkBxAutoSwitchSummerWinterTime.Location = new System.Drawing.Point(16 + GUI.cwFunctionBorderLeft, 300);
                 m_clChkBxAutoSwitchSummerWinterTime.Size = new System.Drawing.Size(GUI.cwFunctionWindowWidth*2/3, GUI.csdwTitleHeight);
@@ -327,7 +329,7 @@ namespace GUI
 
             m_clChkBxInternetTimeSynchronisation = new GUIControls.GUICheckBox();
             m_clChkBxInternetTimeSynchronisation.Text = GUI.clGeneralSettings.strCaptionTimeSynchronisation;
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clChkBxInternetTimeSynchronisation.Location = new System.Drawing.Point(16 + GUI.cwFunctionBorderLeft, 360);
                 m_clChkBxInternetTimeSynchronisation.Size = new System.Drawing.Size(GUI.cwFunctionWindowWidth * 2 / 3, GUI.csdwTitleHeight);
@@ -340,7 +342,7 @@ namespace GUI
             m_clChkBxInternetTimeSynchronisation.Click += m_clChkBxInternetTimeSynchronisation_Click;
             this.Controls.Add(m_clChkBxInternetTimeSynchronisation);
 
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clKeyboard = new NumericalKeyboard(this, new System.Drawing.Point(561, 129));
             }
@@ -349,7 +351,7 @@ namespace GUI
                 m_clKeyboard = new NumericalKeyboard(this, new System.Drawing.Point(16, 528));
             }
 
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clBtnApply = new GUIGenericButton(m_clBmpBtnDlgReleased, m_clBmpBtnDlgPushed, m_clBmpBtnDlgLocked,
                     new Point(561, 411), false);
@@ -448,7 +450,7 @@ namespace GUI
                 {//time zone changed
                     // The message box closes itself with OK after the timeout argument of 10.
                     Touch2MessageBox.Show(GUI.clGeneralSettings.strTextTimeZoneSelected, MessageBoxButtons.OK, 10, DialogResult.OK);
-                    Program.WatchdogForce(boReboot: false);
+                    Program.WatchdogForce(boRebootDevice: false);
                 }
             }
 
@@ -458,7 +460,7 @@ namespace GUI
                 // memory above survives it.
                 Program.clConfiguration.Write();
                 Touch2MessageBox.Show(GUI.clGeneralSettings.strTextRebootRequired, MessageBoxButtons.OK, 10, DialogResult.OK);
-                Program.WatchdogForce(boReboot: true);
+                Program.WatchdogForce(boRebootDevice: true);
             }
         }
 

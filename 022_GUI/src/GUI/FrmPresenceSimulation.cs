@@ -9,6 +9,8 @@ using Timing.Exceptions;
 using GUIControls;
 using Configuration;
 
+using static GUI.GUI;
+
 namespace GUI {
 	public class FrmPresenceSimulation : BasePage{
 
@@ -108,11 +110,11 @@ namespace GUI {
 					enfirst = m_aclStatistics[sdwLast];
 				}
 
-				m_clStatistics.Items[0].Text = GlobalData.clGeneralSettings.strCaptionHistoryStart
+				m_clStatistics.Items[0].Text = GUI.clGeneralSettings.strCaptionHistoryStart
 					+ ": " + each.stEarliestSwitchTime.ToShortDateString() + " "
 					+ each.stEarliestSwitchTime.ToLongTimeString();
 
-				m_clStatistics.Items[1].Text = GlobalData.clGeneralSettings.strCaptionHistoryStop
+				m_clStatistics.Items[1].Text = GUI.clGeneralSettings.strCaptionHistoryStop
 					+ ": " + enfirst.stLatestSwitchTime.ToShortDateString() + " "
 					+ enfirst.stLatestSwitchTime.ToLongTimeString();
 
@@ -121,19 +123,19 @@ namespace GUI {
 				}
 
 				m_clStatistics.Items[2].Text = 
-					GlobalData.clGeneralSettings.strCaptionNumberOfRecords +  ": " + m_sdwNrOfEntries.ToString();
+					GUI.clGeneralSettings.strCaptionNumberOfRecords +  ": " + m_sdwNrOfEntries.ToString();
 
 			}
 			else {
-				m_clStatistics.Items[0].Text = GlobalData.clGeneralSettings.strCaptionHistoryStart;
-				m_clStatistics.Items[1].Text = GlobalData.clGeneralSettings.strCaptionHistoryStop;
-				m_clStatistics.Items[2].Text = GlobalData.clGeneralSettings.strCaptionNumberOfRecords + ": 0";
+				m_clStatistics.Items[0].Text = GUI.clGeneralSettings.strCaptionHistoryStart;
+				m_clStatistics.Items[1].Text = GUI.clGeneralSettings.strCaptionHistoryStop;
+				m_clStatistics.Items[2].Text = GUI.clGeneralSettings.strCaptionNumberOfRecords + ": 0";
 
 			}
 
 			if (m_enOperatingMode == PresenceSimulator.Mode.Record) {
 				m_clStatistics.Items[3].Text =  
-					GlobalData.clGeneralSettings.strTextDataNotUpToDate;
+					GUI.clGeneralSettings.strTextDataNotUpToDate;
 			} else {
 				m_clStatistics.Items[3].Text = 
 					"                                                                                                                n";
@@ -284,11 +286,11 @@ namespace GUI {
 			this.SuspendLayout();
 
 			//*** Generating "operating mode" selection groupLabel------------------------
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 
 				m_clGrpLblOperatingMode = new GUIGroupLabel (0, 0, 3, 1, false);
 				m_clGrpLblOperatingMode.strCaption
-					= GlobalData.clGeneralSettings.strCaptionOperatingMode;
+					= GUI.clGeneralSettings.strCaptionOperatingMode;
 				this.Controls.Add (m_clGrpLblOperatingMode);
 			}
 
@@ -300,8 +302,8 @@ namespace GUI {
 			textButton.enViewMode = ViewMode.WithText;
 
 			textButton.strMarkingButtonOn 
-				= GlobalData.clGeneralSettings.strCaptionRecordButton;
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+				= GUI.clGeneralSettings.strCaptionRecordButton;
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clOperatingModeRecord 
 					= (GUIButton)CreateInteractionUnit (0, 0, textButton, false);
 				m_clOperatingModeRecord.boSuppressTitle = true;
@@ -310,12 +312,12 @@ namespace GUI {
 				m_clOperatingModeRecord = 
 					(GUIButton) CreateInteractionUnit (0, 0, textButton, false);
 				m_clOperatingModeRecord.Text 
-					= GlobalData.clGeneralSettings.strCaptionOperatingMode;
+					= GUI.clGeneralSettings.strCaptionOperatingMode;
 				m_clOperatingModeRecord.boSuppressTitle = false;
 			}
 
-			textButton.strMarkingButtonOn = GlobalData.clGeneralSettings.strCaptionPlayButton;
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			textButton.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionPlayButton;
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clOperatingModePlay = 
 					(GUIButton) CreateInteractionUnit (1, 0, textButton, false);
 			}
@@ -325,8 +327,8 @@ namespace GUI {
 			}
 			m_clOperatingModePlay.boSuppressTitle = true;
 
-			textButton.strMarkingButtonOn = GlobalData.clGeneralSettings.strCaptionStopButton;
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			textButton.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionStopButton;
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clOperatingModeStop = 
 					(GUIButton) CreateInteractionUnit (2, 0, textButton, false);
 			}
@@ -337,16 +339,16 @@ namespace GUI {
 			m_clOperatingModeStop.boSuppressTitle = true;
 
 			// IntervalEnd
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clIntervalEnd = new GUIComboBox (this, 
-					GlobalData.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false);
+					GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false);
 			}
 			else {
 				m_clIntervalEnd = new GUIComboBox (this, 
-					GlobalData.clGeneralSettings.strCaptionIntervalEndBehavior, 0, 1, 1, 1, false);
+					GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 0, 1, 1, 1, false);
 			}
-			m_clIntervalEnd.Items.Add (GlobalData.clGeneralSettings.strCaptionStopRecording);
-			m_clIntervalEnd.Items.Add (GlobalData.clGeneralSettings.strCaptionContinuousMode);
+			m_clIntervalEnd.Items.Add (GUI.clGeneralSettings.strCaptionStopRecording);
+			m_clIntervalEnd.Items.Add (GUI.clGeneralSettings.strCaptionContinuousMode);
 			Controls.Add (m_clIntervalEnd);
 
 
@@ -358,9 +360,9 @@ namespace GUI {
 			textButton.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
 			textButton.enViewMode = ViewMode.WithSymbol;
 
-			textButton.strCaption = GlobalData.clGeneralSettings.strCaptionDeleteRecords;
+			textButton.strCaption = GUI.clGeneralSettings.strCaptionDeleteRecords;
 			textButton.wSymbolButtonOnFileRef = 1;
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clDeleteRecords 
 					= (GUIButton)CreateInteractionUnit (2, 1, textButton, false);
 			}
@@ -371,13 +373,13 @@ namespace GUI {
 
 
 			// statistics
-			if (GlobalData.enDisplayOrientation == DisplayOrientation.PortraitUp) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
 				m_clStatistics = new GUIListView (this, 
-					GlobalData.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false);
+					GUI.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false);
 			}
 			else {
 				m_clStatistics = new GUIListView (this, 
-					GlobalData.clGeneralSettings.strCaptionRecordHistory, 3, 0, 2, 2, false);
+					GUI.clGeneralSettings.strCaptionRecordHistory, 3, 0, 2, 2, false);
 			}
 
 			m_clStatistics.Font = new Font ("Verdana", 14, FontStyle.Regular);
@@ -393,8 +395,8 @@ namespace GUI {
 			System.Windows.Forms.ListViewItem clItem4 
 				= new System.Windows.Forms.ListViewItem ();
 
-			Color bckcolor = GlobalData.clColorControlBackground;
-			Color clr = GlobalData.clTextColorStatus;
+			Color bckcolor = GUI.clColorControlBackground;
+			Color clr = GUI.clTextColorStatus;
 			clItem1.BackColor = bckcolor;
 			clItem1.ForeColor = clr;
 			clItem2.BackColor = bckcolor;
@@ -404,9 +406,9 @@ namespace GUI {
 			clItem4.BackColor = bckcolor;
 			clItem4.ForeColor = clr;
 			
-			clItem1.Text = GlobalData.clGeneralSettings.strCaptionHistoryStart;
-			clItem2.Text = GlobalData.clGeneralSettings.strCaptionHistoryStop;
-			clItem3.Text = GlobalData.clGeneralSettings.strCaptionNumberOfRecords;
+			clItem1.Text = GUI.clGeneralSettings.strCaptionHistoryStart;
+			clItem2.Text = GUI.clGeneralSettings.strCaptionHistoryStop;
+			clItem3.Text = GUI.clGeneralSettings.strCaptionNumberOfRecords;
 			clItem4.Text 
 				= "                                                                                                       n";
 			

@@ -9,6 +9,17 @@ using FileHandling.Coding;
 namespace GUI
 {
 	/// <summary>
+	/// Grid cells (column, line, width and height counts) of the script page, as the data exchange page places them.
+	/// </summary>
+	public enum CommonInteractionUnitPosition
+	{
+		FIRST_QUARTER_OF_FIRST_ELEVEN = 0,
+		SECOND_QUARTER_OF_FIRST_ELEVEN = 2,
+		FIRST_ELEVEN_ROW = 0,
+		SECOND_ELEVEN_ROW = 4
+	}
+
+	/// <summary>
 	/// Summary description for PageScriptExecute.
 	/// </summary>
 	public class FrmScriptExecute : BasePage
@@ -145,7 +156,7 @@ namespace GUI
 			clTButton.wSymbolButtonOnFileRef  = 1;
 			clTButton.strCaption    = GUI.clGeneralSettings.strCaptionExecuteScriptFileButton;
 
-			if (GUI.enDisplayOrientation == DisplayOrientation.HORIZONTAL)
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
 			{
 				m_clButtonScritpExecute = (GUIButton)CreateInteractionUnit((int)CommonInteractionUnitPosition.FIRST_QUARTER_OF_FIRST_ELEVEN, 
 					(int)CommonInteractionUnitPosition.FIRST_ELEVEN_ROW, clTButton, false);
@@ -157,7 +168,7 @@ namespace GUI
 			}
 			m_clButtonScritpExecute.Click += new EventHandler(this.m_clButtonScritpExecute_Click);
 
-			if (GUI.enDisplayOrientation == DisplayOrientation.HORIZONTAL)
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
 			{
 				// absolute treeview position 
 				m_clTreeView = new GUIControls.GUITreeView(

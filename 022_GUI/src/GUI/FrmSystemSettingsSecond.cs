@@ -11,6 +11,8 @@ using GUIControls;
 using FileHandling.Logging;
 using DeviceSettings;
 
+using static GUI.GUI;
+
 namespace GUI
 {
     /// <summary>
@@ -121,7 +123,7 @@ namespace GUI
     GUIShortcutButton shortcutButtonReboot;
     // Both layouts create the same buttons with the same handlers. Only the grid cell of the
     // reboot button differs, so a button added here must be added to both branches.
-    if (enDisplayOrientation == DisplayOrientationSetting.Landscape)  
+    if (enDisplayOrientation == DisplayOrientation.Landscape)  
     {
         clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionServiceButton;
         // The cast requires CreateInteractionUnit to return a GUIShortcutButton for this template;
@@ -245,12 +247,12 @@ namespace GUI
         /// </summary>
         private void clAppRestart_Click(object sender, System.EventArgs e)
         {
-            Program.WatchdogForce(boReboot: false);
+            Program.WatchdogForce(boRebootDevice: false);
         }
 
         private void clDeviceRestart_Click(object sender, System.EventArgs e)
         {
-            Program.WatchdogForce(boReboot: true);
+            Program.WatchdogForce(boRebootDevice: true);
         }
 
         private void clNetworkBtn_Click(object sender, System.EventArgs e)

@@ -9,6 +9,8 @@ using GUIControls;
 using UserExceptions;
 using System.Threading;
 
+using static GUI.GUI;
+
 namespace GUI
 {
 	public class FrmSystemState : BasePage
@@ -245,7 +247,7 @@ namespace GUI
             clColumnHeaderSize.Text = GUI.clGeneralSettings.strColumnTitleSize;
             clColumnHeaderFree.Text = GUI.clGeneralSettings.strColumnTitleFree;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clListViewPoint = new Point(15 + GUI.cwFunctionBorderRight, 101);
                 clListViewSize = new Size(515 - GUI.cwFunctionBorderRight, 100);
@@ -283,7 +285,7 @@ namespace GUI
             clColumnHeaderSize.Text = GUI.clGeneralSettings.strColumnTitleVersion;
             clColumnHeaderFree.Text = GUI.clGeneralSettings.strColumnTitleDate;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clListViewPoint = new Point(15 + GUI.cwFunctionBorderRight, m_clListViewHardwareInfo.Location.Y + m_clListViewHardwareInfo.Height + 15);
                 clListViewSize = new Size(768 - GUI.cwFunctionBorderRight, GUI.cwScreenHeight - GUI.cwMainBorderBottom - clListViewPoint.Y);

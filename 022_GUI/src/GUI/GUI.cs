@@ -635,7 +635,7 @@ namespace GUI
                 // general settings fixed here.
                 foreach (Page clConfigPage in clConfiguration.clPages)
                 {
-                    if (clConfigPage.enParamDesc == ParamDesc.PageTypeInteractionUnitConfigurations)
+                    if (clConfigPage.enParamDesc == ParamDesc.PageGeneric)
                     {
                         foreach (InteractionUnit clUnit in clConfigPage.clInteractionUnits)
                         {
@@ -665,18 +665,22 @@ namespace GUI
                         }
                     }
                 }
+                if (clGeneralSettings == null)
+                {
+                    throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
+                }
                 SetFonts();
                 Program.clFrmSystemSettings = new FrmSystemSettingsFirst();
 
 
                 foreach (Page clConfigPage in clConfiguration.clPages)
                 {
-                    if ((clConfigPage.enParamDesc == ParamDesc.PageTypeSimple) || (clConfigPage.enParamDesc == ParamDesc.PageTypeSequence))
+                    if ((clConfigPage.enParamDesc == ParamDesc.PageFunction) || (clConfigPage.enParamDesc == ParamDesc.PageNavigation))
                     {
                         LogText("Build Page " + clConfigPage.strCaption, true);
                         BuildPage(clConfigPage);
                     }
-                    else if (clConfigPage.enParamDesc == ParamDesc.PageTypePredefined)
+                    else if (clConfigPage.enParamDesc == ParamDesc.PageFunctionPredefined)
                     {
                         LogText("Build Page " + clConfigPage.strCaption, true);
 
@@ -691,17 +695,17 @@ namespace GUI
                                 // Add throw.
                                 clGUIPages.Add((int)clConfigPage.wPageID, clFrmThermostat);
                                 break;
-                            case ParamDesc.PresenceSimulation:
+                            case ParamDesc.PresenceSimulationGeneral:
                                 FrmPresenceSimulation clFrmPresenceSimulation;
                                 clFrmPresenceSimulation = new FrmPresenceSimulation(clConfigPage);
                                 clGUIPages.Add((int)clConfigPage.wPageID, clFrmPresenceSimulation);
                                 break;
-                            case ParamDesc.TimeSwitch:
+                            case ParamDesc.TimerGeneral:
                                 FrmTimeSwitch clFrmTimeSwitch;
                                 clFrmTimeSwitch = new FrmTimeSwitch(clConfigPage);
                                 clGUIPages.Add((int)clConfigPage.wPageID, clFrmTimeSwitch);
                                 break;
-                            case ParamDesc.AlarmHandler:
+                            case ParamDesc.AlarmGeneral:
                                 Program.clAlarmHandlerProxy = new AlarmHandlerProxy(clConfigPage);
                                 FrmAlarmHandler clFrmAlarmHandler;
                                 clFrmAlarmHandler = new FrmAlarmHandler(clConfigPage,Program.clAlarmHandlerProxy);
@@ -718,7 +722,7 @@ namespace GUI
                 // point.
                 if (clGUIPages.TryGetValue((int)clGeneralSettings.wNavigationHomePageID, out clGUIPage))
                 {
-                    clNavigationHome = (GUIPage)clGUIPage;
+                    clNavigationHome = clGUIPage;
                 }
                 else
                 {
@@ -759,11 +763,6 @@ namespace GUI
             clColor = clTextColorOnPushed;
             clGraphics = Graphics.FromImage(clImageBtnSystemPushed);
             clGraphics.DrawString(clGeneralSettings.strCaptionSystemButton, clFont, new SolidBrush(clColor), clRectangle, clStringFormat);
-
-            if (clGeneralSettings == null)
-            {
-                throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
-            }
 
             // ushort.MaxValue marks that no start page is configured. In that case the first page
             // in dictionary enumeration order is returned. When no pages were built at all, the
@@ -1026,6 +1025,15 @@ namespace GUI
         #region private
 
         #region External Functions
+        /// <summary>
+        /// Identifiers of the predefined system cursors.
+        /// </summary>
+        static class Constants
+        {
+            public const Int32 IDC_ARROW = 32512;
+            public const Int32 IDC_WAIT = 32514;
+        }
+
         [DllImport("coredll.dll")]
         static extern int LoadCursorW(Int32 sdwInstance, Int32 sdwCursorName);
 
@@ -1336,7 +1344,7 @@ namespace GUI
         
             if (e.X < clGUIButton.Width / 2)
             {
-                if(clGeneralSettings.enButtonFunctionLeft==Configuration.ButtonFunctionLeft.Switching){
+                if(clGeneralSettings.enButtonFunctionLeft==Configuration.ButtonFunctionLeft.Off){
                     return (GUI.Direction.Down);
                 }
                 else                    
@@ -1346,7 +1354,7 @@ namespace GUI
             }
             else                    
             {
-                if(clGeneralSettings.enButtonFunctionLeft==Configuration.ButtonFunctionLeft.Switching)
+                if(clGeneralSettings.enButtonFunctionLeft==Configuration.ButtonFunctionLeft.Off)
                 {
                     return(GUI.Direction.Up);
                 }
@@ -1369,7 +1377,7 @@ namespace GUI
             byte[] abValue;
             switch (enKnxDpt)
             {
-                case Configuration.DataPointTypeValueView.DPT_Value_1_Ucount:
+                case Configuration.DataPointTypeValueView.EightBitUnsignedValue:
                     abValue = new byte[1];
                     if (dValue > Byte.MaxValue)
                     {
@@ -1383,7 +1391,7 @@ namespace GUI
                     // becomes 255.
                     abValue[0] = (byte)dValue;
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_1_Count:
+                case Configuration.DataPointTypeValueView.EightBitSignedValue:
                     abValue = new byte[1];
                     if (dValue > SByte.MaxValue)
                     {
@@ -1397,38 +1405,38 @@ namespace GUI
                     // bit pattern, e.g. -3.9 truncates to -3 and is stored as 0xFD.
                     abValue[0] = (byte)((sbyte)dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_2_Ucount:
+                case Configuration.DataPointTypeValueView.TwoOctetUnsignedValue:
                     abValue = TypeConversion.abUInt16ToByteArray(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_2_Count:
+                case Configuration.DataPointTypeValueView.TwoOctetSignedValue:
                     abValue = TypeConversion.abInt16ToByteArray(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_4_Ucount:
+                case Configuration.DataPointTypeValueView.FourOctetUnsignedValue:
                     abValue = TypeConversion.abInt32ToByteArray(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_4_Count:
+                case Configuration.DataPointTypeValueView.FourOctetSignedValue:
                     abValue = TypeConversion.abInt32ToByteArray(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Tempd:
+                case Configuration.DataPointTypeValueView.TwoOctetFloatValue:
                     abValue = TypeConversion.abDoubleToByteArrayEIS5(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Tempw:
+                case Configuration.DataPointTypeValueView.FourOctetFloatValue:
                     abValue = TypeConversion.abDoubleToByteArray(dValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Scaling:
+                case Configuration.DataPointTypeValueView.EightBitPercentAngle:
                     switch (enViewFormat)
                     {
                         case Configuration.ViewFormat.Percent:
                             abValue = TypeConversion.abPercentToByteArray(dValue);
                             break;
-                        case Configuration.ViewFormat.Angle:
+                        case Configuration.ViewFormat.Degree:
                             abValue = TypeConversion.abAngleToByteArray(dValue);
                             break;
                         default:
                             throw new GUIException("Invalid View Format: " + enViewFormat + " in ValueView.GetString !");
                     }
                     break;
-                case Configuration.DataPointTypeValueView.Invalid:
+                case Configuration.DataPointTypeValueView.Time:
                     abValue = null;
                     break;
                 default:
@@ -1449,51 +1457,51 @@ namespace GUI
             uint dwValue;
             switch (enKnxDpt)
             {
-                case Configuration.DataPointTypeValueView.DPT_Value_1_Ucount:
+                case Configuration.DataPointTypeValueView.EightBitUnsignedValue:
                     dValue = abValue[0];
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_1_Count:
+                case Configuration.DataPointTypeValueView.EightBitSignedValue:
                     // Reinterpreting the byte as sbyte restores the sign, e.g. 0xFD gives -3.
                     dValue = (sbyte)abValue[0];
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_2_Ucount:
+                case Configuration.DataPointTypeValueView.TwoOctetUnsignedValue:
                     UInt16 wValue;
                     wValue = TypeConversion.wByteArrayToUInt16(abValue);
                     dValue = wValue;
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_2_Count:
+                case Configuration.DataPointTypeValueView.TwoOctetSignedValue:
                     short swValue;
                     swValue = TypeConversion.swByteArrayToInt16(abValue);
                     dValue = swValue;
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_4_Ucount:
+                case Configuration.DataPointTypeValueView.FourOctetUnsignedValue:
                     dwValue = TypeConversion.dwByteArrayToUInt32(abValue);
                     dValue = dwValue;
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_4_Count:
+                case Configuration.DataPointTypeValueView.FourOctetSignedValue:
                     sdwValue = TypeConversion.sdwByteArrayToInt32(abValue);
                     dValue = sdwValue;
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Tempd:
+                case Configuration.DataPointTypeValueView.TwoOctetFloatValue:
                     dValue = TypeConversion.dByteArrayEIS5ToDouble(abValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Tempw:
+                case Configuration.DataPointTypeValueView.FourOctetFloatValue:
                     dValue = TypeConversion.dByteArrayToDouble(abValue);
                     break;
-                case Configuration.DataPointTypeValueView.DPT_Value_Scaling:
+                case Configuration.DataPointTypeValueView.EightBitPercentAngle:
                     switch (enViewFormat)
                     {
                         case Configuration.ViewFormat.Percent:
                             dValue = TypeConversion.dByteToPercent(abValue[0]);
                             break;
-                        case Configuration.ViewFormat.Angle:
+                        case Configuration.ViewFormat.Degree:
                             dValue = TypeConversion.dByteToAngle(abValue[0]);
                             break;
                         default:
                             throw new GUIException("Invalid View Format: " + enViewFormat + " in ValueView.GetString !");
                     }
                     break;
-                case Configuration.DataPointTypeValueView.Invalid:
+                case Configuration.DataPointTypeValueView.Time:
                     dValue = 0;
                     break;
                 default:

@@ -47,7 +47,7 @@ namespace GUI
             {
                 // With the invalid picture reference nothing below runs, so m_clBitmap stays null
                 // and Draw paints nothing for this box.
-                if (clConfigPictureBox.wPictureReference != Configuration.Constant.chwInvalidPictureReference)
+                if (clConfigPictureBox.wPictureReference != Configuration.InteractionUnit.cwInvalidReference)
                 {
                     // Three Colums are available on GUI page when no Slider or PictureBox
                     m_enDisplayColumn = enDisplayColumn;

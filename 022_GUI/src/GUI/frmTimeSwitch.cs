@@ -20,6 +20,8 @@ using Timing;
 
 #endregion
 
+using static GUI.GUI;
+
 namespace GUI
 {
 	public class FrmTimeSwitch : BasePage

@@ -229,7 +229,7 @@ namespace TemperatureControl
                 ThermostatObjectBlock clThermostatObjectBlock = new ThermostatObjectBlock(SetPointModeChanged, 0);
                 m_clThermostatObjectUpdateHandlersByObjNr.Add(0, clThermostatObjectBlock);  //set point mode
                 bNextObjNrLocal = 1;
-                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleBits)
+                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleObjects)
                 {
                     // With single bits, offsets 0..3 share one handler, which rebuilds the mode
                     // from all four objects.
@@ -241,8 +241,8 @@ namespace TemperatureControl
                 //output channel 1 & 2
                 if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Heat) ||
                     (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Cool) ||
-                    ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) &&
-                     (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Single)))
+                    ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) &&
+                     (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Together)))
                 {
                     //single channel signals
                     m_clObjNr.bOutputChannel0 = (byte)(bStartObjNr + bNextObjNrLocal);
@@ -277,22 +277,22 @@ namespace TemperatureControl
                 // temperature object.
                 bNextObjNrLocal++;
 
-                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) &&
-                    (m_clThermostatConfiguration.enSwitchHeatCool == Configuration.SwitchHeatCool.External))
+                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) &&
+                    (m_clThermostatConfiguration.enSwitchHeatCool == Configuration.SwitchHeatCool.WithObject))
                 {
                     clThermostatObjectBlock = new ThermostatObjectBlock(HeatCoolSettingChanged, bNextObjNrLocal);
                     m_clThermostatObjectUpdateHandlersByObjNr.Add(bNextObjNrLocal, clThermostatObjectBlock);
                     bNextObjNrLocal++;
                 }
 
-                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended) ||
-                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended))
+                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage) ||
+                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage))
                 {
                     clThermostatObjectBlock = new ThermostatObjectBlock(LockExtendedStepChanged, bNextObjNrLocal);
                     m_clThermostatObjectUpdateHandlersByObjNr.Add(bNextObjNrLocal, clThermostatObjectBlock);
                     bNextObjNrLocal++;
                 }
-                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleBits)
+                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleObjects)
                 {
                     m_clObjNr.bStatus = (byte)(bStartObjNr + bNextObjNrLocal);
                     bNextObjNrLocal++;
@@ -478,8 +478,8 @@ namespace TemperatureControl
             else
             {
                 if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Heat) ||
-                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) ||
-                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended))
+                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) ||
+                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage))
                 {
                     return m_clNominalHeat;
                 }
@@ -499,7 +499,7 @@ namespace TemperatureControl
         {
             m_enSetPointMode = enSetPointMode;
 
-            if (enSetPointMode == Configuration.SetPointMode.ExtensionComfort)
+            if (enSetPointMode == Configuration.SetPointMode.ComfortExtension)
             {
                 // The duration is converted to 10 s cycles, so 90 gives 540 cycles. When the
                 // countdown reaches 0, SubTimers switches the mode to Night.
@@ -549,7 +549,7 @@ namespace TemperatureControl
                             m_clNominalHeat.flDeltaNight = flDelta;
                             m_clNominalCool.flDeltaNight = flDelta;
                             break;
-                        case Configuration.SetPointMode.ExtensionComfort:
+                        case Configuration.SetPointMode.ComfortExtension:
                             m_clNominalHeat.flDeltaComfortExtension = flTemperature - m_clThermostatConfiguration.bComfortExtension;
                             m_clNominalCool.flDeltaComfortExtension = flTemperature - m_clThermostatConfiguration.bComfortExtension;
                             break;
@@ -560,7 +560,7 @@ namespace TemperatureControl
                     // In combined heat/cool the cool set points sit above the base by the dead
                     // zone, so that offset is taken out of the delta.
                     float flDeltaCool = 0;
-                    if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+                    if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
                     {
                         flDeltaCool = m_clThermostatConfiguration.bDeadZoneHeatCool;
                     }
@@ -582,7 +582,7 @@ namespace TemperatureControl
                             m_clNominalCool.flDeltaNight = flDelta;
                             m_clNominalHeat.flDeltaNight = flDelta;
                             break;
-                        case Configuration.SetPointMode.ExtensionComfort:
+                        case Configuration.SetPointMode.ComfortExtension:
                             m_clNominalCool.flDeltaComfortExtension = flTemperature - m_clThermostatConfiguration.bComfortExtension;
                             m_clNominalHeat.flDeltaComfortExtension = flTemperature - m_clThermostatConfiguration.bComfortExtension;
                             break;
@@ -625,7 +625,7 @@ namespace TemperatureControl
                 byte bObjectNr = (byte)(bObjOffset + (byte)m_clThermostatConfiguration.wObjectReferenceExternal);
                 Configuration.SetPointMode enSetPointMode;
 
-                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleBits)
+                if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleObjects)
                 {
                     enSetPointMode = enSingleBitObjectsToState(bFirstObjectNr, bObjectNr, abObjValue);
                 }
@@ -748,7 +748,7 @@ namespace TemperatureControl
         {
             foreach (Configuration.Page clPage in clConfiguration.clPages)
             {
-                if ((clPage.enParamDesc == Configuration.ParamDesc.Page12) &&
+                if ((clPage.enParamDesc == Configuration.ParamDesc.PageFunctionPredefined) &&
                     (clPage.clInteractionUnits[0].enParamDesc == Configuration.ParamDesc.Thermostat))
                 {
                     return (Configuration.Thermostat)clPage.clInteractionUnits[0];
@@ -769,7 +769,7 @@ namespace TemperatureControl
 
             m_dwOutputCycleTimer = (ushort)((int)m_clThermostatConfiguration.enOutputCycleTime * 6);
 
-            if (m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.On)
+            if (m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.OneTelegramPerMinute)
             {
                 // output filter seconds * 6 for 10 seconds
                 m_dwOutputFilterTimer = 6;
@@ -780,21 +780,21 @@ namespace TemperatureControl
             SetNominalValues(true);
 
             bool bPiControlled = ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Heat) ||
-                 (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) ||
-                 (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended));
+                 (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) ||
+                 (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage));
             //pi controller or heat and compressor control
 
             if (bPiControlled)
             {
-                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) ||
-                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm))
+                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) ||
+                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching))
                 {
                     float a, b;
                     float flKp;
                     float flE;
                     int sdwKi;
 
-                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing)
                     {
                         // Output span in 0..255 units. For example, max 100 % and min 20 % give
                         // 80*2.55 = 204. PWM always uses the full 255.
@@ -829,11 +829,11 @@ namespace TemperatureControl
                         m_clPiCoeffHeat.b1 = 0;
                     }
                 }
-                else if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Hysteresis) ||
-                         (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.DiscontinuousPi))
+                else if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlContinuing) ||
+                         (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlSwitching))
                 {
                     m_clHysteresisHeat.flHysteresis = (float)m_clThermostatConfiguration.bHysteresisCh1 / 10.0f;
-                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.DiscontinuousPi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlSwitching)
                     {
                         // Discontinuous PI works as an on/off switch with the values 1 and 0, and
                         // its minimum output is forced to 0.
@@ -851,12 +851,12 @@ namespace TemperatureControl
             }
 
             if ((((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Cool) ||
-                  (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended)) &&
-                 ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) ||
-                  (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm))) ||
-                ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) &&
-                 ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pi) ||
-                  (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm))))
+                  (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage)) &&
+                 ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) ||
+                  (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching))) ||
+                ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) &&
+                 ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlContinuing) ||
+                  (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching))))
             {
                 float a, b;
                 float flKp;
@@ -864,9 +864,9 @@ namespace TemperatureControl
                 int sdwKi;
 
                 // if HeatCool than use Channel 2, if Cool Channel 1 
-                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
                 {
-                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlContinuing)
                     {
                         m_clPiCoeffCool.flFactor = (float)((m_clThermostatConfiguration.bOutputMaxCh2 - m_clThermostatConfiguration.bOutputMinCh2) * (255.0 / 100.0));
                     }
@@ -879,7 +879,7 @@ namespace TemperatureControl
                 }
                 else
                 {
-                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlContinuing)
                     {
                         m_clPiCoeffCool.flFactor = (float)((m_clThermostatConfiguration.bOutputMaxCh1 - m_clThermostatConfiguration.bOutputMinCh1) * (255.0 / 100.0));
                     }
@@ -910,14 +910,14 @@ namespace TemperatureControl
 
             //hysteresis controller
             else if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Cool)
-                  || (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended)
-                  || (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool))
+                  || (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage)
+                  || (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool))
             {
                 m_clHysteresisCool.flHysteresis = (float)m_clThermostatConfiguration.bHysteresisCh1 / 10.0f;
 
-                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
                 {
-                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.DiscontinuousPi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.TwoPointControlSwitching)
                     {
                         m_clHysteresisCool.sdwOn = 1;
                         m_clHysteresisCool.sdwOff = 0;
@@ -931,7 +931,7 @@ namespace TemperatureControl
                 }
                 else
                 {
-                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.DiscontinuousPi)
+                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlSwitching)
                     {
                         m_clHysteresisCool.sdwOn = 1;
                         m_clHysteresisCool.sdwOff = 0;
@@ -951,25 +951,25 @@ namespace TemperatureControl
             m_abDeltaOutput[0] = (byte)((m_clThermostatConfiguration.bControlValueAutoSend * 2 + 1) * 255 / 200);
             m_abDeltaOutput[1] = m_abDeltaOutput[0];
 
-            if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm) ||
-                (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.DiscontinuousPi))
+            if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching) ||
+                (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlSwitching))
             {
                 // Switching outputs only take the values 0 and 1, so a step of 1 sends every
                 // change.
                 m_abDeltaOutput[0] = 1;
             }
-            if ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm) ||
-                (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.DiscontinuousPi))
+            if ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching) ||
+                (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.TwoPointControlSwitching))
             {
                 m_abDeltaOutput[1] = 1;
             }
 
-            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended) ||
-                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended))
+            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage) ||
+                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage))
             {
                 m_clExtended = new SwitchingHysteresis();
                 m_clExtended.flHysteresis = (float)m_clThermostatConfiguration.bHysteresisCh2 / 10.0f;
-                if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.DiscontinuousPi)
+                if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.TwoPointControlSwitching)
                 {
                     // Any nonzero step becomes 1 because the extended stage only switches between
                     // 0 and 1.
@@ -1017,7 +1017,7 @@ namespace TemperatureControl
                 m_clNominalHeat.flDurationComfortExtension = m_clThermostatConfiguration.bComfortExtension + m_clNominalHeat.flDeltaComfortExtension;
 
                 float flDelta = 0;
-                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
                 {
                     flDelta = m_clThermostatConfiguration.bDeadZoneHeatCool;
                 }
@@ -1096,7 +1096,7 @@ namespace TemperatureControl
             // status only changes on 1bit objects
             byte bStatus = 0;
 
-            if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleBits)
+            if (m_clThermostatConfiguration.enThermostatInputObjects == Configuration.ThermostatInputObjects.SingleObjects)
             {
                 switch (m_enSetPointMode)
                 {
@@ -1162,7 +1162,7 @@ namespace TemperatureControl
             if ((Math.Abs(m_abObjectOutput[0] - m_abLastOutput[0]) >= m_abDeltaOutput[0]) &&
                 (m_abDeltaOutput[0] > 0))
             {
-                if ((m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.Off) || (m_dwOutputFilterTimer == 0))
+                if ((m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.NoLimits) || (m_dwOutputFilterTimer == 0))
                 {
                     m_dwOutputFilterTimer = 6;
                     m_abLastOutput[0] = m_abObjectOutput[0];
@@ -1174,15 +1174,15 @@ namespace TemperatureControl
                 }
             }
 
-            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended) ||
-                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended) ||
-                ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) &&
-                 (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Double)))
+            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage) ||
+                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage) ||
+                ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) &&
+                 (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Seperate)))
             {
                 if ((Math.Abs(m_abObjectOutput[1] - m_abLastOutput[1]) >= m_abDeltaOutput[1]) &&
                     (m_abDeltaOutput[1] > 0))
                 {
-                    if ((m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.Off) || (m_dwOutputFilterTimer == 0))
+                    if ((m_clThermostatConfiguration.enOutputFilter == Configuration.OuputFilter.NoLimits) || (m_dwOutputFilterTimer == 0))
                     {
                         m_dwOutputFilterTimer = 6;
                         m_abLastOutput[1] = m_abObjectOutput[1];
@@ -1194,7 +1194,7 @@ namespace TemperatureControl
                 }
             }
 
-            if (m_clThermostatConfiguration.enOutputCycleTime != Configuration.OutputCycleTime.Off)
+            if (m_clThermostatConfiguration.enOutputCycleTime != Configuration.OutputCycleTime.Inactive)
             {
                 // The periodic send repeats the current outputs whether or not they changed.
                 if (m_dwOutputCycleTimer == 0)
@@ -1208,8 +1208,8 @@ namespace TemperatureControl
 
                     if ((m_clThermostatConfiguration.enHeatCool != Configuration.HeatCool.Heat) &&
                         (m_clThermostatConfiguration.enHeatCool != Configuration.HeatCool.Cool) &&
-                        ((m_clThermostatConfiguration.enHeatCool != Configuration.HeatCool.HeatCool) ||
-                         (m_clThermostatConfiguration.enHeatCoolMapping != Configuration.HeatCoolMapping.Single)))
+                        ((m_clThermostatConfiguration.enHeatCool != Configuration.HeatCool.HeatAndCool) ||
+                         (m_clThermostatConfiguration.enHeatCoolMapping != Configuration.HeatCoolMapping.Together)))
                     {
                         if (m_dwOutputCycleTimer == 0)
                         {
@@ -1251,13 +1251,13 @@ namespace TemperatureControl
             }
 
             // Extended comfort falls back to Night when its countdown reaches 0.
-            if ((m_enSetPointMode == Configuration.SetPointMode.ExtensionComfort) &&
+            if ((m_enSetPointMode == Configuration.SetPointMode.ComfortExtension) &&
                 (m_sdwComfortExtensionTimer == 0))
             {
                 SetSetPointMode(Configuration.SetPointMode.Night);
             }
 
-            if (m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Off)
+            if (m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Inactive)
             {
                 if (m_dwTempOutputTimer > 0)
                 {
@@ -1319,7 +1319,7 @@ namespace TemperatureControl
             switch (m_enRegulatorMode)
             {
                 case RegulatorMode.Heat:
-                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm)
+                    if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching)
                     {
                         m_abObjectOutput[0] = bGetPwmValue(0);
                     }
@@ -1332,10 +1332,10 @@ namespace TemperatureControl
                     m_abObjectOutput[1] = (byte)(m_clThermostatConfiguration.bOutputMinCh2 * 255.0 / 100.0);
                     break;
                 case RegulatorMode.Cool:
-                    if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool) &&
-                        (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Double))
+                    if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool) &&
+                        (m_clThermostatConfiguration.enHeatCoolMapping == Configuration.HeatCoolMapping.Seperate))
                     {
-                        if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm)
+                        if (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching)
                         {
                             m_abObjectOutput[1] = bGetPwmValue(1);
                         }
@@ -1348,7 +1348,7 @@ namespace TemperatureControl
                     }
                     else
                     {
-                        if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm)
+                        if (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching)
                         {
                             // With one channel, the cooling value from m_abU[1] goes out on
                             // channel 0.
@@ -1367,8 +1367,8 @@ namespace TemperatureControl
             }
 
             // extended step
-            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended) ||
-                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended))
+            if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage) ||
+                (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage))
             {
                 m_abObjectOutput[1] = m_abU[2];
             }
@@ -1378,8 +1378,8 @@ namespace TemperatureControl
                 (m_sdwValveProtectionTimer > 0))
             {
                 //valve protection open
-                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) ||
-                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Hysteresis))
+                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) ||
+                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlContinuing))
                 {
                     m_abObjectOutput[0] = (byte)(m_clThermostatConfiguration.bOutputMaxCh1 * 255.0 / 100.0);
                 }
@@ -1392,8 +1392,8 @@ namespace TemperatureControl
             // inverted values
             if (m_clThermostatConfiguration.enControlOutputCh1 == Configuration.InputOutputLogic.Inverted)
             {
-                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm) ||
-                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.DiscontinuousPi))
+                if ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching) ||
+                    (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.TwoPointControlSwitching))
                 {
                     // Switching outputs invert with XOR 1. Continuous ones are mirrored within
                     // min..max, so with a range of 0..255 a value of 200 becomes 55.
@@ -1406,8 +1406,8 @@ namespace TemperatureControl
             }
             if (m_clThermostatConfiguration.enControlOutputCh2 == Configuration.InputOutputLogic.Inverted)
             {
-                if ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm) ||
-                    (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.DiscontinuousPi))
+                if ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching) ||
+                    (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.TwoPointControlSwitching))
                 {
                     m_abObjectOutput[1] ^= 1;
                 }
@@ -1458,7 +1458,7 @@ namespace TemperatureControl
                     flSetPoint = m_clNominalHeat.flStandBy;
                     break;
                 case Configuration.SetPointMode.Comfort:
-                case Configuration.SetPointMode.ExtensionComfort:
+                case Configuration.SetPointMode.ComfortExtension:
                     flSetPoint = m_clNominalHeat.flComfort;
                     break;
                 case Configuration.SetPointMode.Night:
@@ -1469,20 +1469,20 @@ namespace TemperatureControl
                     break;
             }
 
-            if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+            if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
             {
-                if (m_clThermostatConfiguration.enSwitchHeatCool == Configuration.SwitchHeatCool.External)
+                if (m_clThermostatConfiguration.enSwitchHeatCool == Configuration.SwitchHeatCool.WithObject)
                 {
                     if (m_boCool)
                     {
                         m_enRegulatorMode = RegulatorMode.Cool;
-                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm));
+                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching));
                         bValveOrComprCh = 1;
                     }
                     else
                     {
                         m_enRegulatorMode = RegulatorMode.Heat;
-                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm));
+                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching));
                         bValveOrComprCh = 0;
                     }
                 }
@@ -1494,29 +1494,29 @@ namespace TemperatureControl
                     if (flSetPoint > (m_flRoomTemperature - (m_clThermostatConfiguration.bDeadZoneHeatCool / 2)))
                     {
                         m_enRegulatorMode = RegulatorMode.Heat;
-                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm));
+                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching));
                         bValveOrComprCh = 0;
                     }
                     else
                     {
                         m_enRegulatorMode = RegulatorMode.Cool;
-                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.Pwm));
+                        boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode2 == Configuration.HeatCoolMode.PIControlSwitching));
                         bValveOrComprCh = 1;
                     }
                 }
             }
             else if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Heat) ||
-                     (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended))
+                     (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage))
             {
                 m_enRegulatorMode = RegulatorMode.Heat;
-                boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm));
+                boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching));
                 bValveOrComprCh = 0;
             }
             else if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Cool) ||
-                     (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended))
+                     (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage))
             {
                 m_enRegulatorMode = RegulatorMode.Cool;
-                boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pi) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.Pwm));
+                boValveOrComprOn = ((m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlContinuing) || (m_clThermostatConfiguration.enHeatCoolMode1 == Configuration.HeatCoolMode.PIControlSwitching));
                 bValveOrComprCh = 1;
             }
 
@@ -1539,7 +1539,7 @@ namespace TemperatureControl
 
             // In Action mode the mode itself is reported. Otherwise it is reported only while the
             // channel output is above its minimum.
-            if (m_clThermostatConfiguration.enHeatCoolModeDisplay == Configuration.HeatCoolModeDisplay.Action)
+            if (m_clThermostatConfiguration.enHeatCoolModeDisplay == Configuration.HeatCoolModeDisplay.ModeActive)
             {
                 bRegStateRep = m_enRegulatorMode;
             }
@@ -1548,7 +1548,7 @@ namespace TemperatureControl
                 switch (m_clThermostatConfiguration.enHeatCool)
                 {
                     case Configuration.HeatCool.Cool:
-                    case Configuration.HeatCool.CoolExtended:
+                    case Configuration.HeatCool.CoolTwoStage:
                         if (m_abU[1] > (m_clThermostatConfiguration.bOutputMinCh1 * 255.0 / 100.0))
                         {
                             bRegStateRep = RegulatorMode.Cool;
@@ -1559,7 +1559,7 @@ namespace TemperatureControl
                         }
                         break;
                     case Configuration.HeatCool.Heat:
-                    case Configuration.HeatCool.HeatExtended:
+                    case Configuration.HeatCool.HeatTwoStage:
                         if (m_abU[0] > (m_clThermostatConfiguration.bOutputMinCh1 * 255.0 / 100.0))
                         {
                             bRegStateRep = RegulatorMode.Heat;
@@ -1569,7 +1569,7 @@ namespace TemperatureControl
                             bRegStateRep = RegulatorMode.Off;
                         }
                         break;
-                    case Configuration.HeatCool.HeatCool:
+                    case Configuration.HeatCool.HeatAndCool:
                         if (m_enRegulatorMode == RegulatorMode.Heat)
                         {
                             if (m_abU[0] > (m_clThermostatConfiguration.bOutputMinCh1 * 255.0 / 100.0))
@@ -1623,7 +1623,7 @@ namespace TemperatureControl
                         flSetPoint = m_clNominalCool.flStandBy;
                         break;
                     case Configuration.SetPointMode.Comfort:
-                    case Configuration.SetPointMode.ExtensionComfort:
+                    case Configuration.SetPointMode.ComfortExtension:
                         flSetPoint = m_clNominalCool.flComfort;
                         break;
                     case Configuration.SetPointMode.Night:
@@ -1637,7 +1637,7 @@ namespace TemperatureControl
                 m_aflE[0] = m_flRoomTemperature - flSetPoint;
                 flError = m_aflE[0];
 
-                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatCool)
+                if (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool)
                 {
                     bMinOutput = (byte)(m_clThermostatConfiguration.bOutputMinCh2 * 255.0 / 100.0);
                     flMax = m_clThermostatConfiguration.bProportionalCh2 / 10.0f;
@@ -1746,8 +1746,8 @@ namespace TemperatureControl
                 }
 
                 // if extended step is controlled by the delta temperature
-                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatExtended) ||
-                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolExtended))
+                if ((m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatTwoStage) ||
+                    (m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.CoolTwoStage))
                 {
                     if (!m_boExtendedLock)
                     {
@@ -1786,7 +1786,7 @@ namespace TemperatureControl
                 case Configuration.SetPointMode.Comfort:
                     abValue[0] = 1;
                     break;
-                case Configuration.SetPointMode.ExtensionComfort:
+                case Configuration.SetPointMode.ComfortExtension:
                     abValue[0] = 1;
                     break;
                 case Configuration.SetPointMode.Night:
@@ -1909,7 +1909,7 @@ namespace TemperatureControl
 
                 // The configured offset is in tenths of a degree, so 15 shifts the temperature by
                 // 1.5.
-                if (m_clThermostatConfiguration.enOffsetSign == Configuration.OffsetSign.Positive)
+                if (m_clThermostatConfiguration.enOffsetSign == Configuration.OffsetSign.IncreaseValue)
                 {
                     m_flRoomTemperature += m_clThermostatConfiguration.bTempOffset / 10.0f;
                 }
@@ -1935,18 +1935,18 @@ namespace TemperatureControl
                 // Sends when the temperature has moved by at least the configured step in tenths
                 // (5 means 0.5 °C). Otherwise it sends once the periodic timer runs out. Any send
                 // restarts the periodic timer.
-                if ((m_clThermostatConfiguration.enDeltaTempAutoSend != Configuration.DeltaTempAutoSend.Off) &&
+                if ((m_clThermostatConfiguration.enDeltaTempAutoSend != Configuration.DeltaTempAutoSend.Inactive) &&
                     (Math.Abs(m_flRoomTemperature - m_flLastSentTemperature) >= ((int)m_clThermostatConfiguration.enDeltaTempAutoSend / 10.0)))
                 {
                     byte[] abObjValue = TypeConversion.abDoubleToByteArrayEIS5(m_flRoomTemperature);
                     m_clBcuInterface.WriteObjectValue(m_clObjNr.bRoomTemperature, abObjValue);
                     m_flLastSentTemperature = m_flRoomTemperature;
-                    if (m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Off)
+                    if (m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Inactive)
                     {
                         m_dwTempOutputTimer = (uint)((int)m_clThermostatConfiguration.enTempCycleTime * 6);
                     }
                 }
-                else if ((m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Off) &&
+                else if ((m_clThermostatConfiguration.enTempCycleTime != Configuration.OutputCycleTime.Inactive) &&
                       (m_dwTempOutputTimer == 0))
                 {
                     byte[] abObjValue = TypeConversion.abDoubleToByteArrayEIS5(m_flRoomTemperature);

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using System.Xml.XPath;
 using Configuration;
 
+using static GUI.GUI;
+
 namespace GUI
 {
 	/// <summary>
@@ -114,7 +116,7 @@ namespace GUI
             clButton.boVisible = true;
             clButton.enFunction = ButtonFunction.SelSubPage;
 
-            if (GUI.enDisplayOrientation == Program.DisplayOrientation.Landscape)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clButton.strCaption = GUI.clGeneralSettings.strCaptionCommissioningButton;
                 // The grid cell is given as (column, row). In landscape the calibration button
