@@ -572,10 +572,10 @@ namespace BusinessLogic
             // own logic and send no state machine events.
             TButton clButtonTemp = (TButton)clGUIButton.Tag;
             //Ignore Buttons without a function id for the state machine
-            if (clButtonTemp.enFunction != ButtonFunction.None 
-                && clButtonTemp.enFunction != ButtonFunction.ValueSetButton 
-                && clButtonTemp.enFunction != ButtonFunction.SwitchControlButton
-                && clButtonTemp.enFunction != ButtonFunction.ThermostatControlButton) 
+            if (clButtonTemp.enFunction != ButtonFunction.Generic 
+                && clButtonTemp.enFunction != ButtonFunction.ValueSet 
+                && clButtonTemp.enFunction != ButtonFunction.SwitchControl
+                && clButtonTemp.enFunction != ButtonFunction.ThermostatControl) 
             {
                 // The instance number is truncated to a byte, so instances above 255 wrap.
                 StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.Release);
@@ -604,10 +604,10 @@ namespace BusinessLogic
             // has a matching release on the same instance.
             TButton clButtonTemp = (TButton)clGUIButton.Tag;
             //Ignore Buttons without a function id for the state machine
-            if (clButtonTemp.enFunction != ButtonFunction.None 
-                && clButtonTemp.enFunction != ButtonFunction.ValueSetButton 
-                && clButtonTemp.enFunction != ButtonFunction.SwitchControlButton
-                && clButtonTemp.enFunction != ButtonFunction.ThermostatControlButton) //Ignore Buttons without a function id for the state machine
+            if (clButtonTemp.enFunction != ButtonFunction.Generic 
+                && clButtonTemp.enFunction != ButtonFunction.ValueSet 
+                && clButtonTemp.enFunction != ButtonFunction.SwitchControl
+                && clButtonTemp.enFunction != ButtonFunction.ThermostatControl) //Ignore Buttons without a function id for the state machine
             {
 
                 StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.Push);
@@ -641,7 +641,7 @@ namespace BusinessLogic
                 // uses the configured instance and a touch on the right half uses the next one.
                 // For example, with instance 10 on a 100 px wide button, X=49 gives 10 and X=50
                 // gives 11.
-                if (clButtonTemp.enControlPhilosophy == ButtonControlPhilosophy.TwoWaySpecific)
+                if (clButtonTemp.enControlPhilosophy == ButtonControlPhilosophy.TwoButton)
                 {
                     if (e.X < clGUIButtonTemp.Width / 2)
                     {

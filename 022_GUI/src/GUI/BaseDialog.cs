@@ -43,7 +43,7 @@ namespace GUI
 			clPictureBox.BackColor = GUI.clColorBackground;
 
 			Page clConfig = new Page();
-			clConfig.enParamDesc = ParamDesc.PageDialog;
+			clConfig.enParamDesc = ParamDesc.PageInternal;
 			Tag = clConfig;
 			m_awFunctionPosY = GUI.TwelveElements.cawFunctionPosY;
 

@@ -110,7 +110,7 @@ namespace GUI
 
                 // Interaction-unit pages get an Up button. Other pages get a button that goes to
                 // the navigation home.
-                if (clPage.enParamDesc == ParamDesc.PT_InteractionUnit)
+                if (clPage.enParamDesc == ParamDesc.PageNavigation)
                 {
                     clButton.clBitmapReleased			=	GUI.clImageBtnUpReleased;
                     clButton.clBitmapPushed				=	GUI.clImageBtnUpPushed;
@@ -217,10 +217,10 @@ namespace GUI
             {
                 do
                 {
-                    // With ButtonOrder.First the grid fills down a column before moving right.
+                    // With ButtonOrder.DownThenRight the grid fills down a column before moving right.
                     // Otherwise it fills across a line before moving down. For example, with 3
                     // lines and 2 columns, First visits (0,0),(0,1),(0,2),(1,0) and so on.
-                    if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.First)
+                    if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.DownThenRight)
                     {
                         if (m_wLine < m_wLinesPerPage - 1)
                         {
@@ -295,9 +295,9 @@ namespace GUI
                 GUIInteractionUnit  clGUIInteractionUnit =  null;
 
                 // An Offline-SystemSettingsFirstPage does not have the attribut "InteractionUnit" (PT_InteractionUnit) and GUI.ChangePage can't handle this.
-                if (clPage.enParamDesc == ParamDesc.PT_InteractionUnit || GetType() == typeof(FrmSystemSettingsFirst) || GetType() == typeof(FrmSystemSettingsSecond))
+                if (clPage.enParamDesc == ParamDesc.PageNavigation || GetType() == typeof(FrmSystemSettingsFirst) || GetType() == typeof(FrmSystemSettingsSecond))
                 {
-                    if (clInteractionUnit.enParamDesc == ParamDesc.PT_Button)
+                    if (clInteractionUnit.enParamDesc == ParamDesc.Button)
                     {
                         if (clInteractionUnit.boVisible)
                         {
@@ -327,7 +327,7 @@ namespace GUI
                 {
                     switch (clInteractionUnit.enParamDesc)
                     {
-                        case ParamDesc.PT_Button:
+                        case ParamDesc.Button:
                             {
                                 TButton             clButton;
                                 GUIShortcutButton   clShortcutButton;
@@ -338,8 +338,8 @@ namespace GUI
                                 // Shortcut buttons go to the shortcut bar instead of the grid.
                                 // m_boShortCutButton stops SetNextInteractionUnitPosition from
                                 // advancing for them.
-                                if ((clButton.enFunction == ButtonFunction.Shortcut) ||
-                                    (clButton.enFunction == ButtonFunction.NavigationShortCutBar))
+                                if ((clButton.enFunction == ButtonFunction.Navigation) ||
+                                    (clButton.enFunction == ButtonFunction.Browser))
                                 {
                                     m_boShortCutButton = true;
                                     // m_wShortcutButtonNr selects the slot's width and X position
@@ -381,8 +381,8 @@ namespace GUI
                                         // variant, get a hidden multi-line tip box. It is placed
                                         // 120 px above the button and is 80 px high, inside the
                                         // button's side borders.
-                                        if (((clButton.enFunction >= ButtonFunction.MomentarySetFalse) && (clButton.enFunction <= ButtonFunction.MomentarySetTrue))     ||
-                                            ((clButton.enFunction == ButtonFunction.ProtectedMomentarySet)))
+                                        if (((clButton.enFunction >= ButtonFunction.Scene1) && (clButton.enFunction <= ButtonFunction.Scene8))     ||
+                                            ((clButton.enFunction == ButtonFunction.SceneRecallSave)))
                                         {
                                             Size caption_size =     new Size(clGUIButton.Width - GUI.cwFunctionBorderLeft - GUI.cwFunctionBorderRight, 80);
                                             Point caption_Location = new Point(clGUIButton.Location.X + GUI.cwFunctionBorderLeft, clGUIButton.Location.Y - 120);
@@ -398,7 +398,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_BoolState:
+                        case ParamDesc.BoolState:
                             {
                                 BoolState       clBoolState;
 
@@ -411,7 +411,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_ValueState:
+                        case ParamDesc.ValueState:
                             {
                                 ValueState      clValueState;
 
@@ -424,7 +424,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_ValueView:
+                        case ParamDesc.ValueView:
                             {
                                 ValueView       clValueView;
 
@@ -437,7 +437,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_ValueSet:
+                        case ParamDesc.ValueSet:
                             {
                                 ValueSet            clValueSet;
                                 GUIValueView        clGUIValueView;
@@ -461,7 +461,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_SwitchControl:
+                        case ParamDesc.SwitchControl:
                             {
                                 SwitchControl               clSwitchControl;
                                 GUIMultiState               clGUIMultiState;
@@ -482,7 +482,7 @@ namespace GUI
                                 }
                             }
                             break;
-                        case ParamDesc.PT_ThermostatControl:
+                        case ParamDesc.ThermostatControl:
                             {
                                 ThermostatControl            clThermostatControl;
                                 GUIMultiState                clGUIMultiState;
@@ -500,7 +500,7 @@ namespace GUI
 						        clGUIInteractionUnit =              clGUIThermostatControlButton;
 					        }
 					        break;
-                        case ParamDesc.PT_PictureBox:
+                        case ParamDesc.PictureBox:
                             {
                                 TPictureBox         clPictureBox;
                                 GUIPictureBox       clGUIPictureBox;
@@ -762,7 +762,7 @@ namespace GUI
 	        string							strCaptionLeft =					"";
 	        string							strCaptionRight =					"";
 
-	        if(clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.SingleButton)
+	        if(clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.OneButton)
 	        {
 		        StringAlignment		enMMIAlignment;
 
@@ -777,7 +777,7 @@ namespace GUI
 
 		        switch(clConfigButton.enViewMode)
 		        {
-		        case ViewMode.Marking:
+		        case ViewMode.Text:
 			        strCaptionLeft =                                    clConfigButton.strMarkingButtonOn;
 			        break;
 		        case ViewMode.Symbol:
@@ -824,7 +824,7 @@ namespace GUI
 	        {
 		        switch(clConfigButton.enViewMode)
 		        {
-		        case ViewMode.Marking:
+		        case ViewMode.Text:
 			        // enButtonFunctionLeft decides which side carries the "on" caption. With Off,
 			        // "on" is on the left; otherwise the captions swap.
 			        if(GUI.clGeneralSettings.enButtonFunctionLeft == ButtonFunctionLeft.Off)

@@ -100,12 +100,12 @@ namespace GUI
 			ShowCurrentDateAndTime();
 
 			// Integrate Watch-Time-Functions and Watch-Visualization, if Date/Time are being displayed
-			if (GUI.clGeneralSettings.enClockViewMode != Configuration.ClockViewMode.VIEW_NO)
+			if (GUI.clGeneralSettings.enClockViewMode != Configuration.ClockViewMode.None)
 			{
 				this.Controls.Add(m_clLblDateTime);
 			}
 			// Update Watch, if WatchTimer or Time has changed
-			if (GUI.clGeneralSettings != null && GUI.clGeneralSettings.enClockViewMode != Configuration.ClockViewMode.VIEW_NO)
+			if (GUI.clGeneralSettings != null && GUI.clGeneralSettings.enClockViewMode != Configuration.ClockViewMode.None)
 			{
 				m_clTimerTick = new TimerTick(Program_WatchTimerTickEvent);
 				Program.WatchTimerTickEvent += m_clTimerTick;
@@ -126,16 +126,16 @@ namespace GUI
 		{
 			switch (GUI.clGeneralSettings.enClockViewMode)
 			{
-				case Configuration.ClockViewMode.VIEW_CLOCK:
+				case Configuration.ClockViewMode.Time:
 
 					// D2 pads hours and minutes to two digits, so 9:5 reads as 09:05.
 					m_clLblDateTime.Text = DateTime.Now.Hour.ToString("D2") + ":" +
 							DateTime.Now.Minute.ToString("D2");
 					break;
-				case Configuration.ClockViewMode.VIEW_DATE:
+				case Configuration.ClockViewMode.Date:
 					m_clLblDateTime.Text = DateTime.Now.Date.ToShortDateString();
 					break;
-				case Configuration.ClockViewMode.VIEW_DATE_TIME:
+				case Configuration.ClockViewMode.TimeAndDate:
 					m_clLblDateTime.Text = DateTime.Now.Date.ToShortDateString() +
 							" / " +
 							DateTime.Now.Hour.ToString("D2") + ":" +

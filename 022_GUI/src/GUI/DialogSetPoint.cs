@@ -110,13 +110,13 @@ namespace GUI
             // Datapoints
             TButton stButton = new TButton();
             // Up/Down button that steps the value shown in the view below.
-            stButton.enControlPhilosophy = ButtonControlPhilosophy.Permanent;
-            stButton.enViewMode = ViewMode.Value;
+            stButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
+            stButton.enViewMode = ViewMode.Symbol;
             stButton.wSymbolButtonOffFileRef = 4;
             stButton.wSymbolButtonOnFileRef = 3;
-            stButton.enFunction = ButtonFunction.Up_Down;
+            stButton.enFunction = ButtonFunction.Generic;
             ValueSet clValueSet = new ValueSet();
-            clValueSet.enParamDesc = ParamDesc.L_SetPoint;
+            clValueSet.enParamDesc = ParamDesc.ValueSet;
             clValueSet.boVisible = true;
             clValueSet.clButton = stButton;
             clValueSet.bDecimalPlaces = 1;

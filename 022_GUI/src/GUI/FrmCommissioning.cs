@@ -154,7 +154,7 @@ namespace GUI
 				// foundation
 				clFirstSubPage        = this;
 				Configuration.Page P = new Configuration.Page();
-				P.enParamDesc = ParamDesc.Page;
+				P.enParamDesc = ParamDesc.PageInternal;
 				Tag           = P;
 
 				Text = GUI.clGeneralSettings.strCaptionCommissioningButton;
@@ -320,7 +320,7 @@ namespace GUI
         {            
             // Physical Address
             ValueView clAddrView = new ValueView();
-            clAddrView.enParamDesc = ParamDesc.InteractionUnitTextBoxPhysicalAddress;
+            clAddrView.enParamDesc = ParamDesc.ValueView;
             clAddrView.enDatapointType = DataPointTypeValueView.eDPT_PHYSADDR;
             clAddrView.boVisible = true;
             clAddrView.strCaption = GUI.clGeneralSettings.strCaptionPhysicalAddress;
@@ -343,9 +343,9 @@ namespace GUI
             // Learn Mode
             BoolState clProgramButtonView = new BoolState();
 
-            clProgramButtonView.enParamDesc          = ParamDesc.InteractionUnitBoolStateProgrammingMode;
+            clProgramButtonView.enParamDesc          = ParamDesc.BoolState;
             clProgramButtonView.boVisible            = true;
-            clProgramButtonView.enViewMode           = ViewMode.eViewModeSymbolAndText;
+            clProgramButtonView.enViewMode           = ViewMode.Symbol;
 
             clProgramButtonView.wOffSymbolFileRef    = 2;
             clProgramButtonView.wOnSymbolFileRef     = 1;
@@ -362,11 +362,11 @@ namespace GUI
 
             // Toggle Learn Mode
 			TButton clToggleLearnMode        = new TButton();
-            clToggleLearnMode.enParamDesc    = ParamDesc.InteractionUnitButton;
+            clToggleLearnMode.enParamDesc    = ParamDesc.Button;
             clToggleLearnMode.boVisible      = true;
-            clToggleLearnMode.enFunction     = ButtonFunction.eSpecialFunction;
-            clToggleLearnMode.enControlPhilosophy = ButtonControlPhilosophy.eHold;
-            clToggleLearnMode.enViewMode     = ViewMode.eViewModeSymbolAndText;
+            clToggleLearnMode.enFunction     = ButtonFunction.Generic;
+            clToggleLearnMode.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+            clToggleLearnMode.enViewMode     = ViewMode.Symbol;
 			clToggleLearnMode.wSymbolButtonOnFileRef  = 0;
             
                         
@@ -384,11 +384,11 @@ namespace GUI
 
             // Read commissioning button
             TButton clTButton     = new TButton();
-            clTButton.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButton.enParamDesc = ParamDesc.Button;
             clTButton.boVisible   = true;
-            clTButton.enFunction  = ButtonFunction.eSpecialFunction;
-            clTButton.enControlPhilosophy = ButtonControlPhilosophy.eHold;
-            clTButton.enViewMode  = ViewMode.eViewModeSymbolAndText;
+            clTButton.enFunction  = ButtonFunction.Generic;
+            clTButton.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+            clTButton.enViewMode  = ViewMode.Symbol;
             clTButton.wSymbolButtonOnFileRef  = 1;
             clTButton.strCaption  = GUI.clGeneralSettings.strCaptionReadCommissioningButton;
             if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)

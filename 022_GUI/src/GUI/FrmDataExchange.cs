@@ -177,7 +177,7 @@ namespace GUI
                 Page clPageData = new Page();
                 // The page descriptor in Tag is what the password check reads, so it must be set
                 // before the page can be shown.
-                clPageData.enParamDesc = ParamDesc.PARAM_DESC_DATAEXCHANGE_PAGE;
+                clPageData.enParamDesc = ParamDesc.PageInternal;
                 Tag = clPageData;
 
                 this.Text = GUI.clGeneralSettings.strCaptionDataExchangeButton;
@@ -334,11 +334,11 @@ namespace GUI
 		{
 			//Read Configuration
 			Configuration.TButton clButton_Read_Configuration = new Configuration.TButton();
-			clButton_Read_Configuration.enParamDesc = ParamDesc.PARAM_DESC_BUTTON;
+			clButton_Read_Configuration.enParamDesc = ParamDesc.Button;
 			clButton_Read_Configuration.boVisible = true;
-			clButton_Read_Configuration.enFunction = ButtonFunction.NONE;
-			clButton_Read_Configuration.enControlPhilosophy = ButtonControlPhilosophy.RELEASED;
-			clButton_Read_Configuration.enViewMode = ViewMode.SYMBOL_BUTTON_PICTURE;
+			clButton_Read_Configuration.enFunction = ButtonFunction.Generic;
+			clButton_Read_Configuration.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+			clButton_Read_Configuration.enViewMode = ViewMode.Symbol;
             clButton_Read_Configuration.wSymbolButtonOnFileRef = 1;
             clButton_Read_Configuration.strCaption = GUI.clGeneralSettings.strCaptionReadCommissioningButton;
 
@@ -361,11 +361,11 @@ namespace GUI
 				
 			//Read DiaShow
 			Configuration.TButton clButton_Read_DiaShow = new Configuration.TButton();
-			clButton_Read_DiaShow.enParamDesc = ParamDesc.PARAM_DESC_BUTTON;
+			clButton_Read_DiaShow.enParamDesc = ParamDesc.Button;
 			clButton_Read_DiaShow.boVisible = true;
-			clButton_Read_DiaShow.enFunction = ButtonFunction.NONE;
-			clButton_Read_DiaShow.enControlPhilosophy = ButtonControlPhilosophy.RELEASED;
-			clButton_Read_DiaShow.enViewMode = ViewMode.SYMBOL_BUTTON_PICTURE;
+			clButton_Read_DiaShow.enFunction = ButtonFunction.Generic;
+			clButton_Read_DiaShow.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+			clButton_Read_DiaShow.enViewMode = ViewMode.Symbol;
             clButton_Read_DiaShow.wSymbolButtonOnFileRef = 1;
             clButton_Read_DiaShow.strCaption = GUI.clGeneralSettings.strCaptionReadDiashowButton;
 
@@ -378,11 +378,11 @@ namespace GUI
 
 			//Write DiaShow
 			Configuration.TButton clButton_Write_DiaShow = new Configuration.TButton();
-			clButton_Write_DiaShow.enParamDesc = ParamDesc.PARAM_DESC_BUTTON;
+			clButton_Write_DiaShow.enParamDesc = ParamDesc.Button;
 			clButton_Write_DiaShow.boVisible = true;
-			clButton_Write_DiaShow.enFunction = ButtonFunction.NONE;
-			clButton_Write_DiaShow.enControlPhilosophy = ButtonControlPhilosophy.RELEASED;
-			clButton_Write_DiaShow.enViewMode = ViewMode.SYMBOL_BUTTON_PICTURE;
+			clButton_Write_DiaShow.enFunction = ButtonFunction.Generic;
+			clButton_Write_DiaShow.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+			clButton_Write_DiaShow.enViewMode = ViewMode.Symbol;
             clButton_Write_DiaShow.wSymbolButtonOnFileRef = 1;
             clButton_Write_DiaShow.strCaption = GUI.clGeneralSettings.strCaptionWriteDiashowButton;
 

@@ -181,7 +181,7 @@ namespace GUI
                 clFirstSubPage = this;
 
                 // Lock-Page-Def
-                this.Tag = new Page {enParamDesc = Configuration.ParamDesc.DateTime};
+                this.Tag = new Page {enParamDesc = Configuration.ParamDesc.PageInternal};
 
                 this.Text = GUI.clGeneralSettings.strCaptionDateTimeButton;
 

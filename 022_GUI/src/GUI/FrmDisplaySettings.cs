@@ -83,7 +83,7 @@ namespace GUI{
 
 				// Create the root node of the page to be shown
 				Configuration.Page clPage = new Configuration.Page();
-				clPage.enParamDesc = Configuration.ParamDesc.DefaultPageDisplaySettings;
+				clPage.enParamDesc = Configuration.ParamDesc.PageInternal;
 				this.Tag = clPage;
 				this.Text = GUI.clGeneralSettings.strCaptionDisplayButton;
 
@@ -226,7 +226,7 @@ namespace GUI{
 			Byte[] abKnxData;
 
 			#region btnBrightnessActive
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
 			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
 			clValueSetGUI.enViewFormat = ViewFormat.Normal;
 			clValueSetGUI.boVisible = true;
@@ -245,10 +245,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			TButton clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;
@@ -265,7 +265,7 @@ namespace GUI{
 			#endregion
 			#region btnBrightnessStandBy
 			clValueSetGUI = new ValueSet();
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
 			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
 			clValueSetGUI.enViewFormat = ViewFormat.Normal;
 			clValueSetGUI.boVisible = true;
@@ -282,10 +282,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;
@@ -300,7 +300,7 @@ namespace GUI{
 			#endregion
 			#region btnBrightnessNight
 			clValueSetGUI = new ValueSet();
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
 			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
 			clValueSetGUI.enViewFormat = ViewFormat.Normal;
 			clValueSetGUI.boVisible = true;
@@ -317,10 +317,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;

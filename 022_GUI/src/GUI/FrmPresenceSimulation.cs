@@ -295,11 +295,11 @@ namespace GUI {
 			}
 
 			TButton textButton = new TButton ();
-			textButton.enParamDesc = ParamDesc.ButtonFafd;
+			textButton.enParamDesc = ParamDesc.Button;
 			textButton.boVisible = true;
-			textButton.enFunction = ButtonFunction.NoButtonFunction;
+			textButton.enFunction = ButtonFunction.Generic;
 			textButton.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
-			textButton.enViewMode = ViewMode.WithText;
+			textButton.enViewMode = ViewMode.Text;
 
 			textButton.strMarkingButtonOn 
 				= GUI.clGeneralSettings.strCaptionRecordButton;
@@ -354,11 +354,11 @@ namespace GUI {
 
 			// Delete record memory button
 			textButton = new TButton ();
-			textButton.enParamDesc = ParamDesc.ButtonFafd;
+			textButton.enParamDesc = ParamDesc.Button;
 			textButton.boVisible = true;
-			textButton.enFunction = ButtonFunction.NoButtonFunction;
+			textButton.enFunction = ButtonFunction.Generic;
 			textButton.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
-			textButton.enViewMode = ViewMode.WithSymbol;
+			textButton.enViewMode = ViewMode.Symbol;
 
 			textButton.strCaption = GUI.clGeneralSettings.strCaptionDeleteRecords;
 			textButton.wSymbolButtonOnFileRef = 1;

@@ -111,7 +111,7 @@ namespace GUI
 
 				// set own page parameter for function key presses. This must be done, when password protection is used
 				Page clPage = new Page();
-				clPage.enParamDesc = ParamDesc.SCRIPT_EXECUTE_MENU_PAGE;
+				clPage.enParamDesc = ParamDesc.PageInternal;
 
 				// The Page tag carries the parameter id used for function key handling, which the
 				// password protection needs.
@@ -148,11 +148,11 @@ namespace GUI
 		private void GenerateInteractionUnits()
 		{
 			TButton clTButton = new TButton();
-			clTButton.enParamDesc   = ParamDesc.TOUCH_BUTTON;
+			clTButton.enParamDesc   = ParamDesc.Button;
 			clTButton.boVisible = true;
-			clTButton.enFunction = ButtonFunction.LAST_ENUM;
-			clTButton.enControlPhilosophy     = ButtonControlPhilosophy.MOMENTARY;
-			clTButton.enViewMode              = ViewMode.SIZE_PATTERN_3_4;
+			clTButton.enFunction = ButtonFunction.Generic;
+			clTButton.enControlPhilosophy     = ButtonControlPhilosophy.OneButton;
+			clTButton.enViewMode              = ViewMode.Symbol;
 			clTButton.wSymbolButtonOnFileRef  = 1;
 			clTButton.strCaption    = GUI.clGeneralSettings.strCaptionExecuteScriptFileButton;
 

@@ -94,7 +94,7 @@ namespace GUI
 				// foundation
 				clFirstSubPage        = this;
 				Configuration.Page P = new Configuration.Page();
-				P.enParamDesc = ParamDesc.Page;
+				P.enParamDesc = ParamDesc.PageInternal;
 				Tag           = P;
 
                 // caption
@@ -207,7 +207,7 @@ namespace GUI
 
             // Setup ValueSet
             ValueSet clValueSetFeedback    = new ValueSet();
-            clValueSetFeedback.enParamDesc = ParamDesc.InteractionUnitValueSet;
+            clValueSetFeedback.enParamDesc = ParamDesc.ValueSet;
             clValueSetFeedback.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
             clValueSetFeedback.enViewFormat = ViewFormat.Unsigned;
             clValueSetFeedback.boVisible    = true;
@@ -229,11 +229,11 @@ namespace GUI
 
             // Setup ValueSet Button
             TButton clTButtonFeedback    = new TButton();
-            clTButtonFeedback.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButtonFeedback.enParamDesc = ParamDesc.Button;
             clTButtonFeedback.boVisible = true;
-            clTButtonFeedback.enFunction    = ButtonFunction.eValueSetClickUp;
-            clTButtonFeedback.enControlPhilosophy = ButtonControlPhilosophy.eClick;
-            clTButtonFeedback.enViewMode    = ViewMode.eViewModeSymbol;
+            clTButtonFeedback.enFunction    = ButtonFunction.Generic;
+            clTButtonFeedback.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
+            clTButtonFeedback.enViewMode    = ViewMode.Symbol;
             clTButtonFeedback.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
             clTButtonFeedback.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
             clValueSetFeedback.clButton = clTButtonFeedback;
@@ -252,7 +252,7 @@ namespace GUI
             
             // Setup ValueSet
             ValueSet clValueSetAlarm    = new ValueSet();
-            clValueSetAlarm.enParamDesc = ParamDesc.InteractionUnitValueSet;
+            clValueSetAlarm.enParamDesc = ParamDesc.ValueSet;
             clValueSetAlarm.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
             clValueSetAlarm.enViewFormat = ViewFormat.Unsigned;
             clValueSetAlarm.boVisible    = true;
@@ -270,11 +270,11 @@ namespace GUI
 
             // Setup ValueSet Button
             TButton clTButtonAlarm    = new TButton();
-            clTButtonAlarm.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButtonAlarm.enParamDesc = ParamDesc.Button;
             clTButtonAlarm.boVisible = true;
-            clTButtonAlarm.enFunction    = ButtonFunction.eValueSetClickUp;
-            clTButtonAlarm.enControlPhilosophy = ButtonControlPhilosophy.eClick;
-            clTButtonAlarm.enViewMode    = ViewMode.eViewModeSymbol;
+            clTButtonAlarm.enFunction    = ButtonFunction.Generic;
+            clTButtonAlarm.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
+            clTButtonAlarm.enViewMode    = ViewMode.Symbol;
             clTButtonAlarm.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
             clTButtonAlarm.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
             clValueSetAlarm.clButton = clTButtonAlarm;

@@ -86,7 +86,7 @@ namespace GUI
                 clPreviousSubPage = clPreviousPage;
 
                 //Lock-Page-Def
-                this.Tag = new Configuration.Page {enParamDesc = Configuration.ParamDesc.SystemSettings};
+                this.Tag = new Configuration.Page {enParamDesc = Configuration.ParamDesc.PageInternal};
 
                 this.Text = GUI.clGeneralSettings.strCaptionSystemButton;
 
@@ -114,9 +114,9 @@ namespace GUI
             // create interaction template to initialize button  
             Configuration.TButton clButtonTemplate = new Configuration.TButton
             {
-                enParamDesc = Configuration.ParamDesc.SystemSettingsSecond,
+                enParamDesc = Configuration.ParamDesc.Button,
                 boVisible = true,
-                enFunction = Configuration.ButtonFunction.NoFunction
+                enFunction = Configuration.ButtonFunction.Generic
             };
     // Assigned in both orientation branches, so the Click wiring after the branch always finds a
     // button.
@@ -341,7 +341,7 @@ namespace GUI
         private void clSystemStateBtn_Click(object sender, System.EventArgs e)
         {
             Configuration.Page clConfigurationPage = new Configuration.Page();
-            clConfigurationPage.enParamDesc = Configuration.ParamDesc.SystemSettings;
+            clConfigurationPage.enParamDesc = Configuration.ParamDesc.PageInternal;
             FrmSystemSettingsFirst win = (FrmSystemSettingsFirst)(this.clFirstSubPage);
 
             //Disposes all opened sub forms

@@ -365,11 +365,11 @@ namespace GUI
             // Mode Button (soft buttons)
 			Configuration.TButton	clModeButton;			
 			clModeButton							= new Configuration.TButton();
-			clModeButton.enParamDesc				= ParamDesc.Button_On_Off;
+			clModeButton.enParamDesc				= ParamDesc.Button;
 			clModeButton.boVisible					= true;
-			clModeButton.enFunction					= ButtonFunction.DownValue;
-			clModeButton.enControlPhilosophy		= ButtonControlPhilosophy.Generate;
-			clModeButton.enViewMode					= ViewMode.SymbolicText;
+			clModeButton.enFunction					= ButtonFunction.Generic;
+			clModeButton.enControlPhilosophy		= ButtonControlPhilosophy.OneButton;
+			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 13;
             // Each control has a portrait and a landscape position; in landscape everything moves
             // one column/row to leave room for the room temperature at the start.
@@ -411,7 +411,7 @@ namespace GUI
             // current temperature
 			Configuration.ValueView	clActualTemperatureValue;
 			clActualTemperatureValue							= new Configuration.ValueView();
-			clActualTemperatureValue.enParamDesc				= ParamDesc.ValueView_Temp_AbsF;
+			clActualTemperatureValue.enParamDesc				= ParamDesc.ValueView;
 			clActualTemperatureValue.boTouchUpdate				= false;
 			clActualTemperatureValue.boVisible					= true;
 			clActualTemperatureValue.strCaption					= GUI.clGeneralSettings.strCaptionRoomTemperature;
@@ -441,7 +441,7 @@ namespace GUI
 			Controls.Add( m_clGrpLblStandBy );
 
             // Mode Button (soft button)
-			clModeButton.enViewMode					= ViewMode.SymbolicText;
+			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 14;
             if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
             {
@@ -489,7 +489,7 @@ namespace GUI
 			Controls.Add( m_clGrpLblNight );
 
             // Mode Button (soft button)
-			clModeButton.enViewMode					= ViewMode.SymbolicText;
+			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 15;
             if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
             {
@@ -572,7 +572,7 @@ namespace GUI
 			Controls.Add( m_clGrpLblComfortExtension );
 
             // Mode Button
-			clModeButton.enViewMode					= ViewMode.SymbolicText;
+			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 16;
             if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
             {
@@ -605,7 +605,7 @@ namespace GUI
           
             Controls.Add( m_clBtnDurationComfortExtension );
 
-			clModeButton.enViewMode					= ViewMode.SymbolicText;
+			clModeButton.enViewMode					= ViewMode.Symbol;
 			// Symbol 0 and an explicit caption make the protection button show text instead of a
 			// mode symbol.
 			clModeButton.wSymbolButtonOnFileRef		= 0;

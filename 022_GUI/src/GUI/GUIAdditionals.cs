@@ -578,7 +578,7 @@ namespace GUI
             // hard coded progressbar - no parameter number/description given like other GUIValueState's use!
 
             Configuration.ValueState clProgressBar     = new Configuration.ValueState ( );
-            clProgressBar.enParamDesc                   = Configuration.ParamDesc.enProgressBar50;
+            clProgressBar.enParamDesc                   = Configuration.ParamDesc.ValueState;
             clProgressBar.boVisible             = true;
 
             // The bar is positioned at 15, 43 inside the dialog. It uses a fixed description

@@ -313,13 +313,13 @@ namespace GUI
             // the group switches. Group-switch buttons never get a state object and keep
             // m_sdwStateObjectNr at 0.
             if (clConfigButton.wObjectReferenceExternal != 0xFFFF && clConfigButton.boStateCommunicationObjectVisible == true &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch1 &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch2 &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch3 &&
+                clConfigButton.enFunction != ButtonFunction.ValueSet &&
+                clConfigButton.enFunction != ButtonFunction.SwitchControl &&
+                clConfigButton.enFunction != ButtonFunction.ThermostatControl &&
                 AddExternalObjectEvent != null)
             {
-                if (clConfigButton.enFunction == ButtonFunction.ExtCommandOnOffDim ||
-                    clConfigButton.enFunction == ButtonFunction.ExtCommandOnOff1Bit) // 1 State + 1 command objects
+                if (clConfigButton.enFunction == ButtonFunction.DimTwoButton ||
+                    clConfigButton.enFunction == ButtonFunction.ShutterTwoButton) // 1 State + 1 command objects
                 {
                     // On/off-dim and 1-bit on/off functions use two consecutive objects after the
                     // reference, and the second one carries the state. For reference 10, objects
@@ -353,7 +353,7 @@ namespace GUI
             sdwControlWidth = this.Size.Width;
             sdwControlHeight = this.Size.Height;
 
-            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.SingleFunction)
+            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.OneButton)
             {
                 if (Enabled == false)
                 {
@@ -774,7 +774,7 @@ namespace GUI
             TButton clConfigButton = (TButton)Tag;
 
             // Single-function buttons have only one area, so every touch counts as the left one.
-            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.DoubleFunction)
+            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.TwoButton)
             {
                 Int32 swWidthHalf = this.Width / 2;
 

@@ -151,7 +151,7 @@ namespace GUI {
 					throw new GUIException("Invalid value of m_bState in GUIMultiState.Draw: " + m_bState.ToString());
 				}
 
-				if ( this.m_aenViewMode[this.m_bState] == Configuration.ViewMode.Marking ) {
+				if ( this.m_aenViewMode[this.m_bState] == Configuration.ViewMode.Text ) {
 					Font clStringFont = GUI.CreateFont(FontSizeAndStyle.Large);
 					StringFormat myFormat = new StringFormat();
 					RectangleF clRectangle;

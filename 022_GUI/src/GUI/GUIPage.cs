@@ -83,7 +83,7 @@ namespace GUI
 
 					////////////////////////////////////////////////////////
 					//
-					if (clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.TCONTAINER)
+					if (clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.Container)
 					{
 						// An invisible container takes no cells at all.
 						if (!clConfigInteractionUnit.boVisible)
@@ -105,7 +105,7 @@ namespace GUI
 							{
 								//////////////////////////////////////////////////////
 								// Abfrage wegen SW-Seitenumbruch bzw. AmblisitSeitenumbruch
-								if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.AMBLISIT)
+								if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.RightThenDown)
 								{
 									boEmergencyCallPageBreak = true;
 								}
@@ -170,9 +170,9 @@ namespace GUI
 					}
 					////////////////////////////////////////////////////////
 					//
-					if (clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.TPICTURE_BUTTON ||
-						clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.TLEVEL_DISPLAY ||
-						clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.TPICTURE_DISPLAY)
+					if (clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.ValueSet ||
+						clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.SwitchControl ||
+						clConfigInteractionUnit.enParamDesc == Configuration.ParamDesc.ThermostatControl)
 					{
 						// Picture buttons and displays are two lines high and cannot start on the
 						// last line.
@@ -180,7 +180,7 @@ namespace GUI
 						{
 							//////////////////////////////////////////////////////
 							// Abfrage wegen SW-Seitenumbruch bzw. AmblisitSeitenumbruch
-							if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.AMBLISIT)
+							if (GUI.clGeneralSettings.enButtonOrder == ButtonOrder.RightThenDown)
 							{
 								boEmergencyCallPageBreak = true;
 							}
@@ -242,7 +242,7 @@ namespace GUI
 						clShortcut = (GUIShortcutButton)cl;
 
 						// if Subpage is not the first page
-						if (clShortcut.enShortcutLocation == ShortcutLocation.RELATIVE_TO_SUBPAGE
+						if (clShortcut.enShortcutLocation == ShortcutLocation.ShortcutBar
 								&& wSubPageNr > 1)
 						{
 							clFurtherShortcut = new GUIShortcutButton((GUIShortcutButton)cl);

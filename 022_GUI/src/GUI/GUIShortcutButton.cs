@@ -253,7 +253,7 @@ namespace GUI
 
 			if (clButtonUnit.boVisible)
 			{
-				if (clButtonUnit.enFunction == ParamDesc.TSELF_PAGE)
+				if (clButtonUnit.enFunction == ButtonFunction.Navigation)
 				{
 					if (GUI.clGUIPages.TryGetValue(clButtonUnit.wDestinationPageID, out clDestinationPage))
 					{
@@ -298,7 +298,7 @@ namespace GUI
 			m_boPushed = false;
 			Draw(clPaintArgs, true);
 
-			if (clButtonUnit.enFunction == ParamDesc.TBROWSER_LINK)
+			if (clButtonUnit.enFunction == ButtonFunction.Browser)
 			{
 				// Releasing a link button stops the long-press timer. The link opens only if the
 				// editor was not triggered.

@@ -84,7 +84,7 @@ namespace GUI
                 clNextSubPage = new FrmSystemSettingsSecond(this);
 
                 Page clPage = new Page();
-                clPage.enParamDesc = ParamDesc.PageSystemSettings;
+                clPage.enParamDesc = ParamDesc.PageInternal;
                 this.Tag = clPage;
 
                 this.Text = GUI.clGeneralSettings.strCaptionSystemButton;
@@ -112,9 +112,9 @@ namespace GUI
             // A single descriptor is reused for every button, and only the caption changes between
             // calls. This relies on CreateInteractionUnit taking what it needs at creation time.
             TButton clButton = new TButton();
-            clButton.enParamDesc = ParamDesc.FuncNavigate;
+            clButton.enParamDesc = ParamDesc.Button;
             clButton.boVisible = true;
-            clButton.enFunction = ButtonFunction.SelSubPage;
+            clButton.enFunction = ButtonFunction.Navigation;
 
             if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
