@@ -288,7 +288,7 @@ namespace BusinessLogic
                         {                            
                             m_boWakeUpLock = (abObjectValue[0] == 1);
                         }
-                        else if (GUI.GUI.clGeneralSettings.enPresence != Configuration.Presence.off && GUI.GUI.clGeneralSettings.boPresenceLockable )
+                        else if (GUI.GUI.clGeneralSettings.enPresence != Configuration.Presence.Inactive && GUI.GUI.clGeneralSettings.boPresenceLockable )
                         {
                             m_boPresenceLock = (abObjectValue[0] == 1);
                         } 
@@ -298,7 +298,7 @@ namespace BusinessLogic
                     {
                         if (GUI.GUI.clGeneralSettings.boWakeUp && GUI.GUI.clGeneralSettings.boWakeUpLockable)
                         {
-                            if (GUI.GUI.clGeneralSettings.enPresence != Configuration.Presence.off && GUI.GUI.clGeneralSettings.boPresenceLockable)
+                            if (GUI.GUI.clGeneralSettings.enPresence != Configuration.Presence.Inactive && GUI.GUI.clGeneralSettings.boPresenceLockable)
                             {
                                 m_boPresenceLock = (abObjectValue[0] == 1);
                             }
@@ -357,14 +357,14 @@ namespace BusinessLogic
             EIBObject clDateObject = new EIBObject(EIBObject.ObjectType.Date);
             m_clObjectByExternalEIBObject.Add(1, clDateObject); 
 
-            if (GUI.GUI.clGeneralSettings.enDisplayStandByOff != DisplayStandByOff.off)
+            if (GUI.GUI.clGeneralSettings.enDisplayStandByOff != DisplayStandByOff.Inactive)
             {
                 EIBObject clDisplayOffObject = new EIBObject(EIBObject.ObjectType.DisplayOff);
                 m_clObjectByExternalEIBObject.Add(bReferenceOffset, clDisplayOffObject); 
                 bReferenceOffset++;
             }
 
-            if (GUI.GUI.clGeneralSettings.enNightReduction != NightReduction.off)
+            if (GUI.GUI.clGeneralSettings.enNightReduction != NightReduction.Inactive)
             {
                 EIBObject clNightObject = new EIBObject(EIBObject.ObjectType.Night);
                 m_clObjectByExternalEIBObject.Add(bReferenceOffset, clNightObject);
@@ -378,7 +378,7 @@ namespace BusinessLogic
                 bReferenceOffset++;
             }
 
-            if (GUI.GUI.clGeneralSettings.enPresence != Presence.off)
+            if (GUI.GUI.clGeneralSettings.enPresence != Presence.Inactive)
             {
                 EIBObject clPresenceObject = new EIBObject(EIBObject.ObjectType.Presence);
                 m_clObjectByExternalEIBObject.Add(bReferenceOffset, clPresenceObject);
@@ -398,17 +398,17 @@ namespace BusinessLogic
                 // 86,400,000 is 24 hours.
                 switch (GUI.GUI.clGeneralSettings.enTimeDateAutoSend)
                 {
-                    case TimeDateAutoSend.oncePerMinute:
+                    case TimeDateAutoSend.OncePerMinute:
                         {
                             m_dwMasterClockSendIntervall = 60000;
                             break;
                         }
-                    case TimeDateAutoSend.oncePerHour:
+                    case TimeDateAutoSend.OncePerHour:
                         {
                             m_dwMasterClockSendIntervall = 3600000;
                             break;
                         }
-                    case TimeDateAutoSend.oncePerDay:
+                    case TimeDateAutoSend.OncePerDay:
                         {
                             m_dwMasterClockSendIntervall = 86400000;
                             break;
@@ -578,7 +578,7 @@ namespace BusinessLogic
                 && clButtonTemp.enFunction != ButtonFunction.ThermostatControl) 
             {
                 // The instance number is truncated to a byte, so instances above 255 wrap.
-                StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.Release);
+                StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.E_BUTTON_RELEASED);
                 AddEvent(clStateMachineEvent); //Add event to state machine event list
             }
         }
@@ -610,7 +610,7 @@ namespace BusinessLogic
                 && clButtonTemp.enFunction != ButtonFunction.ThermostatControl) //Ignore Buttons without a function id for the state machine
             {
 
-                StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.Push);
+                StateMachineEventInteractionUnit clStateMachineEvent = new StateMachineEventInteractionUnit((byte)wGetStateMachineInstance(clGUIButton, clMouseEventArgs), VisualStateInterface.Definitions.InteractionUnit.Events.E_BUTTON_PUSHED);
                 AddEvent(clStateMachineEvent); //Add event to state machine event list
             }
         }
@@ -803,8 +803,8 @@ namespace BusinessLogic
             byte bBrightness;
             // Night mode is active when the value is 1 with inverse polarity or 0 with normal
             // polarity. Anything else selects the active brightness, including the mode being off.
-            if ((GUI.GUI.clGeneralSettings.enNightReduction == NightReduction.inversForDayNight && abObjectValue[0] == 1) ||
-                (GUI.GUI.clGeneralSettings.enNightReduction == NightReduction.normalForDayNight && abObjectValue[0] == 0))
+            if ((GUI.GUI.clGeneralSettings.enNightReduction == NightReduction.LowActive && abObjectValue[0] == 1) ||
+                (GUI.GUI.clGeneralSettings.enNightReduction == NightReduction.HighActive && abObjectValue[0] == 0))
             {
                 bBrightness = GUI.GUI.clGeneralSettings.bBrightnessNightReduction;   
             }
@@ -826,8 +826,8 @@ namespace BusinessLogic
             bool boDisplayOff = abObjectValue[0] > 0;
             // The configured polarity decides which bus value allows switching the display off in
             // standby. Non-zero counts as 1.
-            bool boSwitchDisplayOff = (boDisplayOff && GUI.GUI.clGeneralSettings.enDisplayStandByOff == DisplayStandByOff.normalForDayNight) ||
-                                       (!boDisplayOff && GUI.GUI.clGeneralSettings.enDisplayStandByOff == DisplayStandByOff.inversForDayNight);
+            bool boSwitchDisplayOff = (boDisplayOff && GUI.GUI.clGeneralSettings.enDisplayStandByOff == DisplayStandByOff.HighActive) ||
+                                       (!boDisplayOff && GUI.GUI.clGeneralSettings.enDisplayStandByOff == DisplayStandByOff.LowActive);
             Program.boSwitchDisplayOffInStandBy = boSwitchDisplayOff;
         }
 
@@ -896,11 +896,11 @@ namespace BusinessLogic
             {
                 switch (GUI.GUI.clGeneralSettings.enPresence)
                 {
-                    case Presence.off:
+                    case Presence.Inactive:
                         {
                             break;
                         }
-                    case Presence.inverse:
+                    case Presence.WakeUpOff:
                         {
                             if (!m_boPresenceLock && abObjectValue[0] == 0)
                             {
@@ -908,7 +908,7 @@ namespace BusinessLogic
                             }
                             break;
                         }
-                    case Presence.normal:
+                    case Presence.WakeUpOn:
                         {
                             if (!m_boPresenceLock && abObjectValue[0] == 1)
                             {

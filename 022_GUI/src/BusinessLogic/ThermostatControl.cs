@@ -49,13 +49,13 @@ namespace BusinessLogic
             // for heat only; with any other setting it stays at 1.
             switch (m_clConfigThermostatControl.enActiveThermostatModes)
             {
-                case ActiveThermostatModes.ModesHeatAndCool:
+                case ActiveThermostatModes.All:
                     m_bLastState = 3;
                     break;
-                case ActiveThermostatModes.ModeOnlyCool:
+                case ActiveThermostatModes.StandByComfort:
                     m_bLastState = 1;
                     break;
-                case ActiveThermostatModes.ModeOnlyHeat:
+                case ActiveThermostatModes.StandByComfortFreezeProtection:
                     m_bLastState = 2;
                     break;
             }
@@ -120,13 +120,13 @@ namespace BusinessLogic
                 // 0xFFFF means no external object is configured, and nothing is written.
                 if (m_clConfigThermostatControl.wObjectReferenceExternal != 0xFFFF)
                 {
-                    if (m_clConfigThermostatControl.enThermostatOutputObjects == ThermostatInputObjects.DPT20_102HVAC)                    
+                    if (m_clConfigThermostatControl.enThermostatOutputObjects == ThermostatInputObjects.Konnex)                    
                     {
                         abValue[0] = ConvertToDPT20_102();
 
                         Program.clBcuInterface.WriteObjectValue((byte)m_clConfigThermostatControl.wObjectReferenceExternal, abValue);
                     }
-                    else if (m_clConfigThermostatControl.enThermostatOutputObjects == ThermostatInputObjects.SingleBitDPT1_001)
+                    else if (m_clConfigThermostatControl.enThermostatOutputObjects == ThermostatInputObjects.SingleObjects)
                     {
                         // The three bits go to consecutive objects starting at the external
                         // reference; a value of 2 marks a bit that is left unwritten.

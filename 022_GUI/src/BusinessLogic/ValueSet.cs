@@ -87,7 +87,7 @@ namespace BusinessLogic
             // keeps stepping from the value already chosen.
             if (m_enState == State.Idle)
             {
-                if (m_clGUIValueSetButton.clGUIValueView.enDatapointType == Configuration.DataPointTypeValueView.EIS4_TIME)
+                if (m_clGUIValueSetButton.clGUIValueView.enDatapointType == Configuration.DataPointTypeValueView.Time)
                 {
                     m_stTime = m_clGUIValueSetButton.clGUIValueView.stGetInternalValue();
                 }
@@ -102,7 +102,7 @@ namespace BusinessLogic
 
         protected override void Step()
         {
-            if (m_clGUIValueSetButton.clGUIValueView.enDatapointType == Configuration.DataPointTypeValueView.EIS4_TIME)
+            if (m_clGUIValueSetButton.clGUIValueView.enDatapointType == Configuration.DataPointTypeValueView.Time)
             {
                 // Time limits and step size are configured in hours and converted to ticks (100
                 // ns), e.g. 0.5 h = 0.5 * 3600 * 10^7 = 18,000,000,000 ticks, and limits are

@@ -167,7 +167,7 @@ namespace GUI
             {
             // The datapoint type chosen by the ShowDialog overload decides which public field
             // receives the result; the other field keeps its previous value.
-            if (m_clViewSetPoint.enDatapointType == DataPointTypeValueView.MaxPumpingTime)
+            if (m_clViewSetPoint.enDatapointType == DataPointTypeValueView.Time)
                 {
                 stCurrentSetPoint = m_clViewSetPoint.stGetInternalValue();
                 }
@@ -200,9 +200,9 @@ namespace GUI
         /// </summary>
         public DialogResult ShowDialog(DateTime clCurrentElapseTime , float flMaxIncreaseValue , float flStepSize)
             {
-            // set datapoint to DataPointTypeValueView.MaxPumpingTime to allow for special speration of hour and minutes
-            m_clSetSetPoint.clValueSet.enDatapointType = DataPointTypeValueView.MaxPumpingTime;
-            m_clViewSetPoint.enDatapointType = DataPointTypeValueView.MaxPumpingTime;
+            // set datapoint to DataPointTypeValueView.Time to allow for special speration of hour and minutes
+            m_clSetSetPoint.clValueSet.enDatapointType = DataPointTypeValueView.Time;
+            m_clViewSetPoint.enDatapointType = DataPointTypeValueView.Time;
 
             m_clSetSetPoint.clValueSet.flLowerLimit = flStepSize;
             m_clSetSetPoint.clValueSet.flUpperLimit = flMaxIncreaseValue;
@@ -218,8 +218,8 @@ namespace GUI
         /// </summary>
         public DialogResult ShowDialog(float flCurrentValue, float flMinValue, float flMaxValue, float flStepSize, string strSuffix)
             {
-            m_clSetSetPoint.clValueSet.enDatapointType = DataPointTypeValueView.RealValue_4byte;
-            m_clViewSetPoint.enDatapointType = DataPointTypeValueView.RealValue_4byte;
+            m_clSetSetPoint.clValueSet.enDatapointType = DataPointTypeValueView.FourOctetFloatValue;
+            m_clViewSetPoint.enDatapointType = DataPointTypeValueView.FourOctetFloatValue;
 
             m_clSetSetPoint.clValueSet.flInitialValue = flCurrentValue;
             m_clSetSetPoint.clValueSet.flLowerLimit = flMinValue;

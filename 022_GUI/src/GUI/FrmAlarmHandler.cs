@@ -150,7 +150,7 @@ namespace GUI
                 AlarmMessage clAlarmMessage = m_clAlarmMessageDictionary.clFirst;
 
                 string strTextAlarm;
-                if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.Bit)
+                if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.DPT1)
                 {
                     strTextAlarm = clAlarmMessage.clMessage.strCaption + "; " + GUI.clGeneralSettings.strCaptionStatusAppear;
                 }
@@ -229,11 +229,11 @@ namespace GUI
                 // trigger values leave the list unchanged.
                 switch (clAlarmMessage.enTrigger)
                 {
-                    case AlarmMessage.Trigger.Appear:
-                    case AlarmMessage.Trigger.Update:
+                    case AlarmMessage.Trigger.Appeared:
+                    case AlarmMessage.Trigger.ReAppeared:
                         this.AddAlarm(clAlarmMessage);
                         break;
-                    case AlarmMessage.Trigger.Clear:
+                    case AlarmMessage.Trigger.DisAppeared:
                         this.RemoveAlarm(clAlarmMessage);
                         break;
                     default:

@@ -321,7 +321,7 @@ namespace GUI
             // Physical Address
             ValueView clAddrView = new ValueView();
             clAddrView.enParamDesc = ParamDesc.ValueView;
-            clAddrView.enDatapointType = DataPointTypeValueView.eDPT_PHYSADDR;
+            clAddrView.enDatapointType = DataPointTypeValueView.PhysicalAddress;
             clAddrView.boVisible = true;
             clAddrView.strCaption = GUI.clGeneralSettings.strCaptionPhysicalAddress;
 

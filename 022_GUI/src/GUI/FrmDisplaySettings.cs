@@ -131,7 +131,7 @@ namespace GUI{
 			// The timeout only matters when stand-by is active, so it is greyed out while
 			// "stand-by off" is selected. This relies on the combo items being added in
 			// StandByMode order.
-			m_clTimeoutStandBy.Enabled = (m_clViewModeStandBy.SelectedIndex != (int)StandByMode.StandByOff);
+			m_clTimeoutStandBy.Enabled = (m_clViewModeStandBy.SelectedIndex != (int)StandByMode.NoStandBy);
 		}
 		
 		/// <summary>
@@ -227,8 +227,8 @@ namespace GUI{
 
 			#region btnBrightnessActive
 			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			// Active and night brightness are floored at 20 %, presumably so the screen stays
@@ -266,8 +266,8 @@ namespace GUI{
 			#region btnBrightnessStandBy
 			clValueSetGUI = new ValueSet();
 			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			clValueSetGUI.flLowerLimit = 0.0F;
@@ -301,8 +301,8 @@ namespace GUI{
 			#region btnBrightnessNight
 			clValueSetGUI = new ValueSet();
 			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			clValueSetGUI.flLowerLimit = 20.0F;

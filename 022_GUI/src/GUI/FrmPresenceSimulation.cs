@@ -133,7 +133,7 @@ namespace GUI {
 
 			}
 
-			if (m_enOperatingMode == PresenceSimulator.Mode.Record) {
+			if (m_enOperatingMode == PresenceSimulator.Mode.Recording) {
 				m_clStatistics.Items[3].Text =  
 					GUI.clGeneralSettings.strTextDataNotUpToDate;
 			} else {
@@ -183,7 +183,7 @@ namespace GUI {
 		private void m_clOperatingModeStop_MouseDown(object sender, 
 			System.Windows.Forms.MouseEventArgs e) {
 			try {
-				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Stop);
+				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Stopped);
 				DisableButtons ();
 
 				UpdatingPrompt ();
@@ -196,7 +196,7 @@ namespace GUI {
 		private void m_clOperatingModeRecord_MouseDown(object sender, 
 			System.Windows.Forms.MouseEventArgs e) {
 			try {
-				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Record);
+				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Recording);
 				DisableButtons ();
 
 				UpdatingPrompt ();
@@ -209,7 +209,7 @@ namespace GUI {
 		private void m_clOperatingModePlay_MouseDown(object sender, 
 			System.Windows.Forms.MouseEventArgs e) {
 			try {
-				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Play);
+				m_clPresenceSimulatorProxy.RuntimeModeChange (PresenceSimulator.Mode.Playing);
 				DisableButtons ();
 
 				UpdatingPrompt ();
@@ -252,17 +252,17 @@ namespace GUI {
 		private void SetOperatingMode (PresenceSimulator.Mode enOperatingMode) {
 			m_enOperatingMode = enOperatingMode;
 			switch (enOperatingMode) {
-			case PresenceSimulator.Mode.Play:
+			case PresenceSimulator.Mode.Playing:
 				m_clOperatingModePlay.SetState (true);
 				m_clOperatingModeRecord.SetState (false);
 				m_clOperatingModeStop.SetState (false);
 				break;
-			case PresenceSimulator.Mode.Record:
+			case PresenceSimulator.Mode.Recording:
 				m_clOperatingModePlay.SetState (false);
 				m_clOperatingModeRecord.SetState (true);
 				m_clOperatingModeStop.SetState (false);
 				break;
-			case PresenceSimulator.Mode.Stop:
+			case PresenceSimulator.Mode.Stopped:
 				m_clOperatingModePlay.SetState (false);
 				m_clOperatingModeRecord.SetState (false);
 				m_clOperatingModeStop.SetState (true);

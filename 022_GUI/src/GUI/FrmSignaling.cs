@@ -208,8 +208,8 @@ namespace GUI
             // Setup ValueSet
             ValueSet clValueSetFeedback    = new ValueSet();
             clValueSetFeedback.enParamDesc = ParamDesc.ValueSet;
-            clValueSetFeedback.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
-            clValueSetFeedback.enViewFormat = ViewFormat.Unsigned;
+            clValueSetFeedback.enDatapointType = DataPointTypeValueView.EightBitUnsignedValue;
+            clValueSetFeedback.enViewFormat = ViewFormat.Percent;
             clValueSetFeedback.boVisible    = true;
             clValueSetFeedback.boTouchUpdate = false;
             // Range 0..100 % in steps of 10, with factor 1 and offset 0, so the displayed value
@@ -253,8 +253,8 @@ namespace GUI
             // Setup ValueSet
             ValueSet clValueSetAlarm    = new ValueSet();
             clValueSetAlarm.enParamDesc = ParamDesc.ValueSet;
-            clValueSetAlarm.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
-            clValueSetAlarm.enViewFormat = ViewFormat.Unsigned;
+            clValueSetAlarm.enDatapointType = DataPointTypeValueView.EightBitUnsignedValue;
+            clValueSetAlarm.enViewFormat = ViewFormat.Percent;
             clValueSetAlarm.boVisible    = true;
             clValueSetAlarm.boTouchUpdate = false;
             clValueSetAlarm.flLowerLimit = 0.0f;

@@ -230,7 +230,7 @@ namespace GUI
 
             // In Setpoint display mode the value view shows the setpoint of the active mode. For
             // Off, flCurrentTemperature stays 0, so the view is not updated.
-            if( m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Setpoint 
+            if( m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.SetPoint 
                 && m_enSetPointMode != SetPointMode.Off )
             {
                 m_clActualTemperature.SetValue( flCurrentTemperature );
@@ -269,7 +269,7 @@ namespace GUI
 						flCurrentTemperature = clNominalTemperatures.flStandBy;
 					break;
 			}
-			if( this.m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Setpoint 
+			if( this.m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.SetPoint 
                         && this.m_enSetPointMode != SetPointMode.Off )
 			{
 				this.m_clActualTemperature.SetValue( flCurrentTemperature );
@@ -323,7 +323,7 @@ namespace GUI
                     break;
             }
 
-            if (m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Setpoint 
+            if (m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.SetPoint 
                                 && this.m_enSetPointMode != SetPointMode.Off)
             {
                 this.m_clActualTemperature.SetValue( flCurrentTemperature );
@@ -334,7 +334,7 @@ namespace GUI
         {
             // The measured temperature is shown only in Measured mode; in Setpoint mode the same
             // view shows the active setpoint, so room reports are ignored here.
-            if( m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Measured )
+            if( m_clThermostatConfiguration.enShowRoomTemperature == ShowRoomTemperature.Actual )
             {
                 // Rounds the measured value to the nearest half degree: doubling, adding 0.5 and
                 // truncating rounds to whole halves. Example: 21.3 gives (int)43.1 = 43, then
@@ -351,7 +351,7 @@ namespace GUI
         {
 			SuspendLayout();
 			// Comfort:
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clGrpLblComfort = new GUIControls.GUIGroupLabel( 0, 0, 2, 1, false );
             }
@@ -373,7 +373,7 @@ namespace GUI
 			clModeButton.wSymbolButtonOnFileRef		= 13;
             // Each control has a portrait and a landscape position; in landscape everything moves
             // one column/row to leave room for the room temperature at the start.
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clBtnModeComfort = CreateCenteredCaptionButton( 0, 0, clModeButton );
             }
@@ -385,7 +385,7 @@ namespace GUI
             Controls.Add( m_clBtnModeComfort );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
                 m_clBtnTempComfort = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -418,7 +418,7 @@ namespace GUI
 			clActualTemperatureValue.strSuffix					= " " + "°C";
 			clActualTemperatureValue.bDecimalPlaces				= 1;
 			clActualTemperatureValue.bFieldWidth				= 1;
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clActualTemperature = (GUIValueView)CreateInteractionUnit( 2, 0, clActualTemperatureValue, false );
             }
@@ -429,7 +429,7 @@ namespace GUI
 			Controls.Add( m_clActualTemperature );
 
 			// Standby:
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clGrpLblStandBy = new GUIControls.GUIGroupLabel( 1, 0, 2, 1, false );
             }
@@ -443,7 +443,7 @@ namespace GUI
             // Mode Button (soft button)
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 14;
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clBtnModeStandBy = CreateCenteredCaptionButton( 0, 1, clModeButton );
             }
@@ -455,7 +455,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeStandBy );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
                 m_clBtnTempStandBy = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -477,7 +477,7 @@ namespace GUI
             Controls.Add( m_clBtnTempStandBy );
 			
 			// Night:
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clGrpLblNight = new GUIControls.GUIGroupLabel( 2, 0, 2, 1, false );
             }
@@ -491,7 +491,7 @@ namespace GUI
             // Mode Button (soft button)
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 15;
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clBtnModeNight = CreateCenteredCaptionButton( 0, 2, clModeButton );
             }
@@ -503,7 +503,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeNight );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
                 m_clBtnTempNight = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -549,7 +549,7 @@ namespace GUI
 			awState[ 2 ] = new Icon( stream );
 			stream.Close(); 
 
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clState = new GUIMultiState( clState, awState, false, GUI.cawFunctionPosX[ 2 ], GUI.TwelveElements.cawFunctionPosY[ 2 ] );
             }
@@ -560,7 +560,7 @@ namespace GUI
 			Controls.Add( m_clState );
 
 			 // ComfortExtension:
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clGrpLblComfortExtension = new GUIControls.GUIGroupLabel( 3, 0, 2, 1, false );
             }
@@ -574,7 +574,7 @@ namespace GUI
             // Mode Button
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 16;
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clBtnModeComfortExtension = CreateCenteredCaptionButton( 0, 3, clModeButton );
             }
@@ -586,7 +586,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeComfortExtension );
 
             // set duration
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
                 m_clBtnDurationComfortExtension = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -612,7 +612,7 @@ namespace GUI
 
 			//Frost and/or heat protection
 			clModeButton.strCaption = GUI.clGeneralSettings.strCaptionFrostHeatProtection;
-            if( (int)GUI.enDisplayOrientation == (int)Orientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
             {
 			    m_clBtnModeBuildingProtection = 
 				    (GUIButton) CreateInteractionUnit( 2, 3, clModeButton, false );
@@ -727,7 +727,7 @@ namespace GUI
 
             // Without a fixed heat/cool configuration, cooling setpoints lie above heating ones by
             // the dead zone, so the range is shifted up by it.
-            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Undefined_HC 
+            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool 
                             && enRegulatorMode == TemperatureControl.Thermostat.RegulatorMode.Cool )
             {
                 flNightRedure = m_clThermostatConfiguration.bDeadZoneHeatCool;
@@ -787,7 +787,7 @@ namespace GUI
             float   flStandByRedure = 0;
             float   flStandByMeneration;
 
-            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Undefined_HC 
+            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool 
                             && enRegulatorMode == TemperatureControl.Thermostat.RegulatorMode.Cool )
             {
                 flStandByRedure = m_clThermostatConfiguration.bDeadZoneHeatCool;
@@ -841,7 +841,7 @@ namespace GUI
 
 			clNominalTemperatures = m_clThermostatProxy.clGetTemperatures( enRegulatorMode );
 
-            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.Undefined_HC 
+            if( m_clThermostatConfiguration.enHeatCool == Configuration.HeatCool.HeatAndCool 
                     && enRegulatorMode == TemperatureControl.Thermostat.RegulatorMode.Cool )
             {
                 flComfortRedure = m_clThermostatConfiguration.bDeadZoneHeatCool;
@@ -894,7 +894,7 @@ namespace GUI
         {
             float       flStepSize;
 
-            if( this.m_clThermostatConfiguration.enStepSize == StepSize.HalfKelvin )
+            if( this.m_clThermostatConfiguration.enStepSize == StepSize.HalfAKelvin )
             {
                 flStepSize = 0.5f;
             }

@@ -277,7 +277,7 @@ namespace GUI
 
         SceneState m_enSceneState = SceneState.Idle;
 
-        private SceneInformation m_enSceneInformation = SceneInformation.Ready;
+        private SceneInformation m_enSceneInformation = SceneInformation.Idle;
 
 
         public GUITextBox clUserInfoTip = null;
@@ -569,26 +569,26 @@ namespace GUI
         public void SetSceneState(SceneInformation enSceneEvent)
         {
             // With press-and-hold, the tooltip follows each event directly and no state is kept.
-            if(GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.PressandHold)
+            if(GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.OldConcept)
             {
-                if (enSceneEvent == SceneInformation.Ready)
+                if (enSceneEvent == SceneInformation.Idle)
                 {
                     HideToolTip();
                 }
-                else if (enSceneEvent == SceneInformation.Stored)
+                else if (enSceneEvent == SceneInformation.StoringEnd)
                 {
                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
                 }
-                else if (enSceneEvent == SceneInformation.Storing)
+                else if (enSceneEvent == SceneInformation.StoringStart)
                 {
                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStoring);
                 }
             }
-            else if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.Interactive)
+            else if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
             {
-                if (GUI.clSceneConfiguration.enSceneMode == SceneMode.Automatic)
+                if (GUI.clSceneConfiguration.enSceneMode == SceneMode.StorageTakeOver)
                 {
-                    if (enSceneEvent == SceneInformation.Ready)
+                    if (enSceneEvent == SceneInformation.Idle)
                     {
                         HideToolTip();
 
@@ -598,10 +598,10 @@ namespace GUI
                         // past storing.
                         switch (m_enSceneInformation)
                         {
-                            case SceneInformation.Ready:
+                            case SceneInformation.Idle:
                                 break;
 
-                            case SceneInformation.Stored:
+                            case SceneInformation.StoringEnd:
                                 if (m_boButtonLeftPushed)
                                 {
                                     m_enSceneInformation = enSceneEvent;
@@ -609,17 +609,17 @@ namespace GUI
                                 }
                                 break;
 
-                            case SceneInformation.Storing:
+                            case SceneInformation.StoringStart:
                                 m_enSceneInformation = enSceneEvent;
                                 Touch2MessageBox.Show(Text + ": " + GUI.clGeneralSettings.strTextSceneCanceled, MessageBoxButtons.OK);
                                 break;
                         }
                     }
-                    else if (enSceneEvent == SceneInformation.Stored)
+                    else if (enSceneEvent == SceneInformation.StoringEnd)
                     {
                         ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
                     }
-                    else if (enSceneEvent == SceneInformation.Storing)
+                    else if (enSceneEvent == SceneInformation.StoringStart)
                     {
                         ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextReadValues);
                     }
@@ -632,7 +632,7 @@ namespace GUI
                     // it.
                     m_enSceneInformation = enSceneEvent;
                 }
-                else if (GUI.clSceneConfiguration.enSceneMode == SceneMode.Manual)
+                else if (GUI.clSceneConfiguration.enSceneMode == SceneMode.StorageSelective)
                 {
                     // Manual mode steps: Idle goes to Programming on Storing, Programming goes to
                     // Stored on Stored or back to Idle with a cancel message on Ready, and Stored
@@ -640,7 +640,7 @@ namespace GUI
                     switch (m_enSceneState)
                     {
                         case SceneState.Idle:
-                            if (enSceneEvent == SceneInformation.Storing)
+                            if (enSceneEvent == SceneInformation.StoringStart)
                             {
                                 ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextProgrammingModeActivated);
                                 m_enSceneState = SceneState.Programming;
@@ -650,14 +650,14 @@ namespace GUI
                         case SceneState.Programming:
                             switch (enSceneEvent)
                             {
-                                case SceneInformation.Ready:
+                                case SceneInformation.Idle:
                                     m_enSceneState = SceneState.Idle;
                                     HideToolTip();
 
                                     Touch2MessageBox.Show(Text + ": " + GUI.clGeneralSettings.strTextSceneCanceled, MessageBoxButtons.OK);
                                     break;
 
-                                case SceneInformation.Stored:
+                                case SceneInformation.StoringEnd:
                                     m_enSceneState = SceneState.Stored;
 
                                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
@@ -667,7 +667,7 @@ namespace GUI
                             break;
 
                         case SceneState.Stored:
-                            if (enSceneEvent == SceneInformation.Ready)
+                            if (enSceneEvent == SceneInformation.Idle)
                             {
                                 HideToolTip();
                                 m_enSceneState = SceneState.Idle;

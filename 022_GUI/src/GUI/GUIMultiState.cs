@@ -245,7 +245,7 @@ namespace GUI {
 			if ( m_enControlType == ControlType.SwitchControl  ){
 				m_bState = bDPT2_001ToState(abValue);
 			}
-			else if ( m_clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.SemiDPT20102Byte ){
+			else if ( m_clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.Konnex ){
 				byte _bState = bDpt20_102ToState ( abValue );
 				// States at or above StateCount are dropped and the previous state is kept, but
 				// the redraw still happens.

@@ -25,7 +25,7 @@ namespace GUI {
 			this.clGUIMultiState = clGUIMultiState;
 			// With single-bit objects, the three objects after the external reference are routed
 			// to the same multi-state view, so it sees all four inputs.
-			if (clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.SingleBitObjects)
+			if (clConfigThermostatControl.enThermostatOutputObjects == Configuration.ThermostatInputObjects.SingleObjects)
 			{
 				if ( AddExternalObjectEvent != null){
 					AddExternalObjectEvent ( (UInt16)(clConfigThermostatControl.wObjectReferenceExternal+1), clGUIMultiState );

@@ -167,7 +167,7 @@ namespace GUI {
 			try {
 				if ( enDatapointType == DataPointTypeValueView.PhysicalAddress ){
 					return this.m_strPhysicalAddress;
-				} else if ( enDatapointType == DataPointTypeValueView.Timevalue ) {
+				} else if ( enDatapointType == DataPointTypeValueView.Time ) {
 					return this.m_stTime.ToShortTimeString();
 				} else {
 					strFormat = m_stNumberFormat.ToString();

@@ -82,7 +82,7 @@ namespace GUI
 
             // The form is centred along the 800-pixel axis only; the other coordinate stays 0. For
             // example, in portrait a 480-wide form gets X = (800 - 480) / 2 = 160.
-            if (enOrientation == Configuration.Orientation.Portrait || enOrientation == Configuration.Orientation.REVERSEPortrait)
+            if (enOrientation == Configuration.Orientation.Three || enOrientation == Configuration.Orientation.Nine)
             {
                 point.X = (800 - this.Width) / 2;
                 this.Location = point;

@@ -396,8 +396,8 @@ namespace GUI
                     }
 
                     // orientation
-                    if (clGeneralSettings.enOrientation == Configuration.Orientation.HorizontalNormal ||
-                        clGeneralSettings.enOrientation == Configuration.Orientation.HorizontalFlipped)
+                    if (clGeneralSettings.enOrientation == Configuration.Orientation.Twelve ||
+                        clGeneralSettings.enOrientation == Configuration.Orientation.Six)
                     {
                         GUI.enDisplayOrientation = DisplayOrientation.Landscape;
                     }
@@ -792,7 +792,7 @@ namespace GUI
         {
             // In mode OFF no timer is created, and StopStandByTimer and ResetStandByTimer then do
             // nothing.
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.OFF)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 if (m_clStandByTimer == null)
                 {
@@ -834,7 +834,7 @@ namespace GUI
                 clStartUpWindow.LogText(m_strCurrentLogLine, false);
                 dwStartlTime = Environment.TickCount;
                 m_boProgrammerBusy = true;
-                clProgrammer.BcuFirmwareProgram(MspType.MSP430F149,
+                clProgrammer.BcuFirmwareProgram(MspType.Msp430F149,
                                                 GUI.cstrPathFirmware + m_strMspHexFile,
                                                 GUI.cstrPathFirmware + m_strMspMapFile,
                                                 abSerialNumber);
@@ -847,7 +847,7 @@ namespace GUI
                 clStartUpWindow.LogText(m_strCurrentLogLine, false);
                 dwStartlTime = Environment.TickCount;
                 m_boProgrammerBusy = true;
-                clProgrammer.BcuFirmwareUpdate(MspType.MSP430F149,
+                clProgrammer.BcuFirmwareUpdate(MspType.Msp430F149,
                                                GUI.cstrPathFirmware + m_strMspHexFile,
                                                GUI.cstrPathFirmware + m_strMspMapFile,
                                                GUI.cstrPathFirmwareOld + m_strMspHexFile,
@@ -899,7 +899,7 @@ namespace GUI
 
         private static void InvokeStandByTimeout()
         {
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.OFF)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 // The null check keeps a second stand-by form from opening. clFrmStandBy is
                 // cleared again in the Closing handler.
@@ -1162,7 +1162,7 @@ namespace GUI
             clStartUpWindow.LogText(m_strCurrentLogLine, false);
             dwStartlTime = Environment.TickCount;
             m_boProgrammerBusy = true;
-            clProgrammer.BcuTablesWrite(GUI.cstrPathTables + @"\tables_e.hex", MspType.MSP430F149,
+            clProgrammer.BcuTablesWrite(GUI.cstrPathTables + @"\tables_e.hex", MspType.Msp430F149,
                                         GUI.cstrPathFirmware + m_strMspHexFile, GUI.cstrPathFirmware + m_strMspMapFile);
 
             // Same handshake as in UpdateBcuFirmware: the flag is cleared by the completion event,

@@ -940,7 +940,7 @@ namespace GUI
 						// Only under the first scene philosophy is the scene number edited per
 						// switch time; otherwise it is derived from the channel's scene function
 						// and the field is read-only.
-						if (clGeneralSettings.enScenePhilosophy == ScenePhilosophy.PhilosophyOne)
+						if (clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
 						{
 							m_clSwitchValueNumeric.Text = Convert.ToString((byte)(clSwitchTime.abValue[0] + 1));
 							m_clSwitchValueNumeric.Enabled = true;
@@ -952,7 +952,7 @@ namespace GUI
 						}
 						break;
 
-					case TimeChannelFunc.OnOff:
+					case TimeChannelFunc.Switch:
 						String strValueOff = clGeneralSettings.strCaptionValueOffUp;
 						String strValueOn = clGeneralSettings.strCaptionValueOnDown;
 
@@ -967,7 +967,7 @@ namespace GUI
 
 						break;
 
-					case TimeChannelFunc.OccupancyState:
+					case TimeChannelFunc.Thermostat:
 
 						String strValueAbsent = clGeneralSettings.strCaptionValueAbsent;
 						String strValuePresent = clGeneralSettings.strCaptionValuePresent;
@@ -989,7 +989,7 @@ namespace GUI
 
 						break;
 
-					case TimeChannelFunc.UserValue:
+					case TimeChannelFunc.Value:
 						m_clSwitchValueEnum.Visible = false;
 						m_clSwitchValueNumeric.Visible = true;
 						double dValue = dKnxDptToDouble(clSwitchTime.abValue, clChannel.enValueType, clChannel.enValueSubType);

@@ -246,7 +246,7 @@ namespace GUI
             DisposeAllOpenForms();
 
             // Does nothing when standby mode is None. Open forms have still been closed by then.
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.None)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 Program.ActivateStandBy();
             }
