@@ -63,7 +63,7 @@ namespace BusinessLogic
             // get direction
             GUI.GUI.Direction enDirection = GUI.GUI.GetDirection(m_clGUIButton, e);
 
-            if (enDirection == GUI.GUI.Direction.Increase)
+            if (enDirection == GUI.GUI.Direction.Up)
             {
                 m_enState = State.Increment;
             }

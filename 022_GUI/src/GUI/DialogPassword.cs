@@ -175,7 +175,7 @@ namespace GUI
         
 
             // Set default parameterization dependang on number of passed users
-            if ((UserPasswordProtectedInteractionUnit) clPasswordUser1 != null)
+            if ((InteractionUnit) clPasswordUser1 != null)
             {
                 m_clBtnUser1.strCaption = clPasswordUser1.strCaption;
                 m_clActiveUser = clPasswordUser1;
@@ -189,7 +189,7 @@ namespace GUI
 
             // When User2 is given, it becomes the active, preselected user, overriding the User1
             // default set above.
-            if ((UserPasswordProtectedInteractionUnit) clPasswordUser2 != null) // Also admin selected
+            if ((InteractionUnit) clPasswordUser2 != null) // Also admin selected
             {
                 m_clBtnUser2.strCaption = clPasswordUser2.strCaption;
                 m_clActiveUser = clPasswordUser2;

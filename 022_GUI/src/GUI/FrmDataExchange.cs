@@ -171,7 +171,7 @@ namespace GUI
                 m_awFunctionPosY = GUI.TwelveElements.cawFunctionPosY;
 
                 // Set Check Password Property
-                GUI.clFirstSubPage = this;
+                clFirstSubPage = this;
 
 				// Tag property is used for password checking!
                 Page clPageData = new Page();

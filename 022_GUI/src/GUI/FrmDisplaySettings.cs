@@ -8,6 +8,7 @@ using BusinessLogic;
 using BcuInterfacing;
 using FileHandling.Logging;
 using Configuration;
+using ValueSet = Configuration.ValueSet;
 using System.Threading;
 
 namespace GUI{

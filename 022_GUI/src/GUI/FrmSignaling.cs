@@ -234,8 +234,8 @@ namespace GUI
             clTButtonFeedback.enFunction    = ButtonFunction.Generic;
             clTButtonFeedback.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
             clTButtonFeedback.enViewMode    = ViewMode.Symbol;
-            clTButtonFeedback.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
-            clTButtonFeedback.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
+            clTButtonFeedback.wSymbolButtonOnFileRef     = 3;
+            clTButtonFeedback.wSymbolButtonOffFileRef    = 4;
             clValueSetFeedback.clButton = clTButtonFeedback;
 
             m_clFeedbackVolume = (GUIValueSetButton)CreateInteractionUnit(0,1, clValueSetFeedback,true);
@@ -275,8 +275,8 @@ namespace GUI
             clTButtonAlarm.enFunction    = ButtonFunction.Generic;
             clTButtonAlarm.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
             clTButtonAlarm.enViewMode    = ViewMode.Symbol;
-            clTButtonAlarm.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
-            clTButtonAlarm.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
+            clTButtonAlarm.wSymbolButtonOnFileRef     = 3;
+            clTButtonAlarm.wSymbolButtonOffFileRef    = 4;
             clValueSetAlarm.clButton = clTButtonAlarm;
 
             m_clAlarmVolume = (GUIValueSetButton)CreateInteractionUnit(1,1, clValueSetAlarm,true);

@@ -99,6 +99,11 @@ namespace GUI
 
         public enum Direction { Up, Down }
 
+        /// <summary>
+        /// Symbol slots of a thermostat control (GUIMultiState); a state at or above StateCount is not shown.
+        /// </summary>
+        public enum StateThermostat : byte { StateStandby, StateDay, StateEmergency, StateNight, StateCount, StateNoState = StateCount }
+
         public static byte bDisplayBrightness;
 
         public static bool boInitialized = false;

@@ -894,7 +894,7 @@ namespace GUI
 
             Graphics clBmpGraphics = Graphics.FromImage((Image)clBitmap);
 
-            if (clConfigBoolState.enViewMode == BoolState.ViewModeType.Text)                                // Text
+            if (clConfigBoolState.enViewMode == ViewMode.Text)                                // Text
             {
                 Font clFont = GUI.CreateFont(FontSizeAndStyle.Large);
                 StringFormat clNormalText = new StringFormat();
