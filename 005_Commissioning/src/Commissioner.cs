@@ -3118,7 +3118,8 @@ namespace Commissioning
 				string strDirectoryMspFirmware = Path.Combine(m_strDirectoryCommissioningData
 					, m_cstrDirectoryNameFirmwareMsp);
 				DirectoryInfo clDirectoryInfo = new DirectoryInfo(strDirectoryMspFirmware);
-				FileInfo[] aclFileInfos = clDirectoryInfo.GetFiles("*.hex");
+				// The device's file system ignores case, so "TOUCH2.HEX" counts as a *.hex file.
+				FileInfo[] aclFileInfos = Array.FindAll(clDirectoryInfo.GetFiles(), clFile => clFile.Extension.ToLower() == ".hex");
 				// Exactly one *.hex file is required in the msp directory. With none or several,
 				// the whole info file fails, because it would be unclear which image to describe.
 				if(aclFileInfos.Length != 1)
