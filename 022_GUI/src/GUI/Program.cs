@@ -353,12 +353,11 @@ namespace GUI
                     // During startup, a reset indication only marks the BCU as ready. ResetDevice
                     // below is what triggers that indication, so the handler has to be attached
                     // and the interface opened before the reset.
+                    m_boBcuReady = false;
                     clBcuInterface.OnResetIndication += resetIndicationEventHandler;
                     clBcuInterface.Open();
                     clProgrammer.ResetDevice();
 
-
-                    m_boBcuReady = false;
 
                     // Read Configuration
                     clStartUpWindow.LogText("Read Configuration... ", false);
@@ -683,7 +682,7 @@ namespace GUI
                     clStartUpWindow.Hide();
 
                     // Start Application
-                    if (clStartPage.GetType() == typeof(BasePage))
+                    if (clStartPage is BasePage)
                     {
                         GUI.boCheckPassword((BasePage)clStartPage);
                     }
@@ -838,8 +837,6 @@ namespace GUI
                                                 GUI.cstrPathFirmware + m_strMspHexFile,
                                                 GUI.cstrPathFirmware + m_strMspMapFile,
                                                 abSerialNumber);
-                // Inform Commissioner -> Update done
-                m_clCommissioner.UpdateFirmwareXscaleDone();
             }
             else
             {
