@@ -976,7 +976,7 @@ namespace GUI
             {
                 {
                     // start touch calibration
-                    System.Diagnostics.Process.Start("\"\\Windows\\TouchCalibration.exe\"", "");
+                    System.Diagnostics.Process.Start("\\Windows\\TouchCalibration.exe", "");
 
                     // need to temporarily stop standby timer, since the touch calibration function 
                     // does not keep the touch events
@@ -989,7 +989,7 @@ namespace GUI
                     if (result == DialogResult.Yes)
                     {
                         // save registry
-                        System.Diagnostics.Process.Start("\"\\Windows\\SaveRegistry.exe\"", "");
+                        System.Diagnostics.Process.Start("\\Windows\\SaveRegistry.exe", "");
                     }
                     else
                     {
