@@ -1,0 +1,57 @@
+#!/bin/bash
+# Starts the device program (022_GUI) here, with its stand-ins: the watchdog receiver (owner of the window
+# handle given to GUI.exe), the BCU on COM3 and the MSP430 loader on COM1 (serial lines through socat), the
+# browser, the touch-calibration and registry-saving programs in \Windows, and the configuration image
+# from sample/ in \Application Data\Eib\EtsPlugIn. Device paths land under / (MONO_IOMAP=all).
+# Run after `dotnet build TouchPanel.slnx`. Everything runs in out/device/; the records of the stand-ins
+# are written there (watchdog.txt, gui.txt with the coredll records, screen-N.png every SHOT seconds).
+# Usage: stubs/device-start.sh [seconds to run, default 60]
+cd "$(dirname "$0")/.."
+root=$PWD
+run=$root/out/device
+seconds=${1:-60}
+shot=${SHOT:-10}
+gui=$root/022_GUI/bin/Debug/GUI.exe
+[ -f "$gui" ] || gui=$root/022_GUI/bin/Release/GUI.exe
+bin() { ls "$root"/stubs/$1/bin/*/$2 2>/dev/null | head -1; }
+export MONO_IOMAP=all
+
+rm -rf "$run" && mkdir -p "$run/Hard Disk" && cd "$run" || exit 1
+pids=()
+trap 'kill "${pids[@]}" 2>/dev/null' EXIT
+
+# configuration image; the sample also stands on the stick, for the commissioning page
+mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
+cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$root/sample/EtsPlugIn" "/Application Data/Eib/EtsPlugIn"
+cp -r "$root/sample/EtsPlugIn" "Hard Disk/Configuration"
+# the display angle that the device image's registry holds (System\GDI\ROTATION)
+reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
+[ -f $reg/values.xml ] || { mkdir -p $reg && echo '<values><value name="Angle" type="int">0</value></values>' > $reg/values.xml; }
+cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/TouchCalibration.exe
+cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
+
+# serial lines: the BCU and loader stand-ins at the far end where they are built, else a silent line
+for port in COM1 COM3; do
+  socat pty,raw,echo=0,link=$port pty,raw,echo=0,link=$port.peer & pids+=($!)
+done
+sleep 1
+bcu=$(bin Bcu Bcu.exe); loader=$(bin Loader Loader.exe)
+[ -n "$bcu" ] && { mono "$bcu" COM3.peer > bcu.txt 2>&1 & pids+=($!); }
+[ -n "$loader" ] && { mono "$loader" COM1.peer > loader.txt 2>&1 & pids+=($!); }
+browser=$(bin MNBrowser MNBrowser.exe)
+[ -n "$browser" ] && { mono "$browser" > browser.txt 2>&1 & pids+=($!); }
+
+# the watchdog receiver tells its window handle on its first line
+mono "$(bin Watchdog Watchdog.exe)" > watchdog.txt & pids+=($!)
+while [ ! -s watchdog.txt ]; do sleep 0.2; done
+handle=$(head -1 watchdog.txt)
+echo "watchdog handle $handle"
+
+xvfb-run -a -s "-screen 0 800x600x24" bash -c '
+  mono "'"$gui"'" '"$handle"' > gui.txt 2>&1 & g=$!
+  for ((i = '"$shot"'; i <= '"$seconds"'; i += '"$shot"')); do
+    sleep '"$shot"'; import -window root screen-$i.png
+  done
+  kill $g 2>/dev/null'
+echo "records in $run:"; ls "$run"
