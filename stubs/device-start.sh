@@ -23,6 +23,9 @@ trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 # configuration image; the sample also stands on the stick, for the commissioning page
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+# the serial number the panel got at the factory (6 bytes), used when its BCU is programmed anew
+mkdir -p "/Application Data/Eib/Gui/SerialNumber"
+[ -f "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt" ] || echo 000000000001 > "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt"
 rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$root/sample/EtsPlugIn" "/Application Data/Eib/EtsPlugIn"
 cp -r "$root/sample/EtsPlugIn" "Hard Disk/Configuration"
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
