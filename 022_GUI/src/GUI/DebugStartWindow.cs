@@ -79,7 +79,9 @@ namespace GUI
 					this.m_clLogFile = clLogFile;
 				}
 				this.InitializeComponent();
-
+				// The window exists from here on, as on the device, so the start thread can log
+				// into it before Main shows it.
+				this.CreateHandle();
 			}
 			catch (Exception ex)
 			{
