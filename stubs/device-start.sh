@@ -23,6 +23,9 @@ trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 # configuration image; the sample also stands on the stick, for the commissioning page
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+# the panel as it leaves the factory: BCU firmware and tables programmed (the commissioner's record)
+mkdir -p "/Application Data/Eib/Commissioning"
+[ -f "/Application Data/Eib/Commissioning/Persistence.xml" ] || echo '<Commissioner version="1.0"><m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired><m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired><m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>' > "/Application Data/Eib/Commissioning/Persistence.xml"
 # the serial number the panel got at the factory (6 bytes), used when its BCU is programmed anew
 mkdir -p "/Application Data/Eib/Gui/SerialNumber"
 [ -f "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt" ] || echo 000000000001 > "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt"
