@@ -887,7 +887,8 @@ namespace GUI
                 throw new GUIException("The File: " + strFileName + " does not exist");
             }
 
-            Bitmap clBitmap = new Bitmap(strFileName);
+            // Read through the file system, which knows the device paths, and decoded from memory.
+            Bitmap clBitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(strFileName)));
 
             return clBitmap;
         }
