@@ -4,7 +4,8 @@
 # browser, the touch-calibration and registry-saving programs in \Windows, and the configuration image
 # from sample/ in \Application Data\Eib\EtsPlugIn. Device paths land under / (MONO_IOMAP=all).
 # Run after `dotnet build TouchPanel.slnx`. Everything runs in out/device/; the records of the stand-ins
-# are written there (watchdog.txt, gui.txt with the coredll records, screen-N.png every SHOT seconds).
+# are written there (watchdog.txt, gui.txt with the coredll records, screen-N.png every SHOT seconds);
+# after the first screenshot a Return key acknowledges the message box then shown (xdotool).
 # Usage: stubs/device-start.sh [seconds to run, default 60]
 cd "$(dirname "$0")/.."
 root=$PWD
@@ -58,6 +59,8 @@ xvfb-run -a -s "-screen 0 800x600x24" bash -c '
   mono "'"$gui"'" '"$handle"' > gui.txt 2>&1 & g=$!
   for ((i = '"$shot"'; i <= '"$seconds"'; i += '"$shot"')); do
     sleep '"$shot"'; import -window root screen-$i.png
+    # the first message box is acknowledged, as by a touch on its OK button
+    [ $i = '"$shot"' ] && command -v xdotool > /dev/null && xdotool key Return
   done
   kill $g 2>/dev/null'
 echo "records in $run:"; ls "$run"
