@@ -21,17 +21,31 @@ rm -rf "$run" && mkdir -p "$run/Hard Disk" && cd "$run" || exit 1
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 
-# configuration image; the sample also stands on the stick, for the commissioning page
+# device data
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
 # the panel as it leaves the factory: BCU firmware and tables programmed (the commissioner's record)
 mkdir -p "/Application Data/Eib/Commissioning"
 [ -f "/Application Data/Eib/Commissioning/Persistence.xml" ] || echo '<Commissioner version="1.0"><m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired><m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired><m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>' > "/Application Data/Eib/Commissioning/Persistence.xml"
-# the serial number the panel got at the factory (6 bytes), used when its BCU is programmed anew
-mkdir -p "/Application Data/Eib/Gui/SerialNumber"
-[ -f "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt" ] || echo 000000000001 > "/Application Data/Eib/Gui/SerialNumber/SerialNumber.txt"
-rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$root/sample/EtsPlugIn" "/Application Data/Eib/EtsPlugIn"
-cp -r "$root/sample/EtsPlugIn" "Hard Disk/Configuration"
+# a parameterization as the designer writes it onto a stick: the sample image, the BCU tables (none here)
+# and the hash table of its files (MD5 per file, one element per lower-case name); installed the same
+stick="Hard Disk/Configuration"
+cp -r "$root/sample/EtsPlugIn" "$stick"
+for t in tables_e.hex tables_i.hex; do [ -f "$stick/$t" ] || echo ":00000001FF" > "$stick/$t"; done
+python3 - "$stick" <<'PY'
+import hashlib, os, sys
+def tree(d, ind):
+    out = []
+    for n in sorted(os.listdir(d), key=str.lower):
+        p = os.path.join(d, n)
+        if os.path.isdir(p):
+            out += [ind + "<%s>" % n.lower()] + tree(p, ind + "  ") + [ind + "</%s>" % n.lower()]
+        elif n.lower() != "hashtable.xml":
+            out.append(ind + "<%s>%s</%s>" % (n.lower(), hashlib.md5(open(p, "rb").read()).hexdigest().upper(), n.lower()))
+    return out
+open(os.path.join(sys.argv[1], "hashtable.xml"), "w").write('<?xml version="1.0"?>\n<hashtable version="1.0">\n' + "\n".join(tree(sys.argv[1], "  ")) + "\n</hashtable>\n")
+PY
+rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Eib/EtsPlugIn"
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 [ -f $reg/values.xml ] || { mkdir -p $reg && echo '<values><value name="Angle" type="int">0</value></values>' > $reg/values.xml; }
