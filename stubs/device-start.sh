@@ -46,6 +46,12 @@ def tree(d, ind):
 open(os.path.join(sys.argv[1], "hashtable.xml"), "w").write('<?xml version="1.0"?>\n<hashtable version="1.0">\n' + "\n".join(tree(sys.argv[1], "  ")) + "\n</hashtable>\n")
 PY
 rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Eib/EtsPlugIn"
+# the stick's file system ignores case and the program names its paths relative to the root with '\':
+# here the names it asks for stand beside the stick as links
+ln -s "$stick" 'Hard Disk\Configuration'
+for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX; do
+  ln -s "$stick/${n%%:*}" "Hard Disk\Configuration\${n#*:}"
+done
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 [ -f $reg/values.xml ] || { mkdir -p $reg && echo '<values><value name="Angle" type="int">0</value></values>' > $reg/values.xml; }
