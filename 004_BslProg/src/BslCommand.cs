@@ -22,6 +22,16 @@ namespace BslProg
             CmdReceiveBslVersion  = 0x1e,   // Receive Bootstrap Loader version
             CmdChangeBaudRate     = 0x20,   // Change the baud rate of the serial communication
             CmdSetMemoryOffset    = 0x21,   // Set memory offset used for RX and TX commands 
+
+            // The names the programmer uses, seen from the loader (Rx: the loader receives)
+            RxPassword            = CmdTransmitPassword,
+            RxDataBlock           = CmdTransmitData,
+            TxDataBlock           = CmdReceiveData,
+            EraseSegment          = CmdEraseSegment,
+            MassErase             = CmdMassErase,
+            RxDataBlockFast       = CmdLoadProgramCounter,  // sent with an address only: the loader jumps there
+            RxBslVersion          = CmdEraseCheck,          // sent with an address range: ACK when blank, NAK otherwise
+            ConfigurationFrecuency = CmdChangeBaudRate,     // the address and length fields carry the baud rate setting
         }
     }
 }

@@ -206,9 +206,9 @@ namespace BslProg.ProtocolHandler
                     bRequestFramePayloadLength = 0;
                 }
 
-                // L1 and L2 count command, address/length and data bytes. For example, 4 data
-                // bytes give 4 + the command and address/length sizes.
-                bRequestFramePayloadLengthRepeat = (byte)(BslFrame.LengthCommand + BslFrame.LengthAddressAndLength + bRequestFramePayloadLength);
+                // L1 and L2 count the address/length and data bytes (AL to Dn). For example, 4 data
+                // bytes give 4 + 4.
+                bRequestFramePayloadLengthRepeat = (byte)(BslFrame.LengthAddressAndLength + bRequestFramePayloadLength);
                 wRequestFrameLength = (ushort)(BslFrame.LengthMetaData + bRequestFramePayloadLengthRepeat + BslFrame.LengthChecksum);
 
 

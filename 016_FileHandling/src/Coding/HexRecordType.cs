@@ -5,6 +5,7 @@ namespace FileHandling.Coding
     /// <summary>
     /// End is 1 by implicit numbering.
     /// </summary>
-    Data = 0,  End
+    Data = 0,  End,
+    EndOfFile = End
   }
 }
