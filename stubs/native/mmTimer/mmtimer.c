@@ -5,7 +5,12 @@
  * callback on expiry; TIME_PERIODIC events re-arm themselves. An event being called back can still be
  * killed until its callback returns, as UserTimer kills and restarts events from other threads.
  * ExitThread (coredll stand-in) asks the dispatcher thread to end after the running callback.
+ * Windows ends a process whatever its timer thread does; Mono waits at exit for every thread that ran
+ * managed code, so the dispatcher detaches itself from the Mono runtime after each callback (the next
+ * callback attaches it again).
  */
+#define _GNU_SOURCE
+#include <dlfcn.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdlib.h>
@@ -65,6 +70,27 @@ static void Insert(Event *pEvent)
   *pp = pEvent;
 }
 
+/* Detaches the calling thread from the Mono runtime, where the program runs on Mono. */
+static void DetachFromRuntime(void)
+{
+  static void *(*pfnRootDomain)(void);
+  static void *(*pfnAttach)(void *);
+  static void (*pfnDetach)(void *);
+  if (pfnRootDomain == NULL)
+  {
+    pfnRootDomain = (void *(*)(void))dlsym(RTLD_DEFAULT, "mono_get_root_domain");
+    pfnAttach = (void *(*)(void *))dlsym(RTLD_DEFAULT, "mono_thread_attach");
+    pfnDetach = (void (*)(void *))dlsym(RTLD_DEFAULT, "mono_thread_detach");
+  }
+  if (pfnRootDomain && pfnAttach && pfnDetach)
+  {
+    /* mono_thread_attach returns the thread of a thread already attached. */
+    void *pThread = pfnAttach(pfnRootDomain());
+    if (pThread)
+      pfnDetach(pThread);
+  }
+}
+
 static void *Dispatch(void *pArg)
 {
   (void)pArg;
@@ -90,6 +116,7 @@ static void *Dispatch(void *pArg)
     pthread_mutex_unlock(&s_Mutex);
 
     pEvent->pfnCallback(pEvent->dwId, 0, pEvent->dwUser, 0, 0);
+    DetachFromRuntime();
 
     pthread_mutex_lock(&s_Mutex);
     s_pRunning = NULL;
