@@ -2359,10 +2359,10 @@ namespace BslProg
                     if (clDataBuffer.wAddress != 0
                         && clDataBuffer.bDataLength != 0)
                     {
-                        // A block is sent once it passes 250 bytes, when the next record is not
+                        // A block is sent before the next record would take it past 250 bytes, when the next record is not
                         // adjacent, or at end of file; the end of file record carries the last
                         // block out.
-                        if (clDataBuffer.bDataLength > (254 - 4)												// max. number of data bytes
+                        if (clDataBuffer.bDataLength + clFileRecord.bDataLength > (254 - 4)												// max. number of data bytes
                             || ((clDataBuffer.wAddress + clDataBuffer.bDataLength) != clFileRecord.wAddress)	// outside of page
                             || clFileRecord.enRecordType == HexRecordType.EndOfFile)							// end of file
                         {
@@ -2413,7 +2413,7 @@ namespace BslProg
                     if (clDataBuffer.wAddress != 0
                         && clDataBuffer.bDataLength != 0)
                     {
-                        if (clDataBuffer.bDataLength > (254 - 4)												// max. number of data bytes
+                        if (clDataBuffer.bDataLength + clFileRecord.bDataLength > (254 - 4)												// max. number of data bytes
                             || ((clDataBuffer.wAddress + clDataBuffer.bDataLength) != clFileRecord.wAddress)	// outside of page
                             || clFileRecord.boEndOfFile == true)												// end of file
                         {
@@ -2918,7 +2918,7 @@ namespace BslProg
                     {
                         // Blocks are formed the same way as in write, so each read matches a block
                         // that was sent.
-                        if (clDataBuffer.bDataLength > (254 - 4)														// max. number of data bytes
+                        if (clDataBuffer.bDataLength + clFileRecord.bDataLength > (254 - 4)														// max. number of data bytes
                             || ((clDataBuffer.wAddress + clDataBuffer.bDataLength) != clFileRecord.wAddress)			// outside of page
                             || clFileRecord.enRecordType == HexRecordType.EndOfFile)									// end of file
                         {
@@ -2996,7 +2996,7 @@ namespace BslProg
                     if (clDataBuffer.wAddress != 0
                         && clDataBuffer.bDataLength != 0)
                     {
-                        if (clDataBuffer.bDataLength > (254 - 4)														// max. number of data bytes
+                        if (clDataBuffer.bDataLength + clFileRecord.bDataLength > (254 - 4)														// max. number of data bytes
                             || ((clDataBuffer.wAddress + clDataBuffer.bDataLength) != clFileRecord.wAddress)			// outside of page
                             || clFileRecord.boEndOfFile == true)														// end of file
                         {
