@@ -2359,9 +2359,9 @@ namespace BslProg
                     if (clDataBuffer.wAddress != 0
                         && clDataBuffer.bDataLength != 0)
                     {
-                        // A block is sent before the next record would take it past 250 bytes, when the next record is not
-                        // adjacent, or at end of file; the end of file record carries the last
-                        // block out.
+                        // A block is sent before the next record would take it past 250 bytes,
+                        // when the next record is not adjacent, or at end of file; the end of file
+                        // record carries the last block out.
                         if (clDataBuffer.bDataLength + clFileRecord.bDataLength > (254 - 4)												// max. number of data bytes
                             || ((clDataBuffer.wAddress + clDataBuffer.bDataLength) != clFileRecord.wAddress)	// outside of page
                             || clFileRecord.enRecordType == HexRecordType.EndOfFile)							// end of file
