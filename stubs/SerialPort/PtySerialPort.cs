@@ -42,7 +42,9 @@ namespace SerialPortStandIn
 
     private int m_sdwFd = -1;
     private Thread m_clReader;
+    private Thread m_clEvents;
     private volatile bool m_boStop;
+    private bool m_boNewData;
     private readonly Queue<byte> m_clReceived = new Queue<byte>();
 
     public event SerialDataReceivedEventHandler DataReceived;
@@ -106,6 +108,9 @@ namespace SerialPortStandIn
       m_clReader.IsBackground = true;
       m_clReader.Name = "SerialPort " + PortName;
       m_clReader.Start();
+      m_clEvents = new Thread(EventLoop);
+      m_clEvents.IsBackground = true;
+      m_clEvents.Start();
     }
 
     public void Close()
@@ -116,6 +121,9 @@ namespace SerialPortStandIn
       if (m_clReader != null && m_clReader != Thread.CurrentThread)
         m_clReader.Join();
       m_clReader = null;
+      if (m_clEvents != null && m_clEvents != Thread.CurrentThread)
+        m_clEvents.Join();
+      m_clEvents = null;
       close(m_sdwFd);
       m_sdwFd = -1;
       DiscardInBuffer();
@@ -200,17 +208,50 @@ namespace SerialPortStandIn
         long sqwRead = (long)read(m_sdwFd, abBuffer, (IntPtr)abBuffer.Length);
         if (sqwRead <= 0)
           continue;
-        bool boRaise;
         lock (m_clReceived)
         {
           for (int i = 0; i < sqwRead; i++)
             m_clReceived.Enqueue(abBuffer[i]);
+          m_boNewData = true;
           Monitor.PulseAll(m_clReceived);
-          boRaise = m_clReceived.Count >= ReceivedBytesThreshold;
+        }
+      }
+    }
+
+    /// <summary>
+    /// Raises DataReceived on the thread pool for data that came since the last one, one at a time, so
+    /// that two handlers do not read the same bytes; a handler still running after a second (e.g. one
+    /// waiting for an answer itself) no longer holds back the next.
+    /// </summary>
+    private void EventLoop()
+    {
+      while (!m_boStop)
+      {
+        lock (m_clReceived)
+        {
+          if (!m_boNewData || m_clReceived.Count < ReceivedBytesThreshold)
+          {
+            Monitor.Wait(m_clReceived, 20);
+            continue;
+          }
+          m_boNewData = false;
         }
         SerialDataReceivedEventHandler clHandler = DataReceived;
-        if (boRaise && clHandler != null)
-          ThreadPool.QueueUserWorkItem(delegate { clHandler(this, clCharsEventArgs); });
+        if (clHandler == null)
+          continue;
+        ManualResetEvent clDone = new ManualResetEvent(false);
+        ThreadPool.QueueUserWorkItem(delegate
+        {
+          try
+          {
+            clHandler(this, clCharsEventArgs);
+          }
+          finally
+          {
+            clDone.Set();
+          }
+        });
+        clDone.WaitOne(1000);
       }
     }
 
