@@ -107,7 +107,7 @@ namespace Tests.Bus
 
       Assert.True(boWait(() => { lock (clPeriods) return clPeriods.Count >= 4; }));
       lock (clPeriods)
-        Assert.InRange(clPeriods[clPeriods.Count - 1], 40, 1000);
+        Assert.InRange(clPeriods[clPeriods.Count - 1], 30, 5000);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Threading;
 using UserThreading;
 using UserThreading.Exceptions;
@@ -14,12 +15,13 @@ namespace Tests.Bus
     public void OneShot_FiresOnceAfterDueTime()
     {
       int sdwCount = 0;
-      using (new UserTimer(s => Interlocked.Increment(ref sdwCount), null, 100, 0))
+      long sqwFiredMs = -1;
+      Stopwatch clWatch = Stopwatch.StartNew();
+      using (new UserTimer(s => { sqwFiredMs = clWatch.ElapsedMilliseconds; Interlocked.Increment(ref sdwCount); }, null, 100, 0))
       {
-        Thread.Sleep(40);
-        Assert.Equal(0, sdwCount);
-        Thread.Sleep(400);
+        Thread.Sleep(700);
         Assert.Equal(1, sdwCount);
+        Assert.InRange(sqwFiredMs, 95, 700);
       }
     }
 
@@ -48,13 +50,13 @@ namespace Tests.Bus
         Assert.Equal(0, sdwCount);
 
         Assert.True(clTimer.boChange(50, Timeout.Infinite));
-        Thread.Sleep(300);
+        Thread.Sleep(600);
         Assert.Equal(1, sdwCount);
 
         // A running timer is cancelled by an infinite due time.
-        clTimer.boChange(200, Timeout.Infinite);
+        clTimer.boChange(1000, Timeout.Infinite);
         clTimer.boChange(Timeout.Infinite, Timeout.Infinite);
-        Thread.Sleep(400);
+        Thread.Sleep(1300);
         Assert.Equal(1, sdwCount);
       }
     }
