@@ -414,9 +414,8 @@ namespace CWrapperSMInteractionUnitLib {
         public void Vs_bCheck2ndButton(out byte a) {
             a = 0;
             if ((this.m_Vs_bCheck2ndButtonDelegate != null)) {
-                // The handler gets a as out. The handler
-                // must assign a value, and it cannot read the value the caller passed in. With no
-                // handler, a returns unchanged.
+                // The handler gets a as out: it must assign a value, and it cannot read the value
+                // the caller passed in. With no handler, a returns 0.
                 this.m_Vs_bCheck2ndButtonDelegate(out a);
             }
         }

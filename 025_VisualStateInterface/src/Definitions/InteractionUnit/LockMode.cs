@@ -5,7 +5,6 @@ namespace VisualStateInterface.Definitions.InteractionUnit
     /// </summary>
     public enum LockMode : byte
     {
-        DISABLED = 0x00,
         LEARN_MODE = 0x01
     };
 }
