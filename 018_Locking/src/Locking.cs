@@ -205,7 +205,7 @@ namespace Locking
             try
             {
                 // A unit without an external object (ushort.MaxValue) starts from a zero byte,
-                // which becomes Released for DirectSignal and Locked for InverseSignal.
+                // which becomes Released for LockOnReleaseOff and Locked for LockOffReleaseOn.
                 byte[] abObjectValue = new byte[1];
                 if (clLockModule.wObjectReferenceExternal != ushort.MaxValue)
                 {
@@ -237,12 +237,12 @@ namespace Locking
             {
                 switch (clLockModule.enLockTrigger) 
                 {
-                    case LockTrigger.InverseSignal:
+                    case LockTrigger.LockOffReleaseOn:
                         // Only bit 0 counts, and it is inverted: 0x03 becomes 0 (Released) and
                         // 0x02 becomes 1 (Locked).
                         abObjectValue[0] = (byte)(((abObjectValue[0] & 1) ^ 1));
                         break;
-                    case LockTrigger.DirectSignal:
+                    case LockTrigger.LockOnReleaseOff:
                         abObjectValue[0] = (byte)(((abObjectValue[0] & 1)));
                         break;
                     default:
