@@ -1048,9 +1048,9 @@ namespace Configuration
 
                         if(clButton.enFunction != ButtonFunction.Navigation || clButton.enFunction == ButtonFunction.Browser)
                         {
-                            if (clButton.enControlPhilosophy == ButtonControlPhilosophy.OneButton)
+                            if (clButton.enControlPhilosophy == ButtonControlPhilosophy.TwoButton)
                             {
-                                // A one-button control takes two consecutive state machine
+                                // A two-button control takes two consecutive state machine
                                 // instances, so the counter must leave room for instance n + 1
                                 // below the limit of 254.
                                 if (m_wStateMachineInstance >= cwStateMachineInstancesMax - 1)

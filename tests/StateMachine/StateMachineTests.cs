@@ -67,16 +67,17 @@ namespace Tests.StateMachine
             }
         }
 
-        /// <summary>A one-button (two instances) button block (size 39) as Config.Read() reads it.</summary>
+        /// <summary>A button block (size 39) as Config.Read() reads it; a two-button one takes two instances.</summary>
         static byte[] abButton(ButtonFunction enFunction, ushort wExternal, byte bValue = 0, byte bSceneNumber = 0,
-            bool boLockable = false, LockBehavior enLockBehavior = LockBehavior.KeepStateAndLock, bool boSendOnUnlock = false, ushort wInternal = cwNone)
+            bool boLockable = false, LockBehavior enLockBehavior = LockBehavior.KeepStateAndLock, bool boSendOnUnlock = false, ushort wInternal = cwNone,
+            ButtonControlPhilosophy enPhilosophy = ButtonControlPhilosophy.OneButton)
         {
             List<byte> clPayload = new List<byte> { 1 };
             for (int i = 0; i < 16; i++)
             {
                 clPayload.Add(0xFF);
             }
-            clPayload.AddRange(new byte[] { 0, (byte)ButtonControlPhilosophy.OneButton, (byte)enFunction, bValue, bSceneNumber, 0xFF, 0xFF, 0xFF, 0xFF, 0,
+            clPayload.AddRange(new byte[] { 0, (byte)enPhilosophy, (byte)enFunction, bValue, bSceneNumber, 0xFF, 0xFF, 0xFF, 0xFF, 0,
                 (byte)(boLockable ? 1 : 0), 0xFF, 0xFF, (byte)enLockBehavior, (byte)(boSendOnUnlock ? 1 : 0),
                 (byte)(wExternal >> 8), (byte)wExternal, (byte)(wInternal >> 8), (byte)wInternal });
             return ConfigImage.abBlock((byte)ParamDesc.Button, ConfigImage.cwNoText, clPayload.ToArray());
@@ -257,7 +258,8 @@ namespace Tests.StateMachine
         [Fact]
         public void Init_ResetsEachConfiguredButtonAndStartsTheHeartBeat()
         {
-            Start(abButton(ButtonFunction.SwitchToggle, 5), abButton(ButtonFunction.SendValue8bit, 6, 0x7B), abButton(ButtonFunction.Navigation, 7));
+            Start(abButton(ButtonFunction.SwitchTwoButton, 8, enPhilosophy: ButtonControlPhilosophy.TwoButton),
+                abButton(ButtonFunction.SwitchToggle, 5), abButton(ButtonFunction.SendValue8bit, 6, 0x7B), abButton(ButtonFunction.Navigation, 7));
 
             Assert.True(boWait(() => m_sdwHeartBeats >= 3));
             string strText = strLog();
