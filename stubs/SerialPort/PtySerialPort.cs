@@ -44,6 +44,10 @@ namespace SerialPortStandIn
     private Thread m_clReader;
     private volatile bool m_boStop;
     private readonly Queue<byte> m_clReceived = new Queue<byte>();
+    /// <summary>
+    /// DataReceived handlers run one after the other, as the framework's event thread raises them.
+    /// </summary>
+    private readonly object m_clDataReceivedLock = new object();
 
     public event SerialDataReceivedEventHandler DataReceived;
     public event SerialErrorReceivedEventHandler ErrorReceived;
@@ -210,7 +214,7 @@ namespace SerialPortStandIn
         }
         SerialDataReceivedEventHandler clHandler = DataReceived;
         if (boRaise && clHandler != null)
-          ThreadPool.QueueUserWorkItem(delegate { clHandler(this, clCharsEventArgs); });
+          ThreadPool.QueueUserWorkItem(delegate { lock (m_clDataReceivedLock) clHandler(this, clCharsEventArgs); });
       }
     }
 
