@@ -6,8 +6,10 @@ using Configuration;
 using FileHandling.Logging;
 using Locking;
 using Logic;
+using Logic.Exceptions;
 using TableManagement;
 using Tests.Bus;
+using Tests.Configuration;
 using Xunit;
 
 namespace Tests.Functions
@@ -34,7 +36,8 @@ namespace Tests.Functions
 
     /// <summary>
     /// Reads the configuration, starts the table manager, the logic gate manager and the lock module
-    /// manager; every update of object 261 (linked to the gate output 260) is recorded.
+    /// manager; every update of object 261 (linked to the gate output 260) and 263 (linked to the lock
+    /// object 262) is recorded.
     /// </summary>
     private void Start(params byte[][] aabBlocks)
     {
@@ -49,9 +52,9 @@ namespace Tests.Functions
       m_clTableManager = new TableManager(strTables, Path.Combine(m_strDirectory, "TableManagement"), LogLevel.Verbose);
       m_clTableManager.OnObjectUpdated += delegate(ushort wObject, byte[] abValue)
       {
-        if (wObject == 261)
+        if (wObject == 261 || wObject == 263)
         {
-          m_clEvents.Add("out=" + abValue[0]);
+          m_clEvents.Add((wObject == 261 ? "out=" : "lock=") + abValue[0]);
         }
       };
       LogicGateManager clManager = new LogicGateManager(clConfig, m_clBcuInterface, m_clTableManager, Path.Combine(m_strDirectory, "Logic"), LogLevel.Verbose);
@@ -115,7 +118,7 @@ namespace Tests.Functions
       Assert.Equal("nothing", strBus(6, 500));
       m_clBcu.Command("update 8 00");
       Assert.Equal("01", strBus(6));
-      Assert.Equal("nothing", strNothingElse());
+      Assert.Equal("nothing", strBus(6, 500));
     }
 
     [Fact]
@@ -138,6 +141,29 @@ namespace Tests.Functions
       Assert.Equal("nothing", strNothingElse());
       Write(256, 1);
       Assert.Equal("nothing", strNothingElse());
+    }
+
+    [Fact]
+    public void LockModuleWithInverseTriggerStartsFromTheBusValue()
+    {
+      // Off locks, On releases; at the start the lock object's value is read from the BCU.
+      m_clBcu.Command("set 9 00");
+      Start(FunctionImage.abLockModule(2, 1, 9, 262));
+      Assert.Equal("lock=1", strNext());
+      m_clBcu.Command("update 9 01");
+      Assert.Equal("lock=0", strNext());
+      m_clBcu.Command("update 9 00");
+      Assert.Equal("lock=1", strNext());
+    }
+
+    [Fact]
+    public void GateWritingAMissingObjectStopsTheStart()
+    {
+      LogicGateManagerException clException = Assert.Throws<LogicGateManagerException>(() =>
+        Start(FunctionImage.abLogicGate(1, 0, false, 0, false, 0, false, FunctionImage.cwNone,
+          FunctionImage.abLogicInput(0, 1, FunctionImage.cwNone, 257),
+          FunctionImage.abLogicOutput(0, 1, FunctionImage.cwNone, 300))));
+      Assert.Equal("Communication object number is not available: 300", ConfigImage.strInnermostMessage(clException));
     }
   }
 }
