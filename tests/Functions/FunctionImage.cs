@@ -44,10 +44,10 @@ namespace Tests.Functions
       return ConfigImage.abBlock(0x4A, cwNone, new byte[] { bLogic, bObjectType, Hi(wExternal), Lo(wExternal), Hi(wInternal), Lo(wInternal) });
     }
 
-    /// <summary>Alarm module 0x44 (no user sound) with its messages as children.</summary>
-    public static byte[] abAlarmModule(ushort wMaxEntries, byte bVolume, params byte[][] aabMessages)
+    /// <summary>Alarm module 0x44 (user sound file named by a text of X0000) with its messages as children.</summary>
+    public static byte[] abAlarmModule(ushort wMaxEntries, ushort wSoundText, byte bVolume, params byte[][] aabMessages)
     {
-      return ConfigImage.abBlock(0x44, cwNone, new byte[] { Hi(wMaxEntries), Lo(wMaxEntries), 0, 0xFF, 0xFF, bVolume }, aabMessages);
+      return ConfigImage.abBlock(0x44, cwNone, new byte[] { Hi(wMaxEntries), Lo(wMaxEntries), 1, Hi(wSoundText), Lo(wSoundText), bVolume }, aabMessages);
     }
 
     /// <summary>
