@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Threading;
+using BcuInterfacing;
+using Configuration;
+using FileHandling.Logging;
+using TableManagement;
+using Tests.Bus;
+using Timing;
+using VisualStateInterface;
+using Xunit;
+
+namespace Tests.Functions
+{
+  /// <summary>
+  /// TimerHandler as the device program joins it: Config read from an image, BcuInterface on the BCU stand-in,
+  /// TableManager (channel lock 262 -> 263) and the state machine.
+  /// </summary>
+  public class TimerHandlerTests : IDisposable
+  {
+    private readonly string m_strDirectory = Path.Combine(Path.GetTempPath(), "timer-" + Guid.NewGuid().ToString("N"));
+    private readonly BcuStandInFixture m_clBcu = new BcuStandInFixture();
+    private BcuInterface m_clBcuInterface;
+
+    public void Dispose()
+    {
+      if (m_clBcuInterface != null)
+      {
+        m_clBcuInterface.Dispose();
+      }
+      m_clBcu.Dispose();
+      Directory.Delete(m_strDirectory, true);
+    }
+
+    /// <summary>The next value the BCU sent on the bus for object 20 or 21, as "N HEX", or "nothing".</summary>
+    private string strBus(int sdwTimeoutMs = 5000)
+    {
+      string strLine = m_clBcu.WaitForLine(s => s.StartsWith("bus 20 ") || s.StartsWith("bus 21 "), sdwTimeoutMs);
+      return strLine == null ? "nothing" : strLine.Substring(4);
+    }
+
+    [Fact]
+    public void SwitchTimesAreWrittenWhenDueRescheduledAndLockedChannelsKeepStill()
+    {
+      // Not across midnight: the switch times below are taken from today's time of day.
+      while (DateTime.Now.TimeOfDay > new TimeSpan(23, 59, 45))
+      {
+        Thread.Sleep(1000);
+      }
+      DateTime stNow = DateTime.Now;
+      // Channel 1 switches object 20 (a switch time in the past, 0, is not carried out; in 2 s, 1) and is locked
+      // through internal object 263 (Off, then lock); channel 2 writes the 8-bit value 0x2A to object 21 in 2 s.
+      string strConfig = FunctionImage.strWriteConfig(m_strDirectory, FunctionImage.abTimerModule(
+        FunctionImage.abTimerChannel(0, 0, true, 2, 20, 263,
+          FunctionImage.abSwitchTime(0, stNow.AddSeconds(-60), 0x7F), FunctionImage.abSwitchTime(1, stNow.AddSeconds(2), 0x7F)),
+        FunctionImage.abTimerChannel(1, 0, false, 0, 21, FunctionImage.cwNone,
+          FunctionImage.abSwitchTime(0x2A, stNow.AddSeconds(2), 0x7F))));
+      string strTables = FunctionImage.strWriteTables(strConfig, 8, new ushort[] { 262, 263 });
+      Config clConfig = new Config(strConfig, Path.Combine(m_strDirectory, "Configuration"), LogLevel.Verbose);
+      clConfig.Read();
+      m_clBcuInterface = new BcuInterface(m_clBcu.PortName, 115200, Path.Combine(m_strDirectory, "BcuInterfacing"), LogLevel.Verbose);
+      m_clBcuInterface.Open();
+      TableManager clTableManager = new TableManager(strTables, Path.Combine(m_strDirectory, "TableManagement"), LogLevel.Verbose);
+      StateMachine clStateMachine = new StateMachine(clConfig, m_clBcuInterface, clTableManager, Path.Combine(m_strDirectory, "VisualStateInterface"), LogLevel.Verbose);
+      TimerHandler clTimerHandler = new TimerHandler(clConfig, m_clBcuInterface, clTableManager, clStateMachine, Path.Combine(m_strDirectory, "Timing"), LogLevel.Verbose);
+      Exception clFailure = null;
+      clTimerHandler.OnExceptionOccured += delegate(Exception clException) { clFailure = clException; };
+      clTableManager.Init();
+      clTimerHandler.Init();
+
+      string strFirst = strBus();
+      string strSecond = strBus();
+      Assert.Equal(new string[] { "20 01", "21 2A" }, strFirst.StartsWith("20") ? new string[] { strFirst, strSecond } : new string[] { strSecond, strFirst });
+
+      // An edit of channel 2's switch time, as the time switch page makes it.
+      TimerModule clTimerModule = (TimerModule)clConfig.clPages[1].clInteractionUnits[0];
+      clTimerModule.aclChannels[1].aclSwitchTimes[0].stSwitchTime = DateTime.Now.AddSeconds(2);
+      clTimerModule.aclChannels[1].aclSwitchTimes[0].abValue[0] = 0x2B;
+      clTimerHandler.Reschedule();
+      Assert.Equal("21 2B", strBus());
+
+      // Locking channel 1 switches it off; its switch times then do nothing.
+      clTableManager.WriteObjectValue(262, new byte[] { 1 });
+      Assert.Equal("20 00", strBus());
+      clTimerModule.aclChannels[0].aclSwitchTimes[1].stSwitchTime = DateTime.Now.AddSeconds(1);
+      clTimerHandler.Reschedule();
+      Assert.Equal("nothing", strBus(3000));
+      Assert.Null(clFailure);
+    }
+  }
+}
