@@ -116,7 +116,7 @@ namespace Tests.Functions
       Assert.Equal(6, clHistory.clHistoryEntries.Count);
       Assert.All(clHistory.clHistoryEntries, e => Assert.StartsWith("Window open", e.strData));
       Assert.True(File.Exists(Path.Combine(m_strDirectory, "AlarmHandling", "010_HistoryFile.xml")));
-      Assert.Equal(0, m_clExceptions.Count);
+      Assert.Empty(m_clExceptions);
     }
 
     [Fact]

@@ -48,13 +48,13 @@ namespace Tests.Functions
         Thread.Sleep(1000);
       }
       DateTime stNow = DateTime.Now;
-      // Channel 1 switches object 20 (a switch time in the past, 0, is not carried out; in 2 s, 1) and is locked
-      // through internal object 263 (Off, then lock); channel 2 writes the 8-bit value 0x2A to object 21 in 2 s.
+      // Channel 1 switches object 20 (a switch time in the past, 0, is not carried out; in 4 s, 1) and is locked
+      // through internal object 263 (Off, then lock); channel 2 writes the 8-bit value 0x2A to object 21 in 4 s.
       string strConfig = FunctionImage.strWriteConfig(m_strDirectory, FunctionImage.abTimerModule(
         FunctionImage.abTimerChannel(0, 0, true, 2, 20, 263,
-          FunctionImage.abSwitchTime(0, stNow.AddSeconds(-60), 0x7F), FunctionImage.abSwitchTime(1, stNow.AddSeconds(2), 0x7F)),
+          FunctionImage.abSwitchTime(0, stNow.AddSeconds(-60), 0x7F), FunctionImage.abSwitchTime(1, stNow.AddSeconds(4), 0x7F)),
         FunctionImage.abTimerChannel(1, 0, false, 0, 21, FunctionImage.cwNone,
-          FunctionImage.abSwitchTime(0x2A, stNow.AddSeconds(2), 0x7F))));
+          FunctionImage.abSwitchTime(0x2A, stNow.AddSeconds(4), 0x7F))));
       string strTables = FunctionImage.strWriteTables(strConfig, 8, new ushort[] { 262, 263 });
       Config clConfig = new Config(strConfig, Path.Combine(m_strDirectory, "Configuration"), LogLevel.Verbose);
       clConfig.Read();
@@ -72,7 +72,9 @@ namespace Tests.Functions
       string strSecond = strBus();
       Assert.Equal(new string[] { "20 01", "21 2A" }, strFirst.StartsWith("20") ? new string[] { strFirst, strSecond } : new string[] { strSecond, strFirst });
 
-      // An edit of channel 2's switch time, as the time switch page makes it.
+      // An edit of channel 2's switch time, as the time switch page makes it (once the scheduler has gone on to
+      // its next event).
+      Thread.Sleep(500);
       TimerModule clTimerModule = (TimerModule)clConfig.clPages[1].clInteractionUnits[0];
       clTimerModule.aclChannels[1].aclSwitchTimes[0].stSwitchTime = DateTime.Now.AddSeconds(2);
       clTimerModule.aclChannels[1].aclSwitchTimes[0].abValue[0] = 0x2B;
