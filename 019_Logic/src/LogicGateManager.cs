@@ -523,7 +523,7 @@ namespace Logic
             {
                 lock (m_clLockLock)
                 {
-                    // Only the first byte is read; any value that is not OFF or ON is rejected
+                    // Only the first byte is read; any value that is not Released or Locked is rejected
                     // below.
                     enLockingState = (LockingState)abObjectValue[0];
 

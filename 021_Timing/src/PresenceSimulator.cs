@@ -1360,7 +1360,7 @@ namespace Timing
 
         /// <summary>
         /// Returns the value width in bytes that a recorded hex string must have. A channel of type
-        /// dt14BitFloat is given a width of 14 bytes.
+        /// FourteenBytes is given a width of 14 bytes.
         /// </summary>
         private byte bGetDataTypeLength(PresenceSimulationInternal.Channel clChannelInternal)
         {
