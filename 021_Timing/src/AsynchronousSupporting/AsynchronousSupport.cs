@@ -53,10 +53,10 @@ namespace AsynchronousSupporting
         private object m_clInvokeLock = new object();
 
         /// <summary>
-        /// Runs clBeginInvoke on a worker thread and returns at once.
+        /// Runs clBeginInvoke with the input data on a worker thread and returns at once.
         /// </summary>
         public void BeginInvoke(BeginInvokeDelegate clBeginInvoke, ProgressDelegate clProgress, CompleteDelegate clComplete,
-            AsynchronousExceptionDelegate clAsynchronousException)
+            AsynchronousExceptionDelegate clAsynchronousException, params object[] aclInputData)
         {
             if (clBeginInvoke == null)
             {
@@ -72,7 +72,7 @@ namespace AsynchronousSupporting
                     m_clAsynchronousException = clAsynchronousException;
                     try
                     {
-                        clBeginInvoke(null);
+                        clBeginInvoke(aclInputData);
 
                         if (clComplete != null)
                         {

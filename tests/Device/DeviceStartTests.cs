@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Microsoft.WindowsCE.Forms;
+using Xunit;
+
+namespace Tests.Device
+{
+    /// <summary>
+    /// Takes the device program's window messages, as the watchdog process does on the device.
+    /// </summary>
+    public class WatchdogMessages : MessageWindow
+    {
+        public const int csdwRetrigger = 0x400;
+        public const int csdwForce = 0x401;
+        public const int csdwReboot = 0x402;
+
+        readonly List<int> m_aclMessages = new List<int>();
+
+        protected override void WndProc(ref Message stMessage)
+        {
+            lock (m_aclMessages)
+            {
+                m_aclMessages.Add(stMessage.Msg);
+            }
+        }
+
+        public int Count(int sdwMessage)
+        {
+            lock (m_aclMessages)
+            {
+                return m_aclMessages.FindAll(m => m == sdwMessage).Count;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The device program as it is started on the panel: GUI.exe with the watchdog's window handle,
+    /// in a folder of its own (the serial ports COM1/COM3 and the stick "Hard Disk" are found there).
+    /// </summary>
+    public class DeviceStartTests : IDisposable
+    {
+        public const string cstrLogFile = "/Application Data/Eib/Gui/LogFile.txt";
+
+        readonly string m_strDirectory;
+        readonly List<Process> m_aclProcesses = new List<Process>();
+        readonly WatchdogMessages m_clWatchdog = new WatchdogMessages();
+
+        public DeviceStartTests()
+        {
+            m_strDirectory = Path.Combine(Path.GetTempPath(), "DeviceStartTests" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_strDirectory);
+            InstallDevice();
+            // Every start writes the program's log anew.
+            File.Delete(cstrLogFile);
+        }
+
+        /// <summary>
+        /// The panel as stubs/device-start.sh sets it up: log levels, the sample image, a BCU
+        /// programmed at the factory, the display angle in the registry.
+        /// </summary>
+        public static void InstallDevice()
+        {
+            string strRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DeviceStartTests).Assembly.Location), "..", "..", ".."));
+            Directory.CreateDirectory("/Application Data/Eib/Gui");
+            File.Copy(Path.Combine(strRoot, "022_GUI", "Gui", "LogLevelSettings.xml"), "/Application Data/Eib/Gui/LogLevelSettings.xml", true);
+            Directory.CreateDirectory("/Application Data/Eib/Commissioning");
+            File.WriteAllText("/Application Data/Eib/Commissioning/Persistence.xml", "<Commissioner version=\"1.0\">" +
+                "<m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired>" +
+                "<m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired>" +
+                "<m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>");
+            CopyDirectory(Path.Combine(strRoot, "sample", "EtsPlugIn"), "/Application Data/Eib/EtsPlugIn");
+            Microsoft.Win32.RegistryKey clKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("System\\GDI\\ROTATION");
+            clKey.SetValue("Angle", 0);
+            clKey.Close();
+        }
+
+        static void CopyDirectory(string strSource, string strDestination)
+        {
+            Directory.CreateDirectory(strDestination);
+            foreach (string strFile in Directory.GetFiles(strSource))
+            {
+                File.Copy(strFile, Path.Combine(strDestination, Path.GetFileName(strFile)), true);
+            }
+            foreach (string strDirectory in Directory.GetDirectories(strSource))
+            {
+                CopyDirectory(strDirectory, Path.Combine(strDestination, Path.GetFileName(strDirectory)));
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (Process clProcess in m_aclProcesses)
+            {
+                if (!clProcess.HasExited)
+                {
+                    clProcess.Kill();
+                    clProcess.WaitForExit();
+                }
+            }
+            m_clWatchdog.Dispose();
+            Directory.Delete(m_strDirectory, true);
+        }
+
+        Process Start(string strFile, string strArguments)
+        {
+            ProcessStartInfo clInfo = new ProcessStartInfo("mono", "\"" + strFile + "\" " + strArguments);
+            clInfo.UseShellExecute = false;
+            clInfo.WorkingDirectory = m_strDirectory;
+            clInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
+            Process clProcess = Process.Start(clInfo);
+            m_aclProcesses.Add(clProcess);
+            return clProcess;
+        }
+
+        Process StartGui(string strArguments)
+        {
+            return Start(Path.Combine(Path.GetDirectoryName(typeof(DeviceStartTests).Assembly.Location), "GUI.exe"), strArguments);
+        }
+
+        /// <summary>
+        /// A serial line at the place the program opens it (COM1, COM3) with nobody at the other end.
+        /// </summary>
+        void SilentPort(string strName)
+        {
+            ProcessStartInfo clInfo = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + strName + " pty,raw,echo=0,link=" + strName + ".peer");
+            clInfo.UseShellExecute = false;
+            clInfo.WorkingDirectory = m_strDirectory;
+            m_aclProcesses.Add(Process.Start(clInfo));
+            Assert.True(WaitFor(() => File.Exists(Path.Combine(m_strDirectory, strName)), 5000));
+        }
+
+        static bool WaitFor(Func<bool> clCondition, int sdwTimeoutMs)
+        {
+            Stopwatch clWatch = Stopwatch.StartNew();
+            while (!clCondition())
+            {
+                if (clWatch.ElapsedMilliseconds > sdwTimeoutMs)
+                {
+                    return false;
+                }
+                Thread.Sleep(100);
+            }
+            return true;
+        }
+
+        static string Log()
+        {
+            if (!File.Exists(cstrLogFile))
+            {
+                return "";
+            }
+            using (FileStream clStream = new FileStream(cstrLogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (StreamReader clReader = new StreamReader(clStream))
+            {
+                return clReader.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void StartWithHandleOpensStartWindowAndRetriggersWatchdog()
+        {
+            StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+            Assert.True(WaitFor(() => m_clWatchdog.Count(WatchdogMessages.csdwRetrigger) >= 2, 15000));
+            Assert.Contains("Application Start", Log());
+        }
+
+        [Theory]
+        [InlineData("", "Incompatible argument count: 0")]
+        [InlineData("1 2", "Incompatible argument count: 2")]
+        [InlineData("0", "Invalid Watchdog handle 0 !")]
+        public void StartWithWrongArgumentsEndsInMessage(string strArguments, string strMessage)
+        {
+            Process clGui = StartGui(strArguments);
+
+            Assert.True(WaitFor(() => Log().Contains(strMessage), 15000));
+            Assert.DoesNotContain("Application Start", Log());
+            Assert.Equal(0, m_clWatchdog.Count(WatchdogMessages.csdwRetrigger));
+        }
+
+        [Fact]
+        public void StartWithoutBcuPortEndsInMessage()
+        {
+            SilentPort("COM1");
+            StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+            // COM3 is missing: the start is logged as failed before the configuration is read.
+            Assert.True(WaitFor(() => Log().Contains("Opening BCU interface failed"), 20000));
+            Assert.DoesNotContain("Read Configuration", Log());
+        }
+
+        [Fact]
+        public void StartWithoutConfigurationEndsInMessage()
+        {
+            File.Delete("/Application Data/Eib/EtsPlugIn/config.hex");
+            StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+            Assert.True(WaitFor(() => Log().Contains("The file of configuration data does not exist"), 20000));
+            Assert.DoesNotContain("Read Configuration", Log());
+        }
+    }
+}
