@@ -58,14 +58,12 @@ reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/TouchCalibration.exe
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
 
-# serial lines: the BCU and loader stand-ins at the far end where they are built, else a silent line
-for port in COM1 COM3; do
-  socat pty,raw,echo=0,link=$port pty,raw,echo=0,link=$port.peer & pids+=($!)
-done
+# serial lines: the BCU (COM3) and the loader (COM1) stand-ins at the far end (they read commands from stdin)
+socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.bcu & pids+=($!)
+socat pty,raw,echo=0,link=COM1 pty,raw,echo=0,link=COM1.bsl & pids+=($!)
 sleep 1
-bcu=$(bin Bcu Bcu.exe); loader=$(bin Loader Loader.exe)
-[ -n "$bcu" ] && { mono "$bcu" COM3.peer > bcu.txt 2>&1 & pids+=($!); }
-[ -n "$loader" ] && { mono "$loader" COM1.peer > loader.txt 2>&1 & pids+=($!); }
+mono "$(bin Bcu BcuStandIn.exe)" COM3.bcu < <(sleep $((seconds + 60))) > bcu.txt 2>&1 & pids+=($!)
+mono "$(bin BslLoader BslLoader.exe)" COM1.bsl < <(sleep $((seconds + 60))) > loader.txt 2>&1 & pids+=($!)
 browser=$(bin MNBrowser MNBrowser.exe)
 [ -n "$browser" ] && { mono "$browser" > browser.txt 2>&1 & pids+=($!); }
 
