@@ -24,6 +24,10 @@ trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 # device data
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+# the loader drivers of the device image (TI text), plain: the programmer loads them into the BCU's RAM
+mkdir -p "/Application Data/Eib/BslProg/Drivers"
+printf '@0220\r\n31 40 00 0A 3F 40 00 00 B0 12 34 12 30 41 00 00\r\nq\r\n' > "/Application Data/Eib/BslProg/Drivers/BSL_Driver_V160_Complete.txt"
+printf '@0220\r\n31 40 00 0A\r\nq\r\n' > "/Application Data/Eib/BslProg/Drivers/BSL_Driver_V110_Patch.txt"
 # the panel as it leaves the factory: BCU firmware and tables programmed (the commissioner's record)
 mkdir -p "/Application Data/Eib/Commissioning"
 [ -f "/Application Data/Eib/Commissioning/Persistence.xml" ] || echo '<Commissioner version="1.0"><m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired><m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired><m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>' > "/Application Data/Eib/Commissioning/Persistence.xml"
