@@ -54,7 +54,7 @@ rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Ei
 # here the names it asks for stand beside the stick as links
 ln -s "$stick" 'Hard Disk\Configuration'
 for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX; do
-  ln -s "$stick/${n%%:*}" "Hard Disk\Configuration\${n#*:}"
+  ln -s "$stick/${n%%:*}" 'Hard Disk\Configuration\'"${n#*:}"
 done
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
