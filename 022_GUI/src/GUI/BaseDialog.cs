@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using FileHandling.Logging;
 
 using Configuration;
-using DevicesCommon;
 
 namespace GUI
 {
@@ -37,14 +36,14 @@ namespace GUI
 		public BaseDialog()
 		{
 			InitializeComponent();
-			if(GUI.enDisplayOrientation == eOrientation.ePortrait)
+			if(GUI.enDisplayOrientation == DisplayOrientation.Portrait)
 				m_sdwUnitWidth  = 256;
 			else
 				m_sdwUnitWidth  = 224; 
 			clPictureBox.BackColor = GUI.clColorBackground;
 
 			Page clConfig = new Page();
-			clConfig.enParamDesc = ParamDesc.PageDialog;
+			clConfig.enParamDesc = ParamDesc.PageInternal;
 			Tag = clConfig;
 			m_awFunctionPosY = GUI.TwelveElements.cawFunctionPosY;
 

@@ -6,7 +6,9 @@ using Microsoft.WindowsCE.Forms;
 using Configuration;
 using GUIControls;
 using AlarmHandling;
-using UserException;
+using UserExceptions;
+
+using static GUI.GUI;
 
 namespace GUI
 {
@@ -148,7 +150,7 @@ namespace GUI
                 AlarmMessage clAlarmMessage = m_clAlarmMessageDictionary.clFirst;
 
                 string strTextAlarm;
-                if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.Bit)
+                if (clAlarmMessage.clMessage.enAlarmDataPointType == DataPointTypeAlarm.DPT1)
                 {
                     strTextAlarm = clAlarmMessage.clMessage.strCaption + "; " + GUI.clGeneralSettings.strCaptionStatusAppear;
                 }
@@ -227,11 +229,11 @@ namespace GUI
                 // trigger values leave the list unchanged.
                 switch (clAlarmMessage.enTrigger)
                 {
-                    case AlarmMessage.Trigger.Appear:
-                    case AlarmMessage.Trigger.Update:
+                    case AlarmMessage.Trigger.Appeared:
+                    case AlarmMessage.Trigger.ReAppeared:
                         this.AddAlarm(clAlarmMessage);
                         break;
-                    case AlarmMessage.Trigger.Clear:
+                    case AlarmMessage.Trigger.DisAppeared:
                         this.RemoveAlarm(clAlarmMessage);
                         break;
                     default:
@@ -364,7 +366,7 @@ namespace GUI
         /// </summary>
         private void GenerateControls()
         {
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 // Rotated layout uses a fixed width of 768 minus the side borders and a fixed
                 // height of 367; the normal layout fills down to the bottom border instead.
@@ -397,7 +399,7 @@ namespace GUI
             clColumnHeaderAlarmText.Text = GUI.clGeneralSettings.strColumnTitleAlarm;
             clColumnHeaderTime.Text = GUI.clGeneralSettings.strColumnTitleTime;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clColumnHeaderAlarmText.Width = 480;
                 clColumnHeaderTime.Width = 250;

@@ -154,7 +154,7 @@ namespace GUI
 				// foundation
 				clFirstSubPage        = this;
 				Configuration.Page P = new Configuration.Page();
-				P.enParamDesc = ParamDesc.Page;
+				P.enParamDesc = ParamDesc.PageInternal;
 				Tag           = P;
 
 				Text = GUI.clGeneralSettings.strCaptionCommissioningButton;
@@ -320,12 +320,12 @@ namespace GUI
         {            
             // Physical Address
             ValueView clAddrView = new ValueView();
-            clAddrView.enParamDesc = ParamDesc.InteractionUnitTextBoxPhysicalAddress;
-            clAddrView.enDatapointType = DataPointTypeValueView.eDPT_PHYSADDR;
+            clAddrView.enParamDesc = ParamDesc.ValueView;
+            clAddrView.enDatapointType = DataPointTypeValueView.PhysicalAddress;
             clAddrView.boVisible = true;
             clAddrView.strCaption = GUI.clGeneralSettings.strCaptionPhysicalAddress;
 
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 // The vertical and horizontal layouts use different grid cells; the first two
                 // arguments are grid positions.
@@ -343,14 +343,14 @@ namespace GUI
             // Learn Mode
             BoolState clProgramButtonView = new BoolState();
 
-            clProgramButtonView.enParamDesc          = ParamDesc.InteractionUnitBoolStateProgrammingMode;
+            clProgramButtonView.enParamDesc          = ParamDesc.BoolState;
             clProgramButtonView.boVisible            = true;
-            clProgramButtonView.enViewMode           = ViewMode.eViewModeSymbolAndText;
+            clProgramButtonView.enViewMode           = ViewMode.Symbol;
 
             clProgramButtonView.wOffSymbolFileRef    = 2;
             clProgramButtonView.wOnSymbolFileRef     = 1;
             clProgramButtonView.strCaption           = GUI.clGeneralSettings.strCaptionProgramButton;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clLearnMode = (GUIBoolState)CreateInteractionUnit(0, 1, clProgramButtonView,  true);
             }
@@ -362,16 +362,16 @@ namespace GUI
 
             // Toggle Learn Mode
 			TButton clToggleLearnMode        = new TButton();
-            clToggleLearnMode.enParamDesc    = ParamDesc.InteractionUnitButton;
+            clToggleLearnMode.enParamDesc    = ParamDesc.Button;
             clToggleLearnMode.boVisible      = true;
-            clToggleLearnMode.enFunction     = ButtonFunction.eSpecialFunction;
-            clToggleLearnMode.enControlPhilosophy = ButtonControlPhilosophy.eHold;
-            clToggleLearnMode.enViewMode     = ViewMode.eViewModeSymbolAndText;
+            clToggleLearnMode.enFunction     = ButtonFunction.Generic;
+            clToggleLearnMode.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+            clToggleLearnMode.enViewMode     = ViewMode.Symbol;
 			clToggleLearnMode.wSymbolButtonOnFileRef  = 0;
             
                         
             GUIButton clToggleLearnControl;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 clToggleLearnControl = (GUIButton)CreateInteractionUnit(0, 2, clToggleLearnMode, false);    
             }
@@ -384,14 +384,14 @@ namespace GUI
 
             // Read commissioning button
             TButton clTButton     = new TButton();
-            clTButton.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButton.enParamDesc = ParamDesc.Button;
             clTButton.boVisible   = true;
-            clTButton.enFunction  = ButtonFunction.eSpecialFunction;
-            clTButton.enControlPhilosophy = ButtonControlPhilosophy.eHold;
-            clTButton.enViewMode  = ViewMode.eViewModeSymbolAndText;
+            clTButton.enFunction  = ButtonFunction.Generic;
+            clTButton.enControlPhilosophy = ButtonControlPhilosophy.OneButton;
+            clTButton.enViewMode  = ViewMode.Symbol;
             clTButton.wSymbolButtonOnFileRef  = 1;
             clTButton.strCaption  = GUI.clGeneralSettings.strCaptionReadCommissioningButton;
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clButtonReadConfiguration = (GUIButton)CreateInteractionUnit(0, 3, clTButton, false);            
             }
@@ -403,7 +403,7 @@ namespace GUI
 			m_clButtonReadConfiguration.Click += new EventHandler(clButtonReadConfiguration_Click);
 
             // Create Treeview
-            if (GUI.enDisplayOrientation == GUI.DisplayOrientation.Vertical)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
             {
                 m_clTreeView = new GUITreeView(this, GUI.clGeneralSettings.strCaptionSourcePath,
                                                      0,1,

@@ -2,13 +2,14 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using BSLLib;
 using GUIControls;
 using Configuration;
-using UserException;
+using UserExceptions;
 using DeviceSettings;
 using Timing;
 using FileHandling.Logging;
+
+using static GUI.GUI;
 
 namespace GUI
 {
@@ -180,7 +181,7 @@ namespace GUI
                 clFirstSubPage = this;
 
                 // Lock-Page-Def
-                this.Tag = new Page {enParamDesc = Configuration.ParamDesc.DateTime};
+                this.Tag = new Page {enParamDesc = Configuration.ParamDesc.PageInternal};
 
                 this.Text = GUI.clGeneralSettings.strCaptionDateTimeButton;
 
@@ -313,7 +314,7 @@ namespace GUI
 
             m_clChkBxAutoSwitchSummerWinterTime = new GUIControls.GUICheckBox();
             m_clChkBxAutoSwitchSummerWinterTime.Text = GUI.clGeneralSettings.strCaptionSummerWinterTime;
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clChkBxAutoSwitchSummerWinterTime.Location = new System.Drawing.Point(16 + GUI.cwFunctionBorderLeft, 300);
                 m_clChkBxAutoSwitchSummerWinterTime.Size = new System.Drawing.Size(GUI.cwFunctionWindowWidth*2/3, GUI.csdwTitleHeight);
@@ -328,7 +329,7 @@ namespace GUI
 
             m_clChkBxInternetTimeSynchronisation = new GUIControls.GUICheckBox();
             m_clChkBxInternetTimeSynchronisation.Text = GUI.clGeneralSettings.strCaptionTimeSynchronisation;
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clChkBxInternetTimeSynchronisation.Location = new System.Drawing.Point(16 + GUI.cwFunctionBorderLeft, 360);
                 m_clChkBxInternetTimeSynchronisation.Size = new System.Drawing.Size(GUI.cwFunctionWindowWidth * 2 / 3, GUI.csdwTitleHeight);
@@ -341,7 +342,7 @@ namespace GUI
             m_clChkBxInternetTimeSynchronisation.Click += m_clChkBxInternetTimeSynchronisation_Click;
             this.Controls.Add(m_clChkBxInternetTimeSynchronisation);
 
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clKeyboard = new NumericalKeyboard(this, new System.Drawing.Point(561, 129));
             }
@@ -350,7 +351,7 @@ namespace GUI
                 m_clKeyboard = new NumericalKeyboard(this, new System.Drawing.Point(16, 528));
             }
 
-            if (enDisplayOrientation == DisplayOrientationSetting.Landscape)
+            if (enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clBtnApply = new GUIGenericButton(m_clBmpBtnDlgReleased, m_clBmpBtnDlgPushed, m_clBmpBtnDlgLocked,
                     new Point(561, 411), false);
@@ -449,7 +450,7 @@ namespace GUI
                 {//time zone changed
                     // The message box closes itself with OK after the timeout argument of 10.
                     Touch2MessageBox.Show(GUI.clGeneralSettings.strTextTimeZoneSelected, MessageBoxButtons.OK, 10, DialogResult.OK);
-                    Program.WatchdogForce(boReboot: false);
+                    Program.WatchdogForce(boRebootDevice: false);
                 }
             }
 
@@ -459,7 +460,7 @@ namespace GUI
                 // memory above survives it.
                 Program.clConfiguration.Write();
                 Touch2MessageBox.Show(GUI.clGeneralSettings.strTextRebootRequired, MessageBoxButtons.OK, 10, DialogResult.OK);
-                Program.WatchdogForce(boReboot: true);
+                Program.WatchdogForce(boRebootDevice: true);
             }
         }
 

@@ -3,15 +3,12 @@ using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using VisualStateInterface;
-using Settings;
 using DeviceSettings;
 using BusinessLogic;
 using BcuInterfacing;
 using FileHandling.Logging;
-using ValueConversion;
 using Configuration;
-using BcuInterfacing.Datapoints;
-using BraneRia;
+using ValueSet = Configuration.ValueSet;
 using System.Threading;
 
 namespace GUI{
@@ -87,7 +84,7 @@ namespace GUI{
 
 				// Create the root node of the page to be shown
 				Configuration.Page clPage = new Configuration.Page();
-				clPage.enParamDesc = Configuration.ParamDesc.DefaultPageDisplaySettings;
+				clPage.enParamDesc = Configuration.ParamDesc.PageInternal;
 				this.Tag = clPage;
 				this.Text = GUI.clGeneralSettings.strCaptionDisplayButton;
 
@@ -135,7 +132,7 @@ namespace GUI{
 			// The timeout only matters when stand-by is active, so it is greyed out while
 			// "stand-by off" is selected. This relies on the combo items being added in
 			// StandByMode order.
-			m_clTimeoutStandBy.Enabled = (m_clViewModeStandBy.SelectedIndex != (int)StandByMode.StandByOff);
+			m_clTimeoutStandBy.Enabled = (m_clViewModeStandBy.SelectedIndex != (int)StandByMode.NoStandBy);
 		}
 		
 		/// <summary>
@@ -230,9 +227,9 @@ namespace GUI{
 			Byte[] abKnxData;
 
 			#region btnBrightnessActive
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			// Active and night brightness are floored at 20 %, presumably so the screen stays
@@ -249,10 +246,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			TButton clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;
@@ -269,9 +266,9 @@ namespace GUI{
 			#endregion
 			#region btnBrightnessStandBy
 			clValueSetGUI = new ValueSet();
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			clValueSetGUI.flLowerLimit = 0.0F;
@@ -286,10 +283,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;
@@ -304,9 +301,9 @@ namespace GUI{
 			#endregion
 			#region btnBrightnessNight
 			clValueSetGUI = new ValueSet();
-			clValueSetGUI.enParamDesc = Configuration.ParamDesc.UserInteractionUnitGeneralValueSet;
-			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.DptGuiMinimumDimValue;
-			clValueSetGUI.enViewFormat = ViewFormat.Normal;
+			clValueSetGUI.enParamDesc = Configuration.ParamDesc.ValueSet;
+			clValueSetGUI.enDatapointType = Configuration.DataPointTypeValueView.EightBitPercentAngle;
+			clValueSetGUI.enViewFormat = ViewFormat.Percent;
 			clValueSetGUI.boVisible = true;
 			clValueSetGUI.boTouchUpdate = false;
 			clValueSetGUI.flLowerLimit = 20.0F;
@@ -321,10 +318,10 @@ namespace GUI{
 			clValueSetGUI.strSuffix = "%";
 
 			clButton = new TButton();
-			clButton.enParamDesc = ParamDesc.UserInteractionUnitGeneralButton;
+			clButton.enParamDesc = ParamDesc.Button;
 			clButton.boVisible = true;
-			clButton.enFunction = ButtonFunction.Manual;
-			clButton.enControlPhilosophy = ButtonControlPhilosophy.Switch;
+			clButton.enFunction = ButtonFunction.Generic;
+			clButton.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
 			clButton.enViewMode = ViewMode.Symbol;
 			clButton.wSymbolButtonOnFileRef = 3;
 			clButton.wSymbolButtonOffFileRef = 4;

@@ -2,14 +2,23 @@ using System;
 using System.IO;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Functions;
 using Configuration;
-using Utility;
 using FileHandling;
 using FileHandling.Coding;
 
 namespace GUI
 {
+	/// <summary>
+	/// Grid cells (column, line, width and height counts) of the script page, as the data exchange page places them.
+	/// </summary>
+	public enum CommonInteractionUnitPosition
+	{
+		FIRST_QUARTER_OF_FIRST_ELEVEN = 0,
+		SECOND_QUARTER_OF_FIRST_ELEVEN = 2,
+		FIRST_ELEVEN_ROW = 0,
+		SECOND_ELEVEN_ROW = 4
+	}
+
 	/// <summary>
 	/// Summary description for PageScriptExecute.
 	/// </summary>
@@ -102,7 +111,7 @@ namespace GUI
 
 				// set own page parameter for function key presses. This must be done, when password protection is used
 				Page clPage = new Page();
-				clPage.enParamDesc = ParamDesc.SCRIPT_EXECUTE_MENU_PAGE;
+				clPage.enParamDesc = ParamDesc.PageInternal;
 
 				// The Page tag carries the parameter id used for function key handling, which the
 				// password protection needs.
@@ -139,15 +148,15 @@ namespace GUI
 		private void GenerateInteractionUnits()
 		{
 			TButton clTButton = new TButton();
-			clTButton.enParamDesc   = ParamDesc.TOUCH_BUTTON;
+			clTButton.enParamDesc   = ParamDesc.Button;
 			clTButton.boVisible = true;
-			clTButton.enFunction = ButtonFunction.LAST_ENUM;
-			clTButton.enControlPhilosophy     = ButtonControlPhilosophy.MOMENTARY;
-			clTButton.enViewMode              = ViewMode.SIZE_PATTERN_3_4;
+			clTButton.enFunction = ButtonFunction.Generic;
+			clTButton.enControlPhilosophy     = ButtonControlPhilosophy.OneButton;
+			clTButton.enViewMode              = ViewMode.Symbol;
 			clTButton.wSymbolButtonOnFileRef  = 1;
 			clTButton.strCaption    = GUI.clGeneralSettings.strCaptionExecuteScriptFileButton;
 
-			if (GUI.enDisplayOrientation == DisplayOrientation.HORIZONTAL)
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
 			{
 				m_clButtonScritpExecute = (GUIButton)CreateInteractionUnit((int)CommonInteractionUnitPosition.FIRST_QUARTER_OF_FIRST_ELEVEN, 
 					(int)CommonInteractionUnitPosition.FIRST_ELEVEN_ROW, clTButton, false);
@@ -159,7 +168,7 @@ namespace GUI
 			}
 			m_clButtonScritpExecute.Click += new EventHandler(this.m_clButtonScritpExecute_Click);
 
-			if (GUI.enDisplayOrientation == DisplayOrientation.HORIZONTAL)
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
 			{
 				// absolute treeview position 
 				m_clTreeView = new GUIControls.GUITreeView(

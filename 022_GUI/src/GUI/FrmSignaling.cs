@@ -94,7 +94,7 @@ namespace GUI
 				// foundation
 				clFirstSubPage        = this;
 				Configuration.Page P = new Configuration.Page();
-				P.enParamDesc = ParamDesc.Page;
+				P.enParamDesc = ParamDesc.PageInternal;
 				Tag           = P;
 
                 // caption
@@ -207,9 +207,9 @@ namespace GUI
 
             // Setup ValueSet
             ValueSet clValueSetFeedback    = new ValueSet();
-            clValueSetFeedback.enParamDesc = ParamDesc.InteractionUnitValueSet;
-            clValueSetFeedback.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
-            clValueSetFeedback.enViewFormat = ViewFormat.Unsigned;
+            clValueSetFeedback.enParamDesc = ParamDesc.ValueSet;
+            clValueSetFeedback.enDatapointType = DataPointTypeValueView.EightBitUnsignedValue;
+            clValueSetFeedback.enViewFormat = ViewFormat.Percent;
             clValueSetFeedback.boVisible    = true;
             clValueSetFeedback.boTouchUpdate = false;
             // Range 0..100 % in steps of 10, with factor 1 and offset 0, so the displayed value
@@ -229,13 +229,13 @@ namespace GUI
 
             // Setup ValueSet Button
             TButton clTButtonFeedback    = new TButton();
-            clTButtonFeedback.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButtonFeedback.enParamDesc = ParamDesc.Button;
             clTButtonFeedback.boVisible = true;
-            clTButtonFeedback.enFunction    = ButtonFunction.eValueSetClickUp;
-            clTButtonFeedback.enControlPhilosophy = ButtonControlPhilosophy.eClick;
-            clTButtonFeedback.enViewMode    = ViewMode.eViewModeSymbol;
-            clTButtonFeedback.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
-            clTButtonFeedback.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
+            clTButtonFeedback.enFunction    = ButtonFunction.Generic;
+            clTButtonFeedback.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
+            clTButtonFeedback.enViewMode    = ViewMode.Symbol;
+            clTButtonFeedback.wSymbolButtonOnFileRef     = 3;
+            clTButtonFeedback.wSymbolButtonOffFileRef    = 4;
             clValueSetFeedback.clButton = clTButtonFeedback;
 
             m_clFeedbackVolume = (GUIValueSetButton)CreateInteractionUnit(0,1, clValueSetFeedback,true);
@@ -252,9 +252,9 @@ namespace GUI
             
             // Setup ValueSet
             ValueSet clValueSetAlarm    = new ValueSet();
-            clValueSetAlarm.enParamDesc = ParamDesc.InteractionUnitValueSet;
-            clValueSetAlarm.enDatapointType = DataPointTypeValueView.eDPT_UNSIGNED_VALUE;
-            clValueSetAlarm.enViewFormat = ViewFormat.Unsigned;
+            clValueSetAlarm.enParamDesc = ParamDesc.ValueSet;
+            clValueSetAlarm.enDatapointType = DataPointTypeValueView.EightBitUnsignedValue;
+            clValueSetAlarm.enViewFormat = ViewFormat.Percent;
             clValueSetAlarm.boVisible    = true;
             clValueSetAlarm.boTouchUpdate = false;
             clValueSetAlarm.flLowerLimit = 0.0f;
@@ -270,13 +270,13 @@ namespace GUI
 
             // Setup ValueSet Button
             TButton clTButtonAlarm    = new TButton();
-            clTButtonAlarm.enParamDesc = ParamDesc.InteractionUnitButton;
+            clTButtonAlarm.enParamDesc = ParamDesc.Button;
             clTButtonAlarm.boVisible = true;
-            clTButtonAlarm.enFunction    = ButtonFunction.eValueSetClickUp;
-            clTButtonAlarm.enControlPhilosophy = ButtonControlPhilosophy.eClick;
-            clTButtonAlarm.enViewMode    = ViewMode.eViewModeSymbol;
-            clTButtonAlarm.wSymbolButtonOnFileRef     = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeIncrease;
-            clTButtonAlarm.wSymbolButtonOffFileRef    = GUI.cwSymbolOffsetButton + GUI.clGeneralSettings.wSymbolReferenceButtonVolumeDecrease;
+            clTButtonAlarm.enFunction    = ButtonFunction.Generic;
+            clTButtonAlarm.enControlPhilosophy = ButtonControlPhilosophy.TwoButton;
+            clTButtonAlarm.enViewMode    = ViewMode.Symbol;
+            clTButtonAlarm.wSymbolButtonOnFileRef     = 3;
+            clTButtonAlarm.wSymbolButtonOffFileRef    = 4;
             clValueSetAlarm.clButton = clTButtonAlarm;
 
             m_clAlarmVolume = (GUIValueSetButton)CreateInteractionUnit(1,1, clValueSetAlarm,true);

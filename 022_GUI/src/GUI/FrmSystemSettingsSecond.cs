@@ -5,12 +5,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Reflection;
 
-using BSLLib;
 
 
 using GUIControls;
 using FileHandling.Logging;
 using DeviceSettings;
+
+using static GUI.GUI;
 
 namespace GUI
 {
@@ -85,7 +86,7 @@ namespace GUI
                 clPreviousSubPage = clPreviousPage;
 
                 //Lock-Page-Def
-                this.Tag = new Configuration.Page {enParamDesc = Configuration.ParamDesc.SystemSettings};
+                this.Tag = new Configuration.Page {enParamDesc = Configuration.ParamDesc.PageInternal};
 
                 this.Text = GUI.clGeneralSettings.strCaptionSystemButton;
 
@@ -113,16 +114,16 @@ namespace GUI
             // create interaction template to initialize button  
             Configuration.TButton clButtonTemplate = new Configuration.TButton
             {
-                enParamDesc = Configuration.ParamDesc.SystemSettingsSecond,
+                enParamDesc = Configuration.ParamDesc.Button,
                 boVisible = true,
-                enFunction = Configuration.ButtonFunction.NoFunction
+                enFunction = Configuration.ButtonFunction.Generic
             };
     // Assigned in both orientation branches, so the Click wiring after the branch always finds a
     // button.
     GUIShortcutButton shortcutButtonReboot;
     // Both layouts create the same buttons with the same handlers. Only the grid cell of the
     // reboot button differs, so a button added here must be added to both branches.
-    if (enDisplayOrientation == DisplayOrientationSetting.Landscape)  
+    if (enDisplayOrientation == DisplayOrientation.Landscape)  
     {
         clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionServiceButton;
         // The cast requires CreateInteractionUnit to return a GUIShortcutButton for this template;
@@ -246,12 +247,12 @@ namespace GUI
         /// </summary>
         private void clAppRestart_Click(object sender, System.EventArgs e)
         {
-            Program.WatchdogForce(boReboot: false);
+            Program.WatchdogForce(boRebootDevice: false);
         }
 
         private void clDeviceRestart_Click(object sender, System.EventArgs e)
         {
-            Program.WatchdogForce(boReboot: true);
+            Program.WatchdogForce(boRebootDevice: true);
         }
 
         private void clNetworkBtn_Click(object sender, System.EventArgs e)
@@ -340,7 +341,7 @@ namespace GUI
         private void clSystemStateBtn_Click(object sender, System.EventArgs e)
         {
             Configuration.Page clConfigurationPage = new Configuration.Page();
-            clConfigurationPage.enParamDesc = Configuration.ParamDesc.SystemSettings;
+            clConfigurationPage.enParamDesc = Configuration.ParamDesc.PageInternal;
             FrmSystemSettingsFirst win = (FrmSystemSettingsFirst)(this.clFirstSubPage);
 
             //Disposes all opened sub forms

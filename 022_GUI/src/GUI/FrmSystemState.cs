@@ -4,9 +4,12 @@ using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using Configuration;
 using Commissioning;
+using SystemInformation = Commissioning.SystemInformation;
 using GUIControls;
-using UserException;
+using UserExceptions;
 using System.Threading;
+
+using static GUI.GUI;
 
 namespace GUI
 {
@@ -244,7 +247,7 @@ namespace GUI
             clColumnHeaderSize.Text = GUI.clGeneralSettings.strColumnTitleSize;
             clColumnHeaderFree.Text = GUI.clGeneralSettings.strColumnTitleFree;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clListViewPoint = new Point(15 + GUI.cwFunctionBorderRight, 101);
                 clListViewSize = new Size(515 - GUI.cwFunctionBorderRight, 100);
@@ -282,7 +285,7 @@ namespace GUI
             clColumnHeaderSize.Text = GUI.clGeneralSettings.strColumnTitleVersion;
             clColumnHeaderFree.Text = GUI.clGeneralSettings.strColumnTitleDate;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Rotated)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clListViewPoint = new Point(15 + GUI.cwFunctionBorderRight, m_clListViewHardwareInfo.Location.Y + m_clListViewHardwareInfo.Height + 15);
                 clListViewSize = new Size(768 - GUI.cwFunctionBorderRight, GUI.cwScreenHeight - GUI.cwMainBorderBottom - clListViewPoint.Y);

@@ -2,15 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Windows.NetCF.Forms;
 
 using Configuration;
-using BuildingSupport;
 using VisualStateInterface;
-using AsynchronousSupport;
 using GUIControls;
 using System.IO;
-using UserException;
+using UserExceptions;
 
 namespace GUI
 {
@@ -280,7 +277,7 @@ namespace GUI
 
         SceneState m_enSceneState = SceneState.Idle;
 
-        private SceneInformation m_enSceneInformation = SceneInformation.Ready;
+        private SceneInformation m_enSceneInformation = SceneInformation.Idle;
 
 
         public GUITextBox clUserInfoTip = null;
@@ -316,13 +313,13 @@ namespace GUI
             // the group switches. Group-switch buttons never get a state object and keep
             // m_sdwStateObjectNr at 0.
             if (clConfigButton.wObjectReferenceExternal != 0xFFFF && clConfigButton.boStateCommunicationObjectVisible == true &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch1 &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch2 &&
-                clConfigButton.enFunction != ButtonFunction.ExtCommandGroupSwitch3 &&
+                clConfigButton.enFunction != ButtonFunction.ValueSet &&
+                clConfigButton.enFunction != ButtonFunction.SwitchControl &&
+                clConfigButton.enFunction != ButtonFunction.ThermostatControl &&
                 AddExternalObjectEvent != null)
             {
-                if (clConfigButton.enFunction == ButtonFunction.ExtCommandOnOffDim ||
-                    clConfigButton.enFunction == ButtonFunction.ExtCommandOnOff1Bit) // 1 State + 1 command objects
+                if (clConfigButton.enFunction == ButtonFunction.DimTwoButton ||
+                    clConfigButton.enFunction == ButtonFunction.ShutterTwoButton) // 1 State + 1 command objects
                 {
                     // On/off-dim and 1-bit on/off functions use two consecutive objects after the
                     // reference, and the second one carries the state. For reference 10, objects
@@ -356,7 +353,7 @@ namespace GUI
             sdwControlWidth = this.Size.Width;
             sdwControlHeight = this.Size.Height;
 
-            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.SingleFunction)
+            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.OneButton)
             {
                 if (Enabled == false)
                 {
@@ -572,26 +569,26 @@ namespace GUI
         public void SetSceneState(SceneInformation enSceneEvent)
         {
             // With press-and-hold, the tooltip follows each event directly and no state is kept.
-            if(GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.PressandHold)
+            if(GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.OldConcept)
             {
-                if (enSceneEvent == SceneInformation.Ready)
+                if (enSceneEvent == SceneInformation.Idle)
                 {
                     HideToolTip();
                 }
-                else if (enSceneEvent == SceneInformation.Stored)
+                else if (enSceneEvent == SceneInformation.StoringEnd)
                 {
                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
                 }
-                else if (enSceneEvent == SceneInformation.Storing)
+                else if (enSceneEvent == SceneInformation.StoringStart)
                 {
                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStoring);
                 }
             }
-            else if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.Interactive)
+            else if (GUI.clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
             {
-                if (GUI.clSceneConfiguration.enSceneMode == SceneMode.Automatic)
+                if (GUI.clSceneConfiguration.enSceneMode == SceneMode.StorageTakeOver)
                 {
-                    if (enSceneEvent == SceneInformation.Ready)
+                    if (enSceneEvent == SceneInformation.Idle)
                     {
                         HideToolTip();
 
@@ -601,10 +598,10 @@ namespace GUI
                         // past storing.
                         switch (m_enSceneInformation)
                         {
-                            case SceneInformation.Ready:
+                            case SceneInformation.Idle:
                                 break;
 
-                            case SceneInformation.Stored:
+                            case SceneInformation.StoringEnd:
                                 if (m_boButtonLeftPushed)
                                 {
                                     m_enSceneInformation = enSceneEvent;
@@ -612,17 +609,17 @@ namespace GUI
                                 }
                                 break;
 
-                            case SceneInformation.Storing:
+                            case SceneInformation.StoringStart:
                                 m_enSceneInformation = enSceneEvent;
                                 Touch2MessageBox.Show(Text + ": " + GUI.clGeneralSettings.strTextSceneCanceled, MessageBoxButtons.OK);
                                 break;
                         }
                     }
-                    else if (enSceneEvent == SceneInformation.Stored)
+                    else if (enSceneEvent == SceneInformation.StoringEnd)
                     {
                         ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
                     }
-                    else if (enSceneEvent == SceneInformation.Storing)
+                    else if (enSceneEvent == SceneInformation.StoringStart)
                     {
                         ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextReadValues);
                     }
@@ -635,7 +632,7 @@ namespace GUI
                     // it.
                     m_enSceneInformation = enSceneEvent;
                 }
-                else if (GUI.clSceneConfiguration.enSceneMode == SceneMode.Manual)
+                else if (GUI.clSceneConfiguration.enSceneMode == SceneMode.StorageSelective)
                 {
                     // Manual mode steps: Idle goes to Programming on Storing, Programming goes to
                     // Stored on Stored or back to Idle with a cancel message on Ready, and Stored
@@ -643,7 +640,7 @@ namespace GUI
                     switch (m_enSceneState)
                     {
                         case SceneState.Idle:
-                            if (enSceneEvent == SceneInformation.Storing)
+                            if (enSceneEvent == SceneInformation.StoringStart)
                             {
                                 ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextProgrammingModeActivated);
                                 m_enSceneState = SceneState.Programming;
@@ -653,14 +650,14 @@ namespace GUI
                         case SceneState.Programming:
                             switch (enSceneEvent)
                             {
-                                case SceneInformation.Ready:
+                                case SceneInformation.Idle:
                                     m_enSceneState = SceneState.Idle;
                                     HideToolTip();
 
                                     Touch2MessageBox.Show(Text + ": " + GUI.clGeneralSettings.strTextSceneCanceled, MessageBoxButtons.OK);
                                     break;
 
-                                case SceneInformation.Stored:
+                                case SceneInformation.StoringEnd:
                                     m_enSceneState = SceneState.Stored;
 
                                     ShowToolTip(Text + ": " + GUI.clGeneralSettings.strTextSceneStored);
@@ -670,7 +667,7 @@ namespace GUI
                             break;
 
                         case SceneState.Stored:
-                            if (enSceneEvent == SceneInformation.Ready)
+                            if (enSceneEvent == SceneInformation.Idle)
                             {
                                 HideToolTip();
                                 m_enSceneState = SceneState.Idle;
@@ -777,7 +774,7 @@ namespace GUI
             TButton clConfigButton = (TButton)Tag;
 
             // Single-function buttons have only one area, so every touch counts as the left one.
-            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.DoubleFunction)
+            if (clConfigButton.enControlPhilosophy == ButtonControlPhilosophy.TwoButton)
             {
                 Int32 swWidthHalf = this.Width / 2;
 
@@ -897,7 +894,7 @@ namespace GUI
 
             Graphics clBmpGraphics = Graphics.FromImage((Image)clBitmap);
 
-            if (clConfigBoolState.enViewMode == BoolState.ViewModeType.Text)                                // Text
+            if (clConfigBoolState.enViewMode == ViewMode.Text)                                // Text
             {
                 Font clFont = GUI.CreateFont(FontSizeAndStyle.Large);
                 StringFormat clNormalText = new StringFormat();

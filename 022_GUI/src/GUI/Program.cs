@@ -24,6 +24,7 @@ using TableManagement;
 using TemperatureControl;
 using UserThreading;
 using Timer = System.Threading.Timer;
+using Thermostat = TemperatureControl.Thermostat;
 
 
 
@@ -161,7 +162,7 @@ namespace GUI
             clFrmStandBy.DisplayStateChanged(boOff);            
         }
 
-        public static ReleaseStartWindow clStartUpWindow;
+        public static DebugStartWindow clStartUpWindow;
 
         public static System.Windows.Forms.Form clStartPage;
 
@@ -262,7 +263,7 @@ namespace GUI
 				}
 
                 // Startup page and general init
-                clStartUpWindow = new ReleaseStartWindow(clLogFile);
+                clStartUpWindow = new DebugStartWindow(clLogFile);
 
                 m_boStartup = true;
                 m_clLockWatchDogRetrigger = new Object();
@@ -352,12 +353,11 @@ namespace GUI
                     // During startup, a reset indication only marks the BCU as ready. ResetDevice
                     // below is what triggers that indication, so the handler has to be attached
                     // and the interface opened before the reset.
+                    m_boBcuReady = false;
                     clBcuInterface.OnResetIndication += resetIndicationEventHandler;
                     clBcuInterface.Open();
                     clProgrammer.ResetDevice();
 
-
-                    m_boBcuReady = false;
 
                     // Read Configuration
                     clStartUpWindow.LogText("Read Configuration... ", false);
@@ -395,8 +395,8 @@ namespace GUI
                     }
 
                     // orientation
-                    if (clGeneralSettings.enOrientation == Configuration.Orientation.HorizontalNormal ||
-                        clGeneralSettings.enOrientation == Configuration.Orientation.HorizontalFlipped)
+                    if (clGeneralSettings.enOrientation == Configuration.Orientation.Twelve ||
+                        clGeneralSettings.enOrientation == Configuration.Orientation.Six)
                     {
                         GUI.enDisplayOrientation = DisplayOrientation.Landscape;
                     }
@@ -682,7 +682,7 @@ namespace GUI
                     clStartUpWindow.Hide();
 
                     // Start Application
-                    if (clStartPage.GetType() == typeof(BasePage))
+                    if (clStartPage is BasePage)
                     {
                         GUI.boCheckPassword((BasePage)clStartPage);
                     }
@@ -791,7 +791,7 @@ namespace GUI
         {
             // In mode OFF no timer is created, and StopStandByTimer and ResetStandByTimer then do
             // nothing.
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.OFF)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 if (m_clStandByTimer == null)
                 {
@@ -833,12 +833,10 @@ namespace GUI
                 clStartUpWindow.LogText(m_strCurrentLogLine, false);
                 dwStartlTime = Environment.TickCount;
                 m_boProgrammerBusy = true;
-                clProgrammer.BcuFirmwareProgram(MspType.MSP430F149,
+                clProgrammer.BcuFirmwareProgram(MspType.Msp430F149,
                                                 GUI.cstrPathFirmware + m_strMspHexFile,
                                                 GUI.cstrPathFirmware + m_strMspMapFile,
                                                 abSerialNumber);
-                // Inform Commissioner -> Update done
-                m_clCommissioner.UpdateFirmwareXscaleDone();
             }
             else
             {
@@ -846,7 +844,7 @@ namespace GUI
                 clStartUpWindow.LogText(m_strCurrentLogLine, false);
                 dwStartlTime = Environment.TickCount;
                 m_boProgrammerBusy = true;
-                clProgrammer.BcuFirmwareUpdate(MspType.MSP430F149,
+                clProgrammer.BcuFirmwareUpdate(MspType.Msp430F149,
                                                GUI.cstrPathFirmware + m_strMspHexFile,
                                                GUI.cstrPathFirmware + m_strMspMapFile,
                                                GUI.cstrPathFirmwareOld + m_strMspHexFile,
@@ -898,7 +896,7 @@ namespace GUI
 
         private static void InvokeStandByTimeout()
         {
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.OFF)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 // The null check keeps a second stand-by form from opening. clFrmStandBy is
                 // cleared again in the Closing handler.
@@ -978,7 +976,7 @@ namespace GUI
             {
                 {
                     // start touch calibration
-                    System.Diagnostics.Process.Start("\"\\Windows\\TouchCalibration.exe\"", "");
+                    System.Diagnostics.Process.Start("\\Windows\\TouchCalibration.exe", "");
 
                     // need to temporarily stop standby timer, since the touch calibration function 
                     // does not keep the touch events
@@ -991,7 +989,7 @@ namespace GUI
                     if (result == DialogResult.Yes)
                     {
                         // save registry
-                        System.Diagnostics.Process.Start("\"\\Windows\\SaveRegistry.exe\"", "");
+                        System.Diagnostics.Process.Start("\\Windows\\SaveRegistry.exe", "");
                     }
                     else
                     {
@@ -1161,7 +1159,7 @@ namespace GUI
             clStartUpWindow.LogText(m_strCurrentLogLine, false);
             dwStartlTime = Environment.TickCount;
             m_boProgrammerBusy = true;
-            clProgrammer.BcuTablesWrite(GUI.cstrPathTables + @"\tables_e.hex", MspType.MSP430F149,
+            clProgrammer.BcuTablesWrite(GUI.cstrPathTables + @"\tables_e.hex", MspType.Msp430F149,
                                         GUI.cstrPathFirmware + m_strMspHexFile, GUI.cstrPathFirmware + m_strMspMapFile);
 
             // Same handshake as in UpdateBcuFirmware: the flag is cleared by the completion event,

@@ -3,13 +3,11 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using CYRIVO.CommonDialogs;
-using CYRIVO.Touch2.IoPorts;
-using CYRIVO.Touch2.Graphics;
-using CYRIVO.Touch2.Configuration;
-using CYRIVO.Touch2.UserEvents;
+using Configuration;
 
-namespace CYRIVO.Touch2.GUI
+using static GUI.GUI;
+
+namespace GUI
 {
 	/// <summary>
 	/// First of two settings sub-pages. It holds the sub-forms it opened so that any click can
@@ -86,7 +84,7 @@ namespace CYRIVO.Touch2.GUI
                 clNextSubPage = new FrmSystemSettingsSecond(this);
 
                 Page clPage = new Page();
-                clPage.enParamDesc = ParamDesc.PageSystemSettings;
+                clPage.enParamDesc = ParamDesc.PageInternal;
                 this.Tag = clPage;
 
                 this.Text = GUI.clGeneralSettings.strCaptionSystemButton;
@@ -114,11 +112,11 @@ namespace CYRIVO.Touch2.GUI
             // A single descriptor is reused for every button, and only the caption changes between
             // calls. This relies on CreateInteractionUnit taking what it needs at creation time.
             TButton clButton = new TButton();
-            clButton.enParamDesc = ParamDesc.FuncNavigate;
+            clButton.enParamDesc = ParamDesc.Button;
             clButton.boVisible = true;
-            clButton.enFunction = ButtonFunction.SelSubPage;
+            clButton.enFunction = ButtonFunction.Navigation;
 
-            if (GUI.enDisplayOrientation == Program.DisplayOrientation.Landscape)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clButton.strCaption = GUI.clGeneralSettings.strCaptionCommissioningButton;
                 // The grid cell is given as (column, row). In landscape the calibration button
@@ -248,7 +246,7 @@ namespace CYRIVO.Touch2.GUI
             DisposeAllOpenForms();
 
             // Does nothing when standby mode is None. Open forms have still been closed by then.
-            if (GUI.clGeneralSettings.enStandByMode != StandByMode.None)
+            if (GUI.clGeneralSettings.enStandByMode != StandByMode.NoStandBy)
             {
                 Program.ActivateStandBy();
             }
