@@ -1,3 +1,4 @@
+extern alias Preview;
 using System;
 using System.IO;
 using System.Linq;
@@ -7,8 +8,8 @@ using System.Windows.Forms;
 using Configuration;
 using Configuration.Exceptions;
 using FileHandling.Logging;
-using GUI;
-using PreviewWindow;
+using Preview::GUI;
+using Preview::PreviewWindow;
 using Xunit;
 
 namespace Tests.Preview
@@ -106,16 +107,16 @@ namespace Tests.Preview
             PreviewWnd clWnd = clPreview(IntPtr.Zero, true, true);
             clWnd.ReloadImageData(Path.Combine(m_strBase, "3"));
 
-            GUIPage clHome = (GUIPage)GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
+            GUIPage clHome = (GUIPage)Preview::GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
             Assert.Same(clHome, m_clProgram.GetField("clStartPage").GetValue(null));
             Assert.Equal("Home", ((Page)clHome.Tag).strCaption);
             // 13 buttons do not fit on one page: the second sub page follows the first.
             Assert.NotNull(clHome.clNextSubPage);
             Assert.Same(clHome, clHome.clNextSubPage.clFirstSubPage);
-            Assert.IsType<FrmThermostat>(GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage]);
-            Assert.IsType<FrmPresenceSimulation>(GUI.GUI.clGUIPages[PreviewImage.cwPresencePage]);
-            Assert.IsType<FrmTimeSwitch>(GUI.GUI.clGUIPages[PreviewImage.cwTimeSwitchPage]);
-            Assert.IsType<FrmAlarmHandler>(GUI.GUI.clGUIPages[PreviewImage.cwAlarmPage]);
+            Assert.IsType<FrmThermostat>(Preview::GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage]);
+            Assert.IsType<FrmPresenceSimulation>(Preview::GUI.GUI.clGUIPages[PreviewImage.cwPresencePage]);
+            Assert.IsType<FrmTimeSwitch>(Preview::GUI.GUI.clGUIPages[PreviewImage.cwTimeSwitchPage]);
+            Assert.IsType<FrmAlarmHandler>(Preview::GUI.GUI.clGUIPages[PreviewImage.cwAlarmPage]);
             // Landscape image: the panel's 800x480 screen in the frame.
             Assert.Equal(new System.Drawing.Size(804, 508), clWnd.ClientSize);
 
@@ -123,11 +124,11 @@ namespace Tests.Preview
             // the thermostat page.
             GUISystemButton clNavigationHome = clHome.Controls.OfType<GUISystemButton>().First(clButton => clButton.enButtonType == SystemButtonType.NavigationHome);
             Call(clNavigationHome, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            Assert.True(GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Visible);
-            GUIShortcutButton clLink = GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Controls.OfType<GUIShortcutButton>()
+            Assert.True(Preview::GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Visible);
+            GUIShortcutButton clLink = Preview::GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Controls.OfType<GUIShortcutButton>()
                 .First(clButton => ((TButton)clButton.Tag).wDestinationPageID == PreviewImage.cwThermostatPage);
             Call(clLink, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            Assert.True(GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage].Visible);
+            Assert.True(Preview::GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage].Visible);
         }
 
         [Fact]
@@ -138,7 +139,7 @@ namespace Tests.Preview
             Assert.Equal((IntPtr)1, Send(clWnd, PWM_QUERY, 0, 0));
 
             Send(clWnd, PWM_NEWIMAGE, 3, 1);
-            GUIPage clHome = (GUIPage)GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
+            GUIPage clHome = (GUIPage)Preview::GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
             Assert.True(clHome.Visible);
 
             // Element 12 (the 13th button) stands on the second sub page, which is brought forward.
@@ -146,7 +147,7 @@ namespace Tests.Preview
             Assert.True(clHome.clNextSubPage.Visible);
 
             Send(clWnd, PWM_SETLANG, 2, 1);
-            clHome = (GUIPage)GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
+            clHome = (GUIPage)Preview::GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
             Assert.Equal("Start", ((Page)clHome.Tag).strCaption);
             Assert.Equal(2, new Config(clWnd.ImageDirectory, m_strBase, LogLevel.Error).strGetLanguageName(2) == null ? 0 : 2);
 
@@ -164,7 +165,7 @@ namespace Tests.Preview
         {
             PreviewWnd clWnd = clPreview(m_hHost, true);
             Send(clWnd, PWM_NEWIMAGE, 3, 0);
-            GUIShortcutButton clShortcut = GUI.GUI.clGUIPages[PreviewImage.cwHomePage].Controls.OfType<GUIShortcutButton>().First();
+            GUIShortcutButton clShortcut = Preview::GUI.GUI.clGUIPages[PreviewImage.cwHomePage].Controls.OfType<GUIShortcutButton>().First();
 
             // The user's part: the dialog's fields are edited and confirmed, the restart notice is confirmed.
             Timer clTimer = new Timer { Interval = 200 };
@@ -200,7 +201,7 @@ namespace Tests.Preview
         {
             PreviewWnd clWnd = clPreview(IntPtr.Zero, true);
             clWnd.ReloadImageData(Path.Combine(m_strBase, "3"));
-            FrmTimeSwitch clPage = (FrmTimeSwitch)GUI.GUI.clGUIPages[PreviewImage.cwTimeSwitchPage];
+            FrmTimeSwitch clPage = (FrmTimeSwitch)Preview::GUI.GUI.clGUIPages[PreviewImage.cwTimeSwitchPage];
             clPage.Show();
 
             ((CheckBox)Field(clPage, "m_clChkBxTuesday")).Checked = true;
