@@ -98,13 +98,17 @@ namespace Tests.Functions
     }
 
     /// <summary>
-    /// Writes config.hex (general settings on page 1, the blocks on page 2) and returns the configuration folder.
+    /// Writes config.hex (general settings on page 1, with the new scene concept; the blocks on page 2) and
+    /// returns the configuration folder.
     /// </summary>
     public static string strWriteConfig(string strDirectory, params byte[][] aabBlocks)
     {
       string strConfig = Path.Combine(strDirectory, "EtsPlugIn");
+      byte[] abGeneralSettings = ConfigImage.abGeneralSettings(1, 2);
+      // Size word, descriptor and caption, then byte 54 of the settings: the scene philosophy.
+      abGeneralSettings[5 + 54] = 0;
       ConfigImage.strWrite(strConfig, 0x0202, 0,
-        ConfigImage.abPage(0x20, ConfigImage.cwNoText, 1, ConfigImage.abGeneralSettings(1, 2)),
+        ConfigImage.abPage(0x20, ConfigImage.cwNoText, 1, abGeneralSettings),
         ConfigImage.abPage(0x21, ConfigImage.cwNoText, 2, aabBlocks));
       ConfigImage.Text(strConfig, 1, 0x0000, "en=English");
       return strConfig;

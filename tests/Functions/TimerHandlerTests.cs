@@ -32,10 +32,10 @@ namespace Tests.Functions
       Directory.Delete(m_strDirectory, true);
     }
 
-    /// <summary>The next value the BCU sent on the bus for object 20 or 21, as "N HEX", or "nothing".</summary>
+    /// <summary>The next value the BCU sent on the bus for object 20, 21 or 22, as "N HEX", or "nothing".</summary>
     private string strBus(int sdwTimeoutMs = 5000)
     {
-      string strLine = m_clBcu.WaitForLine(s => s.StartsWith("bus 20 ") || s.StartsWith("bus 21 "), sdwTimeoutMs);
+      string strLine = m_clBcu.WaitForLine(s => s.StartsWith("bus 2"), sdwTimeoutMs);
       return strLine == null ? "nothing" : strLine.Substring(4);
     }
 
@@ -49,12 +49,15 @@ namespace Tests.Functions
       }
       DateTime stNow = DateTime.Now;
       // Channel 1 switches object 20 (a switch time in the past, 0, is not carried out; in 4 s, 1) and is locked
-      // through internal object 263 (Off, then lock); channel 2 writes the 8-bit value 0x2A to object 21 in 4 s.
+      // through internal object 263 (Off, then lock); channel 2 writes the 8-bit value 0x2A to object 21 in 4 s,
+      // channel 3 calls scene 5 on object 22 (new scene concept: the low six bits of 0x45).
       string strConfig = FunctionImage.strWriteConfig(m_strDirectory, FunctionImage.abTimerModule(
         FunctionImage.abTimerChannel(0, 0, true, 2, 20, 263,
           FunctionImage.abSwitchTime(0, stNow.AddSeconds(-60), 0x7F), FunctionImage.abSwitchTime(1, stNow.AddSeconds(4), 0x7F)),
         FunctionImage.abTimerChannel(1, 0, false, 0, 21, FunctionImage.cwNone,
-          FunctionImage.abSwitchTime(0x2A, stNow.AddSeconds(4), 0x7F))));
+          FunctionImage.abSwitchTime(0x2A, stNow.AddSeconds(4), 0x7F)),
+        FunctionImage.abTimerChannel(2, 0, false, 0, 22, FunctionImage.cwNone,
+          FunctionImage.abSwitchTime(0x45, stNow.AddSeconds(4), 0x7F))));
       string strTables = FunctionImage.strWriteTables(strConfig, 8, new ushort[] { 262, 263 });
       Config clConfig = new Config(strConfig, Path.Combine(m_strDirectory, "Configuration"), LogLevel.Verbose);
       clConfig.Read();
@@ -68,9 +71,9 @@ namespace Tests.Functions
       clTableManager.Init();
       clTimerHandler.Init();
 
-      string strFirst = strBus();
-      string strSecond = strBus();
-      Assert.Equal(new string[] { "20 01", "21 2A" }, strFirst.StartsWith("20") ? new string[] { strFirst, strSecond } : new string[] { strSecond, strFirst });
+      string[] astrDue = { strBus(), strBus(), strBus() };
+      Array.Sort(astrDue, StringComparer.Ordinal);
+      Assert.Equal(new string[] { "20 01", "21 2A", "22 05" }, astrDue);
 
       // An edit of channel 2's switch time, as the time switch page makes it (once the scheduler has gone on to
       // its next event).
