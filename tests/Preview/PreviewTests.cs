@@ -149,7 +149,10 @@ namespace Tests.Preview
             Send(clWnd, PWM_SETLANG, 2, 1);
             clHome = (GUIPage)Preview::GUI.GUI.clGUIPages[PreviewImage.cwHomePage];
             Assert.Equal("Start", ((Page)clHome.Tag).strCaption);
-            Assert.Equal(2, new Config(clWnd.ImageDirectory, m_strBase, LogLevel.Error).strGetLanguageName(2) == null ? 0 : 2);
+            // The language is kept in the image, as the panel keeps it.
+            Config clImage = new Config(clWnd.ImageDirectory, m_strBase, LogLevel.Error);
+            clImage.Read();
+            Assert.Equal("Start", clImage.clPages.First(clPage => clPage.wPageID == PreviewImage.cwHomePage).strCaption);
 
             GUIButton clButton = clHome.Controls.OfType<GUIButton>().First();
             Call(clButton, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
