@@ -58,14 +58,17 @@ namespace Tests.Device
         }
 
         /// <summary>
-        /// The panel as stubs/device-start.sh sets it up: log levels, the sample image, a BCU
-        /// programmed at the factory, the display angle in the registry.
+        /// The panel as stubs/device-start.sh sets it up: log levels, loader drivers, the sample image,
+        /// a BCU programmed at the factory, the display angle in the registry.
         /// </summary>
         public static void InstallDevice()
         {
             string strRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DeviceStartTests).Assembly.Location), "..", "..", ".."));
             Directory.CreateDirectory("/Application Data/Eib/Gui");
             File.Copy(Path.Combine(strRoot, "022_GUI", "Gui", "LogLevelSettings.xml"), "/Application Data/Eib/Gui/LogLevelSettings.xml", true);
+            Directory.CreateDirectory("/Application Data/Eib/BslProg/Drivers");
+            File.WriteAllText("/Application Data/Eib/BslProg/Drivers/BSL_Driver_V160_Complete.txt", "@0220\r\n31 40 00 0A 3F 40 00 00 B0 12 34 12 30 41 00 00\r\nq\r\n");
+            File.WriteAllText("/Application Data/Eib/BslProg/Drivers/BSL_Driver_V110_Patch.txt", "@0220\r\n31 40 00 0A\r\nq\r\n");
             Directory.CreateDirectory("/Application Data/Eib/Commissioning");
             File.WriteAllText("/Application Data/Eib/Commissioning/Persistence.xml", "<Commissioner version=\"1.0\">" +
                 "<m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired>" +
