@@ -66,8 +66,9 @@ cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
 socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.bcu & pids+=($!)
 socat pty,raw,echo=0,link=COM1 pty,raw,echo=0,link=COM1.bsl & pids+=($!)
 sleep 1
-mono "$(bin Bcu BcuStandIn.exe)" COM3.bcu < <(sleep $((seconds + 60))) > bcu.txt 2>&1 & pids+=($!)
-mono "$(bin BslLoader BslLoader.exe)" COM1.bsl < <(sleep $((seconds + 60))) > loader.txt 2>&1 & pids+=($!)
+mkfifo commands && exec 3<> commands
+mono "$(bin Bcu BcuStandIn.exe)" COM3.bcu <&3 > bcu.txt 2>&1 & pids+=($!)
+mono "$(bin BslLoader BslLoader.exe)" COM1.bsl <&3 > loader.txt 2>&1 & pids+=($!)
 browser=$(bin MNBrowser MNBrowser.exe)
 [ -n "$browser" ] && { mono "$browser" > browser.txt 2>&1 & pids+=($!); }
 
