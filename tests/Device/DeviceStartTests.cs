@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using BslLoader;
+using Tests.Programming;
 using Microsoft.WindowsCE.Forms;
 using Xunit;
 
@@ -203,6 +206,46 @@ namespace Tests.Device
 
             Assert.True(WaitFor(() => Log().Contains("The file of configuration data does not exist"), 20000));
             Assert.DoesNotContain("Read Configuration", Log());
+        }
+
+        /// <summary>
+        /// The commissioner's record asks for new BCU tables: the start writes tables_e.hex of the
+        /// image into the BCU through the loader on COM1 and shows the progress before it goes on.
+        /// </summary>
+        [Fact]
+        public void StartWithNewTablesWritesThemThroughTheLoader()
+        {
+            string strFirmware = "/Application Data/Eib/EtsPlugIn/msp";
+            Directory.CreateDirectory(strFirmware);
+            byte[] abSerial = { 0x00, 0xC5, 0x11, 0x22, 0x33, 0x44 };
+            HexImage.Write(Path.Combine(strFirmware, "TOUCH2.HEX"), new[] {
+                new KeyValuePair<ushort, byte[]>(0x1080, abSerial),
+                new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x40, 48).ToArray()),
+                new KeyValuePair<ushort, byte[]>(0xF000, abSerial.Concat(new byte[2]).ToArray()),
+                new KeyValuePair<ushort, byte[]>(0xF010, new byte[] { 0xE8, 0x00, 0xE8, 0x10, 0xE8, 0x20, 0x00, 0x00 }),
+                new KeyValuePair<ushort, byte[]>(0xFFE0, Enumerable.Repeat(new byte[] { 0x00, 0xE0 }, 16).SelectMany(a => a).ToArray()) });
+            string strMap = "";
+            foreach (string strSymbol in new[] { "m_pSerialNo F000", "nSerialNo 1080", "nAddrTabRef F010", "nAssocTabRef F012",
+                "nIntObTabRef F014", "pCommObjectTable E820", "Rec00 F100", "Rec02 F110", "pRecordTable F400" })
+            {
+                strMap += "    " + strSymbol.Replace(" ", "    ") + "    main.r43\r\n    ----\r\n";
+            }
+            File.WriteAllText(Path.Combine(strFirmware, "TOUCH2.MAP"), strMap);
+            HexImage.Write("/Application Data/Eib/EtsPlugIn/tables_e.hex", new[] { new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x81, 16).ToArray()) });
+            File.WriteAllText("/Application Data/Eib/Commissioning/Persistence.xml", "<Commissioner version=\"1.0\">" +
+                "<m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired>" +
+                "<m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired>" +
+                "<m_boUpdateTablesIsRequired>true</m_boUpdateTablesIsRequired></Commissioner>");
+            using (PseudoTerminalPair clCable = new PseudoTerminalPair(Path.Combine(m_strDirectory, "COM1"), Path.Combine(m_strDirectory, "COM1.bsl")))
+            using (LoaderDevice clLoader = new LoaderDevice(clCable.strDeviceSide))
+            {
+                clLoader.LoadHex(Path.Combine(strFirmware, "TOUCH2.HEX"));
+                StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+                Assert.True(WaitFor(() => Log().Contains("Writing BCU tables 100%done"), 60000), Log());
+                Assert.Equal(Enumerable.Repeat((byte)0x81, 16), clLoader.abMemory.Skip(0xE800).Take(16));
+                Assert.Contains("False</m_boUpdateTablesIsRequired>", File.ReadAllText("/Application Data/Eib/Commissioning/Persistence.xml"));
+            }
         }
     }
 }
