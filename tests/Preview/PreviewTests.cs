@@ -47,6 +47,16 @@ namespace Tests.Preview
             {
                 m_clWnd.Hide();
             }
+            // The alarm page polls on a pool timer for the life of the program; the test process goes on
+            // and may close every window, so the timer ends with the test.
+            // The timer's callback re-arms it, so it is stopped again once a running callback is done.
+            foreach (FrmAlarmHandler clAlarmPage in Preview::GUI.GUI.clGUIPages == null ? new FrmAlarmHandler[0] : Preview::GUI.GUI.clGUIPages.Values.OfType<FrmAlarmHandler>())
+            {
+                System.Threading.Timer clTimer = (System.Threading.Timer)Field(clAlarmPage, "m_clMessageBoxTimer");
+                clTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+                System.Threading.Thread.Sleep(300);
+                clTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            }
             foreach (Type clType in new[] { typeof(GUIButton), typeof(GUISystemButton), typeof(GUIShortcutButton) })
             {
                 clType.GetField("PushedEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
