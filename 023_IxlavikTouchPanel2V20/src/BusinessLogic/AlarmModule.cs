@@ -1,15 +1,11 @@
 using System;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
-using Ixlavik.TouchPanel2V20.FwkIntf;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
 using Ixlavik.TouchPanel2V20.UIControls;
-using Ixlavik.TouchPanel2V20.VisualizationIntf;
-using Ixlavik.TouchPanel2V20.XmlSerialization;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Reflection;
-using Ixlavik.UserLib.CabUtils;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic {
   [Serializable]

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
 using CabLib;
-using IbaHelpers.Infrastructure.Serialization;
-using IbaHelpers.Infrastructure.Types;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

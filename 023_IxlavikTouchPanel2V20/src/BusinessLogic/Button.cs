@@ -7,7 +7,6 @@ using Ixlavik.TouchPanel2V20;
 using Ixlavik.TouchPanel2V20.BusinessLogic;
 using Ixlavik.TouchPanel2V20.UIControls;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
-using Ixlavik.TouchPanel2V20.Device;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

@@ -40,7 +40,12 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		/// <summary>14 bytes, hex format</summary>
 		Size14Byte = 20,
 		/// <summary>Size unknown (will be determined when the first group address is linked)</summary>
-		SizeUnknown = 0xff
+		SizeUnknown = 0xff,
+		// Other spellings used by the element classes and the ETS persistence
+		Bit1 = Size1Bit, Bit2 = Size2Bit, Bit4 = Size4Bit,
+		Byte1 = Size1Byte, Byte2 = Size2Byte, Byte4 = Size4Byte, Byte14 = Size14Byte,
+		/// <summary>Lengths ETS knows that the panel has no object for</summary>
+		Size3Bit = 32, Size5Bit = 33, Size6Bit = 34, Size7Bit = 35, Size6Byte = 36, Size8Byte = 37, Size10Byte = 38
 	}
 
 
@@ -1102,9 +1107,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			// On export, links are written only if internal group addresses are included; with no
 			// context the links are always written; any other context writes no GroupAddresses
 			// entry at all.
-			Device.ExportOptions clExportOptions = clContext.Context as Device.ExportOptions;
-			if (clExportOptions != null)
+			if (clContext.Context is Device.ExportOptions)
 			{
+				Device.ExportOptions clExportOptions = (Device.ExportOptions)clContext.Context;
 				clInfo.AddValue("GroupAddresses", clExportOptions.WithInternalGroupAddresses ? m_aclGroupAddresses : null);
 			}
 			else if (clContext.Context == null)

@@ -420,7 +420,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 				{
 					if (m_clData.InternalGroupAddresses == null)
 					{
-						m_clData.InternalGroupAddresses = new GroupAddresses(null);
+						m_clData.InternalGroupAddresses = new GroupAddresses((Device)null);
 					}
 					return m_clData.InternalGroupAddresses;
 				}
@@ -1837,6 +1837,13 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			public ZipEntry MakeFileEntry(string fileName, bool useFileSystem)
 			{
 				ZipEntry clEntry = m_clBaseImpl.MakeFileEntry(fileName, useFileSystem);
+				clEntry.DateTime = File.GetLastWriteTime(fileName);
+				return clEntry;
+			}
+
+			public ZipEntry MakeFileEntry(string fileName, string entryName, bool useFileSystem)
+			{
+				ZipEntry clEntry = m_clBaseImpl.MakeFileEntry(fileName, entryName, useFileSystem);
 				clEntry.DateTime = File.GetLastWriteTime(fileName);
 				return clEntry;
 			}

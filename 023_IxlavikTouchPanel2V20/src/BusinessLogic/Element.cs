@@ -1525,7 +1525,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		}
 
 
-		protected string GetStringFromTextRef (TextRef clTextRef, UInt16 wLang)
+		protected string GetStringFromTextRef (TextRef clTextRef, UInt16 wLang = 0)
 		{
 			if (clTextRef == null || clTextRef.IsEmpty)
 				return null;
@@ -1838,7 +1838,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		}
 
 
-		protected ParentUndoUnit StartUndoTransaction (bool boUndoInReverseOrder, string strDescription)
+		protected ParentUndoUnit StartUndoTransaction (bool boUndoInReverseOrder = true, string strDescription = null)
 		{
 			// The return is null when there is no root, no device, or undo is disabled.
 			// EndUndoTransaction then does nothing, so callers can always pair the two.
@@ -1852,7 +1852,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		}
 
 
-		protected void EndUndoTransaction (ParentUndoUnit clUnit, bool boCommit)
+		protected void EndUndoTransaction (ParentUndoUnit clUnit, bool boCommit = true)
 		{
 			if (clUnit != null) {
 				UndoManager clUndoManager = UndoManager;

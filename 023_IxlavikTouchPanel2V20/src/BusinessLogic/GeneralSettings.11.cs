@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Reflection;
-using Ixlavik.UtilityLibrary.Diagnostic;
 
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic

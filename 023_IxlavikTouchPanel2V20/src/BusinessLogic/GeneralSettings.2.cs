@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using Ixlavik.TouchPanel2V20.ResourceFactory;
-using Ixlavik.TouchPanel2V20.DAL;
-using Ixlavik.TouchPanel2V20.Helper;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

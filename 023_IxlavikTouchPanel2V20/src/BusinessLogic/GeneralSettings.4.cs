@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
-using EIBA.Xml;
-using EIBA.Xml.Serialization;
-using Travis.Xml.Serialization;
 
 // make FxCop happy
 #pragma warning disable 1591

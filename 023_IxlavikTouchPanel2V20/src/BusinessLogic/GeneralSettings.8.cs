@@ -4,9 +4,6 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 
 	using System.ComponentModel;
 	using System.Xml.Serialization;
-	using Ixlavik.Global.Base;
-	using Ixlavik.Forms;
-	using Ixlavik.Global.DataTypes;
 
 	#endregion
 

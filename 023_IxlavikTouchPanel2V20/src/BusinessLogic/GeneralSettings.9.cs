@@ -1,7 +1,4 @@
 using System;
-using Ixlavik.Eibd.Tools;
-using Ixlavik.Etec.Hawk.Devices;
-using Ixlavik.Etec.Dom.DevicesEiba;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

@@ -1,7 +1,5 @@
 using System;
 
-using Ixlavik.TouchPanel2V20.Compiler;
-using Ixlavik.TouchPanel2V20.Custom.DataType;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

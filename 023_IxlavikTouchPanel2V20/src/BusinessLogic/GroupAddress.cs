@@ -6,7 +6,6 @@ using System.ComponentModel;
 
 
 using Ixlavik.TouchPanel2V20.ResourceFactory;
-using Ixlavik.UtilityLibrary.Diagnostic;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

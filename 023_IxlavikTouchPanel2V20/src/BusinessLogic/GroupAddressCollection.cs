@@ -102,7 +102,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		/// Returns null when there is no device or undo is disabled; EndUndoTransaction accepts
 		/// that null, so callers can always pair the two calls.
 		/// </summary>
-		protected ParentUndoUnit StartUndoTransaction(bool boUndoInReverseOrder, string strDescription)
+		protected ParentUndoUnit StartUndoTransaction(bool boUndoInReverseOrder = true, string strDescription = null)
 		{
 			ParentUndoUnit clUnit = null;
 			UndoManager clUndoManager = UndoManager;
@@ -114,7 +114,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			return (clUnit);
 		}
 
-		protected void EndUndoTransaction(ParentUndoUnit clUnit, bool boCommit)
+		protected void EndUndoTransaction(ParentUndoUnit clUnit, bool boCommit = true)
 		{
 			if(clUnit != null)
 			{

@@ -104,7 +104,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		{
 			get 
 			{ 
-				if ( m_clInternalGroupAddresses == null ) m_clInternalGroupAddresses = new GroupAddresses( null );
+				if ( m_clInternalGroupAddresses == null ) m_clInternalGroupAddresses = new GroupAddresses( (Device)null );
 				return m_clInternalGroupAddresses; 
 			}
 			set { m_clInternalGroupAddresses = value; }
@@ -152,12 +152,12 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		/// </summary>
 		private void UpdateAfterDeserialize()
 		{
-			if ( m_clExternalMainGroups != null ) m_clExternalMainGroups.UpdateAfterDeserialize( null );
-			if ( m_clInternalGroupAddresses != null ) m_clInternalGroupAddresses.UpdateAfterDeserialize( null );
-			if ( m_clTextResourceManager != null ) m_clTextResourceManager.UpdateAfterDeserialize( null );
-			if ( m_clSymbolResourceManager != null ) m_clSymbolResourceManager.UpdateAfterDeserialize( null );
-			if ( m_clPageImgResourceManager != null ) m_clPageImgResourceManager.UpdateAfterDeserialize( null );
-			if ( m_clSlideshowImgResourceManager != null ) m_clSlideshowImgResourceManager.UpdateAfterDeserialize( null );
+			if ( m_clExternalMainGroups != null ) m_clExternalMainGroups.UpdateAfterDeserialize( (Device)null );
+			if ( m_clInternalGroupAddresses != null ) m_clInternalGroupAddresses.UpdateAfterDeserialize( (Device)null );
+			if ( m_clTextResourceManager != null ) m_clTextResourceManager.UpdateAfterDeserialize( (Device)null );
+			if ( m_clSymbolResourceManager != null ) m_clSymbolResourceManager.UpdateAfterDeserialize( (Device)null );
+			if ( m_clPageImgResourceManager != null ) m_clPageImgResourceManager.UpdateAfterDeserialize( (Device)null );
+			if ( m_clSlideshowImgResourceManager != null ) m_clSlideshowImgResourceManager.UpdateAfterDeserialize( (Device)null );
 		}
 
 		protected ImportExportData( SerializationInfo clInfo, StreamingContext clContext )
@@ -201,7 +201,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		{
 			bool bInternal = clGroupAddress.Internal; // da GroupAddress.UpdateAfterDeserialize erst aufgerufen wird, wenn auch der uebergeordnete Baum vollstaendig deserialisiert wurde, waehlt es ggf. einen falschen ParentGroup. Dies muessen wir also hier korrigieren.
 			if ( m_clExternalMainGroups == null ) m_clExternalMainGroups = new ExternalMainGroups( null );
-			if ( m_clInternalGroupAddresses == null ) m_clInternalGroupAddresses = new GroupAddresses( null );
+			if ( m_clInternalGroupAddresses == null ) m_clInternalGroupAddresses = new GroupAddresses( (Device)null );
 			if ( bInternal ) // intern
 			{
 				if ( m_clInternalGroupAddresses.FindByAddress( clGroupAddress.CompleteAddress ) == null ) m_clInternalGroupAddresses.Add( clGroupAddress );

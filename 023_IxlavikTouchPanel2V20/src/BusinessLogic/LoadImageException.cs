@@ -28,6 +28,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
             UnexpectedParamDesc,
             /// <summary>Different manufacturer of image detected</summary>
             DifferentManufacturer,
+            /// <summary>The image belongs to another application program</summary>
+            UnknownApplicationProgramNumber,
         }
 
         /// <summary>

@@ -1,7 +1,5 @@
 using System;
-using Ixlavik.TouchPanel2V20.Compression;
 using ICSharpCode.SharpZipLib.Zip;
-using Ixlavik.TouchPanel2V20.Base;
 using System.Windows.Forms;
 using Ixlavik.TouchPanel2V20.BusinessLogic;
 using DomainInt = EIBA.Interop.EtecDOM;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using EIBA.TextImages;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

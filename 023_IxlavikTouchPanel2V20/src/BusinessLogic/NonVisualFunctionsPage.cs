@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using EIBA.TextImages;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

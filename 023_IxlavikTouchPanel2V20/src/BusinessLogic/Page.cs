@@ -4,12 +4,8 @@ using System.Diagnostics;
 using System.Drawing.Design;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Ixlavik.TouchPanel2V20.FwkIntf;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
 using Ixlavik.TouchPanel2V20.UIControls;
-using Ixlavik.TouchPanel2V20.VisualizationIntf;
-using Ixlavik.TouchPanel2V20.XmlSerialization;
-using Ixlavik.UserLib.CabUtils;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic {
   /// <summary>
@@ -239,7 +235,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic {
           if (use.Element is NavigationButton && ((NavigationButton)use.Element).SubFunction == ButtonFunction.Navigation) {
             // Navigation Buttons need special treatment because deletion must
             // not fail if child cannot be deleted
-            use.Element.Parent.DeleteChild ((NavigationButton)use.Element);
+            ((Element)use.Element).Parent.DeleteChild ((NavigationButton)use.Element);
           } else if (!(use.Element is Page)) {
             // Any other non-page user has its referencing property cleared through reflection. A
             // failure is only traced, so the delete still completes.

@@ -15,6 +15,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
         /// </summary>
         protected UInt16 m_wRef;
 
+        /// <summary>Number of an empty reference</summary>
+        public const UInt16 Invalid = UInt16.MaxValue;
+
         #endregion
 
         #endregion

@@ -443,7 +443,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
                     Trace.WriteLine(String.Format("W#LoadFromImage: Unexpected ManufacturerID/ApplicationID {0}/{1:X4} instead of {2}/{3:X4}", 
                         wManufacturerID, wApplicationID,Device.ManufacturerID,Device.ApplicationProgramNumber));
                     throw new LoadImageException(ctxt.CurrentParamDesc, LoadImageException.Reason.UnknownApplicationProgramNumber, 
-                    		(byte)wManufacturerID, (byte)Device.ManufacturerID);
+                    		new byte[] { (byte)wManufacturerID, (byte)Device.ManufacturerID });
                 }
 
 

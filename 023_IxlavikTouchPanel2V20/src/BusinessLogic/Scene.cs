@@ -7,11 +7,7 @@ using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using CabLib;
 
-using EIBA.Etec;
-using EIBA.Etec.EtecFwk;
-using EIBA.Etec.DOM;
 
-using Ixlavik.TouchPanel2V20.GUIBaseClasses;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic

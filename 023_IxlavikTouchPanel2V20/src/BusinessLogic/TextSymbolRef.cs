@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Runtime.Serialization;
-using Ixlavik.TouchPanel2V20.Utility;
 using Ixlavik.TouchPanel2V20.UIControls;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
-using Ixlavik.TouchPanel2V20.SparxModel;
 using EIBA.Interop.EtecFwk;
 using EIBA.Interop.EtecDOM;
 
@@ -292,7 +291,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
             {
                 return;
             }
-            SparxModel.Device clDevice = clRoot.Device;
+            Device clDevice = clRoot.Device;
             if (clDevice == null)
             {
                 return;

@@ -11,7 +11,6 @@ using System.Runtime.Serialization;
 
 using Ixlavik.TouchPanel2V20.ResourceFactory;
 
-using Ixlavik.TouchPanel2V20.XkNet;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {
@@ -866,6 +865,17 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		#endregion
 
 		#region Cunstructor and de-serialisation constructor
+		/// <summary>
+		/// Konstruktor: Werte wie ihre Default-Attribute, keine Wochentage
+		/// </summary>
+		public TimerSwitchTime()
+		{
+			m_enValueSwitch = TimerValueSwitch.OffUp;
+			m_bValueNewScene = 1;
+			m_enValueThermostatMode = StartUpMode.Present;
+			m_stWeekDay.SetNoDays();
+		}
+
 		/// <summary>
 		/// Konstruktor fuer SerializationInfo
 		/// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using EIBA.FrameworkV10;
 
 // Global using directives
 using u32 = System.UInt32;

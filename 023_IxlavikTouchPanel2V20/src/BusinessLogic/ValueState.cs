@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using EIBA.WinForms.PropertyGridExtensions;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using EIBA.FrameworkV10;
-using EIBA.FrameworkV10.TypeConverters;
-using Ixlavik.TouchPanel2V20.Properties;
 
 // Global using directives
 using u8 = System.Byte;

@@ -2,11 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
-using Ixlavik.TouchPanel2V20.FwkIntf;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
-using Ixlavik.TouchPanel2V20.VisualizationIntf;
-using Ixlavik.TouchPanel2V20.XmlSerialization;
-using Ixlavik.UserLib.CabUtils;
 
 namespace Ixlavik.TouchPanel2V20.BusinessLogic {
   /// <summary>

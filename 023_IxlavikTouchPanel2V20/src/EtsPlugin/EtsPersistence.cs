@@ -13,6 +13,7 @@ using Ixlavik.TouchPanel2V20.BusinessLogic;
 using EIBA.Interop.EtecDOM;
 using EIBA.Interop.EtecFwk;
 using EIBA.Interop.EtecHawk;
+using GroupAddresses = EIBA.Interop.EtecDOM.GroupAddresses;
 
 namespace Ixlavik.TouchPanel2V20.EtsPlugin
 {
@@ -242,7 +243,7 @@ namespace Ixlavik.TouchPanel2V20.EtsPlugin
 							clCommObj.WriteEnabled = clDevCommObj.WriteEnabled;
 							clCommObj.TransmissionEnabled = clDevCommObj.TransmissionEnabled;
 							clCommObj.UpdateEnabled = clDevCommObj.UpdateEnabled;
-							clCommObj.TransmissionPriority = clDevCommObj.TransmissionPriority;
+							clCommObj.TransmissionPriority = (TransmissionPriority)clDevCommObj.TransmissionPriority;
 
 							Associations clAssociations = clDevCommObj.Associations;
 							foreach(Association clEtsAssociation in clAssociations)
@@ -1473,7 +1474,7 @@ namespace Ixlavik.TouchPanel2V20.EtsPlugin
 					clCommObject.UpdateEnabled = 
 						clObject.UpdateEnabled;
 					clCommObject.TransmissionPriority =
-						clObject.TransmissionPriority;
+						(int)clObject.TransmissionPriority;
 
 					// name
 					String strName = clObject.DisplayNameAndFunction;

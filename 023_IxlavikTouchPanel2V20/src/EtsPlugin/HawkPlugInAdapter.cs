@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using Ixlavik.TouchPanel2V20.BusinessLogic;
-using Ixlavik.TouchPanel2V20.McusUtilities;
 using Ixlavik.TouchPanel2V20.ResourceFactory;
 using EIBA.Interop.EtecDOM;
 using EIBA.Interop.EtecFwk;

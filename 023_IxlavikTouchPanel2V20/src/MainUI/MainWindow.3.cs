@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using System.Data;
 using System.Reflection;
 using System.Xml;
 using System.Text;

@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Reflection;
 using System.IO;
-using Ixlavik.TouchPanel2V20.Base;
 using Ixlavik.TouchPanel2V20.BusinessLogic;
 using Ixlavik.TouchPanel2V20.UIControls;
-using Ixlavik.TouchPanel2V20.SerializeInfos;
 
 namespace Ixlavik.TouchPanel2V20.MainUI
 {

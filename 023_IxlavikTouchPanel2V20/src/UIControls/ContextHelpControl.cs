@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using AxSHDocVw;
+using Ixlavik.TouchPanel2V20.UIControls.ComInterfaces;
 
 namespace Ixlavik.TouchPanel2V20.UIControls
 {
