@@ -190,7 +190,8 @@ namespace Ixlavik.TouchPanel2V20.EtsPlugin
 	    }
 	    finally
 	    {
-		Marshal.ReleaseComObject(parser);
+		if (Marshal.IsComObject(parser))
+		    Marshal.ReleaseComObject(parser);
 	    }
 	    return levels;
 	}

@@ -100,6 +100,7 @@ namespace Ixlavik.TouchPanel2V20.EtsPlugin
 	    try {
 		clETSLocaliser.GetDefaultLCID(out lcid);
 	    } finally {
+		if (System.Runtime.InteropServices.Marshal.IsComObject(clETSLocaliser))
 		System.Runtime.InteropServices.Marshal.ReleaseComObject(
 		    clETSLocaliser);
 	    }
