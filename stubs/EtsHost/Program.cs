@@ -19,9 +19,19 @@ namespace EtsHost
 			return clDevice;
 		}
 
+		/// <summary>
+		/// What a Windows machine with ETS has and the plug-in relies on: the user's
+		/// Software\Microsoft registry key.
+		/// </summary>
+		public static void PrepareHost()
+		{
+			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft").Close();
+		}
+
 		[STAThread]
 		public static void Main(string[] astrArgs)
 		{
+			PrepareHost();
 			DeviceClass clDevice = CreateDevice();
 			UiPlugInAdapter clAdapter = new UiPlugInAdapter();
 			clAdapter.SetObjects(1, new object[] { clDevice });
