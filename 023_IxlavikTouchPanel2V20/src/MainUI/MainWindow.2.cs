@@ -619,7 +619,7 @@ namespace Ixlavik.TouchPanel2V20.MainUI
 			IDataObject clData = Clipboard.GetDataObject();
 			// Only clipboard content holding this application's element format is replaced; other
 			// clipboard data is left alone.
-			if (clData.GetDataPresent("TouchPanel2.Element"))
+			if (clData != null && clData.GetDataPresent("TouchPanel2.Element"))
 			{
 				DataObject clDataEmpty = new DataObject();
 				Clipboard.SetDataObject(clDataEmpty);
