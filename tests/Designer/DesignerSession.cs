@@ -42,13 +42,31 @@ namespace Tests.Designer
 			return (T)typeof(MainWindow).GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Window);
 		}
 
+		/// <summary>Whether a menu item is enabled as the menu shows it when it opens.</summary>
+		public bool IsEnabled(string strMenuItem)
+		{
+			MenuItem clItem = Field<MenuItem>(strMenuItem);
+			Field<UICommandManager>("m_clUICommandManager").UpdateMenuUIState(clItem.Parent.MenuItems, false);
+			return clItem.Enabled;
+		}
+
+		/// <summary>Adds an element of a type below a parent through the tree's add command.</summary>
+		public T Add<T>(Element clParent) where T : Element
+		{
+			new ElementTreeControl.AddNewCommand(Tree, clParent, typeof(T)).Execute(Window);
+			return (T)Tree.SelectedElement;
+		}
+
 		public ElementTreeControl Tree { get { return Field<ElementTreeControl>("m_clElementTree"); } }
 
 		/// <summary>Selects an element in the tree and clicks a menu item of the main window.</summary>
 		public void Click(string strMenuItem, Element clSelect = null)
 		{
 			if (clSelect != null)
+			{
+				Window.ActiveControl = Tree;
 				Tree.SelectedElement = clSelect;
+			}
 			Field<MenuItem>(strMenuItem).PerformClick();
 			Application.DoEvents();
 		}

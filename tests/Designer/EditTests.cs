@@ -74,3 +74,80 @@ namespace Tests.Designer
 		}
 	}
 }
+
+namespace Tests.Designer
+{
+	public class PropertyAndClipboardTests
+	{
+		static System.ComponentModel.PropertyDescriptor Property(Element clElement, string strName)
+		{
+			return ((System.ComponentModel.ICustomTypeDescriptor)clElement).GetProperties()[strName];
+		}
+
+		[Fact]
+		public void PropertyEditIsUndoneAndRedone()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				LogicGate clGate = s.Add<LogicGate>(s.Device.Root.NonVisualFunctionsPage);
+				Property(clGate, "OutputDelay").SetValue(clGate, new OutputDelay(50));
+				Assert.Equal(50, clGate.OutputDelay.Value);
+
+				s.Click("m_clEditUndoMenuItem", clGate);
+				Assert.Equal(10, clGate.OutputDelay.Value);
+				s.Click("m_clEditRedoMenuItem", clGate);
+				Assert.Equal(50, clGate.OutputDelay.Value);
+			}
+		}
+
+		[Fact]
+		public void OutOfRangeValueIsRefused()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				LogicGate clGate = s.Add<LogicGate>(s.Device.Root.NonVisualFunctionsPage);
+				ArgumentOutOfRangeException e = Assert.Throws<ArgumentOutOfRangeException>(() => clGate.OutputDelay = new OutputDelay(40000));
+				Assert.Contains("35999", e.Message);
+				Assert.Equal(10, clGate.OutputDelay.Value);
+			}
+		}
+
+		[Fact]
+		public void CopyPasteCutDelete()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
+				FunctionButton clButton = s.Add<FunctionButton>(clPage);
+				Func<int> fnButtons = () => clPage.Children.Cast<Element>().Count(e => e is FunctionButton);
+
+				s.Click("m_clEditCopyMenuItem", clButton);
+				s.Click("m_clEditPasteMenuItem", clPage);
+				Assert.Equal(2, fnButtons());
+
+				Element clCopy = clPage.Children.Cast<Element>().Last(e => e is FunctionButton);
+				s.Click("m_clEditCutMenuItem", clCopy);
+				s.Click("m_clEditPasteMenuItem", clPage);
+				Assert.Equal(2, fnButtons());
+
+				s.Click("m_clEditDeleteMenuItem", clPage.Children.Cast<Element>().Last(e => e is FunctionButton));
+				Assert.Equal(1, fnButtons());
+			}
+		}
+
+		[Fact]
+		public void PasteIsRefusedWhereTheElementMayNotGo()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
+				FunctionButton clButton = s.Add<FunctionButton>(clPage);
+				s.Click("m_clEditCopyMenuItem", clButton);
+				s.Tree.SelectedElement = clPage;
+				Assert.True(s.IsEnabled("m_clEditPasteMenuItem"));
+				s.Tree.SelectedElement = s.Device.Root;
+				Assert.False(s.IsEnabled("m_clEditPasteMenuItem"));
+			}
+		}
+	}
+}
