@@ -21,6 +21,9 @@ namespace Tests.Designer
 		public readonly Device Device;
 		public readonly MainWindow Window;
 		private readonly string m_strOldDirectory;
+		private readonly Timer m_clErrorWatch;
+		/// <summary>The exceptions the designer reported</summary>
+		public readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
 
 		public DesignerSession()
 		{
@@ -33,6 +36,20 @@ namespace Tests.Designer
 			Device = new EtsPersistence(EtsDevice).LoadDeviceData();
 			Device.TextResourceManager.SetLanguageCode(0, "en");
 			Window = new MainWindow(Device);
+			// An exception in a command shows the designer's exception dialog; it is noted and closed.
+			m_clErrorWatch = new Timer();
+			m_clErrorWatch.Interval = 100;
+			m_clErrorWatch.Tick += delegate
+			{
+				foreach (Form clForm in Application.OpenForms)
+					if (clForm is GenericExceptionDialog && clForm.Visible)
+					{
+						Errors.Add(((TextBox)clForm.Controls[clForm.Controls.Count - 1]).Text);
+						clForm.DialogResult = DialogResult.Ignore;
+						return;
+					}
+			};
+			m_clErrorWatch.Start();
 			Window.Show();
 			Application.DoEvents();
 		}
@@ -107,6 +124,7 @@ namespace Tests.Designer
 
 		public void Dispose()
 		{
+			m_clErrorWatch.Dispose();
 			typeof(MainWindow).GetField("m_boEmergencyExit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Window, true);
 			Window.Close();
 			Window.Dispose();

@@ -143,6 +143,6 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 
 namespace Ixlavik.TouchPanel2V20.UIControls
 {
-	/// <summary>Direction of the search in the element tree (FindDialog).</summary>
-	public enum FindDirection { Forward, Backward, Down }
+	/// <summary>Direction of the search in the trees (FindDialog); Down is the tree's name for Forward.</summary>
+	public enum FindDirection { Forward, Backward, Down = Forward }
 }
