@@ -24,6 +24,9 @@ namespace Tests.Designer
 		private readonly Timer m_clErrorWatch;
 		/// <summary>The exceptions the designer reported</summary>
 		public readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+		/// <summary>The message boxes shown, answered with MessageBoxAnswer (None: left open)</summary>
+		public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+		public DialogResult MessageBoxAnswer = DialogResult.OK;
 
 		public DesignerSession()
 		{
@@ -42,7 +45,14 @@ namespace Tests.Designer
 			m_clErrorWatch.Tick += delegate
 			{
 				foreach (Form clForm in Application.OpenForms)
-					if (clForm is GenericExceptionDialog && clForm.Visible)
+					if (clForm.GetType().Name == "MessageBoxForm" && clForm.Visible && MessageBoxAnswer != DialogResult.None)
+					{
+						FieldInfo clText = clForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+						Messages.Add(clText != null ? (string)clText.GetValue(clForm) : clForm.Text);
+						clForm.DialogResult = MessageBoxAnswer;
+						return;
+					}
+					else if (clForm is GenericExceptionDialog && clForm.Visible)
 					{
 						Errors.Add(((TextBox)clForm.Controls[clForm.Controls.Count - 1]).Text);
 						clForm.DialogResult = DialogResult.Ignore;

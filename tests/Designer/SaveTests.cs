@@ -1,0 +1,64 @@
+using System.Linq;
+using System.Windows.Forms;
+using EIBA.Interop.EtecDOM;
+using Ixlavik.TouchPanel2V20.BusinessLogic;
+using Ixlavik.TouchPanel2V20.EtsPlugin;
+using Ixlavik.TouchPanel2V20.UIControls;
+using Xunit;
+using GroupAddress = Ixlavik.TouchPanel2V20.BusinessLogic.GroupAddress;
+
+namespace Tests.Designer
+{
+	public class SaveTests
+	{
+		[Fact]
+		public void SaveWritesExtensionDataAndGroupAddressesThatOpenAgain()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
+				s.Device.TextResourceManager.SetText(clPage.Caption, 0, "Living room");
+				s.Add<FunctionButton>(clPage);
+				ExternalMiddleGroup clLights = s.Device.ExternalMainGroups.FindByAddress(1).MiddleGroups.FindByAddress(0);
+				GroupAddress clNew = new GroupAddress(2, false);
+				clNew.Name = "Ceiling";
+				clLights.GroupAddresses.Add(clNew);
+
+				s.Click("m_clFileSaveMenuItem");
+				Assert.True(s.Errors.Count + s.Messages.Count == 0, string.Join("\n", s.Errors.Concat(s.Messages)));
+				Assert.False(s.Device.Modified);
+
+				IGroupAddress clEts = s.EtsDevice.Project.MainGroups["$(Address)=1"].MiddleGroups["$(Address)=0"].GroupAddresses["$(Address)=2"];
+				Assert.Equal("Ceiling", clEts.Name);
+
+				Device clAgain = new EtsPersistence(s.EtsDevice).LoadDeviceData();
+				FunctionPage clPageAgain = DesignerSession.All(clAgain.Root).OfType<FunctionPage>().Single();
+				Assert.Equal("Living room", clAgain.TextResourceManager.GetText(clPageAgain.Caption, 0));
+				Assert.Single(DesignerSession.All(clPageAgain).OfType<FunctionButton>());
+			}
+		}
+	}
+
+	public class GroupAddressTests
+	{
+		[Fact]
+		public void InternalAddressAddedFromTheTreeAndDeleted()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				GroupAddressTreeControl clTree = s.Field<GroupAddressTreeControl>("m_clGroupAddressTree");
+				clTree.SelectedNode = clTree.Nodes.Cast<TreeNode>().Single(n => n.Tag == null && n.ImageIndex == 1);
+				Application.DoEvents();
+				clTree.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Add internal address").PerformClick();
+				Application.DoEvents();
+				Assert.Equal(1, s.Device.InternalGroupAddresses.Count);
+
+				s.Window.ActiveControl = clTree;
+				clTree.SelectedNode = clTree.Nodes.Cast<TreeNode>().Single(n => n.Tag == null && n.ImageIndex == 1).Nodes[0];
+				s.Click("m_clEditDeleteMenuItem");
+				Assert.Equal(0, s.Device.InternalGroupAddresses.Count);
+				Assert.True(s.Errors.Count + s.Messages.Count == 0, string.Join("\n", s.Errors.Concat(s.Messages)));
+			}
+		}
+	}
+}
