@@ -81,7 +81,7 @@ namespace Tests.Designer
 		public T Add<T>(Element clParent) where T : Element
 		{
 			new ElementTreeControl.AddNewCommand(Tree, clParent, typeof(T)).Execute(Window);
-			return (T)Tree.SelectedElement;
+			return System.Linq.Enumerable.Last(System.Linq.Enumerable.OfType<T>(clParent.Children));
 		}
 
 		public ElementTreeControl Tree { get { return Field<ElementTreeControl>("m_clElementTree"); } }
