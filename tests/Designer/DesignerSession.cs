@@ -99,7 +99,7 @@ namespace Tests.Designer
 		}
 
 		/// <summary>Acts on the next dialog of type T once it is open (modal dialogs block the caller).</summary>
-		public static Timer WhenOpen<T>(Action<T> clAction) where T : Form
+		public static Timer WhenOpen<T>(Action<T> clAction, Func<T, bool> fnMatch = null) where T : Form
 		{
 			Timer clTimer = new Timer();
 			clTimer.Interval = 100;
@@ -107,7 +107,7 @@ namespace Tests.Designer
 			{
 				foreach (Form clForm in Application.OpenForms)
 				{
-					if (clForm is T && clForm.Visible)
+					if (clForm is T && clForm.Visible && (fnMatch == null || fnMatch((T)clForm)))
 					{
 						clTimer.Stop();
 						clTimer.Dispose();

@@ -24,6 +24,15 @@ namespace Tests.Designer
 			Get<Button>(d, "m_clOK").PerformClick();
 		}
 
+		/// <summary>Names a file in Mono's file dialog (its form holds the dialog as owner) and confirms it.</summary>
+		static void ChooseFile(Form clForm, string strPath)
+		{
+			FileDialog clDialog = (FileDialog)clForm.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(clForm);
+			BindingFlags enFlags = BindingFlags.NonPublic | BindingFlags.Instance;
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", enFlags).GetValue(clDialog)).Text = strPath;
+			((Button)typeof(FileDialog).GetField("openSaveButton", enFlags).GetValue(clDialog)).PerformClick();
+		}
+
 		/// <summary>Opens the text editor (Configuration, Texts), clicks one of its buttons and closes it with OK.</summary>
 		static void InTextEditor(DesignerSession s, string strButton)
 		{
@@ -52,16 +61,25 @@ namespace Tests.Designer
 				string strCsv = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
 				try
 				{
-					clTexts.ExportAsCsv(strCsv, TextResourceManager.Filter.AllTexts);
+					DesignerSession.WhenOpen<Form>(d => ChooseFile(d, strCsv), d => d.GetType().Name == "DialogForm");
+					InTextEditor(s, "m_clExport");
+					Assert.True(File.Exists(strCsv));
 
 					DesignerSession.WhenOpen<AddLanguageDialog>(d => PickLanguage(d, "de"));
 					InTextEditor(s, "m_clDeleteLanguage");
 					Assert.Equal(1, clTexts.LanguageCount);
 
-					string[] astrLanguages = clTexts.GetImportLanguages(strCsv);
-					Assert.Contains(astrLanguages, l => TextResourceManager.GetLanguageCodeFromText(l) == "de");
-					clTexts.AddLanguage("de", "Deutsch");
-					clTexts.ImportFromCsv(strCsv, new[] { "de" });
+					// Import offers the file's languages; German is taken back in with its text.
+					DesignerSession.WhenOpen<Form>(d => ChooseFile(d, strCsv), d => d.GetType().Name == "DialogForm");
+					DesignerSession.WhenOpen<ImportTextOptionsDialog>(d =>
+					{
+						CheckedListBox clLanguages = Get<CheckedListBox>(d, "m_clLanguages");
+						for (int i = 0; i < clLanguages.Items.Count; i++)
+							clLanguages.SetItemChecked(i, clLanguages.Items[i].ToString().Contains("de"));
+						Get<Button>(d, "m_clOK").PerformClick();
+					});
+					InTextEditor(s, "m_clImport");
+					Assert.Equal("de", clTexts.GetLanguageCode(1));
 					Assert.Equal("Küche", clTexts.GetText(clPage.Caption, 1));
 				}
 				finally
