@@ -60,5 +60,39 @@ namespace Tests.Designer
 				Assert.True(s.Errors.Count + s.Messages.Count == 0, string.Join("\n", s.Errors.Concat(s.Messages)));
 			}
 		}
+
+		/// <summary>The node of a group address object in the group address tree (its parents expanded).</summary>
+		static TreeNode NodeOf(TreeNodeCollection clNodes, object clTag)
+		{
+			foreach (TreeNode clNode in clNodes)
+			{
+				if (clNode.Tag == clTag)
+					return clNode;
+				clNode.Expand();
+				TreeNode clFound = NodeOf(clNode.Nodes, clTag);
+				if (clFound != null)
+					return clFound;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ExternalAddressAddedInTheTreeReachesEtsOnSave()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				GroupAddressTreeControl clTree = s.Field<GroupAddressTreeControl>("m_clGroupAddressTree");
+				ExternalMiddleGroup clLights = s.Device.ExternalMainGroups.FindByAddress(1).MiddleGroups.FindByAddress(0);
+				clTree.SelectedNode = NodeOf(clTree.Nodes, clLights);
+				Application.DoEvents();
+				clTree.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Add group address").PerformClick();
+				Application.DoEvents();
+				Assert.Equal(2, clLights.GroupAddresses.Count);
+
+				s.Click("m_clFileSaveMenuItem");
+				Assert.True(s.Errors.Count + s.Messages.Count == 0, string.Join("\n", s.Errors.Concat(s.Messages)));
+				Assert.Equal(2, s.EtsDevice.Project.MainGroups["$(Address)=1"].MiddleGroups["$(Address)=0"].GroupAddresses.Count);
+			}
+		}
 	}
 }
