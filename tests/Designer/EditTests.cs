@@ -69,7 +69,11 @@ namespace Tests.Designer
 				{
 					Element clNew = Insert(s, (string)s_aInsertMenu[i, 0], (Type)s_aInsertMenu[i, 1]);
 					Assert.Same(clNew, s.Tree.SelectedElement);
+					// The property grid shows the new element.
+					Application.DoEvents();
+					Assert.Same(clNew, s.Field<PropertyViewControl>("m_clPropertyGrid").SelectedObject);
 				}
+				Assert.True(s.Errors.Count + s.Messages.Count == 0, string.Join("\n", s.Errors.Concat(s.Messages)));
 			}
 		}
 	}
