@@ -8,7 +8,7 @@ using FileHandling.Logging;
 using Tests.Configuration;
 using Xunit;
 
-namespace Tests.Device
+namespace Tests.DeviceProgram
 {
     /// <summary>
     /// Jobs of the device program's own classes: the watchdog messages, the general settings applied

@@ -9,7 +9,7 @@ using Tests.Programming;
 using Microsoft.WindowsCE.Forms;
 using Xunit;
 
-namespace Tests.Device
+namespace Tests.DeviceProgram
 {
     /// <summary>
     /// Takes the device program's window messages, as the watchdog process does on the device.
