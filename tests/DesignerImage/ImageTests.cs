@@ -7,13 +7,18 @@ using Tests.Designer;
 using Xunit;
 using Configuration;
 using FileHandling.Logging;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Tests.DesignerImage
 {
+	/// <summary>The designer's image on a memory medium: write, read back by the panel's configuration, read and import.</summary>
 	public class ImageTests : IDisposable
 	{
 		readonly string m_strDirectory = Path.Combine(Path.GetTempPath(), "DesignerImage" + Guid.NewGuid().ToString("N"));
+
+		public ImageTests()
+		{
+			Directory.CreateDirectory(m_strDirectory);
+		}
 
 		public void Dispose()
 		{
@@ -21,38 +26,29 @@ namespace Tests.DesignerImage
 				Directory.Delete(m_strDirectory, true);
 		}
 
-		/// <summary>Acts on the next open form that a condition picks.</summary>
-		internal static Timer WhenOpen(Func<Form, bool> fnPick, Action<Form> clAction)
+		/// <summary>A function page "Living room" with a button "Light".</summary>
+		internal static FunctionPage Design(DesignerSession s)
 		{
-			Timer clTimer = new Timer();
-			clTimer.Interval = 100;
-			clTimer.Tick += delegate
-			{
-				foreach (Form clForm in Application.OpenForms)
-				{
-					if (clForm.Visible && fnPick(clForm))
-					{
-						clTimer.Stop();
-						clAction(clForm);
-						return;
-					}
-				}
-			};
-			clTimer.Start();
-			return clTimer;
+			FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
+			FunctionButton clButton = s.Add<FunctionButton>(clPage);
+			clPage.Caption = s.Device.TextResourceManager.FindOrAddTextResource("Living room");
+			clButton.Caption = s.Device.TextResourceManager.FindOrAddTextResource("Light");
+			return clPage;
 		}
 
-		/// <summary>Clicks Device/Write to a memory medium and picks the folder in the folder dialog.</summary>
-		static void WriteToFolder(DesignerSession s, string strFolder)
+		/// <summary>Clicks a Device menu item that asks for a folder; picks the folder and answers Yes/OK to all else.</summary>
+		internal static Dialogs ClickWithFolder(DesignerSession s, string strMenuItem, string strFolder)
 		{
+			// The folder dialog opens on the folder last used.
 			GlobalUserSettings.Set("DeviceImageFolder", strFolder);
-			Timer clPick = WhenOpen(f => f != s.Window, f =>
+			Dialogs clDialogs = new Dialogs(s.Window, (f, t) =>
 			{
-				// The folder dialog opens on the folder last used.
-				f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "OK").PerformClick();
+				string[] astrButtons = Dialogs.All(f).OfType<System.Windows.Forms.Button>().Select(b => b.Text.Replace("&", "")).ToArray();
+				return astrButtons.Contains("Yes") ? "Yes" : astrButtons.Contains("Abort") ? "Abort" : "OK";
 			});
-			s.Click("m_clDeviceWriteMenuItem");
-			clPick.Dispose();
+			s.Click(strMenuItem);
+			clDialogs.Dispose();
+			return clDialogs;
 		}
 
 		[Fact]
@@ -60,11 +56,8 @@ namespace Tests.DesignerImage
 		{
 			using (DesignerSession s = new DesignerSession())
 			{
-				FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
-				FunctionButton clButton = s.Add<FunctionButton>(clPage);
-				clPage.Caption = s.Device.TextResourceManager.FindOrAddTextResource("Living room");
-				clButton.Caption = s.Device.TextResourceManager.FindOrAddTextResource("Light");
-				WriteToFolder(s, m_strDirectory);
+				Design(s);
+				Assert.Empty(ClickWithFolder(s, "m_clDeviceWriteMenuItem", m_strDirectory).Messages);
 
 				Config clConfig = new Config(m_strDirectory, Path.Combine(m_strDirectory, "Base"), LogLevel.Verbose);
 				clConfig.Read();
@@ -73,6 +66,43 @@ namespace Tests.DesignerImage
 				Assert.Equal("Light", Assert.IsType<TButton>(Assert.Single(clRead.clInteractionUnits)).strCaption);
 				Assert.True(File.Exists(Path.Combine(m_strDirectory, "tables_e.hex")));
 				Assert.True(File.Exists(Path.Combine(m_strDirectory, "system", "General", "ColorBackground.txt")));
+			}
+		}
+
+		[Fact]
+		public void ImageReadFromFolderIsImported()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				Design(s);
+				s.Device.CreateImage(m_strDirectory, false, true);
+			}
+			using (DesignerSession s = new DesignerSession())
+			{
+				Dialogs clDialogs = ClickWithFolder(s, "m_clDeviceReadMenuItem", m_strDirectory);
+				FunctionPage clPage = DesignerSession.All(s.Device.Root).OfType<FunctionPage>().Single();
+				Assert.Equal("Living room", s.Device.TextResourceManager.GetText(clPage.Caption));
+				Assert.Single(clPage.Children.Cast<Element>().OfType<FunctionButton>());
+			}
+		}
+
+		[Fact]
+		public void FolderWithoutImageOrOfAnotherApplicationIsRefused()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				Design(s);
+				s.Device.CreateImage(m_strDirectory, false, true);
+			}
+			using (DesignerSession s = new DesignerSession())
+			{
+				Dialogs clDialogs = ClickWithFolder(s, "m_clDeviceReadMenuItem", Path.Combine(m_strDirectory, "txt"));
+				Assert.Contains("No device data found.", clDialogs.Messages);
+
+				s.Device.ApplicationProgramNumber = (ushort)(s.Device.ApplicationProgramNumber + 1);
+				clDialogs = ClickWithFolder(s, "m_clDeviceReadMenuItem", m_strDirectory);
+				Assert.Equal(new[] { "Import root.", "Load image exception generic." }, clDialogs.Messages);
+				Assert.Empty(DesignerSession.All(s.Device.Root).OfType<FunctionPage>());
 			}
 		}
 	}

@@ -71,6 +71,20 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
+
+			// The resources hold no image stream: a plain square per element kind stands for its icon.
+			if (m_clElementImageList.Images.Count == 0)
+			{
+				foreach (UIElementImageIndex enIndex in Enum.GetValues(typeof(UIElementImageIndex)))
+				{
+					System.Drawing.Bitmap clIcon = new System.Drawing.Bitmap(16, 16);
+					using (System.Drawing.Graphics clGraphics = System.Drawing.Graphics.FromImage(clIcon))
+					{
+						clGraphics.FillRectangle(System.Drawing.Brushes.SteelBlue, 2, 2, 12, 12);
+					}
+					m_clElementImageList.Images.Add(clIcon);
+				}
+			}
 		}
 
 		/// <summary>
