@@ -40,7 +40,8 @@ namespace Tests.DesignerImage
 		internal static Dialogs ClickWithFolder(DesignerSession s, string strMenuItem, string strFolder)
 		{
 			// The folder dialog opens on the folder last used.
-			GlobalUserSettings.Set("DeviceImageFolder", strFolder);
+			if (strFolder != null)
+				GlobalUserSettings.Set("DeviceImageFolder", strFolder);
 			Dialogs clDialogs = new Dialogs(s.Window, (f, t) =>
 			{
 				string[] astrButtons = Dialogs.All(f).OfType<System.Windows.Forms.Button>().Select(b => b.Text.Replace("&", "")).ToArray();
