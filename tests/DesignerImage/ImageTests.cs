@@ -106,5 +106,59 @@ namespace Tests.DesignerImage
 				Assert.Empty(DesignerSession.All(s.Device.Root).OfType<FunctionPage>());
 			}
 		}
-	}
+	
+		static global::Configuration.Page[] FunctionPages(string strDirectory)
+		{
+			Config clConfig = new Config(strDirectory, Path.Combine(strDirectory, "Base"), LogLevel.Verbose);
+			clConfig.Read();
+			return clConfig.clPages.Where(p => p.enParamDesc == global::Configuration.ParamDesc.PageFunction).ToArray();
+		}
+
+		[Fact]
+		public void UnloadWritesAnImageWithoutTheDesign()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				Design(s);
+				File.WriteAllText(Path.Combine(m_strDirectory, "old.txt"), "");
+				Assert.Equal(new[] { "Delete target directory. " + m_strDirectory }, ClickWithFolder(s, "m_clDeviceUnloadMenuItem", m_strDirectory).Messages);
+				Assert.False(File.Exists(Path.Combine(m_strDirectory, "old.txt")));
+				Assert.Empty(FunctionPages(m_strDirectory));
+				Assert.Single(DesignerSession.All(s.Device.Root).OfType<FunctionPage>());
+			}
+		}
+
+		[Fact]
+		public void FirmwareUpdateGoesIntoTheNextWriteOnly()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				Design(s);
+				s.Click("m_clDeviceFirmwareUpdateMenuItem");
+				Assert.True(s.Device.IncludeFirmwareUpdate);
+				Assert.Equal(new[] { "Include firmware update." }, ClickWithFolder(s, "m_clDeviceWriteMenuItem", m_strDirectory).Messages);
+				Assert.True(File.Exists(Path.Combine(m_strDirectory, "msp", "TOUCH2.HEX")));
+				Assert.False(s.Device.IncludeFirmwareUpdate);
+
+				ClickWithFolder(s, "m_clDeviceWriteMenuItem", m_strDirectory);
+				Assert.False(Directory.Exists(Path.Combine(m_strDirectory, "msp")));
+				Assert.Single(FunctionPages(m_strDirectory));
+			}
+		}
+
+		[Fact]
+		public void SystemStatusIsReadFromAFolder()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				Assert.Equal(new[] { "No device system status found." }, ClickWithFolder(s, "m_clDeviceReadSystemStatusMenuItem", m_strDirectory).Messages);
+				File.WriteAllText(Path.Combine(m_strDirectory, "info.xml"), "<info><hw><diskspace>" +
+					"<harddisk><freeforets>123456</freeforets><clustersize>1024</clustersize></harddisk>" +
+					"<flashcard><freeforets>654321</freeforets><clustersize>4096</clustersize></flashcard></diskspace></hw></info>");
+				Assert.Empty(ClickWithFolder(s, "m_clDeviceReadSystemStatusMenuItem", m_strDirectory).Messages);
+				Assert.Equal(123456u, s.Device.SystemStatus.FreeHardDisk);
+				Assert.Equal(4096u, s.Device.SystemStatus.ClusterSizeFlashCard);
+			}
+		}
+}
 }
