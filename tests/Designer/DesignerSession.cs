@@ -21,6 +21,12 @@ namespace Tests.Designer
 		public readonly Device Device;
 		public readonly MainWindow Window;
 		private readonly string m_strOldDirectory;
+		private readonly Timer m_clErrorWatch;
+		/// <summary>The exceptions the designer reported</summary>
+		public readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+		/// <summary>The message boxes shown, answered with MessageBoxAnswer (None: left open)</summary>
+		public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+		public DialogResult MessageBoxAnswer = DialogResult.OK;
 
 		public DesignerSession()
 		{
@@ -33,6 +39,27 @@ namespace Tests.Designer
 			Device = new EtsPersistence(EtsDevice).LoadDeviceData();
 			Device.TextResourceManager.SetLanguageCode(0, "en");
 			Window = new MainWindow(Device);
+			// An exception in a command shows the designer's exception dialog; it is noted and closed.
+			m_clErrorWatch = new Timer();
+			m_clErrorWatch.Interval = 100;
+			m_clErrorWatch.Tick += delegate
+			{
+				foreach (Form clForm in Application.OpenForms)
+					if (clForm.GetType().Name == "MessageBoxForm" && clForm.Visible && MessageBoxAnswer != DialogResult.None)
+					{
+						FieldInfo clText = clForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+						Messages.Add(clText != null ? (string)clText.GetValue(clForm) : clForm.Text);
+						clForm.DialogResult = MessageBoxAnswer;
+						return;
+					}
+					else if (clForm is GenericExceptionDialog && clForm.Visible)
+					{
+						Errors.Add(((TextBox)clForm.Controls[clForm.Controls.Count - 1]).Text);
+						clForm.DialogResult = DialogResult.Ignore;
+						return;
+					}
+			};
+			m_clErrorWatch.Start();
 			Window.Show();
 			Application.DoEvents();
 		}
@@ -54,7 +81,7 @@ namespace Tests.Designer
 		public T Add<T>(Element clParent) where T : Element
 		{
 			new ElementTreeControl.AddNewCommand(Tree, clParent, typeof(T)).Execute(Window);
-			return (T)Tree.SelectedElement;
+			return System.Linq.Enumerable.Last(System.Linq.Enumerable.OfType<T>(clParent.Children));
 		}
 
 		public ElementTreeControl Tree { get { return Field<ElementTreeControl>("m_clElementTree"); } }
@@ -72,7 +99,7 @@ namespace Tests.Designer
 		}
 
 		/// <summary>Acts on the next dialog of type T once it is open (modal dialogs block the caller).</summary>
-		public static Timer WhenOpen<T>(Action<T> clAction) where T : Form
+		public static Timer WhenOpen<T>(Action<T> clAction, Func<T, bool> fnMatch = null) where T : Form
 		{
 			Timer clTimer = new Timer();
 			clTimer.Interval = 100;
@@ -80,7 +107,7 @@ namespace Tests.Designer
 			{
 				foreach (Form clForm in Application.OpenForms)
 				{
-					if (clForm is T && clForm.Visible)
+					if (clForm is T && clForm.Visible && (fnMatch == null || fnMatch((T)clForm)))
 					{
 						clTimer.Stop();
 						clTimer.Dispose();
@@ -107,6 +134,7 @@ namespace Tests.Designer
 
 		public void Dispose()
 		{
+			m_clErrorWatch.Dispose();
 			typeof(MainWindow).GetField("m_boEmergencyExit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Window, true);
 			Window.Close();
 			Window.Dispose();
