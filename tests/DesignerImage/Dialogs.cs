@@ -34,17 +34,29 @@ namespace Tests.DesignerImage
 					string strText = clText != null ? (string)clText.GetValue(clForm) : clBox != null ? clBox.Text : clForm.Text;
 					if (clText != null || clBox != null)
 						Messages.Add(strText);
-					string strButton = fnAnswer(clForm, strText);
-					System.Windows.Forms.Button clButton = strButton == null ? null : Find(clForm, strButton);
-					if (clButton != null)
+					// The answer runs after the tick, so that dialogs its clicks open are answered by
+					// further ticks (Mono runs no tick while one is busy).
+					m_clAnswered.Add(clForm);
+					Form clDialog = clForm;
+					clForm.BeginInvoke((Action)delegate
 					{
-						m_clAnswered.Add(clForm);
-						clButton.PerformClick();
-						return;
-					}
+						string strButton = fnAnswer(clDialog, strText);
+						System.Windows.Forms.Button clButton = strButton == null ? null : Find(clDialog, strButton);
+						if (clButton == null)
+							m_clAnswered.Remove(clDialog);
+						else
+							clButton.PerformClick();
+					});
+					return;
 				}
 			};
 			m_clTimer.Start();
+		}
+
+		/// <summary>Clicks a button of a dialog.</summary>
+		public static void Click(Form clForm, string strButton)
+		{
+			Find(clForm, strButton).PerformClick();
 		}
 
 		private static System.Windows.Forms.Button Find(Control clParent, string strText)
