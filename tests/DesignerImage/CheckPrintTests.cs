@@ -28,8 +28,11 @@ namespace Tests.DesignerImage
 				sdwCount = clBrowser.PrintCount;
 				return "Close";
 			});
+			// The session leaves the message boxes to these answers.
+			s.MessageBoxAnswer = DialogResult.None;
 			s.Click(strMenuItem);
 			clDialogs.Dispose();
+			s.MessageBoxAnswer = DialogResult.OK;
 			sdwPrinted = sdwCount;
 			return strShown;
 		}
@@ -41,6 +44,9 @@ namespace Tests.DesignerImage
 			{
 				int sdwPrinted;
 				Dialogs clDialogs;
+				s.Click("m_clCheckConfigurationMenuItem");
+				Assert.Equal(new[] { Ixlavik.TouchPanel2V20.ResourceFactory.ResFactory.ResourceManager.GetString("Message_CheckNoErors") }, s.Messages);
+
 				// Past 255 external communication objects (two a button) the check reports an error.
 				FunctionPage clPage = s.Add<FunctionPage>(s.Device.Root);
 				Device.CheckResultsCountOnly clCount = new Device.CheckResultsCountOnly();

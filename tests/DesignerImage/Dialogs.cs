@@ -19,7 +19,7 @@ namespace Tests.DesignerImage
 		private readonly Timer m_clTimer = new Timer();
 
 		/// <param name="fnAnswer">Gets the dialog and its message (message boxes) or title, gives the button text to click.</param>
-		public Dialogs(Form clMain, Func<Form, string, string> fnAnswer)
+		public Dialogs(Form clMain, Func<Form, string, string> fnAnswer, bool boDeferred = false)
 		{
 			m_clTimer.Interval = 100;
 			m_clTimer.Tick += delegate
@@ -34,11 +34,9 @@ namespace Tests.DesignerImage
 					string strText = clText != null ? (string)clText.GetValue(clForm) : clBox != null ? clBox.Text : clForm.Text;
 					if (clText != null || clBox != null)
 						Messages.Add(strText);
-					// The answer runs after the tick, so that dialogs its clicks open are answered by
-					// further ticks (Mono runs no tick while one is busy).
 					m_clAnswered.Add(clForm);
 					Form clDialog = clForm;
-					clForm.BeginInvoke((Action)delegate
+					Action clAnswer = delegate
 					{
 						string strButton = fnAnswer(clDialog, strText);
 						System.Windows.Forms.Button clButton = strButton == null ? null : Find(clDialog, strButton);
@@ -46,7 +44,13 @@ namespace Tests.DesignerImage
 							m_clAnswered.Remove(clDialog);
 						else
 							clButton.PerformClick();
-					});
+					};
+					// A deferred answer runs after the tick, so that dialogs its clicks open are
+					// answered by further ticks (Mono runs no tick while one is busy).
+					if (boDeferred)
+						clForm.BeginInvoke(clAnswer);
+					else
+						clAnswer();
 					return;
 				}
 			};

@@ -65,9 +65,12 @@ namespace Tests.DesignerImage
 					return "Open";
 				}
 				return "OK";
-			});
+			}, true);
+			// The session leaves the message boxes to these answers.
+			s.MessageBoxAnswer = DialogResult.None;
 			s.Click(strMenuItem);
 			clDialogs.Dispose();
+			s.MessageBoxAnswer = DialogResult.OK;
 		}
 
 		[Fact]

@@ -47,8 +47,11 @@ namespace Tests.DesignerImage
 				string[] astrButtons = Dialogs.All(f).OfType<System.Windows.Forms.Button>().Select(b => b.Text.Replace("&", "")).ToArray();
 				return astrButtons.Contains("Yes") ? "Yes" : astrButtons.Contains("Abort") ? "Abort" : "OK";
 			});
+			// The session leaves the message boxes to these answers.
+			s.MessageBoxAnswer = DialogResult.None;
 			s.Click(strMenuItem);
 			clDialogs.Dispose();
+			s.MessageBoxAnswer = DialogResult.OK;
 			return clDialogs;
 		}
 
