@@ -61,7 +61,7 @@ namespace Tests.Functions
       m_clBcuInterface = new BcuInterface(m_clBcu.PortName, 115200, Path.Combine(m_strDirectory, "BcuInterfacing"), LogLevel.Verbose);
       m_clBcuInterface.Open();
       TableManager clTableManager = new TableManager(strTables, Path.Combine(m_strDirectory, "TableManagement"), LogLevel.Verbose);
-      StateMachine clStateMachine = new StateMachine(clConfig, m_clBcuInterface, clTableManager, Path.Combine(m_strDirectory, "VisualStateInterface"), LogLevel.Verbose);
+      VisualStateInterface.StateMachine clStateMachine = new VisualStateInterface.StateMachine(clConfig, m_clBcuInterface, clTableManager, Path.Combine(m_strDirectory, "VisualStateInterface"), LogLevel.Verbose);
       TimerHandler clTimerHandler = new TimerHandler(clConfig, m_clBcuInterface, clTableManager, clStateMachine, Path.Combine(m_strDirectory, "Timing"), LogLevel.Verbose);
       Exception clFailure = null;
       clTimerHandler.OnExceptionOccured += delegate(Exception clException) { clFailure = clException; };

@@ -56,7 +56,7 @@ namespace AsynchronousSupporting
         /// Runs clBeginInvoke on a worker thread and returns at once.
         /// </summary>
         public void BeginInvoke(BeginInvokeDelegate clBeginInvoke, ProgressDelegate clProgress, CompleteDelegate clComplete,
-            AsynchronousExceptionDelegate clAsynchronousException)
+            AsynchronousExceptionDelegate clAsynchronousException, params object[] aclInputData)
         {
             if (clBeginInvoke == null)
             {
@@ -72,7 +72,7 @@ namespace AsynchronousSupporting
                     m_clAsynchronousException = clAsynchronousException;
                     try
                     {
-                        clBeginInvoke(null);
+                        clBeginInvoke(aclInputData);
 
                         if (clComplete != null)
                         {

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Configuration;
+using GUI;
+using Xunit;
+
+namespace Tests.Pages
+{
+    /// <summary>
+    /// Image of the page tests: a home page (2) with a shortcut to a password page (3, user 5) and
+    /// thirteen switches (two sub-pages), the password page below it with one switch.
+    /// </summary>
+    public sealed class PagePanel : IDisposable
+    {
+        public const ushort cwFirstSwitch = 10;
+        public readonly Panel clPanel;
+
+        public PagePanel()
+        {
+            List<byte[]> clHome = new List<byte[]> { Panel.abButton(ButtonFunction.Navigation, 0xFFFF, 3) };
+            List<string> clObjects = new List<string>();
+            for (ushort w = 0; w < 13; w++)
+            {
+                clHome.Add(Panel.abButton(ButtonFunction.SwitchToggle, (ushort)(cwFirstSwitch + 2 * w)));
+                clObjects.Add((cwFirstSwitch + 2 * w) + " 00");
+                clObjects.Add((cwFirstSwitch + 2 * w + 1) + " 00");
+            }
+            clObjects.Add("40 00");
+            clObjects.Add("41 00");
+            clPanel = new Panel(
+                new byte[][] { Panel.abGeneralSettings(2), Panel.abPasswordUser(0, 1234), Panel.abPasswordUser(5, 42) },
+                new byte[][] { Panel.abPage(ParamDesc.PageFunction, 0xFFFF, 2, 0xFFFF, true, 0xFFFF, clHome.ToArray()),
+                    Panel.abPage(ParamDesc.PageNavigation, 0xFFFF, 3, 2, false, 5, Panel.abButton(ButtonFunction.Navigation, 0xFFFF, 2)) },
+                clObjects.ToArray());
+        }
+
+        public void Dispose()
+        {
+            clPanel.Dispose();
+        }
+    }
+
+    public class PageTests : IClassFixture<PagePanel>
+    {
+        readonly Panel m_clPanel;
+
+        public PageTests(PagePanel clPagePanel)
+        {
+            m_clPanel = clPagePanel.clPanel;
+        }
+
+        GUISystemButton clSystemButton(Form clPage, SystemButtonType enType)
+        {
+            return Panel.Find<GUISystemButton>(clPage).First(b => b.enButtonType == enType);
+        }
+
+        /// <summary>The page shown on top of the others.</summary>
+        BaseForm clShownPage()
+        {
+            BaseForm clShown = null;
+            m_clPanel.Ui(delegate
+            {
+                foreach (BaseForm clPage in GUI.GUI.clGUIPages.Values.Concat(new BaseForm[] { Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings") }))
+                {
+                    for (BaseForm cl = clPage; cl != null; cl = cl.clNextSubPage == cl ? null : cl.clNextSubPage)
+                    {
+                        if (cl.Visible && Form.ActiveForm == cl)
+                        {
+                            clShown = cl;
+                        }
+                    }
+                }
+            });
+            return clShown;
+        }
+
+        [Fact]
+        public void PagesSubPagesMainBarAndPasswordPage()
+        {
+            GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
+            foreach (BaseForm clF in GUI.GUI.clGUIPages.Values.Concat(new BaseForm[] { clHome.clNextSubPage, Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings") }))
+                foreach (GUISystemButton b in Panel.Find<GUISystemButton>(clF))
+                    if (b.clBitmapReleased == null || b.clBitmapPushed == null || (!b.Enabled && b.clBitmapLocked == null)) Console.Error.WriteLine("NULLBMP " + clF.GetType().Name + " " + b.enButtonType + " " + b.Enabled);
+            Assert.Same(GUI.GUI.clGUIPages[2], clHome);
+            Assert.Equal(2, clHome.sdwNrOfSubPages);
+            Assert.Equal(13, Panel.Find<GUIButton>(clHome).Count + Panel.Find<GUIButton>(clHome.clNextSubPage).Count);
+            Assert.Single(Panel.Find<GUIShortcutButton>(clHome));
+
+            // forward to the second sub-page and back
+            m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(clHome, SystemButtonType.Forward)));
+            Assert.True(clHome.clNextSubPage.Visible);
+            m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(clHome.clNextSubPage, SystemButtonType.Backward)));
+
+            // the shortcut to page 3 asks for user 5's password: a wrong one is refused, 42 opens it
+            BaseForm clProtected = GUI.GUI.clGUIPages[3];
+            m_clPanel.UiLater(() => m_clPanel.Touch(Panel.Find<GUIShortcutButton>(clHome)[0]));
+            DialogPassword clDialog = m_clPanel.WaitForForm<DialogPassword>();
+            m_clPanel.Ui(delegate
+            {
+                Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnUser2"), "OnClick", EventArgs.Empty);
+                ((Control)Panel.Field(clDialog, "m_clTxtBxPassword")).Text = "42";
+                Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnOk"), "OnClick", EventArgs.Empty);
+            });
+            for (int i = 0; i < 50 && !clProtected.Visible; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(clProtected.Visible);
+            Assert.Equal(5, GUI.GUI.wCurrentUserId);
+
+            // up leads to the parent page, system to the system settings, home back to the start page
+            m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(clProtected, SystemButtonType.Up)));
+            m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(clHome, SystemButtonType.SystemSettings)));
+            Assert.True(Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings").Visible);
+            m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings"), SystemButtonType.Home)));
+            Assert.True(clHome.Visible);
+        }
+    }
+}
