@@ -81,9 +81,6 @@ namespace Tests.Pages
         public void PagesSubPagesMainBarAndPasswordPage()
         {
             GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
-            foreach (BaseForm clF in GUI.GUI.clGUIPages.Values.Concat(new BaseForm[] { clHome.clNextSubPage, Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings") }))
-                foreach (GUISystemButton b in Panel.Find<GUISystemButton>(clF))
-                    if (b.clBitmapReleased == null || b.clBitmapPushed == null || (!b.Enabled && b.clBitmapLocked == null)) Console.Error.WriteLine("NULLBMP " + clF.GetType().Name + " " + b.enButtonType + " " + b.Enabled);
             Assert.Same(GUI.GUI.clGUIPages[2], clHome);
             Assert.Equal(2, clHome.sdwNrOfSubPages);
             Assert.Equal(13, Panel.Find<GUIButton>(clHome).Count + Panel.Find<GUIButton>(clHome.clNextSubPage).Count);
@@ -117,6 +114,7 @@ namespace Tests.Pages
             Assert.True(Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings").Visible);
             m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings"), SystemButtonType.Home)));
             Assert.True(clHome.Visible);
+            Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
     }
 }

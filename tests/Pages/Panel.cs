@@ -152,6 +152,8 @@ namespace Tests.Pages
                 GUI.GUI.boInitialized = true;
                 Get<DebugStartWindow>("clStartUpWindow").Hide();
                 clStartPage.Shown += delegate { m_clStarted.Set(); };
+                // a fault in a paint or event handler is recorded, where the runtime would show it in a dialog
+                Application.ThreadException += delegate(object sender, ThreadExceptionEventArgs e) { Record(new Exception(sender + "", e.Exception)); };
                 Application.Run(clStartPage);
             }
             catch (Exception clException)

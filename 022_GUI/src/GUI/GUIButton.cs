@@ -72,7 +72,9 @@ namespace GUI
             }
             else
             {
-                e.Graphics.DrawImage((Image)clBitmapLocked, e.ClipRectangle, clImageRectangle, GraphicsUnit.Pixel);
+                // Home, navigation home and system have no locked picture; they are drawn
+                // released while their form is disabled behind a modal dialog.
+                e.Graphics.DrawImage((Image)(clBitmapLocked ?? clBitmapReleased), e.ClipRectangle, clImageRectangle, GraphicsUnit.Pixel);
             }
         }
 
