@@ -302,6 +302,9 @@ namespace GUI
                     Array.Sort<String>(astrDirectories, new ComparerCollection.ComparerFileNameAscending());
                     // Children are cleared before they are refilled, so scanning the same node
                     // twice does not duplicate entries.
+                    // The tree is redrawn once at EndUpdate and not scrolled per node: Mono's X11 driver waits in a
+                    // scroll for an X event that the start window's message loop on the Main thread may take.
+                    m_clDirectoryTreeView.BeginUpdate ( );
                     clBaseNode.Nodes.Clear ( );     // delete all Nodes which are supposed to be deleted which occur in this context
                     TreeNode    clChildNode = null;
 
@@ -316,6 +319,7 @@ namespace GUI
                     }
                     m_clDirectoryTreeView.Focus ( );
                     clBaseNode.Expand ( );                                  // expand base node, to show child nodes
+                    m_clDirectoryTreeView.EndUpdate ( );
                 }
             }
 
