@@ -50,6 +50,9 @@ def tree(d, ind):
 open(os.path.join(sys.argv[1], "hashtable.xml"), "w").write('<?xml version="1.0"?>\n<hashtable version="1.0">\n' + "\n".join(tree(sys.argv[1], "  ")) + "\n</hashtable>\n")
 PY
 rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Eib/EtsPlugIn"
+# the device's file system ignores case: the commissioner writes the skin folder as 'system' (it lowers the
+# names of the folders it copies), the GUI reads 'System'; here the one name is a link to the other
+mv "/Application Data/Eib/EtsPlugIn/System" "/Application Data/Eib/EtsPlugIn/system" && ln -s system "/Application Data/Eib/EtsPlugIn/System"
 # the stick's file system ignores case and the program names its paths relative to the root with '\':
 # here the names it asks for stand beside the stick as links
 ln -s "$stick" 'Hard Disk\Configuration'
