@@ -24,6 +24,10 @@ trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 # device data
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+# the loader drivers of the device image (TI text), plain: the programmer loads them into the BCU's RAM
+mkdir -p "/Application Data/Eib/BslProg/Drivers"
+printf '@0220\r\n31 40 00 0A 3F 40 00 00 B0 12 34 12 30 41 00 00\r\nq\r\n' > "/Application Data/Eib/BslProg/Drivers/BSL_Driver_V160_Complete.txt"
+printf '@0220\r\n31 40 00 0A\r\nq\r\n' > "/Application Data/Eib/BslProg/Drivers/BSL_Driver_V110_Patch.txt"
 # the panel as it leaves the factory: BCU firmware and tables programmed (the commissioner's record)
 mkdir -p "/Application Data/Eib/Commissioning"
 [ -f "/Application Data/Eib/Commissioning/Persistence.xml" ] || echo '<Commissioner version="1.0"><m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired><m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired><m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>' > "/Application Data/Eib/Commissioning/Persistence.xml"
@@ -46,11 +50,14 @@ def tree(d, ind):
 open(os.path.join(sys.argv[1], "hashtable.xml"), "w").write('<?xml version="1.0"?>\n<hashtable version="1.0">\n' + "\n".join(tree(sys.argv[1], "  ")) + "\n</hashtable>\n")
 PY
 rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Eib/EtsPlugIn"
+# the device's file system ignores case: the commissioner writes the skin folder as 'system' (it lowers the
+# names of the folders it copies), the GUI reads 'System'; here the one name is a link to the other
+mv "/Application Data/Eib/EtsPlugIn/System" "/Application Data/Eib/EtsPlugIn/system" && ln -s system "/Application Data/Eib/EtsPlugIn/System"
 # the stick's file system ignores case and the program names its paths relative to the root with '\':
 # here the names it asks for stand beside the stick as links
 ln -s "$stick" 'Hard Disk\Configuration'
 for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX; do
-  ln -s "$stick/${n%%:*}" "Hard Disk\Configuration\${n#*:}"
+  ln -s "$stick/${n%%:*}" 'Hard Disk\Configuration\'"${n#*:}"
 done
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
@@ -58,14 +65,13 @@ reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/TouchCalibration.exe
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
 
-# serial lines: the BCU and loader stand-ins at the far end where they are built, else a silent line
-for port in COM1 COM3; do
-  socat pty,raw,echo=0,link=$port pty,raw,echo=0,link=$port.peer & pids+=($!)
-done
+# serial lines: the BCU (COM3) and the loader (COM1) stand-ins at the far end (they read commands from stdin)
+socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.bcu & pids+=($!)
+socat pty,raw,echo=0,link=COM1 pty,raw,echo=0,link=COM1.bsl & pids+=($!)
 sleep 1
-bcu=$(bin Bcu Bcu.exe); loader=$(bin Loader Loader.exe)
-[ -n "$bcu" ] && { mono "$bcu" COM3.peer > bcu.txt 2>&1 & pids+=($!); }
-[ -n "$loader" ] && { mono "$loader" COM1.peer > loader.txt 2>&1 & pids+=($!); }
+mkfifo commands && exec 3<> commands
+mono "$(bin Bcu BcuStandIn.exe)" COM3.bcu <&3 > bcu.txt 2>&1 & pids+=($!)
+mono "$(bin BslLoader BslLoader.exe)" COM1.bsl <&3 > loader.txt 2>&1 & pids+=($!)
 browser=$(bin MNBrowser MNBrowser.exe)
 [ -n "$browser" ] && { mono "$browser" > browser.txt 2>&1 & pids+=($!); }
 

@@ -53,7 +53,7 @@ namespace AsynchronousSupporting
         private object m_clInvokeLock = new object();
 
         /// <summary>
-        /// Runs clBeginInvoke on a worker thread and returns at once.
+        /// Runs clBeginInvoke with the input data on a worker thread and returns at once.
         /// </summary>
         public void BeginInvoke(BeginInvokeDelegate clBeginInvoke, ProgressDelegate clProgress, CompleteDelegate clComplete,
             AsynchronousExceptionDelegate clAsynchronousException, params object[] aclInputData)

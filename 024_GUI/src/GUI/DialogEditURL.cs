@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GUIControls;
+using static GUI.GUI;
 
 
 namespace GUI
@@ -204,7 +205,9 @@ namespace GUI
             DialogResult clDialogResult;
             // Callers read strTextUpper and strTextLower after this returns; DialogResult alone
             // does not carry the edited text.
-            clDialogResult = base.ShowDialog();
+            // Form's own ShowDialog: the preview's message boxes return at once without being
+            // shown, but this dialog is there to be edited.
+            clDialogResult = ((Form)this).ShowDialog();
             return clDialogResult;
         }
 

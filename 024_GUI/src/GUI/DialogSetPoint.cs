@@ -7,10 +7,9 @@ using System.Windows.Forms;
 
 using GUIControls;
 using Configuration;
-using GUIValueConversion;
 using ConversionCollection;
+using static GUI.GUI;
 
-using BL.Enumerations;
 
 #endregion
 

@@ -141,6 +141,11 @@ namespace GUI
         public static Bitmap clImageBtnShortcutFullPushed;
         public static Bitmap clImageDialogButtonReleased;
         public static Bitmap clImageDialogButtonPushed;
+
+        /// <summary>
+        /// Symbol slots of a thermostat control (GUIMultiState); a state at or above StateCount is not shown.
+        /// </summary>
+        public enum StateThermostat : byte { StateStandby, StateDay, StateEmergency, StateNight, StateCount, StateNoState = StateCount }
         public static Bitmap clImageStatusLarge;
         public static Bitmap clImageStatusSmall;
         public static Bitmap[] aclStateSmall;
@@ -930,7 +935,9 @@ namespace GUI
                 throw new GUIException("The File: " + strFileName + " does not exist");
             }
             
-            Bitmap clBitmap = new Bitmap(strFileName);
+            // Read through a stream, as the icons are: the file name itself is not mapped to the
+            // host's paths when GDI+ opens it.
+            Bitmap clBitmap = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(strFileName)));
 
             return clBitmap;
         }
@@ -1104,6 +1111,11 @@ namespace GUI
                     }
                 }
 
+                if (clGeneralSettings == null)
+                {
+                    throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
+                }
+
                 SetFonts();
 
                 #endregion               
@@ -1191,11 +1203,6 @@ namespace GUI
 
                 Graphics graphicsSystemPushed = Graphics.FromImage(clImageBtnSystemPushed);
                 graphicsSystemPushed.DrawString(clGeneralSettings.strCaptionSystemButton, Font, new SolidBrush(TextColor), rText, drawFormat);
-
-                if (clGeneralSettings == null)
-                {
-                    throw new GUIException("Error in GUI.Build: No GeneralSettings Block found in the configuration !");
-                }
 
                 if (clGeneralSettings.wStandardPageID == cwUserUndefined)
                 {

@@ -4,12 +4,8 @@ using System.IO;
 using System.Windows.Forms;
 using Configuration;
 using GUIControls;
-using GUIValueConversion;
 using Timing.Exceptions;
 using FileHandling.Logging;
-using BL.Common.Interfaces;
-using BL.Timer;
-using ApiModules.GUIAlarm;
 using PreviewWindow;
 
 namespace GUI
@@ -23,7 +19,17 @@ namespace GUI
 
 		public static event TimerTick WatchTimerTickEvent;
 
+		/// <summary>
+		/// Marks an object or text reference of the configuration that is not set.
+		/// </summary>
+		public const UInt16 LastValue_UInt16 = UInt16.MaxValue;
+
 		public static AlarmHandlerProxy clAlarmHandlerProxy;
+
+		/// <summary>
+		/// The preview has no bus coupler: the controls that read or write bus objects find none.
+		/// </summary>
+		public static BcuInterfacing.BcuInterface clBcuInterface = null;
 
 		public static Form clStartPage = null;
 
@@ -59,7 +65,7 @@ namespace GUI
 			else
 			{
 				// With no arguments a local configuration is loaded for a stand-alone preview.
-				string strServicePath = @"C:\Temp\PlugIn";
+				string strServicePath = @"\Temp\PlugIn";
 
 				strRootPath = strServicePath;
 				clConfiguration = new Configuration.Config(strServicePath, strServicePath, LogLevel.Error);
@@ -84,17 +90,16 @@ namespace GUI
 					throw new GUIException("Unexpected Exception in Program.StartApplication: GeneralSettings not found!");
 				}
 
-				new GUI(strRootPath);
-
 				clMdiParent = new PreviewWindow.PreviewWnd(hwindow,strRootPath);
-
-				
-				clStartPage = GUI.Build(clConfiguration);
+				// The layout of the GUI is computed from the orientation, so it is set first.
 				PreviewWindow.PreviewWnd.SetOrientation(clGeneralSettings.enOrientation);
+
+				new GUI(strRootPath);
+				clStartPage = GUI.Build(clConfiguration);
+				// Shown at once too: a host without a window manager never activates the frame.
+				clStartPage.Show();
 			}
-			// Path.Combine returns the second path as given because it starts with a backslash, so
-			// strRootPath is not used.
-			clLogFile = new FileLoggerTxt(Path.Combine(strRootPath, @"\Application Data\Eib\Gui\LogFile.txt"), LogLevel.INFORMATION, 0, true);
+			clLogFile = new FileLoggerTxt(Path.Combine(strRootPath, @"Application Data\Eib\Gui\LogFile.txt"), LogLevel.INFORMATION, 0, true);
 			Application.Run(clMdiParent);
 		}
 
@@ -111,6 +116,14 @@ namespace GUI
         public static void LogException(PresenceSimulatorException clPresenceSimulatorException)
         {
         }
+
+		/// <summary>
+		/// Shows the exception and its message in a message box of the GUI.
+		/// </summary>
+		public static void ViewAndLogException(Exception clException)
+		{
+			Touch2MessageBox.Show(clException.GetType().ToString() + ": " + clException.Message, MessageBoxButtons.OK);
+		}
 		
 		public static void Exit()
 		{

@@ -151,6 +151,15 @@ namespace PreviewWindow
                     // Only the low 16 bits of WParam are kept as the language. A nonzero LParam
                     // redraws at once.
                     m_wLanguage = (UInt16)((int)m.WParam);
+                    // As on the panel, a known language is stored in the image's general settings
+                    // and the image is read again, so the texts come in that language.
+                    if ((m_clConfiguration != null) && (GUI.GUI.clGeneralSettings.wLanguageID != m_wLanguage) &&
+                        (m_clConfiguration.strGetLanguageName(m_wLanguage) != null))
+                    {
+                        GUI.GUI.clGeneralSettings.wLanguageID = m_wLanguage;
+                        m_clConfiguration.Write();
+                        ReloadImageData(ImageDirectory);
+                    }
                     if ((int)m.LParam != 0)
                     {
                         RefreshPreview();
@@ -200,17 +209,6 @@ namespace PreviewWindow
             base.Dispose(boDisposing);
         }
 
-        protected override void OnClosed(EventArgs e)
-        {
-            // A zero handle means there is no host to notify.
-            if (m_hWndCaller != IntPtr.Zero)
-            {
-                PostMessage(m_hWndCaller, PWM_CLOSED, 0, 0);
-            }
-
-            base.OnClosed(e);
-        }
-
         public string ImageDirectory
         {
             get
@@ -227,7 +225,7 @@ namespace PreviewWindow
 
         public void ReloadImageData(string strDirectory)
         {
-            if (strDirectory != "")
+            if (!string.IsNullOrEmpty(strDirectory))
             {
                 // Hide all MDI child forms to ensure that they get reloaded.
                 foreach (Form child in GUI.Program.clMdiParent.MdiChildren)
@@ -238,6 +236,7 @@ namespace PreviewWindow
                 // if there is a new directory (and a new config version), load it anew
                 m_clConfiguration = new Config(strDirectory, strDirectory, LogLevel.Error);
                 m_clConfiguration.Read();
+                GUI.Program.clConfiguration = m_clConfiguration;
 
                 GeneralSettings generalSettings = null;
                 // If several GeneralSettings units exist, the last one found is used. If none is
@@ -268,7 +267,7 @@ namespace PreviewWindow
         public static void SetOrientation(Configuration.Orientation enOrientation)
         {
             // Set global orientation variable
-            if ((enOrientation == Configuration.Orientation.Zero) || (enOrientation == Configuration.Orientation.Six))
+            if ((enOrientation == Configuration.Orientation.Twelve) || (enOrientation == Configuration.Orientation.Six))
             {
                 GUI.GUI.enDisplayOrientation = DisplayOrientation.Landscape;
                 GUI.Program.clMdiParent.ClientSize = new Size(804, 508);
