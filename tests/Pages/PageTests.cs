@@ -116,5 +116,31 @@ namespace Tests.Pages
             Assert.True(clHome.Visible);
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
+
+        [Fact]
+        public void SwitchTouchSendsTelegramAndBusStateShows()
+        {
+            GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
+            GUIButton clSwitch = Panel.Find<GUIButton>(clHome).First(b => ((TButton)b.Tag).wObjectReferenceExternal == PagePanel.cwFirstSwitch);
+
+            // a touch goes through BusinessLogic and the state machine to the bus
+            m_clPanel.Ui(() => m_clPanel.Touch(clSwitch));
+            Assert.Equal("bus 10 01", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus "), 5000));
+
+            // the state object (one above) shows what the bus reports
+            m_clPanel.clBcu.Command("update 11 01");
+            for (int i = 0; i < 50 && !clSwitch.boOn; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(clSwitch.boOn);
+            m_clPanel.clBcu.Command("update 11 00");
+            for (int i = 0; i < 50 && clSwitch.boOn; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.False(clSwitch.boOn);
+            Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
+        }
     }
 }
