@@ -1075,7 +1075,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 						InternetGetLastResponseInfo(ref ulError, strText, ref ulTextLength);
 						if (ulTextLength > 0)
 						{
-							if (strText.IndexOf("530 ") > 0)
+							if (strText.IndexOf("530 ") >= 0)
 								message = Ixlavik.TouchPanel2V20.ResourceFactory.ResFactory.ResourceManager.GetString("Message_FtpInvalidUserPassword");
 							else
 								message = strText;
