@@ -48,6 +48,9 @@ namespace Tests.DeviceProgram
             {
                 m_clGui.GetType("GUI.Program").GetField("m_hWatchDogMessageReceiver", BindingFlags.NonPublic | BindingFlags.Static)
                     .SetValue(null, clWatchdog.Hwnd);
+                // Exit closes the browser navigation of a program that made one (a test before may have).
+                m_clGui.GetType("GUI.Program").GetField("clBrowserNavigation", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, null);
 
                 Call("GUI.Program", "WatchdogForce", boRebootDevice);
 

@@ -117,7 +117,10 @@ namespace Tests.Functions
       Assert.Equal("01", strBus(40, 10000));
       Assert.Equal("00", strBus(40));
 
-      // The mode is kept over a restart.
+      // The mode is kept over a restart. The program makes one simulator; the first one here goes on (it
+      // has no end), so its log is silenced, leaving the log file to the restarted one.
+      FileLoggerTxt clFirstLog = (FileLoggerTxt)typeof(PresenceSimulator).GetField("m_clLogFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(clSimulator);
+      typeof(FileLoggerTxt).GetField("m_enLogLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(clFirstLog, LogLevel.Off);
       clStart(clConfig);
       Assert.Equal("mode Playing", strNext());
 
