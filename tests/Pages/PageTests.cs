@@ -93,9 +93,7 @@ namespace Tests.Pages
 
             // the shortcut to page 3 asks for user 5's password: a wrong one is refused, 42 opens it
             BaseForm clProtected = GUI.GUI.clGUIPages[3];
-            m_clPanel.UiLater(() => m_clPanel.Touch(Panel.Find<GUIShortcutButton>(clHome)[0]));
-            DialogPassword clDialog = m_clPanel.WaitForForm<DialogPassword>();
-            m_clPanel.Ui(delegate
+            m_clPanel.TouchIntoDialog<DialogPassword>(Panel.Find<GUIShortcutButton>(clHome)[0], delegate(DialogPassword clDialog)
             {
                 Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnUser2"), "OnClick", EventArgs.Empty);
                 ((Control)Panel.Field(clDialog, "m_clTxtBxPassword")).Text = "42";

@@ -238,29 +238,52 @@ namespace Tests.Pages
             typeof(Control).GetMethod(strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(clControl, new object[] { clArgs });
         }
 
-        /// <summary>The visible open form that the program shows on top (a modal dialog once shown).</summary>
-        public T WaitForForm<T>(Func<T, bool> clMatch = null) where T : Form
+        /// <summary>
+        /// Touches clControl on the thread "GUI" where that opens a modal dialog of type T, and has
+        /// clAction handle the dialog from within its own loop (a timer there: an Invoke from
+        /// outside into a modal loop is not always answered under Mono). Waits until clAction ran.
+        /// </summary>
+        public void TouchIntoDialog<T>(Control clControl, Action<T> clAction, string strEvent = null) where T : Form
         {
-            for (int i = 0; i < 100; i++)
+            ManualResetEvent clDone = new ManualResetEvent(false);
+            UiLater(delegate
             {
-                T clFound = null;
-                Ui(delegate
+                System.Windows.Forms.Timer clTimer = new System.Windows.Forms.Timer();
+                clTimer.Interval = 200;
+                clTimer.Tick += delegate
                 {
                     foreach (Form clForm in Application.OpenForms)
                     {
-                        if (clForm is T && clForm.Visible && (clMatch == null || clMatch((T)clForm)))
+                        if (clForm is T && clForm.Visible)
                         {
-                            clFound = (T)clForm;
+                            clTimer.Stop();
+                            try
+                            {
+                                clAction((T)clForm);
+                            }
+                            catch (Exception clException)
+                            {
+                                Record(clException);
+                            }
+                            clDone.Set();
+                            return;
                         }
                     }
-                });
-                if (clFound != null)
+                };
+                clTimer.Start();
+                if (strEvent == null)
                 {
-                    return clFound;
+                    Touch(clControl);
                 }
-                Thread.Sleep(50);
+                else
+                {
+                    Raise(clControl, strEvent, EventArgs.Empty);
+                }
+            });
+            if (!clDone.WaitOne(10000))
+            {
+                throw new TimeoutException("no form " + typeof(T).Name + ": " + strExceptions());
             }
-            throw new TimeoutException("no form " + typeof(T).Name + ": " + strExceptions());
         }
 
         /// <summary>The controls of a form of type T, in depth.</summary>
