@@ -346,9 +346,8 @@ namespace GUI
                 String[] astrDirectories = ( String[] ) aclParams [ 1 ];
 
                 // This runs on the background thread, so the tree is filled through BeginInvoke on
-                // the start page to run on the UI thread, where Windows Forms controls must be
-                // touched.
-                Program.clStartPage.BeginInvoke ( new ReadDirectoriesDelegate ( ShowDirectories ), new Object[] { clBaseNode, astrDirectories } );
+                // the tree to run on its UI thread, where Windows Forms controls must be touched.
+                m_clDirectoryTreeView.BeginInvoke ( new ReadDirectoriesDelegate ( ShowDirectories ), new Object[] { clBaseNode, astrDirectories } );
             }
             catch ( Exception e )
             {

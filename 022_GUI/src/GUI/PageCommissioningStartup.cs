@@ -93,6 +93,9 @@ namespace GUI
                 this.Location = point;
             }
 
+            // The window stands from here on, as a form's window does on the device from its construction:
+            // the folders read in the background are posted to it before the page is run.
+            CreateHandle();
             m_clTreeView.AfterSelect += new TreeViewEventHandler(m_clTreeView_AfterSelect);
             m_clDirectoryBrowser = new DirectoryBrowser(m_clTreeView, m_strCaptionUsbStick);
             ReadUSBStickDirectories();
