@@ -53,6 +53,10 @@ rm -rf "/Application Data/Eib/EtsPlugIn" && cp -r "$stick" "/Application Data/Ei
 # the device's file system ignores case: the commissioner writes the skin folder as 'system' (it lowers the
 # names of the folders it copies), the GUI reads 'System'; here the one name is a link to the other
 mv "/Application Data/Eib/EtsPlugIn/System" "/Application Data/Eib/EtsPlugIn/system" && ln -s system "/Application Data/Eib/EtsPlugIn/System"
+# the BCU firmware the panel leaves the factory with (its version text at 0xFF50); a stick without one keeps it
+mkdir -p "/Application Data/Eib/EtsPlugIn/msp" && python3 -c '
+d = b"TOUCH2,BCU,MSP430,F149,V1.0,2026-01-01,12:00\0"; r = bytes([len(d), 0xFF, 0x50, 0]) + d
+print(":%s%02X\r\n:00000001FF\r" % (r.hex().upper(), -sum(r) & 0xFF))' > "/Application Data/Eib/EtsPlugIn/msp/TOUCH2.HEX"
 # the stick's file system ignores case and the program names its paths relative to the root with '\':
 # here the names it asks for stand beside the stick as links
 ln -s "$stick" 'Hard Disk\Configuration'
