@@ -66,7 +66,7 @@ namespace Tests.DeviceProgram
         /// </summary>
         public static void InstallDevice()
         {
-            string strRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DeviceStartTests).Assembly.Location), "..", "..", ".."));
+            string strRoot = DeviceStartTests.strRoot();
             Directory.CreateDirectory("/Application Data/Eib/Gui");
             File.Copy(Path.Combine(strRoot, "022_GUI", "Gui", "LogLevelSettings.xml"), "/Application Data/Eib/Gui/LogLevelSettings.xml", true);
             Directory.CreateDirectory("/Application Data/Eib/BslProg/Drivers");
@@ -77,23 +77,32 @@ namespace Tests.DeviceProgram
                 "<m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired>" +
                 "<m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired>" +
                 "<m_boUpdateTablesIsRequired>false</m_boUpdateTablesIsRequired></Commissioner>");
-            CopyDirectory(Path.Combine(strRoot, "sample", "EtsPlugIn"), "/Application Data/Eib/EtsPlugIn");
+            // The device's file system ignores case: the commissioner writes the skin folder as "system",
+            // the GUI reads "System"; here the one name is a link to the other.
+            Shell("rm -rf '/Application Data/Eib/EtsPlugIn' && cp -r '" + strRoot + "/sample/EtsPlugIn' '/Application Data/Eib/EtsPlugIn'"
+                + " && cd '/Application Data/Eib/EtsPlugIn' && mv System system && ln -s system System");
+            // The BCU firmware the panel leaves the factory with; a stick without one keeps it.
+            Directory.CreateDirectory("/Application Data/Eib/EtsPlugIn/msp");
+            HexImage.Write("/Application Data/Eib/EtsPlugIn/msp/TOUCH2.HEX", new[] { new KeyValuePair<ushort, byte[]>(0xFF50, System.Text.Encoding.ASCII.GetBytes("TOUCH2,BCU,MSP430,F149,V1.0,2026-01-01,12:00\0")) });
             Microsoft.Win32.RegistryKey clKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("System\\GDI\\ROTATION");
             clKey.SetValue("Angle", 0);
             clKey.Close();
         }
 
-        static void CopyDirectory(string strSource, string strDestination)
+        public static string strRoot()
         {
-            Directory.CreateDirectory(strDestination);
-            foreach (string strFile in Directory.GetFiles(strSource))
-            {
-                File.Copy(strFile, Path.Combine(strDestination, Path.GetFileName(strFile)), true);
-            }
-            foreach (string strDirectory in Directory.GetDirectories(strSource))
-            {
-                CopyDirectory(strDirectory, Path.Combine(strDestination, Path.GetFileName(strDirectory)));
-            }
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DeviceStartTests).Assembly.Location), "..", "..", ".."));
+        }
+
+        public static void Shell(string strCommand)
+        {
+            ProcessStartInfo clInfo = new ProcessStartInfo("sh");
+            clInfo.UseShellExecute = false;
+            clInfo.RedirectStandardInput = true;
+            Process clShell = Process.Start(clInfo);
+            clShell.StandardInput.WriteLine(strCommand);
+            clShell.StandardInput.Close();
+            clShell.WaitForExit();
         }
 
         public void Dispose()
@@ -138,7 +147,7 @@ namespace Tests.DeviceProgram
             Assert.True(WaitFor(() => File.Exists(Path.Combine(m_strDirectory, strName)), 5000));
         }
 
-        static bool WaitFor(Func<bool> clCondition, int sdwTimeoutMs)
+        internal static bool WaitFor(Func<bool> clCondition, int sdwTimeoutMs)
         {
             Stopwatch clWatch = Stopwatch.StartNew();
             while (!clCondition())
