@@ -52,7 +52,16 @@ namespace Tests.DeviceProgram
                 m_clGui.GetType("GUI.Program").GetField("clBrowserNavigation", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
                     .SetValue(null, null);
 
-                Call("GUI.Program", "WatchdogForce", boRebootDevice);
+                // From a page in a message loop of its own, as on the program's GUI thread: Exit posts its quit
+                // message to that loop's main form (without one it would end the next modal dialog of a test).
+                Thread clThread = new Thread(delegate()
+                {
+                    System.Windows.Forms.Form clPage = new System.Windows.Forms.Form();
+                    clPage.Shown += delegate { Call("GUI.Program", "WatchdogForce", boRebootDevice); };
+                    System.Windows.Forms.Application.Run(clPage);
+                });
+                clThread.Start();
+                clThread.Join();
 
                 for (int i = 0; i < 50 && clWatchdog.Count(sdwMessage) == 0; i++)
                 {
