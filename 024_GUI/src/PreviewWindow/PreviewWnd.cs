@@ -139,6 +139,16 @@ namespace PreviewWindow
             }
         }
 
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            // The host cannot look this window up across the processes: it is told its handle.
+            if (m_hWndCaller != IntPtr.Zero)
+            {
+                PostMessage(m_hWndCaller, PWM_QUERY, (int)Handle, 0);
+            }
+        }
+
         protected override void WndProc(ref Message m)
         {
             switch (m.Msg)
