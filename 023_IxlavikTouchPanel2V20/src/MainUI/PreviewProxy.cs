@@ -184,7 +184,8 @@ namespace Ixlavik.TouchPanel2V20.MainUI
 				m_clProcess.Kill();
 				m_clProcess.WaitForExit();
 			}
-			DestroyHandle();
+			// Mono destroys only the windows of controls: this one is let go, and goes with the process.
+			ReleaseHandle();
 			if (m_strImageFolder != null && Directory.Exists(m_strImageFolder))
 				Directory.Delete(m_strImageFolder, true);
 		}
