@@ -64,5 +64,43 @@ namespace Tests.DesignerImage
 				Assert.Empty(s.Errors);
 			}
 		}
+
+		[Fact]
+		public void ImportedButtonOnAGroupAddressOfAnotherLengthIsListedInTheErrorDialog()
+		{
+			string strFile = Path.Combine(m_strDirectory, "page.tpf");
+			const ushort cwHall = (1 << 11) | 1;
+			using (DesignerSession s = new DesignerSession())
+			{
+				FunctionPage clPage = ImageTests.Design(s);
+				clPage.Children.Cast<Element>().OfType<FunctionButton>().Single().CommunicationObjects[0].AddGroupAddress(s.Device.FindExternalGroupAddress(cwHall));
+				Assert.Empty(Click(s, "m_clFileExportMenuItem", clPage, strFile).Messages);
+			}
+			using (DesignerSession s = new DesignerSession())
+			{
+				// In this project the group address carries one byte.
+				s.Device.FindExternalGroupAddress(cwHall).InternalSetLength(CommunicationObjectLength.Byte1);
+				string[] astrErrors = null;
+				Dialogs clDialogs = new Dialogs(s.Window, (f, t) =>
+				{
+					if (f is Ixlavik.TouchPanel2V20.UIControls.ImportErrorDialog)
+						astrErrors = Dialogs.All(f).OfType<ListBox>().Single().Items.Cast<string>().ToArray();
+					string[] astrButtons = Dialogs.All(f).OfType<System.Windows.Forms.Button>().Select(b => b.Text).ToArray();
+					if (astrButtons.Contains("Open"))
+					{
+						Dialogs.SetFileName(f, strFile);
+						return "Open";
+					}
+					return astrButtons.Contains("Yes") ? "Yes" : "OK";
+				}, true);
+				s.MessageBoxAnswer = DialogResult.None;
+				s.Click("m_clFileImportMenuItem", s.Device.Root);
+				clDialogs.Dispose();
+				Assert.Equal(new[] { "Cannot link group address of length. Size1Byte, Size1Bit" }, astrErrors);
+				// The page comes in all the same; its button is not linked.
+				FunctionPage clPage = DesignerSession.All(s.Device.Root).OfType<FunctionPage>().Single();
+				Assert.Empty(clPage.Children.Cast<Element>().OfType<FunctionButton>().Single().CommunicationObjects[0].GroupAddresses);
+			}
+		}
 	}
 }
