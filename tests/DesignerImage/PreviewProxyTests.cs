@@ -68,7 +68,7 @@ namespace Tests.DesignerImage
 				// The other page selected in the tree is shown in the preview: the click hits its button.
 				FunctionPage clOther = s.Tree.SelectedElement.Parent == clPage1 ? clPage2 : clPage1;
 				s.Tree.SelectedElement = clOther;
-				Until(() => false, 2);
+				Until(() => false, 3);
 				ClickFirstButton(hWndPreview);
 				Assert.True(Until(() => s.Tree.SelectedElement is FunctionButton && s.Tree.SelectedElement.Parent == clOther, 10));
 
