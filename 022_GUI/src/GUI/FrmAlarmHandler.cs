@@ -93,6 +93,9 @@ namespace GUI
 			this.InstanceButtonBitmaps();
 			this.GenerateControls();
 
+            // The timer posts to this page before it is first shown: its window is made here, as on
+            // the device, where a form's window exists from its construction.
+            CreateHandle();
             m_clMessageBoxTimer = new System.Threading.Timer(MessageBoxTimerElapsed, null, cdwMessageBoxUpdateInterval, Timeout.Infinite);
 		}
 

@@ -68,6 +68,9 @@ namespace GUI {
 			GenerateInteractionUnits ();
 			GenerateMainBarControls ();
 
+			// The simulator's indications are posted to this page before it is first shown: its
+			// window is made here, as on the device, where a form's window exists from its construction.
+			CreateHandle ();
 			m_clPresenceSimulatorProxy = new PresenceSimulationProxy ();
 			m_clPresenceSimulatorProxy.RuntimeModeIndication
 				+= new PresenceSimulator.RuntimeModeIndicationEventHandler (
@@ -286,7 +289,7 @@ namespace GUI {
 			this.SuspendLayout();
 
 			//*** Generating "operating mode" selection groupLabel------------------------
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 
 				m_clGrpLblOperatingMode = new GUIGroupLabel (0, 0, 3, 1, false);
 				m_clGrpLblOperatingMode.strCaption
@@ -303,7 +306,7 @@ namespace GUI {
 
 			textButton.strMarkingButtonOn 
 				= GUI.clGeneralSettings.strCaptionRecordButton;
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clOperatingModeRecord 
 					= (GUIButton)CreateInteractionUnit (0, 0, textButton, false);
 				m_clOperatingModeRecord.boSuppressTitle = true;
@@ -317,7 +320,7 @@ namespace GUI {
 			}
 
 			textButton.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionPlayButton;
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clOperatingModePlay = 
 					(GUIButton) CreateInteractionUnit (1, 0, textButton, false);
 			}
@@ -328,7 +331,7 @@ namespace GUI {
 			m_clOperatingModePlay.boSuppressTitle = true;
 
 			textButton.strMarkingButtonOn = GUI.clGeneralSettings.strCaptionStopButton;
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clOperatingModeStop = 
 					(GUIButton) CreateInteractionUnit (2, 0, textButton, false);
 			}
@@ -339,7 +342,7 @@ namespace GUI {
 			m_clOperatingModeStop.boSuppressTitle = true;
 
 			// IntervalEnd
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clIntervalEnd = new GUIComboBox (this, 
 					GUI.clGeneralSettings.strCaptionIntervalEndBehavior, 1, 0, 2, 1, false);
 			}
@@ -362,7 +365,7 @@ namespace GUI {
 
 			textButton.strCaption = GUI.clGeneralSettings.strCaptionDeleteRecords;
 			textButton.wSymbolButtonOnFileRef = 1;
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clDeleteRecords 
 					= (GUIButton)CreateInteractionUnit (2, 1, textButton, false);
 			}
@@ -373,7 +376,7 @@ namespace GUI {
 
 
 			// statistics
-			if (GUI.enDisplayOrientation == DisplayOrientation.Portrait) {
+			if (GUI.enDisplayOrientation == DisplayOrientation.Landscape) {
 				m_clStatistics = new GUIListView (this, 
 					GUI.clGeneralSettings.strCaptionRecordHistory, 2, 0, 3, 2, false);
 			}

@@ -351,7 +351,7 @@ namespace GUI
         {
 			SuspendLayout();
 			// Comfort:
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clGrpLblComfort = new GUIControls.GUIGroupLabel( 0, 0, 2, 1, false );
             }
@@ -373,7 +373,7 @@ namespace GUI
 			clModeButton.wSymbolButtonOnFileRef		= 13;
             // Each control has a portrait and a landscape position; in landscape everything moves
             // one column/row to leave room for the room temperature at the start.
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clBtnModeComfort = CreateCenteredCaptionButton( 0, 0, clModeButton );
             }
@@ -385,7 +385,7 @@ namespace GUI
             Controls.Add( m_clBtnModeComfort );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
                 m_clBtnTempComfort = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -418,7 +418,7 @@ namespace GUI
 			clActualTemperatureValue.strSuffix					= " " + "°C";
 			clActualTemperatureValue.bDecimalPlaces				= 1;
 			clActualTemperatureValue.bFieldWidth				= 1;
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clActualTemperature = (GUIValueView)CreateInteractionUnit( 2, 0, clActualTemperatureValue, false );
             }
@@ -429,7 +429,7 @@ namespace GUI
 			Controls.Add( m_clActualTemperature );
 
 			// Standby:
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clGrpLblStandBy = new GUIControls.GUIGroupLabel( 1, 0, 2, 1, false );
             }
@@ -443,7 +443,7 @@ namespace GUI
             // Mode Button (soft button)
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 14;
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clBtnModeStandBy = CreateCenteredCaptionButton( 0, 1, clModeButton );
             }
@@ -455,7 +455,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeStandBy );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
                 m_clBtnTempStandBy = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -477,7 +477,7 @@ namespace GUI
             Controls.Add( m_clBtnTempStandBy );
 			
 			// Night:
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clGrpLblNight = new GUIControls.GUIGroupLabel( 2, 0, 2, 1, false );
             }
@@ -491,7 +491,7 @@ namespace GUI
             // Mode Button (soft button)
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 15;
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clBtnModeNight = CreateCenteredCaptionButton( 0, 2, clModeButton );
             }
@@ -503,7 +503,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeNight );
 
             // set temperature
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
                 m_clBtnTempNight = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -549,7 +549,7 @@ namespace GUI
 			awState[ 2 ] = new Icon( stream );
 			stream.Close(); 
 
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clState = new GUIMultiState( clState, awState, false, GUI.cawFunctionPosX[ 2 ], GUI.TwelveElements.cawFunctionPosY[ 2 ] );
             }
@@ -560,7 +560,7 @@ namespace GUI
 			Controls.Add( m_clState );
 
 			 // ComfortExtension:
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clGrpLblComfortExtension = new GUIControls.GUIGroupLabel( 3, 0, 2, 1, false );
             }
@@ -574,7 +574,7 @@ namespace GUI
             // Mode Button
 			clModeButton.enViewMode					= ViewMode.Symbol;
 			clModeButton.wSymbolButtonOnFileRef		= 16;
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clBtnModeComfortExtension = CreateCenteredCaptionButton( 0, 3, clModeButton );
             }
@@ -586,7 +586,7 @@ namespace GUI
 			Controls.Add( m_clBtnModeComfortExtension );
 
             // set duration
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
                 m_clBtnDurationComfortExtension = new GUIControls.GUIGenericButton(  m_clBtnBmpReleased,
                                                                         m_clBtnBmpPushed,
@@ -612,7 +612,7 @@ namespace GUI
 
 			//Frost and/or heat protection
 			clModeButton.strCaption = GUI.clGeneralSettings.strCaptionFrostHeatProtection;
-            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Portrait )
+            if( (int)GUI.enDisplayOrientation == (int)DisplayOrientation.Landscape )
             {
 			    m_clBtnModeBuildingProtection = 
 				    (GUIButton) CreateInteractionUnit( 2, 3, clModeButton, false );

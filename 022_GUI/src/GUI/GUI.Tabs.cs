@@ -1185,7 +1185,9 @@ namespace GUIControls
             }
             else
             {
-                drawBitmap = m_clBmpLocked;
+                // A button made without a locked bitmap keeps its released one (a modal dialog
+                // disables the forms behind it here).
+                drawBitmap = m_clBmpLocked ?? m_clBmpReleased;
                 txtcolor = GUI.clTextColorOffReleased;
                 txtrect = new Rectangle(ClientRectangle.X, ClientRectangle.Y, ClientRectangle.Width, 
                         ClientRectangle.Height - GUI.cwFunctionBorderBottom);

@@ -142,6 +142,9 @@ namespace GUI
 			InitializeComponent();
 
 			FormBorderStyle = FormBorderStyle.FixedDialog;
+			// Laid out to its text, the box never scrolls (as the time switch page); a scroll of
+			// the box while it is being shown hangs Mono's X11 driver.
+			AutoScroll = false;
 
 			if(boWordWrap)
 				m_strText = strText.Replace("\r\n", " ");

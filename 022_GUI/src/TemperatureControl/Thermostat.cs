@@ -395,7 +395,7 @@ namespace TemperatureControl
             string strBuildDate = DeviceSettings.OSVersion.strGetBuildDate();
             // The OS build date selects between two compensation parameter sets. Only the
             // brightness factor and the additional offset differ.
-            DateTime clDate = DateTime.Parse("18.07.2012");
+            DateTime clDate = new DateTime(2012, 7, 18);
 
             if (DateTime.Parse(strBuildDate).Date < clDate)
             {
