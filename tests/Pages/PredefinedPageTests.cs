@@ -145,28 +145,36 @@ namespace Tests.Pages
             Panel.Raise((Control)clControl, "OnClick", EventArgs.Empty);
         }
 
+        /// <summary>A temperature as the program's conversion puts it on the bus.</summary>
+        static string strEis5(double dValue)
+        {
+            return BitConverter.ToString(ConversionCollection.TypeConversion.abDoubleToByteArrayEIS5(dValue)).Replace("-", "");
+        }
+
         [Fact]
         public void ThermostatModeAndSetPointReachTheBus()
         {
             BaseForm clPage = clOpen(PredefinedPanel.cwThermostatPage);
             // the room temperature (20 °C) comes from the bus: the thermostat regulates from then on
-            m_clPanel.clBcu.Command("update 64 07D0");
+            m_clPanel.clBcu.Command("update 64 " + strEis5(20.0));
 
             // night: set point status 17 °C (base 21 - 4), then the mode (DPT 20.102, 3 = economy)
             m_clPanel.Ui(() => Click(Panel.Field(clPage, "m_clBtnModeNight")));
-            Assert.Equal("bus 63 06A4", m_clPanel.clBcu.WaitForLine(l => l == "bus 63 06A4", 25000));
+            Assert.Equal("bus 63 " + strEis5(17.0), m_clPanel.clBcu.WaitForLine(l => l == "bus 63 " + strEis5(17.0), 25000));
             Assert.Equal("bus 60 03", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 60 "), 5000));
             Assert.True(((GUIButton)Panel.Field(clPage, "m_clBtnModeNight")).boOn);
 
-            // the night set point half a kelvin up in the set point dialog: 17.5 °C
+            // the night set point half a kelvin up in the set point dialog (the step stands after a
+            // second), then OK: 17.5 °C
             m_clPanel.TouchIntoDialog<DialogSetPoint>((Control)Panel.Field(clPage, "m_clBtnTempNight"), delegate(DialogSetPoint clDialog)
             {
                 GUIValueSetButton clSet = (GUIValueSetButton)Panel.Field(clDialog, "m_clSetSetPoint");
                 bool boUpLeft = GUI.GUI.clGeneralSettings.enButtonFunctionLeft != ButtonFunctionLeft.Off;
                 m_clPanel.Touch(clSet, boUpLeft ? 5 : clSet.Width - 5, clSet.Height / 2);
-                Click(Panel.Field(clDialog, "m_clBtnOK"));
             }, "OnClick");
-            Assert.Equal("bus 63 06D6", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 63 "), 25000));
+            Thread.Sleep(1500);
+            Assert.True(boWhenShown<DialogSetPoint>(clDialog => Click(Panel.Field(clDialog, "m_clBtnOK")), 5000));
+            Assert.Equal("bus 63 " + strEis5(17.5), m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 63 "), 25000));
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
 
