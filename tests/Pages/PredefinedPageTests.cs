@@ -94,9 +94,10 @@ namespace Tests.Pages
                 GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
                 m_clPanel.Ui(delegate
                 {
-                    if (!clHome.Visible)
+                    BaseForm clShown = GUI.GUI.clGUIPages.Values.FirstOrDefault(p => p.Visible && p != clHome);
+                    if (clShown != null)
                     {
-                        m_clPanel.Touch(Panel.Find<GUISystemButton>(Form.ActiveForm ?? clHome).First(b => b.enButtonType == SystemButtonType.Home));
+                        m_clPanel.Touch(Panel.Find<GUISystemButton>(clShown).First(b => b.enButtonType == SystemButtonType.Home));
                     }
                 });
                 GUIShortcutButton clShortcut = Panel.Find<GUIShortcutButton>(clHome).First(b => ((TButton)b.Tag).wDestinationPageID == wPage);
@@ -241,25 +242,30 @@ namespace Tests.Pages
         }
 
         [Fact]
-        public void Explore()
+        public void TimeSwitchTimeEditedIsSavedAndSwitchesOnTime()
         {
-            foreach (ushort w in new ushort[] { 4, 5, 6, 7 })
+            BaseForm clPage = clOpen(PredefinedPanel.cwTimeSwitchPage);
+            TextBox clTime = (TextBox)Panel.Field(clPage, "m_clSwitchTime");
+
+            // the channel's switch time (03:00, on) set anew a few seconds ahead; the keys of the page's
+            // keyboard go to the system's input, which the coredll stand-in only records, so the time
+            // is put into the field as they would type it
+            DateTime stSwitch = DateTime.Now.AddSeconds(8);
+            while (stSwitch.Date != DateTime.Now.AddSeconds(30).Date)
             {
-                BaseForm clPage = clOpen(w);
-                Thread.Sleep(500);
-                string strOut = Environment.GetEnvironmentVariable("PAGES_OUT");
-                if (strOut != null)
-                {
-                    m_clPanel.Ui(delegate
-                    {
-                        using (System.Drawing.Bitmap clBitmap = new System.Drawing.Bitmap(clPage.Width, clPage.Height))
-                        {
-                            clPage.DrawToBitmap(clBitmap, new System.Drawing.Rectangle(0, 0, clPage.Width, clPage.Height));
-                            clBitmap.Save(Path.Combine(strOut, w + ".png"));
-                        }
-                    });
-                }
+                Thread.Sleep(1000);
+                stSwitch = DateTime.Now.AddSeconds(8);
             }
+            m_clPanel.Ui(delegate
+            {
+                clTime.Focus();
+                clTime.Text = stSwitch.ToString("HH:mm:ss");
+            });
+
+            // saved: the timer handler switches the channel's object at the new time
+            m_clPanel.Ui(() => Click(Panel.Field(clPage, "m_clBtnSave")));
+            Assert.Equal("bus 20 01", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 20 "), 20000));
+            Assert.InRange(DateTime.Now, stSwitch.AddSeconds(-1), stSwitch.AddSeconds(3));
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
     }
