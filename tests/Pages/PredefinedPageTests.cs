@@ -228,7 +228,7 @@ namespace Tests.Pages
             string[] astrRecordings = Directory.GetFiles(m_clPanel.strDirectory, "*RecordingFile.xml", SearchOption.AllDirectories);
             Assert.Single(astrRecordings);
 
-            // playing, stopped again; clearing deletes the recording
+            // playing, stopped again; clearing deletes the recording and empties the statistics
             strStatisticsAfter("m_clOperatingModePlay");
             Assert.Equal("bus 30 00", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 3"), 5000));
             strStatisticsAfter("m_clOperatingModeStop");
@@ -238,6 +238,12 @@ namespace Tests.Pages
                 Thread.Sleep(50);
             }
             Assert.False(File.Exists(astrRecordings[0]));
+            for (int i = 0; i < 100 && !strCount.EndsWith(": 0"); i++)
+            {
+                Thread.Sleep(50);
+                m_clPanel.Ui(() => strCount = clStatistics.Items[2].Text);
+            }
+            Assert.EndsWith(": 0", strCount);
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
 
