@@ -201,6 +201,9 @@ namespace GUI
 					}
 				}
 				
+				// The window stands from here on, as a form's window does on the device from its construction:
+				// the folders read in the background are posted to it before the page is shown.
+				CreateHandle();
 				m_clTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(m_clTreeView_AfterSelect);
 				// The USB stick caption given here is the root node text. Every click handler
 				// later swaps it for the real drive path.

@@ -121,6 +121,7 @@ namespace GUI
     // Assigned in both orientation branches, so the Click wiring after the branch always finds a
     // button.
     GUIShortcutButton shortcutButtonReboot;
+    GUIShortcutButton shortcutButtonRestart;
     // Both layouts create the same buttons with the same handlers. Only the grid cell of the
     // reboot button differs, so a button added here must be added to both branches.
     if (enDisplayOrientation == DisplayOrientation.Landscape)  
@@ -149,6 +150,9 @@ namespace GUI
 
         clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionButtonRebootDevice;
         shortcutButtonReboot = (GUIShortcutButton)CreateInteractionUnit(2, 0, clButtonTemplate, false);
+
+        clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionButtonRestartApplication;
+        shortcutButtonRestart = (GUIShortcutButton)CreateInteractionUnit(2, 1, clButtonTemplate, false);
     }
     else // portrait
     {
@@ -174,10 +178,14 @@ namespace GUI
 
         clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionButtonRebootDevice;
         shortcutButtonReboot = (GUIShortcutButton)CreateInteractionUnit(0, 4, clButtonTemplate, false);
+
+        clButtonTemplate.strCaption = GUI.clGeneralSettings.strCaptionButtonRestartApplication;
+        shortcutButtonRestart = (GUIShortcutButton)CreateInteractionUnit(1, 4, clButtonTemplate, false);
     }
-    // Wired once after the branch because only the reboot button's position depends on
+    // Wired once after the branch because only the restart buttons' positions depend on
     // orientation.
     shortcutButtonReboot.Click += clDeviceRestart_Click;
+    shortcutButtonRestart.Click += clAppRestart_Click;
 
  
 
