@@ -252,6 +252,8 @@ namespace Tests.Pages
             GUIValueSetButton clBrightness = (GUIValueSetButton)Panel.Field(clDisplay, "m_clBtnBrightnessActive");
             m_clPanel.Ui(() => m_clPanel.Touch(clBrightness, clBrightness.Width - 5));
             Assert.Equal(90, stub_device_state(0));
+            // the value set's send timeout (1 s) runs out before the form is left
+            Thread.Sleep(1500);
             m_clPanel.Ui(() => m_clPanel.Touch(Home(clDisplay)));
 
             // signalling: the feedback volume's upper half raises it and beeps with it
@@ -260,6 +262,7 @@ namespace Tests.Pages
             GUIValueSetButton clFeedback = (GUIValueSetButton)Panel.Field(clSignaling, "m_clFeedbackVolume");
             m_clPanel.Ui(() => m_clPanel.Touch(clFeedback));
             Assert.Equal(0xFFFFu * 60 / 100 * 0x10001, dwVolume());
+            Thread.Sleep(1500);
             m_clPanel.Ui(() => m_clPanel.Touch(Home(clSignaling)));
 
             // leaving each form wrote its settings to the configuration
