@@ -44,14 +44,7 @@ namespace Tests.Pages
                 new byte[][] { Panel.abPage(ParamDesc.PageFunction, 0xFFFF, 2, 0xFFFF, false, 0xFFFF, Panel.abButton(ButtonFunction.SwitchToggle, 10)) },
                 "10 00", "11 00");
             Panel.Set("m_hWatchDogMessageReceiver", clWatchdog.Hwnd);
-            // the configuration's texts for the forms built from here on: each names its field
-            foreach (System.Reflection.FieldInfo clField in typeof(GeneralSettings).GetFields())
-            {
-                if (clField.FieldType == typeof(string) && string.IsNullOrEmpty((string)clField.GetValue(GUI.GUI.clGeneralSettings)))
-                {
-                    clField.SetValue(GUI.GUI.clGeneralSettings, clField.Name);
-                }
-            }
+            NameTexts();
             // The hidden start window's loop ends: under Mono's X11 driver a second thread's loop may take the
             // X event that a page's scroll waits for while a modal box opens (no such driver on the device).
             Form clStartWindow = Panel.Get<DebugStartWindow>("clStartUpWindow");
@@ -64,6 +57,18 @@ namespace Tests.Pages
             // written under that name, the stick lists it through a link
             DeviceStartTests.Shell("cd '" + clPanel.strDirectory + "' && mkdir 'Hard Disk/Backup' && ln -s 'Hard Disk/SCRIPT.BAT' 'Hard Disk\\SCRIPT.BAT'");
             Environment.CurrentDirectory = clPanel.strDirectory;
+        }
+
+        /// <summary>The configuration's texts for the forms built from here on: each names its field.</summary>
+        public static void NameTexts()
+        {
+            foreach (System.Reflection.FieldInfo clField in typeof(GeneralSettings).GetFields())
+            {
+                if (clField.FieldType == typeof(string) && string.IsNullOrEmpty((string)clField.GetValue(GUI.GUI.clGeneralSettings)))
+                {
+                    clField.SetValue(GUI.GUI.clGeneralSettings, clField.Name);
+                }
+            }
         }
 
         /// <summary>
@@ -124,25 +129,11 @@ namespace Tests.Pages
         }
     }
 
-    public class SystemSettingsTests : IClassFixture<SystemSettingsPanel>
+    /// <summary>The system settings tests' steps on the panel's forms.</summary>
+    public static class SettingsUi
     {
-        [DllImport("coredll.dll")]
-        static extern long stub_device_state(int sdwIndex);
-
-        [DllImport("coredll.dll")]
-        static extern void stub_sound_state(StringBuilder clBuffer, int sdwLength, out uint dwFlags, out uint dwVolume, out uint dwPlays);
-
-        readonly SystemSettingsPanel m_clFixture;
-        readonly Panel m_clPanel;
-
-        public SystemSettingsTests(SystemSettingsPanel clFixture)
-        {
-            m_clFixture = clFixture;
-            m_clPanel = clFixture.clPanel;
-        }
-
         /// <summary>A touch as the panel's touch screen gives it: down, up and the click.</summary>
-        void Press(Control clControl, int x = 5)
+        public static void Press(this Panel m_clPanel, Control clControl, int x = 5)
         {
             m_clPanel.Ui(delegate
             {
@@ -152,7 +143,7 @@ namespace Tests.Pages
         }
 
         /// <summary>The open form of type T, waited for.</summary>
-        T Open<T>() where T : Form
+        public static T Open<T>(this Panel m_clPanel) where T : Form
         {
             for (int i = 0; i < 100; i++)
             {
@@ -172,7 +163,7 @@ namespace Tests.Pages
         /// from a timer of that thread (the boxes' own loops run it): each answer gets the box's text and
         /// returns the button to press. Waits until all are answered.
         /// </summary>
-        void PressAndAnswer(Control clControl, params Func<string, DialogResult>[] aclAnswers)
+        public static void PressAndAnswer(this Panel m_clPanel, Control clControl, params Func<string, DialogResult>[] aclAnswers)
         {
             int iAnswered = 0;
             string strForms = "";
@@ -210,22 +201,57 @@ namespace Tests.Pages
             }
         }
 
-        static List<GUIShortcutButton> Buttons(Form clPage)
+        public static List<GUIShortcutButton> Buttons(Form clPage)
         {
             return Panel.Find<GUIShortcutButton>(clPage).Where(b => b.GetType() == typeof(GUIShortcutButton)).ToList();
         }
 
-        GUISystemButton Home(Form clPage)
+        public static GUISystemButton Home(Form clPage)
         {
             return Panel.Find<GUISystemButton>(clPage).First(b => b.enButtonType == SystemButtonType.Home);
         }
 
         /// <summary>The configuration as the panel has written it back.</summary>
-        GeneralSettings clWrittenSettings()
+        public static GeneralSettings clWrittenSettings(this Panel m_clPanel)
         {
             Config clConfig = new Config(m_clPanel.strEtsPlugIn, Path.Combine(m_clPanel.strDirectory, "Written"), FileHandling.Logging.LogLevel.Off);
             clConfig.Read();
             return (GeneralSettings)clConfig.clPages[0].clInteractionUnits[0];
+        }
+
+        /// <summary>An answer that checks the box's text (null: any) and hands it on.</summary>
+        public static Func<string, DialogResult> Expect(string strText, DialogResult enAnswer, Action<string> clText = null)
+        {
+            return delegate(string strShown)
+            {
+                if (strText != null)
+                {
+                    Assert.Equal(strText, strShown);
+                }
+                if (clText != null)
+                {
+                    clText(strShown);
+                }
+                return enAnswer;
+            };
+        }
+    }
+
+    public class SystemSettingsTests : IClassFixture<SystemSettingsPanel>
+    {
+        [DllImport("coredll.dll")]
+        static extern long stub_device_state(int sdwIndex);
+
+        [DllImport("coredll.dll")]
+        static extern void stub_sound_state(StringBuilder clBuffer, int sdwLength, out uint dwFlags, out uint dwVolume, out uint dwPlays);
+
+        readonly SystemSettingsPanel m_clFixture;
+        readonly Panel m_clPanel;
+
+        public SystemSettingsTests(SystemSettingsPanel clFixture)
+        {
+            m_clFixture = clFixture;
+            m_clPanel = clFixture.clPanel;
         }
 
         static uint dwVolume()
@@ -243,38 +269,38 @@ namespace Tests.Pages
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
             Assert.True(clFirst.Visible);
             // landscape: commissioning, data exchange, cleaning, stand-by, display, calibration, signalling, date and time
-            List<GUIShortcutButton> aclFirst = Buttons(clFirst);
+            List<GUIShortcutButton> aclFirst = SettingsUi.Buttons(clFirst);
             Assert.Equal(8, aclFirst.Count);
 
             // display: a touch on the active brightness's lower half steps it down at once
-            Press(aclFirst[4]);
-            FrmDisplaySettings clDisplay = Open<FrmDisplaySettings>();
+            m_clPanel.Press(aclFirst[4]);
+            FrmDisplaySettings clDisplay = m_clPanel.Open<FrmDisplaySettings>();
             GUIValueSetButton clBrightness = (GUIValueSetButton)Panel.Field(clDisplay, "m_clBtnBrightnessActive");
             m_clPanel.Ui(() => m_clPanel.Touch(clBrightness, clBrightness.Width - 5));
             Assert.Equal(90, stub_device_state(0));
             // the value set's send timeout (1 s) runs out before the form is left
             Thread.Sleep(1500);
-            m_clPanel.Ui(() => m_clPanel.Touch(Home(clDisplay)));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clDisplay)));
 
             // signalling: the feedback volume's upper half raises it and beeps with it
-            Press(aclFirst[6]);
-            FrmSignaling clSignaling = Open<FrmSignaling>();
+            m_clPanel.Press(aclFirst[6]);
+            FrmSignaling clSignaling = m_clPanel.Open<FrmSignaling>();
             GUIValueSetButton clFeedback = (GUIValueSetButton)Panel.Field(clSignaling, "m_clFeedbackVolume");
             m_clPanel.Ui(() => m_clPanel.Touch(clFeedback));
             Assert.Equal(0xFFFFu * 60 / 100 * 0x10001, dwVolume());
             Thread.Sleep(1500);
-            m_clPanel.Ui(() => m_clPanel.Touch(Home(clSignaling)));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clSignaling)));
 
             // leaving each form wrote its settings to the configuration
-            GeneralSettings clWritten = clWrittenSettings();
+            GeneralSettings clWritten = m_clPanel.clWrittenSettings();
             Assert.Equal(90, clWritten.bBrightnessActive);
             Assert.Equal(Volume.Percentage060, clWritten.enButtonFeedbackVolume);
             Assert.True(clWritten.boButtonFeedback);
 
             // data exchange: a stick folder without a configuration is refused for reading
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
-            Press(aclFirst[1]);
-            FrmDataExchange clDataExchange = Open<FrmDataExchange>();
+            m_clPanel.Press(aclFirst[1]);
+            FrmDataExchange clDataExchange = m_clPanel.Open<FrmDataExchange>();
             TreeView clTree = Panel.Find<GUITreeView>(clDataExchange)[0];
             TreeNode clBackup = null;
             for (int i = 0; i < 50 && clBackup == null; i++)
@@ -283,30 +309,30 @@ namespace Tests.Pages
                 m_clPanel.Ui(() => clBackup = clTree.Nodes[0].Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Backup"));
             }
             m_clPanel.Ui(() => clTree.SelectedNode = clBackup);
-            PressAndAnswer((Control)Panel.Field(clDataExchange, "m_clButtonReadConfiguration"), Expect("strTextNoValidConfiguration", DialogResult.OK));
-            m_clPanel.Ui(() => m_clPanel.Touch(Home(clDataExchange)));
+            m_clPanel.PressAndAnswer((Control)Panel.Field(clDataExchange, "m_clButtonReadConfiguration"), SettingsUi.Expect("strTextNoValidConfiguration", DialogResult.OK));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clDataExchange)));
 
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
             // second page: service, script, versions, system state, network, device restart, application restart
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clFirst).First(b => b.enButtonType == SystemButtonType.Forward)));
-            List<GUIShortcutButton> aclSecond = Buttons(clFirst.clNextSubPage);
+            List<GUIShortcutButton> aclSecond = SettingsUi.Buttons(clFirst.clNextSubPage);
             Assert.Equal(7, aclSecond.Count);
 
             // versions: configuration, application, BCU firmware (the stand-in's 0x01), framework and system dates
             string strVersions = null;
-            PressAndAnswer(aclSecond[2], Expect(null, DialogResult.OK, s => strVersions = s));
+            m_clPanel.PressAndAnswer(aclSecond[2], SettingsUi.Expect(null, DialogResult.OK, s => strVersions = s));
             Assert.StartsWith("strCaptionConfigurationVersion: 2.2\r\nstrCaptionApplicationVersion: " + typeof(GUI.GUI).Assembly.GetName().Version
                 + "\r\nstrCaptionFirmwareBauVersion: 0.1\r\n.NET CF: ", strVersions);
             // network: the adapter's settings from the registry
-            PressAndAnswer(aclSecond[4], Expect("strCaptionIpAddressField: 127.0.0.1\r\nstrCaptionSubnetMaskField: 255.0.0.0\r\n"
+            m_clPanel.PressAndAnswer(aclSecond[4], SettingsUi.Expect("strCaptionIpAddressField: 127.0.0.1\r\nstrCaptionSubnetMaskField: 255.0.0.0\r\n"
                 + "strCaptionStandardGatewayField: 127.0.0.1\r\nstrCaptionMacAddressField: 00-50-C2-00-00-01", DialogResult.OK));
             // service: the installer's address
-            PressAndAnswer(aclSecond[0], Expect("strCompany\r\nstrAddress1\r\nstrAddress2\r\nstrAddress3\r\nstrPhone\r\nstrHomepage", DialogResult.OK));
+            m_clPanel.PressAndAnswer(aclSecond[0], SettingsUi.Expect("strCompany\r\nstrAddress1\r\nstrAddress2\r\nstrAddress3\r\nstrPhone\r\nstrHomepage", DialogResult.OK));
 
             // system state: the commissioner's system information, read behind a progress dialog, lists the
             // panel program and the BCU firmware
-            Press(aclSecond[3]);
-            FrmSystemState clSystemState = Open<FrmSystemState>();
+            m_clPanel.Press(aclSecond[3]);
+            FrmSystemState clSystemState = m_clPanel.Open<FrmSystemState>();
             ListView clSoftware = (ListView)Panel.Field(clSystemState, "m_clListViewSoftwareInfo");
             string strSoftware = "";
             for (int i = 0; i < 100 && !strSoftware.Contains("gui.exe"); i++)
@@ -317,41 +343,24 @@ namespace Tests.Pages
             Assert.Contains("gui.exe " + typeof(GUI.GUI).Assembly.GetName().Version, strSoftware);
 
             // script: after the warning, a script on the stick that is not encoded is refused
-            PressAndAnswer(aclSecond[1], Expect("strTextWarningScriptExecute", DialogResult.Yes));
-            FrmScriptExecute clScript = Open<FrmScriptExecute>();
+            m_clPanel.PressAndAnswer(aclSecond[1], SettingsUi.Expect("strTextWarningScriptExecute", DialogResult.Yes));
+            FrmScriptExecute clScript = m_clPanel.Open<FrmScriptExecute>();
             TreeView clFiles = Panel.Find<GUITreeView>(clScript)[0];
             m_clPanel.Ui(() => clFiles.SelectedNode = clFiles.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "SCRIPT.BAT"));
-            PressAndAnswer((Control)Panel.Field(clScript, "m_clButtonScritpExecute"), Expect("strTextInvalidBatchFileHard Disk\\SCRIPT.BAT", DialogResult.OK));
-            m_clPanel.Ui(() => m_clPanel.Touch(Home(clScript)));
+            m_clPanel.PressAndAnswer((Control)Panel.Field(clScript, "m_clButtonScritpExecute"), SettingsUi.Expect("strTextInvalidBatchFileHard Disk\\SCRIPT.BAT", DialogResult.OK));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clScript)));
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
 
             // application restart: the watchdog is told to restart the program, which ends its loops
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clFirst).First(b => b.enButtonType == SystemButtonType.Forward)));
-            Press(aclSecond[6]);
+            m_clPanel.Press(aclSecond[6]);
             for (int i = 0; i < 50 && m_clFixture.clWatchdog.Count(WatchdogMessages.csdwForce) == 0; i++)
             {
                 Thread.Sleep(100);
             }
             Assert.Equal(1, m_clFixture.clWatchdog.Count(WatchdogMessages.csdwForce));
             Assert.Equal(0, m_clFixture.clWatchdog.Count(WatchdogMessages.csdwReboot));
-        }
-
-        /// <summary>An answer that checks the box's text (null: any) and hands it on.</summary>
-        static Func<string, DialogResult> Expect(string strText, DialogResult enAnswer, Action<string> clText = null)
-        {
-            return delegate(string strShown)
-            {
-                if (strText != null)
-                {
-                    Assert.Equal(strText, strShown);
-                }
-                if (clText != null)
-                {
-                    clText(strShown);
-                }
-                return enAnswer;
-            };
         }
     }
 }

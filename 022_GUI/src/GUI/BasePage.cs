@@ -113,6 +113,9 @@ namespace GUI
 				// setting the clock updates the label at once.
 				m_clTimeUpdateDelegate = new DeviceSettings.SystemTime.SystemTimeUpdatedDelegate(Program_WatchTimerTickEvent);
 				DeviceSettings.SystemTime.SystemTimeUpdated += m_clTimeUpdateDelegate;
+				// The window stands from here on, as a form's window does on the device from its
+				// construction: the ticks are invoked on it also before the page is first shown.
+				CreateHandle();
 			}
 			// Stored for the password check that runs before this page is shown.
 			this.boPasswordProtection = boPasswordProtection;

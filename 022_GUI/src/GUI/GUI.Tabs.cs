@@ -1185,7 +1185,8 @@ namespace GUIControls
             }
             else
             {
-                drawBitmap = m_clBmpLocked;
+                // A button made without a locked picture keeps its released one while disabled.
+                drawBitmap = m_clBmpLocked ?? m_clBmpReleased;
                 txtcolor = GUI.clTextColorOffReleased;
                 txtrect = new Rectangle(ClientRectangle.X, ClientRectangle.Y, ClientRectangle.Width, 
                         ClientRectangle.Height - GUI.cwFunctionBorderBottom);
