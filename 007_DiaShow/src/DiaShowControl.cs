@@ -23,7 +23,7 @@ namespace DiaShow
 	{
 		/// <summary>
 		/// Floor for the image change delay in ms; a smaller requested delay is raised to this
-		/// value in NoStandBy mode.
+		/// value in SlideShow mode.
 		/// </summary>
 		public const int csdwImageChangeDelayMin	= 1000;
 
@@ -71,7 +71,7 @@ namespace DiaShow
 		/// </summary>
 		/// <param name="strDirectoryImages">Directory where the images are located (no subdirectories).</param>
 		/// <param name="enStandByMode"></param>
-		/// <param name="sdwImageChangeDelay">Delay in ms. Ignored if slide show mode is selected.</param>
+		/// <param name="sdwImageChangeDelay">Delay in ms. Ignored if static picture mode is selected.</param>
 		/// <param name="strDirectoryBase">Default value: Directory where the binary or the specified image directory is located.
 		/// Image directory: Directory where all image files are located specified (parameter value of the advanced property page).</param>
 		public DiaShowControl( String strDirectoryImages,
@@ -104,7 +104,7 @@ namespace DiaShow
 
 				switch ( enStandByMode )
 				{
-					case StandByMode.NoStandBy:
+					case StandByMode.SlideShow:
 						// Set delay.
 						if ( sdwImageChangeDelay < csdwImageChangeDelayMin )
 						{
@@ -116,7 +116,7 @@ namespace DiaShow
 						}
 					break;
 
-					case StandByMode.SlideShow:
+					case StandByMode.StaticPicture:
 						// Set delay.
 						m_sdwImageChangeDelay = -1;
 					break;

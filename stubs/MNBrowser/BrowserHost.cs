@@ -35,7 +35,8 @@ namespace MNBrowser
     /// </summary>
     public const string cstrHomePage = "about:home";
 
-    private Dictionary<byte, BrowserWindow> m_clWindows = new Dictionary<byte, BrowserWindow>();
+    // the browser's own window 0 stands from its start (the device program moves and shows it without creating it)
+    private Dictionary<byte, BrowserWindow> m_clWindows = new Dictionary<byte, BrowserWindow> { { 0, new BrowserWindow() } };
 
     public static int Main(string[] astrArgs)
     {

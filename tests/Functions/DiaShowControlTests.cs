@@ -62,7 +62,7 @@ namespace Tests.Functions
         {
           clForm = new Form();
           clForm.Size = new Size(200, 100);
-          clDiaShow = new DiaShowControl(strImages, StandByMode.NoStandBy, 0, strBase, LogLevel.Verbose);
+          clDiaShow = new DiaShowControl(strImages, StandByMode.SlideShow, 0, strBase, LogLevel.Verbose);
           clDiaShow.Dock = DockStyle.Fill;
           clDiaShow.OnTerminateRequest += delegate() { clTerminateRequested.Set(); };
           clDiaShow.OnExceptionOccured += delegate(Exception clException) { clFailure = clException; };

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -51,6 +52,10 @@ namespace Tests.Pages
             clBlocks.AddRange(aabPages);
             ConfigImage.strWrite(strEtsPlugIn, 0x0202, 0, clBlocks.ToArray());
             ConfigImage.Text(strEtsPlugIn, 1, 0x0000, "en=English");
+            foreach (KeyValuePair<ushort, string> clText in clTexts)
+            {
+                ConfigImage.Text(strEtsPlugIn, 1, clText.Key, clText.Value);
+            }
             File.WriteAllText(Path.Combine(strEtsPlugIn, "tables_i.hex"), strTables());
 
             // the browser the program starts (stand-in stubs/MNBrowser on the default port of BrowserInterface) and its empty page
@@ -459,6 +464,73 @@ namespace Tests.Pages
             catch (IOException)
             {
             }
+        }
+
+        /// <summary>Texts of language 1 by reference, written into the image of each panel started after (none by default).</summary>
+        public static readonly Dictionary<ushort, string> clTexts = new Dictionary<ushort, string>();
+
+        /// <summary>
+        /// Runs clAction on the thread "GUI" and handles the dialogs (BaseDialog) it opens, in turn, each
+        /// with the next of aclAnswers, from within their own loops (see TouchIntoDialog); waits until
+        /// all are handled.
+        /// </summary>
+        public void AnswerDialogs(Action clAction, params Action<BaseDialog>[] aclAnswers)
+        {
+            ManualResetEvent clDone = new ManualResetEvent(false);
+            List<Form> clAnswered = new List<Form>();
+            UiLater(delegate
+            {
+                System.Windows.Forms.Timer clTimer = new System.Windows.Forms.Timer();
+                clTimer.Interval = 200;
+                clTimer.Tick += delegate
+                {
+                    foreach (Form clForm in new List<Form>(Application.OpenForms.Cast<Form>()))
+                    {
+                        if (clForm is BaseDialog && clForm.Visible && !clAnswered.Contains(clForm))
+                        {
+                            clAnswered.Add(clForm);
+                            if (clAnswered.Count == aclAnswers.Length)
+                            {
+                                clTimer.Stop();
+                            }
+                            try
+                            {
+                                aclAnswers[clAnswered.Count - 1]((BaseDialog)clForm);
+                            }
+                            catch (Exception clException)
+                            {
+                                Record(clException);
+                            }
+                            if (clAnswered.Count == aclAnswers.Length)
+                            {
+                                clDone.Set();
+                            }
+                            return;
+                        }
+                    }
+                };
+                clTimer.Start();
+                clAction();
+            });
+            if (!clDone.WaitOne(15000))
+            {
+                throw new TimeoutException(clAnswered.Count + " of " + aclAnswers.Length + " dialogs: " + strExceptions());
+            }
+        }
+
+        /// <summary>A touch on the dialog's button that gives enResult.</summary>
+        public static void Answer(BaseDialog clDialog, DialogResult enResult)
+        {
+            Raise(Find<GUIControls.GUIGenericButton>(clDialog).First(b => b.enDialogResult == enResult), "OnClick", EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Ends the message loop of the (hidden) start window: Mono's X11 driver lets a second UI thread
+        /// take the expose event that a dialog's scrolling waits for, which hangs the dialog.
+        /// </summary>
+        public void EndStartWindowLoop()
+        {
+            Get<DebugStartWindow>("clStartUpWindow").Invoke(new Action(Application.ExitThread));
         }
     }
 }

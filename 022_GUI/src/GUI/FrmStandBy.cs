@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using DiaShow;
 using FileHandling.Logging;
@@ -38,18 +39,19 @@ namespace GUI
 			MouseUp += new MouseEventHandler(OnTouchUp);
 			try
 			{
-				m_clDiaShow = new DiaShowControl(strDirectoryPictures, GUI.clGeneralSettings.enStandByMode, bPictureChangeDelay * 1000,
-					GUI.cstrDiaShowLogPath, LogLevelSettings.enDiaShow);
+				// The folders in this platform's separator: the picture loader does not map '\\'.
+				m_clDiaShow = new DiaShowControl(strDirectoryPictures.Replace('\\', Path.DirectorySeparatorChar), GUI.clGeneralSettings.enStandByMode,
+					bPictureChangeDelay * 1000, GUI.cstrDiaShowLogPath.Replace('\\', Path.DirectorySeparatorChar), LogLevelSettings.enDiaShow);
 				m_clDiaShow.Dock = DockStyle.Fill;
 				m_clDiaShow.MouseDown += new MouseEventHandler(OnTouchDown);
 				m_clDiaShow.MouseUp += new MouseEventHandler(OnTouchUp);
 				Controls.Add(m_clDiaShow);
-				m_clDiaShow.Init();
+				Shown += new EventHandler(OnShown);
 			}
 			catch (Exception ex)
 			{
 				// Without pictures the stand-by screen stays dark.
-				Program.clLogFile.WriteLine("Dia show not available: " + ex.Message, LogCategory.Warning);
+				Program.clLogFile.WriteLine("Dia show not available: " + ex.Message + " " + ((ex.InnerException != null) ? ex.InnerException.Message : ""), LogCategory.Warning);
 				m_clDiaShow = null;
 			}
 			DisplayStateChanged(boDisplayOff);
@@ -66,6 +68,14 @@ namespace GUI
 			{
 				m_clDiaShow.Visible = !boOff;
 			}
+		}
+
+		/// <summary>
+		/// Starts the slide show once the form stands: its picture changes are invoked on the control.
+		/// </summary>
+		private void OnShown(object sender, EventArgs e)
+		{
+			m_clDiaShow.Init();
 		}
 
 		public void Quit()
