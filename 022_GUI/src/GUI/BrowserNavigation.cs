@@ -379,7 +379,8 @@ namespace GUI
         {
           this.m_clBrowserInterface.WindowHide(m_cbWindowID);
           this.CheckBrowserResponse();
-          this.m_clBrowserInterface.Navigate(m_cbWindowID, m_cstrFileEmptyBrowserPage);
+          // the page's path in this platform's separator, which the URL check (System.Uri) takes as a file
+          this.m_clBrowserInterface.Navigate(m_cbWindowID, m_cstrFileEmptyBrowserPage.Replace('\\', Path.DirectorySeparatorChar));
           this.CheckBrowserResponse();
         }
         catch (Exception ex)
