@@ -151,8 +151,12 @@ namespace Tests.Pages
                 MouseEventArgs clArgs = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
                 m_clPanel.Ui(() => Panel.Raise(clForm, "OnMouseDown", clArgs));
                 Thread.Sleep((int)GUI.GUI.cdwShortLongBorderMs + 200);
+                FrmStandBy clStandByAtQuestion = clForm;
                 m_clPanel.AnswerDialogs(() => Panel.Raise(clForm, "OnMouseUp", clArgs),
-                    d => Panel.Answer(d, DialogResult.Yes), d => Panel.Answer(d, DialogResult.OK));
+                    d => { clStandByAtQuestion = Panel.Get<FrmStandBy>("clFrmStandBy"); Panel.Answer(d, DialogResult.Yes); },
+                    d => Panel.Answer(d, DialogResult.OK));
+                // the question ended stand-by
+                Assert.Null(clStandByAtQuestion);
                 Assert.True(boWaitFor(() => clWatchdog.Count(WatchdogMessages.csdwReboot) == 1));
                 Assert.True(boWaitFor(() => boRegistryWritten("CalibrationData", stStart)));
             }

@@ -33,6 +33,8 @@ namespace GUI
 		public FrmStandBy(String strDirectoryPictures, Byte bPictureChangeDelay, Boolean boDisplayOff)
 		{
 			FormBorderStyle = FormBorderStyle.None;
+			// the screen's size as the pages have it (a window manager may be missing to maximize it)
+			Size = new Size(GUI.cwScreenWidth, GUI.cwScreenHeight);
 			WindowState = FormWindowState.Maximized;
 			BackColor = Color.Black;
 			MouseDown += new MouseEventHandler(OnTouchDown);
@@ -78,8 +80,12 @@ namespace GUI
 			m_clDiaShow.Init();
 		}
 
+		/// <summary>
+		/// Called while a dialog opens, which disables this form; a disabled form would not close.
+		/// </summary>
 		public void Quit()
 		{
+			Enabled = true;
 			Close();
 		}
 
