@@ -24,6 +24,9 @@ trap 'kill "${pids[@]}" 2>/dev/null' EXIT
 # device data
 mkdir -p "/Application Data/Eib/Gui" /Windows "/Storage Card"
 cp "$root/022_GUI/Gui/LogLevelSettings.xml" "/Application Data/Eib/Gui/"
+# the slide show's stock pictures for a picture it cannot show (stand-by shows the pictures of \Storage Card\dia)
+mkdir -p "/Application Data/Eib/DiaShow/ErrorImages" "/Storage Card/dia"
+for p in OutOfMemory InvalidFormat; do convert -size 800x480 xc:gray "/Application Data/Eib/DiaShow/ErrorImages/$p.jpg"; done
 # the loader drivers of the device image (TI text), plain: the programmer loads them into the BCU's RAM
 mkdir -p "/Application Data/Eib/BslProg/Drivers"
 printf '@0220\r\n31 40 00 0A 3F 40 00 00 B0 12 34 12 30 41 00 00\r\nq\r\n' > "/Application Data/Eib/BslProg/Drivers/BSL_Driver_V160_Complete.txt"
