@@ -134,6 +134,17 @@ namespace Tests.Pages
             // the next touch goes to the new link
             m_clPanel.Ui(() => m_clPanel.Touch(clShortcut));
             Assert.Equal("0;4;http://127.0.0.1/other.html -> 0;4;OK;http://127.0.0.1/other.html", m_clFixture.strBrowserLine("0;4;"));
+
+            // a link that is no URL is refused with a message, the bar closes
+            ((TButton)clShortcut.Tag).strBrowserLink = "other.html";
+            string strMessage = null;
+            m_clPanel.AnswerDialogs(() => m_clPanel.Touch(clShortcut), delegate(BaseDialog clDialog)
+            {
+                strMessage = ((TextBox)Panel.Field(clDialog, "m_clMessageTextBox")).Text;
+                Panel.Answer(clDialog, DialogResult.OK);
+            });
+            Assert.EndsWith(" other.html", strMessage);
+            Assert.True(boWaitFor(() => !clBar.Visible));
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
 
@@ -144,7 +155,7 @@ namespace Tests.Pages
         }
 
         [Fact]
-        public void DebugMenuLocksButtonsOpensNextPageAndBifTestPageWritesObject()
+        public void DebugMenuLocksNavigatesAsksPasswordAndBifTestPageWritesObject()
         {
             GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
             m_clPanel.Ui(() => clHome.Show());
@@ -158,6 +169,20 @@ namespace Tests.Pages
             // navigation to the page with the next id
             m_clPanel.Ui(() => clMenuItem(clHome, "Navigation", "Next").PerformClick());
             Assert.True(GUI.GUI.clGUIPages[3].Visible);
+
+            // the password test asks for the administrator's password
+            string strMessage = null;
+            m_clPanel.AnswerDialogs(() => clMenuItem(clHome, "Test", "Password").PerformClick(), delegate(BaseDialog clDialog)
+            {
+                Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnUser1"), "OnClick", EventArgs.Empty);
+                ((Control)Panel.Field(clDialog, "m_clTxtBxPassword")).Text = "1234";
+                Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnOk"), "OnClick", EventArgs.Empty);
+            }, delegate(BaseDialog clDialog)
+            {
+                strMessage = ((TextBox)Panel.Field(clDialog, "m_clMessageTextBox")).Text;
+                Panel.Answer(clDialog, DialogResult.OK);
+            });
+            Assert.Equal("Password correct", strMessage);
 
             // the BIF test page writes an object value (decimal number, hex value) to the bus
             m_clPanel.Ui(() => clMenuItem(clHome, "Test", "Test Page Bif").PerformClick());
