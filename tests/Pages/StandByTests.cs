@@ -23,10 +23,14 @@ namespace Tests.Pages
     {
         public const string cstrDiaShowLog = @"\Application Data\Eib\DiaShow\LogFile.txt";
         public readonly Panel clPanel;
-        readonly string[] m_astrCreated = { "/Storage Card/dia", "/Application Data/Eib/DiaShow" };
+        readonly string[] m_astrCreated;
 
         public StandByPanel()
         {
+            // the folders the program names, unless they stand already (then the pictures and the log)
+            m_astrCreated = new[] { "/Storage Card/dia", "/Application Data/Eib/DiaShow" }.Where(d => !Directory.Exists(d))
+                .Concat(new[] { "/Storage Card/dia/a.png", "/Storage Card/dia/b.png" }).ToArray();
+            File.Delete(cstrDiaShowLog);
             // the picture loader takes no '\\' paths
             Picture("/Storage Card/dia/a.png", Color.Red, ImageFormat.Png);
             Picture("/Storage Card/dia/b.png", Color.Blue, ImageFormat.Png);
@@ -60,10 +64,15 @@ namespace Tests.Pages
         public void Dispose()
         {
             clPanel.Dispose();
-            foreach (string strDirectory in m_astrCreated)
+            foreach (string strPath in m_astrCreated)
             {
-                Directory.Delete(strDirectory, true);
+                if (Directory.Exists(strPath))
+                {
+                    Directory.Delete(strPath, true);
+                }
+                File.Delete(strPath);
             }
+            File.Delete(cstrDiaShowLog);
         }
     }
 
