@@ -63,6 +63,8 @@ namespace Tests.Pages
 
         public void Dispose()
         {
+            // the stand-by timer (static) would fire on the closed panel during a later test
+            Panel.Call("StopStandByTimer");
             clPanel.Dispose();
             foreach (string strPath in m_astrCreated)
             {
