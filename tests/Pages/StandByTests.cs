@@ -63,8 +63,9 @@ namespace Tests.Pages
 
         public void Dispose()
         {
-            // the stand-by timer (static) would fire on the closed panel during a later test
-            Panel.Call("StopStandByTimer");
+            // the program's stand-by timer (static), re-armed by any later touch, would fire on the closed panel
+            Panel.Get<System.Threading.Timer>("m_clStandByTimer").Dispose();
+            Panel.Set("m_clStandByTimer", null);
             clPanel.Dispose();
             foreach (string strPath in m_astrCreated)
             {
