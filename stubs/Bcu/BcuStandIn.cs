@@ -14,8 +14,11 @@ namespace BcuStandIn
   /// It keeps object values and a small memory (BCU version at 0xB6E9, address table with the physical
   /// address), confirms requests, answers reads, toggles learn mode and reports faults as the BCU's
   /// error report indications.
-  /// Start: mono BcuStandIn.exe &lt;device&gt; [--version 0xNN] [--address area.line.device]
-  /// (&lt;device&gt;: the BCU end of a pty pair, e.g. socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.bcu).
+  /// Start: mono BcuStandIn.exe &lt;device&gt; [--version 0xNN] [--address area.line.device] [--gpio FILE]
+  /// (&lt;device&gt;: the BCU end of a pty pair, e.g. socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.bcu;
+  /// FILE: the record of the panel's GPIO lines that the MNCFHWLib stand-in writes where MNCFHWLIB_RECORD names it:
+  /// the BCU's reset line is GPIO 52, its TCK line GPIO 48; when reset is released without TCK pulses in between,
+  /// the BCU restarts its application and sends the reset indication, with pulses it stays in its loader).
   /// Lines on stdin play the bus side:
   ///   update N HEX   an object changed on the bus: keep and indicate it (0x80)
   ///   set N HEX      preset an object value without indication
@@ -65,6 +68,9 @@ namespace BcuStandIn
     private static readonly Dictionary<ushort, byte> s_clMemory = new Dictionary<ushort, byte>();
     private static bool s_boLearnMode;
     private static volatile bool s_boMute;
+    private static string s_strGpioRecord;
+    private const string cstrResetLine = "52";
+    private const string cstrTckLine = "48";
 
     private static int Main(string[] astrArgs)
     {
@@ -79,6 +85,8 @@ namespace BcuStandIn
       {
         if (astrArgs[i] == "--version")
           bVersion = (byte)ParseNumber(astrArgs[i + 1]);
+        else if (astrArgs[i] == "--gpio")
+          s_strGpioRecord = astrArgs[i + 1];
         else if (astrArgs[i] == "--address")
         {
           string[] astrParts = astrArgs[i + 1].Split('.');
@@ -96,6 +104,8 @@ namespace BcuStandIn
       Thread clReceiver = new Thread(ReceiveLoop);
       clReceiver.IsBackground = true;
       clReceiver.Start();
+      if (s_strGpioRecord != null)
+        new Thread(WatchResetLine) { IsBackground = true }.Start();
       Log("ready");
 
       string strLine;
@@ -300,6 +310,50 @@ namespace BcuStandIn
           return;
       }
       Send(new byte[] { ErrorReportIndication, FrameLengthIncompatible });
+    }
+
+    /// <summary>
+    /// Follows the GPIO record: reset held low ("52:O0"), then released ("52:I.." or "52:O1"): the reset indication,
+    /// unless TCK was pulsed meanwhile (the loader is entered).
+    /// </summary>
+    private static void WatchResetLine()
+    {
+      long qwPosition = 0;
+      bool boInReset = false;
+      bool boLoader = false;
+      while (true)
+      {
+        Thread.Sleep(10);
+        if (!System.IO.File.Exists(s_strGpioRecord))
+          continue;
+        string strNew;
+        using (System.IO.FileStream clStream = new System.IO.FileStream(s_strGpioRecord, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+        {
+          clStream.Position = qwPosition;
+          strNew = new System.IO.StreamReader(clStream).ReadToEnd();
+        }
+        int sdwEnd = strNew.LastIndexOf('\n') + 1;
+        qwPosition += System.Text.Encoding.ASCII.GetByteCount(strNew.Substring(0, sdwEnd));
+        foreach (string strLine in strNew.Substring(0, sdwEnd).Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+          string[] astrParts = strLine.Split(':');
+          if (astrParts[0] == cstrResetLine && astrParts[1] == "O0")
+          {
+            boInReset = true;
+            boLoader = false;
+          }
+          else if (astrParts[0] == cstrTckLine && boInReset)
+            boLoader = true;
+          else if (astrParts[0] == cstrResetLine && boInReset)
+          {
+            boInReset = false;
+            Log("reset line released" + (boLoader ? " (loader)" : ""));
+            if (!boLoader)
+              lock (s_clLock)
+                Reset();
+          }
+        }
+      }
     }
 
     private static void Reset()

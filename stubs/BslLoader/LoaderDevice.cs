@@ -24,6 +24,8 @@ namespace BslLoader
 
         public readonly byte[] abMemory = new byte[0x10000];
         public readonly List<string> clCommands = new List<string>();
+        /// <summary>Where each command frame is also written as it comes ("CMD ADDR LEN"), e.g. the console; null: nowhere.</summary>
+        public TextWriter clRecord;
         public int iBaudRate = 9600;
         public ushort wBslVersion = cwVersionRom;
         public bool boLocked = true;
@@ -154,6 +156,7 @@ namespace BslLoader
             lock (clCommands)
             {
                 clCommands.Add(bCommand.ToString("X2") + " " + iAddress.ToString("X4") + " " + iLength.ToString("X4"));
+                if (clRecord != null) clRecord.WriteLine(clCommands[clCommands.Count - 1]);
             }
 
             switch (bCommand)
@@ -254,6 +257,7 @@ namespace BslLoader
             using (LoaderDevice clDevice = new LoaderDevice(astrArguments[0]))
             {
                 if (astrArguments.Length > 1) clDevice.LoadHex(astrArguments[1]);
+                clDevice.clRecord = Console.Out;
                 Console.WriteLine("BSL loader stand-in on " + astrArguments[0] + "; Enter ends it.");
                 Console.ReadLine();
             }

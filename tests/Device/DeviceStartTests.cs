@@ -84,6 +84,10 @@ namespace Tests.DeviceProgram
             // The BCU firmware the panel leaves the factory with; a stick without one keeps it.
             Directory.CreateDirectory("/Application Data/Eib/EtsPlugIn/msp");
             HexImage.Write("/Application Data/Eib/EtsPlugIn/msp/TOUCH2.HEX", new[] { new KeyValuePair<ushort, byte[]>(0xFF50, System.Text.Encoding.ASCII.GetBytes("TOUCH2,BCU,MSP430,F149,V1.0,2026-01-01,12:00\0")) });
+            // The XScale application the panel leaves the factory with: the device program's own files, which the
+            // commissioner lists in its system information after each download.
+            Directory.CreateDirectory("/Application Data/Eib/EtsPlugIn/xs/programfiles/applicationxscale");
+            File.Copy(typeof(GUI.GUI).Assembly.Location, "/Application Data/Eib/EtsPlugIn/xs/programfiles/applicationxscale/GUI.exe", true);
             Microsoft.Win32.RegistryKey clKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("System\\GDI\\ROTATION");
             clKey.SetValue("Angle", 0);
             clKey.Close();

@@ -1,9 +1,12 @@
 /* Stand-in for the device's hardware library MNCFHWLib.dll (GPIO lines of the XScale board).
  * Each GPIO keeps its direction and level in memory; every set is also appended to a history
  * ("<pin>:<O|I><level> " per change), so a reset or loader-entry sequence can be observed:
- * GPIOStubLevel(pin), GPIOStubDirection(pin), GPIOStubHistory(buf, len), GPIOStubClear(). */
+ * GPIOStubLevel(pin), GPIOStubDirection(pin), GPIOStubHistory(buf, len), GPIOStubClear().
+ * Where the environment names a file in MNCFHWLIB_RECORD, each change is also appended there as a line
+ * "<pin>:<O|I><level>": the lines the board wires to other chips (e.g. the BCU's reset) are seen there. */
 #include <pthread.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 #define GPIO_COUNT 128
@@ -48,6 +51,8 @@ int GPIOSet(unsigned dwHandle, int boState)
         size_t n = strlen(s_history);
         if (n + 16 < sizeof(s_history))
             snprintf(s_history + n, sizeof(s_history) - n, "%d:%c%d ", pin, s_output[pin] ? 'O' : 'I', s_level[pin]);
+        FILE *f = getenv("MNCFHWLIB_RECORD") ? fopen(getenv("MNCFHWLIB_RECORD"), "a") : NULL;
+        if (f) { fprintf(f, "%d:%c%d\n", pin, s_output[pin] ? 'O' : 'I', s_level[pin]); fclose(f); }
         rc = 1;
     }
     pthread_mutex_unlock(&s_lock);

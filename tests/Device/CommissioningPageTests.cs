@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.DeviceProgram
+{
+    /// <summary>
+    /// The commissioning start-up page that the start ends on with unsigned pictures: a configuration
+    /// folder on the stick ("Hard Disk", seen from the working folder) is read into the device's image,
+    /// then the program asks the watchdog for a restart and ends.
+    /// </summary>
+    public class CommissioningPageTests : IDisposable
+    {
+        readonly string m_strDirectory;
+        readonly string m_strCurrentDirectory = Environment.CurrentDirectory;
+
+        public CommissioningPageTests()
+        {
+            m_strDirectory = Path.Combine(Path.GetTempPath(), "CommissioningPageTests" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_strDirectory);
+            DeviceStartTests.InstallDevice();
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = m_strCurrentDirectory;
+            DeviceStartTests.Shell("rm -rf '" + m_strDirectory + "'");
+        }
+
+        static T Member<T>(object clObject, string strName)
+        {
+            return (T)clObject.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(clObject);
+        }
+
+        [Fact]
+        public void ConfigurationFolderOnStickIsReadThenWatchdogRestarts()
+        {
+            // The stick as stubs/device-start.sh lays it out: an image with its tables and hash table, and
+            // the names the program asks for relative to the root, with '\', beside it.
+            string strStick = Path.Combine(m_strDirectory, "Hard Disk", "Configuration");
+            DeviceStartTests.Shell("mkdir -p '" + strStick + "' && cp -r '" + DeviceStartTests.strRoot() + "/sample/EtsPlugIn/.' '" + strStick + "'");
+            File.WriteAllText(Path.Combine(strStick, "tables_e.hex"), ":00000001FF\r\n");
+            File.WriteAllText(Path.Combine(strStick, "tables_i.hex"), ":00000001FF\r\n");
+            string strHashTable = "<?xml version=\"1.0\"?>\n<hashtable version=\"1.0\">\n  <config.hex>" + Guid.NewGuid().ToString("N") + "</config.hex>\n</hashtable>\n";
+            File.WriteAllText(Path.Combine(strStick, "hashtable.xml"), strHashTable);
+            DeviceStartTests.Shell("cd '" + m_strDirectory + "' && ln -s 'Hard Disk/Configuration' 'Hard Disk\\Configuration'"
+                + " && for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX;"
+                + " do ln -s \"Hard Disk/Configuration/${n%%:*}\" 'Hard Disk\\Configuration\\'\"${n#*:}\"; done");
+            Environment.CurrentDirectory = m_strDirectory;
+
+            using (WatchdogMessages clWatchdog = new WatchdogMessages())
+            {
+                Type clProgram = typeof(GUI.GUI).Assembly.GetType("GUI.Program");
+                clProgram.GetField("m_hWatchDogMessageReceiver", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clWatchdog.Hwnd);
+                GUI.PageCommissioningStartup clPage = null;
+                Thread clGui = new Thread(() =>
+                {
+                    // Until the page stands, the program's start window takes the page's calls.
+                    Form clStartWindow = new Form();
+                    IntPtr hStartWindow = clStartWindow.Handle;
+                    clProgram.GetField("clStartPage").SetValue(null, clStartWindow);
+                    clPage = new GUI.PageCommissioningStartup();
+                    clProgram.GetField("clStartPage").SetValue(null, clPage);
+                    Application.Run(clPage);
+                });
+                clGui.Start();
+
+                // The stick's folders are shown; the configuration folder is chosen and read.
+                TreeView clTree = null;
+                Assert.True(DeviceStartTests.WaitFor(() => clPage != null && clPage.IsHandleCreated
+                    && (bool)clPage.Invoke(new Func<bool>(() => (clTree = Member<TreeView>(clPage, "m_clTreeView")).Nodes[0].Nodes.Count == 1)), 20000));
+                clPage.Invoke(new Action(() => clTree.SelectedNode = clTree.Nodes[0].Nodes[0]));
+                clPage.Invoke(new Action(() => Member<Button>(clPage, "m_clBtnReadConfiguration").PerformClick()));
+
+                // The message that the configuration has been read is acknowledged; the watchdog is forced.
+                Form clMessage = null;
+                Assert.True(DeviceStartTests.WaitFor(() => (clMessage = FindMessageBox()) != null, 60000));
+                clMessage.Invoke(new Action(clMessage.Close));
+                Assert.True(clGui.Join(20000));
+                Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
+                Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
+                Assert.True(File.Exists("/Application Data/Eib/EtsPlugIn/System/bgnd/Base.png"));
+            }
+        }
+
+        static Form FindMessageBox()
+        {
+            foreach (Form clForm in Application.OpenForms)
+            {
+                if (clForm.GetType().Name.Contains("MessageBox"))
+                {
+                    return clForm;
+                }
+            }
+            return null;
+        }
+    }
+}
