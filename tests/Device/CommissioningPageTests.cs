@@ -16,6 +16,7 @@ namespace Tests.DeviceProgram
     {
         readonly string m_strDirectory;
         readonly string m_strCurrentDirectory = Environment.CurrentDirectory;
+        volatile GUI.PageCommissioningStartup m_clPage;
 
         public CommissioningPageTests()
         {
@@ -55,18 +56,8 @@ namespace Tests.DeviceProgram
             {
                 Type clProgram = typeof(GUI.GUI).Assembly.GetType("GUI.Program");
                 clProgram.GetField("m_hWatchDogMessageReceiver", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clWatchdog.Hwnd);
-                GUI.PageCommissioningStartup clPage = null;
-                Thread clGui = new Thread(() =>
-                {
-                    // Until the page stands, the program's start window takes the page's calls.
-                    Form clStartWindow = new Form();
-                    IntPtr hStartWindow = clStartWindow.Handle;
-                    clProgram.GetField("clStartPage").SetValue(null, clStartWindow);
-                    clPage = new GUI.PageCommissioningStartup();
-                    clProgram.GetField("clStartPage").SetValue(null, clPage);
-                    Application.Run(clPage);
-                });
-                clGui.Start();
+                Thread clGui = StartPage();
+                GUI.PageCommissioningStartup clPage = m_clPage;
 
                 // The stick's folders are shown; the configuration folder is chosen and read.
                 TreeView clTree = null;
@@ -84,6 +75,39 @@ namespace Tests.DeviceProgram
                 Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
                 Assert.True(File.Exists("/Application Data/Eib/EtsPlugIn/System/bgnd/Base.png"));
             }
+        }
+
+        /// <summary>Ctrl+Alt+Del on the stick's tree ends the program, as an escape from the page.</summary>
+        [Fact]
+        public void CtrlAltDelOnTheTreeEndsTheProgram()
+        {
+            Thread clGui = StartPage();
+
+            m_clPage.Invoke(new Action(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Member<TreeView>(m_clPage, "m_clTreeView"), new object[] { new KeyEventArgs(Keys.Control | Keys.Alt | Keys.Delete) })));
+
+            Assert.True(clGui.Join(20000));
+        }
+
+        /// <summary>
+        /// Runs the page on a thread of its own as the start does; returns once its window stands.
+        /// </summary>
+        Thread StartPage()
+        {
+            Type clProgram = typeof(GUI.GUI).Assembly.GetType("GUI.Program");
+            Thread clGui = new Thread(() =>
+            {
+                // Until the page stands, the program's start window takes the page's calls.
+                Form clStartWindow = new Form();
+                IntPtr hStartWindow = clStartWindow.Handle;
+                clProgram.GetField("clStartPage").SetValue(null, clStartWindow);
+                m_clPage = new GUI.PageCommissioningStartup();
+                clProgram.GetField("clStartPage").SetValue(null, m_clPage);
+                Application.Run(m_clPage);
+            });
+            clGui.Start();
+            Assert.True(DeviceStartTests.WaitFor(() => m_clPage != null && m_clPage.IsHandleCreated, 20000));
+            return clGui;
         }
 
         static Form FindMessageBox()

@@ -3,8 +3,11 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using BcuInterfacing;
+using BslProg;
 using Configuration;
 using FileHandling.Logging;
+using Tests.Bus;
 using Tests.Configuration;
 using Xunit;
 
@@ -60,6 +63,41 @@ namespace Tests.DeviceProgram
                 }
                 Assert.Equal(1, clWatchdog.Count(sdwMessage));
                 Assert.Equal(0, clWatchdog.Count(WatchdogMessages.csdwRetrigger));
+            }
+        }
+
+        /// <summary>
+        /// The start's BCU reset: the programmer pulls the BCU's reset line (GPIO 52) low and releases it;
+        /// the BCU, which sees the line, restarts and indicates its reset to the opened interface.
+        /// </summary>
+        [Fact]
+        public void ResetThroughTheResetLineReachesTheBcuInterface()
+        {
+            string strRecord = Path.Combine(m_strDirectory, "gpio.txt");
+            string strDrivers = Path.Combine(m_strDirectory, "BslProg", "Drivers");
+            Directory.CreateDirectory(strDrivers);
+            File.WriteAllText(Path.Combine(strDrivers, "BSL_Driver_V160_Complete.txt"), "@0220\r\n31 40 00 0A\r\nq\r\n");
+            File.WriteAllText(Path.Combine(strDrivers, "BSL_Driver_V110_Patch.txt"), "@0220\r\n31 40 00 0A\r\nq\r\n");
+            Environment.SetEnvironmentVariable("MNCFHWLIB_RECORD", strRecord);
+            try
+            {
+                using (BcuStandInFixture clBcu = new BcuStandInFixture("--gpio \"" + strRecord + "\""))
+                using (BcuInterface clBcuInterface = new BcuInterface(clBcu.PortName, 115200, Path.Combine(m_strDirectory, "BcuInterfacing"), LogLevel.Off))
+                using (Programmer clProgrammer = new Programmer("COM1", Path.Combine(m_strDirectory, "BslProg"), LogLevel.Off))
+                {
+                    ManualResetEvent clReset = new ManualResetEvent(false);
+                    clBcuInterface.OnResetIndication += delegate { clReset.Set(); };
+                    clBcuInterface.Open();
+
+                    clProgrammer.ResetDevice();
+
+                    Assert.True(clReset.WaitOne(5000));
+                    Assert.NotNull(clBcu.WaitForLine(s => s == "tx A0", 1000));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MNCFHWLIB_RECORD", null);
             }
         }
 

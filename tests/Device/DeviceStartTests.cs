@@ -222,20 +222,17 @@ namespace Tests.DeviceProgram
         }
 
         /// <summary>
-        /// The commissioner's record asks for new BCU tables: the start writes tables_e.hex of the
-        /// image into the BCU through the loader on COM1 and shows the progress before it goes on.
+        /// A BCU firmware as HEX and MAP in strFolder: serial numbers, table references, version text at 0xFF50, vectors.
         /// </summary>
-        [Fact]
-        public void StartWithNewTablesWritesThemThroughTheLoader()
+        static void WriteFirmware(string strFolder, string strVersion, byte[] abSerial)
         {
-            string strFirmware = "/Application Data/Eib/EtsPlugIn/msp";
-            Directory.CreateDirectory(strFirmware);
-            byte[] abSerial = { 0x00, 0xC5, 0x11, 0x22, 0x33, 0x44 };
-            HexImage.Write(Path.Combine(strFirmware, "TOUCH2.HEX"), new[] {
+            Directory.CreateDirectory(strFolder);
+            HexImage.Write(Path.Combine(strFolder, "TOUCH2.HEX"), new[] {
                 new KeyValuePair<ushort, byte[]>(0x1080, abSerial),
                 new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x40, 48).ToArray()),
                 new KeyValuePair<ushort, byte[]>(0xF000, abSerial.Concat(new byte[2]).ToArray()),
                 new KeyValuePair<ushort, byte[]>(0xF010, new byte[] { 0xE8, 0x00, 0xE8, 0x10, 0xE8, 0x20, 0x00, 0x00 }),
+                new KeyValuePair<ushort, byte[]>(0xFF50, System.Text.Encoding.ASCII.GetBytes("TOUCH2,BCU,MSP430,F149,V" + strVersion + ",2026-01-01,12:00\0")),
                 new KeyValuePair<ushort, byte[]>(0xFFE0, Enumerable.Repeat(new byte[] { 0x00, 0xE0 }, 16).SelectMany(a => a).ToArray()) });
             string strMap = "";
             foreach (string strSymbol in new[] { "m_pSerialNo F000", "nSerialNo 1080", "nAddrTabRef F010", "nAssocTabRef F012",
@@ -243,12 +240,56 @@ namespace Tests.DeviceProgram
             {
                 strMap += "    " + strSymbol.Replace(" ", "    ") + "    main.r43\r\n    ----\r\n";
             }
-            File.WriteAllText(Path.Combine(strFirmware, "TOUCH2.MAP"), strMap);
-            HexImage.Write("/Application Data/Eib/EtsPlugIn/tables_e.hex", new[] { new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x81, 16).ToArray()) });
+            File.WriteAllText(Path.Combine(strFolder, "TOUCH2.MAP"), strMap);
+        }
+
+        static void WriteRecord(bool boFirmware, bool boTables)
+        {
             File.WriteAllText("/Application Data/Eib/Commissioning/Persistence.xml", "<Commissioner version=\"1.0\">" +
                 "<m_boUpdateFirmwareXscaleIsRequired>false</m_boUpdateFirmwareXscaleIsRequired>" +
-                "<m_boUpdateFirmwareMspIsRequired>false</m_boUpdateFirmwareMspIsRequired>" +
-                "<m_boUpdateTablesIsRequired>true</m_boUpdateTablesIsRequired></Commissioner>");
+                "<m_boUpdateFirmwareMspIsRequired>" + boFirmware + "</m_boUpdateFirmwareMspIsRequired>" +
+                "<m_boUpdateTablesIsRequired>" + boTables + "</m_boUpdateTablesIsRequired></Commissioner>");
+        }
+
+        /// <summary>
+        /// A download left newer BCU firmware in the image: the start updates the BCU from the pair the last
+        /// programming left in \Program Files\ApplicationMsp, keeping the BCU's serial number, shows the
+        /// progress, writes the tables and keeps the new pair as the last programmed one.
+        /// </summary>
+        [Fact]
+        public void StartWithNewFirmwareUpdatesTheBcuThroughTheLoader()
+        {
+            byte[] abSerial = { 0x00, 0x00, 0x0E, 0x00, 0x00, 0x01 };
+            WriteFirmware("/Program Files/ApplicationMsp", "1.0", abSerial);
+            WriteFirmware("/Application Data/Eib/EtsPlugIn/msp", "1.1", new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF });
+            HexImage.Write("/Application Data/Eib/EtsPlugIn/tables_e.hex", new[] { new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x81, 16).ToArray()) });
+            WriteRecord(true, false);
+            using (PseudoTerminalPair clCable = new PseudoTerminalPair(Path.Combine(m_strDirectory, "COM1"), Path.Combine(m_strDirectory, "COM1.bsl")))
+            using (LoaderDevice clLoader = new LoaderDevice(clCable.strDeviceSide))
+            {
+                clLoader.LoadHex("/Program Files/ApplicationMsp/TOUCH2.HEX");
+                StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+                Assert.True(WaitFor(() => Log().Contains("Updating BCU Firmware 100%done"), 60000), Log());
+                Assert.True(WaitFor(() => Log().Contains("Writing BCU tables"), 20000), Log());
+                Assert.Equal("V1.1", System.Text.Encoding.ASCII.GetString(clLoader.abMemory, 0xFF50 + 23, 4));
+                Assert.Equal(abSerial, clLoader.abMemory.Skip(0x1080).Take(6));
+                Assert.Contains("False</m_boUpdateFirmwareMspIsRequired>", File.ReadAllText("/Application Data/Eib/Commissioning/Persistence.xml"));
+                Assert.Equal(File.ReadAllText("/Application Data/Eib/EtsPlugIn/msp/TOUCH2.HEX"), File.ReadAllText("/Program Files/ApplicationMsp/TOUCH2.HEX"));
+            }
+        }
+
+        /// <summary>
+        /// The commissioner's record asks for new BCU tables: the start writes tables_e.hex of the
+        /// image into the BCU through the loader on COM1 and shows the progress before it goes on.
+        /// </summary>
+        [Fact]
+        public void StartWithNewTablesWritesThemThroughTheLoader()
+        {
+            string strFirmware = "/Application Data/Eib/EtsPlugIn/msp";
+            WriteFirmware(strFirmware, "1.0", new byte[] { 0x00, 0xC5, 0x11, 0x22, 0x33, 0x44 });
+            HexImage.Write("/Application Data/Eib/EtsPlugIn/tables_e.hex", new[] { new KeyValuePair<ushort, byte[]>(0xE800, Enumerable.Repeat((byte)0x81, 16).ToArray()) });
+            WriteRecord(false, true);
             using (PseudoTerminalPair clCable = new PseudoTerminalPair(Path.Combine(m_strDirectory, "COM1"), Path.Combine(m_strDirectory, "COM1.bsl")))
             using (LoaderDevice clLoader = new LoaderDevice(clCable.strDeviceSide))
             {
