@@ -125,12 +125,12 @@ namespace GUI
 
 		/// <summary>
 		/// Runs on a thread-pool thread; the countdown itself is marshalled to the UI thread by
-		/// BeginInvoke.
+		/// BeginInvoke, after the next tick is armed (the last countdown step drops the timer).
 		/// </summary>
 		private void OneSecondElapsed(object state)
 		{
-			BeginInvoke(new TimerIntervalDelegate(OneSecondElapsedInvoke));
 			m_clOneSecondIntervalTimer.Change(1000, -1);
+			BeginInvoke(new TimerIntervalDelegate(OneSecondElapsedInvoke));
 		}
 
 
