@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Ionic.Zip;
 using Xunit;
 
 namespace Tests.DeviceProgram
@@ -74,6 +75,54 @@ namespace Tests.DeviceProgram
                 Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
                 Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
                 Assert.True(File.Exists("/Application Data/Eib/EtsPlugIn/System/bgnd/Base.png"));
+            }
+        }
+
+        /// <summary>
+        /// Remote commissioning on the page: a configuration zipped by the FTP client, with its request file, is
+        /// unzipped into the device's image after two checks; the page shows the progress, the progress files tell
+        /// the FTP client, then the program asks the watchdog for a restart.
+        /// </summary>
+        [Fact]
+        public void DownloadRequestUnzipsConfigurationThenWatchdogRestarts()
+        {
+            string strHashTable = "<?xml version=\"1.0\"?>\n<hashtable version=\"1.0\">\n  <config.hex>" + Guid.NewGuid().ToString("N") + "</config.hex>\n</hashtable>\n";
+            Directory.CreateDirectory(GUI.GUI.cstrFTPDownloadDirectory);
+            using (ZipFile clZip = new ZipFile())
+            {
+                clZip.AddDirectory(Path.Combine(DeviceStartTests.strRoot(), "sample", "EtsPlugIn"));
+                clZip.AddEntry("hashtable.xml", strHashTable);
+                clZip.Save(Path.Combine(GUI.GUI.cstrFTPDownloadDirectory, "Config.zip"));
+            }
+            File.WriteAllText(GUI.GUI.cstrDownloadRequestFile, "");
+            // The archive names the skin folder 'System' as the designer writes it; the device's file system ignores
+            // case, here the unzip replaces the image's 'system' with it (the link of that name goes).
+            File.Delete("/Application Data/Eib/EtsPlugIn/System");
+            // the fallback page at start: no configuration read; the program's log as Main opens it
+            GUI.GUI.boInitialized = false;
+            GUI.GUI.clGeneralSettings = null;
+            string strLog = Path.Combine(m_strDirectory, "LogFile.txt");
+            typeof(GUI.GUI).Assembly.GetType("GUI.Program").GetField("clLogFile").SetValue(null, new FileHandling.Logging.FileLoggerTxt(strLog, FileHandling.Logging.LogLevel.Verbose));
+
+            using (WatchdogMessages clWatchdog = new WatchdogMessages())
+            {
+                Type clProgram = typeof(GUI.GUI).Assembly.GetType("GUI.Program");
+                clProgram.GetField("m_hWatchDogMessageReceiver", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clWatchdog.Hwnd);
+                Thread clGui = StartPage();
+                MethodInfo clCheck = clProgram.GetMethod("RemoteCommissioning", BindingFlags.NonPublic | BindingFlags.Static);
+                m_clPage.Invoke(new Action(() => clCheck.Invoke(null, null)));
+                Assert.True(File.Exists(GUI.GUI.cstrDownloadRequestFile));
+                m_clPage.BeginInvoke(new Action(() => clCheck.Invoke(null, null)));
+
+                Form clMessage = null;
+                Assert.True(DeviceStartTests.WaitFor(() => (clMessage = FindMessageBox()) != null, 60000));
+                Assert.Equal("Reading Configuration", (string)m_clPage.Invoke(new Func<string>(() => Member<Label>(m_clPage, "m_clLblProgress").Text)));
+                Assert.True(File.Exists(Path.Combine(GUI.GUI.cstrProgressErrorDirectory, "100%.prg")));
+                clMessage.Invoke(new Action(clMessage.Close));
+                Assert.True(clGui.Join(20000));
+                Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
+                Assert.False(File.Exists(GUI.GUI.cstrDownloadRequestFile));
+                Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
             }
         }
 
