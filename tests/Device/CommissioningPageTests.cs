@@ -40,17 +40,7 @@ namespace Tests.DeviceProgram
         [Fact]
         public void ConfigurationFolderOnStickIsReadThenWatchdogRestarts()
         {
-            // The stick as stubs/device-start.sh lays it out: an image with its tables and hash table, and
-            // the names the program asks for relative to the root, with '\', beside it.
-            string strStick = Path.Combine(m_strDirectory, "Hard Disk", "Configuration");
-            DeviceStartTests.Shell("mkdir -p '" + strStick + "' && cp -r '" + DeviceStartTests.strRoot() + "/sample/EtsPlugIn/.' '" + strStick + "'");
-            File.WriteAllText(Path.Combine(strStick, "tables_e.hex"), ":00000001FF\r\n");
-            File.WriteAllText(Path.Combine(strStick, "tables_i.hex"), ":00000001FF\r\n");
-            string strHashTable = "<?xml version=\"1.0\"?>\n<hashtable version=\"1.0\">\n  <config.hex>" + Guid.NewGuid().ToString("N") + "</config.hex>\n</hashtable>\n";
-            File.WriteAllText(Path.Combine(strStick, "hashtable.xml"), strHashTable);
-            DeviceStartTests.Shell("cd '" + m_strDirectory + "' && ln -s 'Hard Disk/Configuration' 'Hard Disk\\Configuration'"
-                + " && for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX;"
-                + " do ln -s \"Hard Disk/Configuration/${n%%:*}\" 'Hard Disk\\Configuration\\'\"${n#*:}\"; done");
+            string strHashTable = MakeStick(m_strDirectory);
             Environment.CurrentDirectory = m_strDirectory;
 
             using (WatchdogMessages clWatchdog = new WatchdogMessages())
@@ -139,6 +129,25 @@ namespace Tests.DeviceProgram
         }
 
         /// <summary>
+        /// The stick "Hard Disk" in strDirectory as stubs/device-start.sh lays it out: an image with its tables and
+        /// hash table in the folder "Configuration", and the names the program asks for relative to the root, with
+        /// '\', beside it. Returns the stick's hash table.
+        /// </summary>
+        public static string MakeStick(string strDirectory)
+        {
+            string strStick = Path.Combine(strDirectory, "Hard Disk", "Configuration");
+            DeviceStartTests.Shell("mkdir -p '" + strStick + "' && cp -r '" + DeviceStartTests.strRoot() + "/sample/EtsPlugIn/.' '" + strStick + "'");
+            File.WriteAllText(Path.Combine(strStick, "tables_e.hex"), ":00000001FF\r\n");
+            File.WriteAllText(Path.Combine(strStick, "tables_i.hex"), ":00000001FF\r\n");
+            string strHashTable = "<?xml version=\"1.0\"?>\n<hashtable version=\"1.0\">\n  <config.hex>" + Guid.NewGuid().ToString("N") + "</config.hex>\n</hashtable>\n";
+            File.WriteAllText(Path.Combine(strStick, "hashtable.xml"), strHashTable);
+            DeviceStartTests.Shell("cd '" + strDirectory + "' && ln -s 'Hard Disk/Configuration' 'Hard Disk\\Configuration'"
+                + " && for n in System:SYSTEM txt:TXT config.hex:CONFIG.HEX hashtable.xml:HASHTABLE.XML tables_e.hex:TABLES_E.HEX tables_i.hex:TABLES_I.HEX;"
+                + " do ln -s \"Hard Disk/Configuration/${n%%:*}\" 'Hard Disk\\Configuration\\'\"${n#*:}\"; done");
+            return strHashTable;
+        }
+
+        /// <summary>
         /// Runs the page on a thread of its own as the start does; returns once its window stands.
         /// </summary>
         Thread StartPage()
@@ -159,7 +168,7 @@ namespace Tests.DeviceProgram
             return clGui;
         }
 
-        static Form FindMessageBox()
+        public static Form FindMessageBox()
         {
             foreach (Form clForm in Application.OpenForms)
             {

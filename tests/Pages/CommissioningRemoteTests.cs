@@ -98,3 +98,69 @@ namespace Tests.Pages
         }
     }
 }
+
+namespace Tests.Pages
+{
+    /// <summary>
+    /// Commissioning from a stick on the system settings (FrmCommissioning): the stick's configuration folder is
+    /// chosen in the tree and read into the device's image with a progress dialog; then the program restarts.
+    /// </summary>
+    public class CommissioningStickTests : IClassFixture<RemotePanel>, IDisposable
+    {
+        readonly Panel m_clPanel;
+        readonly string m_strDirectory = Path.Combine(Path.GetTempPath(), "CommissioningStickTests" + Guid.NewGuid().ToString("N"));
+        readonly string m_strCurrentDirectory = Environment.CurrentDirectory;
+
+        public CommissioningStickTests(RemotePanel clRemotePanel)
+        {
+            m_clPanel = clRemotePanel.clPanel;
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = m_strCurrentDirectory;
+            DeviceStartTests.Shell("rm -rf '" + m_strDirectory + "'");
+        }
+
+        [Fact]
+        public void ConfigurationFolderOnStickIsReadThenWatchdogRestarts()
+        {
+            string strHashTable = CommissioningPageTests.MakeStick(m_strDirectory);
+            Environment.CurrentDirectory = m_strDirectory;
+            // the stick's caption in the tree, as the designer's texts name it (this image has none)
+            GUI.GUI.clGeneralSettings.strCaptionUSBStick = "USB-Stick";
+
+            using (WatchdogMessages clWatchdog = new WatchdogMessages())
+            {
+                Panel.Set("m_hWatchDogMessageReceiver", clWatchdog.Hwnd);
+                FrmSystemSettingsFirst clSystemSettings = Panel.Get<FrmSystemSettingsFirst>("clFrmSystemSettings");
+                // the first button of the system settings: commissioning
+                m_clPanel.Ui(() => Panel.Raise(Panel.Find<GUIShortcutButton>(clSystemSettings)[0], "OnClick", EventArgs.Empty));
+                FrmCommissioning clPage = (FrmCommissioning)Panel.Field(clSystemSettings, "m_clFrmCommissioning");
+                TreeView clTree = (TreeView)Panel.Field(clPage, "m_clTreeView");
+                Assert.True(DeviceStartTests.WaitFor(() => (bool)clPage.Invoke(new Func<bool>(() => clTree.Nodes.Count == 1 && clTree.Nodes[0].Nodes.Count == 1)), 20000));
+                m_clPanel.Ui(() => clTree.SelectedNode = clTree.Nodes[0].Nodes[0]);
+
+                m_clPanel.UiLater(() => Panel.Raise((Control)Panel.Field(clPage, "m_clButtonReadConfiguration"), "OnClick", EventArgs.Empty));
+
+                // the progress dialog, then the message that the configuration has been read; then the restart
+                Assert.True(DeviceStartTests.WaitFor(() => bOpen<DialogProgress>(), 20000));
+                Assert.True(DeviceStartTests.WaitFor(() => bOpen<Touch2MessageBox>(), 60000), m_clPanel.strExceptions());
+                Assert.True(DeviceStartTests.WaitFor(() => clWatchdog.Count(WatchdogMessages.csdwForce) == 1, 20000));
+                Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
+            }
+        }
+
+        static bool bOpen<T>() where T : Form
+        {
+            foreach (Form clForm in Application.OpenForms)
+            {
+                if (clForm is T)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

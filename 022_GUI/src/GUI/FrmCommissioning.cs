@@ -176,7 +176,10 @@ namespace GUI
                     }
                 }
                 m_clTreeView.AfterSelect += new TreeViewEventHandler(m_clTreeView_AfterSelect);
-                
+
+                // The window stands from here on, as on the device: the stick's folders read in the background
+                // are posted to the tree before the page is shown.
+                CreateHandle();
                 m_clDirectoryBrowser = new DirectoryBrowser(m_clTreeView, GUI.clGeneralSettings.strCaptionUSBStick);
 
                 // Fills the tree from the USB stick once at construction; a stick plugged in later
@@ -325,7 +328,7 @@ namespace GUI
             clAddrView.boVisible = true;
             clAddrView.strCaption = GUI.clGeneralSettings.strCaptionPhysicalAddress;
 
-            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 // The vertical and horizontal layouts use different grid cells; the first two
                 // arguments are grid positions.
@@ -350,7 +353,7 @@ namespace GUI
             clProgramButtonView.wOffSymbolFileRef    = 2;
             clProgramButtonView.wOnSymbolFileRef     = 1;
             clProgramButtonView.strCaption           = GUI.clGeneralSettings.strCaptionProgramButton;
-            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clLearnMode = (GUIBoolState)CreateInteractionUnit(0, 1, clProgramButtonView,  true);
             }
@@ -371,7 +374,7 @@ namespace GUI
             
                         
             GUIButton clToggleLearnControl;
-            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 clToggleLearnControl = (GUIButton)CreateInteractionUnit(0, 2, clToggleLearnMode, false);    
             }
@@ -391,7 +394,7 @@ namespace GUI
             clTButton.enViewMode  = ViewMode.Symbol;
             clTButton.wSymbolButtonOnFileRef  = 1;
             clTButton.strCaption  = GUI.clGeneralSettings.strCaptionReadCommissioningButton;
-            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clButtonReadConfiguration = (GUIButton)CreateInteractionUnit(0, 3, clTButton, false);            
             }
@@ -403,7 +406,7 @@ namespace GUI
 			m_clButtonReadConfiguration.Click += new EventHandler(clButtonReadConfiguration_Click);
 
             // Create Treeview
-            if (GUI.enDisplayOrientation == DisplayOrientation.Portrait)
+            if (GUI.enDisplayOrientation == DisplayOrientation.Landscape)
             {
                 m_clTreeView = new GUITreeView(this, GUI.clGeneralSettings.strCaptionSourcePath,
                                                      0,1,
