@@ -349,6 +349,9 @@ namespace Tests.Pages
             m_clPanel.Ui(() => clFiles.SelectedNode = clFiles.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "SCRIPT.BAT"));
             m_clPanel.PressAndAnswer((Control)Panel.Field(clScript, "m_clButtonScritpExecute"), SettingsUi.Expect("strTextInvalidBatchFileHard Disk\\SCRIPT.BAT", DialogResult.OK));
             m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clScript)));
+            // a press on these buttons is no long press of a link button: no link editor follows after 3 s
+            Thread.Sleep(3500);
+            m_clPanel.Ui(() => Assert.Empty(Application.OpenForms.OfType<DialogEditURL>()));
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
 
             // application restart: the watchdog is told to restart the program, which ends its loops

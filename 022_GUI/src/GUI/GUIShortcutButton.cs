@@ -272,7 +272,7 @@ namespace GUI
 						}
 					}
 				}
-				else
+				else if (clButtonUnit.enFunction == ButtonFunction.Browser)
 				{
 					m_boLongPush = false;
 					// One-shot timer for link buttons. When the 3 s run out, LongButtonPush runs
