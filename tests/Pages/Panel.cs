@@ -40,6 +40,7 @@ namespace Tests.Pages
         readonly ManualResetEvent m_clStarted = new ManualResetEvent(false);
         public Form clStartPage;
         public readonly List<Exception> clExceptions = new List<Exception>();
+        ThreadExceptionEventHandler m_clThreadException;
 
         /// <param name="aabPages">the image's pages after the general page (general settings and users)</param>
         public Panel(byte[][] aabGeneral, byte[][] aabPages, params string[] astrObjectsOnBus)
@@ -158,7 +159,8 @@ namespace Tests.Pages
                 Get<DebugStartWindow>("clStartUpWindow").Hide();
                 clStartPage.Shown += delegate { m_clStarted.Set(); };
                 // a fault in a paint or event handler is recorded, where the runtime would show it in a dialog
-                Application.ThreadException += delegate(object sender, ThreadExceptionEventArgs e) { Record(new Exception(sender + "", e.Exception)); };
+                m_clThreadException = delegate(object sender, ThreadExceptionEventArgs e) { Record(new Exception(sender + "", e.Exception)); };
+                Application.ThreadException += m_clThreadException;
                 Application.Run(clStartPage);
             }
             catch (Exception clException)
@@ -435,19 +437,57 @@ namespace Tests.Pages
             catch (Exception)
             {
             }
-            try
+            // the program's static timers (stand-by, watchdog, minute tick...) would fire on the next panel
+            foreach (FieldInfo clField in tProgram.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
             {
-                foreach (Form clForm in new Form[] { clStartPage, Get<DebugStartWindow>("clStartUpWindow") })
+                if (clField.FieldType == typeof(System.Threading.Timer) && clField.GetValue(null) != null)
                 {
-                    if (clForm != null && clForm.IsHandleCreated)
+                    ((System.Threading.Timer)clField.GetValue(null)).Dispose();
+                    clField.SetValue(null, null);
+                }
+            }
+            if (m_clThreadException != null)
+            {
+                Application.ThreadException -= m_clThreadException;
+            }
+            // both message loops end (a loop ended before, e.g. by EndStartWindowLoop, is not asked again)
+            foreach (KeyValuePair<Thread, Form> clLoop in new Dictionary<Thread, Form> { { m_clGuiThread, clStartPage },
+                { m_clStartThread, Get<DebugStartWindow>("clStartUpWindow") } })
+            {
+                try
+                {
+                    if (clLoop.Key.IsAlive && clLoop.Value != null && clLoop.Value.IsHandleCreated)
                     {
-                        clForm.Invoke(new Action(Application.ExitThread));
+                        clLoop.Value.BeginInvoke(new Action(Application.ExitThread));
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                if (clLoop.Key.ThreadState != System.Threading.ThreadState.Unstarted)
+                {
+                    clLoop.Key.Join(10000);
+                }
+            }
+            // the links the next panel sets anew, or a form of its own only if they are empty
+            foreach (string strName in new[] { "clStartPage", "clStartUpWindow", "clFrmStandBy", "clFrmSystemSettings", "clAlarmHandlerProxy",
+                "clBrowserNavigation" })
+            {
+                Set(strName, null);
+            }
+            Set("m_hWatchDogMessageReceiver", IntPtr.Zero);
+            // the handlers of the program's static events (business logic, pages' minute tick) of this panel
+            foreach (Type tType in tProgram.Assembly.GetTypes())
+            {
+                foreach (FieldInfo clField in tType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(Delegate).IsAssignableFrom(clField.FieldType) && !clField.Name.Contains("<") && !tType.Name.Contains("<") && !clField.IsInitOnly)
+                    {
+                        clField.SetValue(null, null);
                     }
                 }
             }
-            catch (Exception)
-            {
-            }
+            GUI.GUI.boInitialized = false;
             if (Get<BcuInterface>("clBcuInterface") != null)
             {
                 Get<BcuInterface>("clBcuInterface").Dispose();

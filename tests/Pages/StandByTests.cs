@@ -27,6 +27,11 @@ namespace Tests.Pages
 
         public StandByPanel()
         {
+            // the slide show's folder holds only this class's pictures (another class may have left some)
+            if (Directory.Exists("/Storage Card/dia"))
+            {
+                Directory.Delete("/Storage Card/dia", true);
+            }
             // the folders the program names, unless they stand already (then the pictures and the log)
             m_astrCreated = new[] { "/Storage Card/dia", "/Application Data/Eib/DiaShow" }.Where(d => !Directory.Exists(d))
                 .Concat(new[] { "/Storage Card/dia/a.png", "/Storage Card/dia/b.png" }).ToArray();
@@ -63,9 +68,7 @@ namespace Tests.Pages
 
         public void Dispose()
         {
-            // the program's stand-by timer (static), re-armed by any later touch, would fire on the closed panel
-            Panel.Get<System.Threading.Timer>("m_clStandByTimer").Dispose();
-            Panel.Set("m_clStandByTimer", null);
+            // (the program's stand-by timer, re-armed by any later touch, ends with the panel)
             clPanel.Dispose();
             foreach (string strPath in m_astrCreated)
             {
