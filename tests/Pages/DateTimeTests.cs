@@ -37,8 +37,7 @@ namespace Tests.Pages
             Panel.Set("m_hWatchDogMessageReceiver", clWatchdog.Hwnd);
             SystemSettingsPanel.NameTexts();
             // as in SystemSettingsPanel: no second loop on the X display
-            Form clStartWindow = Panel.Get<DebugStartWindow>("clStartUpWindow");
-            clStartWindow.Invoke(new Action(Application.ExitThread));
+            clPanel.EndStartWindowLoop();
         }
 
         public void Dispose()

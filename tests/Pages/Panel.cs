@@ -98,6 +98,7 @@ namespace Tests.Pages
                 Dispose();
                 throw new InvalidOperationException("The panel did not start: " + strLog, clException);
             }
+            EndStartWindowLoop();
         }
 
         /// <summary>Program.StartApplication's part after the checks, on the BCU stand-in.</summary>
@@ -565,12 +566,16 @@ namespace Tests.Pages
         }
 
         /// <summary>
-        /// Ends the message loop of the (hidden) start window: Mono's X11 driver lets a second UI thread
+        /// Ends the message loop of the (hidden) start window, once the start page stands: Mono's X11 driver lets a second UI thread
         /// take the expose event that a dialog's scrolling waits for, which hangs the dialog.
         /// </summary>
         public void EndStartWindowLoop()
         {
-            Get<DebugStartWindow>("clStartUpWindow").Invoke(new Action(Application.ExitThread));
+            if (m_clStartThread.IsAlive)
+            {
+                Get<DebugStartWindow>("clStartUpWindow").Invoke(new Action(Application.ExitThread));
+                m_clStartThread.Join(10000);
+            }
         }
     }
 }

@@ -71,7 +71,12 @@ namespace Tests.Pages
             // the thermostat keeps its offset in its folder when the program ends; this one goes with the panel's
             GC.SuppressFinalize(Panel.Get<object>("clThermostat"));
             // the alarm page polls for alarms to show as long as the program runs
-            ((System.Threading.Timer)Panel.Field(GUI.GUI.clGUIPages[cwAlarmPage], "m_clMessageBoxTimer")).Dispose();
+            // (a tick under way re-arms the timer in the field: it finds one that never calls back)
+            System.Reflection.FieldInfo clTimer = typeof(FrmAlarmHandler).GetField("m_clMessageBoxTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Threading.Timer clPolling = (System.Threading.Timer)clTimer.GetValue(GUI.GUI.clGUIPages[cwAlarmPage]);
+            clTimer.SetValue(GUI.GUI.clGUIPages[cwAlarmPage], new System.Threading.Timer(delegate { }, null, Timeout.Infinite, Timeout.Infinite));
+            clPolling.Dispose();
+            Thread.Sleep(500);
             clPanel.Dispose();
         }
     }

@@ -47,8 +47,7 @@ namespace Tests.Pages
             NameTexts();
             // The hidden start window's loop ends: under Mono's X11 driver a second thread's loop may take the
             // X event that a page's scroll waits for while a modal box opens (no such driver on the device).
-            Form clStartWindow = Panel.Get<DebugStartWindow>("clStartUpWindow");
-            clStartWindow.Invoke(new Action(Application.ExitThread));
+            clPanel.EndStartWindowLoop();
             strStick = Path.Combine(clPanel.strDirectory, "Hard Disk");
             Directory.CreateDirectory(strStick);
             // (named as a stick's file system gives it to the device, whose file names ignore case)
