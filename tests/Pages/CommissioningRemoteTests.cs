@@ -25,8 +25,7 @@ namespace Tests.Pages
                 "10 00", "11 00");
             // The hidden start window's message loop ends here: under Mono, a dialog that scrolls on showing waits
             // for an X event that another thread's message loop may take first (on the device it runs on).
-            DebugStartWindow clStartWindow = Panel.Get<DebugStartWindow>("clStartUpWindow");
-            clStartWindow.Invoke(new Action(Application.ExitThread));
+            clPanel.EndStartWindowLoop();
         }
 
         public void Dispose()
