@@ -477,6 +477,7 @@ namespace Tests.Pages
                 Set(strName, null);
             }
             Set("m_hWatchDogMessageReceiver", IntPtr.Zero);
+            Set("boCommissioningInProgress", false);
             // the handlers of the program's static events (business logic, pages' minute tick) of this panel
             foreach (Type tType in tProgram.Assembly.GetTypes())
             {
