@@ -111,6 +111,9 @@ namespace Tests.DeviceProgram
                 clMessage.Invoke(new Action(clMessage.Close));
                 Assert.True(clGui.Join(20000));
                 Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
+                // without a configuration read, a timer restarts 10 s later in case nobody acknowledges the message;
+                // here the process lives on, so it is waited for (it would end the next test's forms)
+                Assert.True(DeviceStartTests.WaitFor(() => clWatchdog.Count(WatchdogMessages.csdwForce) == 2, 15000));
                 Assert.False(File.Exists(GUI.GUI.cstrDownloadRequestFile));
                 Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
             }
