@@ -29,7 +29,10 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 
 		public void SetText(string strText)
 		{
-			m_clPanel.Text = strText;
+			// Set on every idle: Mono repaints the panel on each set, even of the same text, so only a
+			// change is set.
+			if (m_clPanel.Text != strText)
+				m_clPanel.Text = strText;
 		}
 	}
 }
