@@ -97,6 +97,17 @@ done
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 [ -f $reg/values.xml ] || { mkdir -p $reg && echo '<values><value name="Angle" type="int">0</value></values>' > $reg/values.xml; }
+# the values of the device image's registry that the network information and the date and time forms read:
+# the adapter's address and settings, automatic daylight saving and time update off, two time zones
+key() { mkdir -p "/etc/mono/registry/LocalMachine/$1" && echo "<values>$2</values>" > "/etc/mono/registry/LocalMachine/$1/values.xml"; }
+val() { echo -n "<value name=\"$1\" type=\"$2\">$3</value>"; }
+tzi() { python3 -c 'import base64, struct, sys; print(base64.b64encode(struct.pack("<iii", int(sys.argv[1]), 0, -60) + bytes(32)).decode())' "$1"; }
+key comm/lan90001/parms "$(val NetworkAddress string 00-50-C2-00-00-01)"
+key comm/lan90001/parms/tcpip "$(val EnableDHCP int 0)$(val IpAddress string 127.0.0.1)$(val Subnetmask string 255.0.0.0)$(val DefaultGateway string 127.0.0.1)"
+key software/microsoft/clock "$(val AutoDST int 0)"
+key services/timesvc "$(val AutoUpdate int 0)"
+key "time zones/gmt standard time" "$(val Display string '(GMT) London')$(val Std string 'GMT Standard Time')$(val Dlt string 'GMT Daylight Time')$(val TZI bytearray "$(tzi 0)")"
+key "time zones/w. europe standard time" "$(val Display string '(GMT+01:00) Berlin')$(val Std string 'W. Europe Standard Time')$(val Dlt string 'W. Europe Daylight Time')$(val TZI bytearray "$(tzi -60)")"
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/TouchCalibration.exe
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
 

@@ -258,20 +258,31 @@ namespace Tests.Pages
             BaseForm clPage = clOpen(PredefinedPanel.cwTimeSwitchPage);
             TextBox clTime = (TextBox)Panel.Field(clPage, "m_clSwitchTime");
 
-            // the channel's switch time (03:00, on) set anew a few seconds ahead; the keys of the page's
-            // keyboard go to the system's input, which the coredll stand-in only records, so the time
-            // is put into the field as they would type it
-            DateTime stSwitch = DateTime.Now.AddSeconds(8);
+            // the channel's switch time (03:00, on) typed anew a few seconds ahead on the page's keyboard, whose
+            // keys go into the system's input (the X server's, through the coredll stand-in)
+            DateTime stSwitch = DateTime.Now.AddSeconds(12);
             while (stSwitch.Date != DateTime.Now.AddSeconds(30).Date)
             {
                 Thread.Sleep(1000);
-                stSwitch = DateTime.Now.AddSeconds(8);
+                stSwitch = DateTime.Now.AddSeconds(12);
             }
+            string strTime = stSwitch.ToString("HH:mm:ss");
+            object clKeyboard = Panel.Field(clPage, "m_clKeyboard");
+            string[] astrDigits = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
             m_clPanel.Ui(delegate
             {
                 clTime.Focus();
-                clTime.Text = stSwitch.ToString("HH:mm:ss");
+                clTime.SelectionStart = clTime.TextLength;
             });
+            foreach (string strKey in Enumerable.Repeat("Back", 8).Concat(strTime.Select(c => c == ':' ? "DelimiterSign" : astrDigits[c - '0'])))
+                m_clPanel.Ui(() => m_clPanel.Touch((Control)Panel.Field(clKeyboard, "m_clBtn" + strKey)));
+            string strTyped = null;
+            for (int i = 0; i < 50 && strTyped != strTime; i++)
+            {
+                Thread.Sleep(100);
+                m_clPanel.Ui(() => strTyped = clTime.Text);
+            }
+            Assert.Equal(strTime, strTyped);
 
             // saved: the timer handler switches the channel's object at the new time
             m_clPanel.Ui(() => Click(Panel.Field(clPage, "m_clBtnSave")));

@@ -268,7 +268,9 @@ namespace Tests.Pages
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
             Assert.True(clFirst.Visible);
             // landscape: commissioning, data exchange, cleaning, stand-by, display, calibration, signalling, date and time
-            List<GUIShortcutButton> aclFirst = SettingsUi.Buttons(clFirst);
+            // (read on the program's thread, which orders the page's controls while it shows it)
+            List<GUIShortcutButton> aclFirst = null;
+            m_clPanel.Ui(() => aclFirst = SettingsUi.Buttons(clFirst));
             Assert.Equal(8, aclFirst.Count);
 
             // display: a touch on the active brightness's lower half steps it down at once
@@ -314,7 +316,8 @@ namespace Tests.Pages
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
             // second page: service, script, versions, system state, network, device restart, application restart
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clFirst).First(b => b.enButtonType == SystemButtonType.Forward)));
-            List<GUIShortcutButton> aclSecond = SettingsUi.Buttons(clFirst.clNextSubPage);
+            List<GUIShortcutButton> aclSecond = null;
+            m_clPanel.Ui(() => aclSecond = SettingsUi.Buttons(clFirst.clNextSubPage));
             Assert.Equal(7, aclSecond.Count);
 
             // versions: configuration, application, BCU firmware (the stand-in's 0x01), framework and system dates

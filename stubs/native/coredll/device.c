@@ -5,8 +5,9 @@
  * events, GetLastError.
  * The machine's clock is not changed: a time set is kept as an offset to it. Display, keyboard,
  * cursor and font calls record what they were asked (stub_device_state, for tests) and print it
- * on stderr. The EEPROM is the file named by COREDLL_EEPROM; without it the image has no EEPROM
- * driver (CreateFileW fails as on such an image).
+ * on stderr; keyboard events also go into the X server's input (XTest). The EEPROM is the file
+ * named by COREDLL_EEPROM; without it the image has no EEPROM driver (CreateFileW fails as on
+ * such an image).
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -16,6 +17,9 @@
 #include <time.h>
 #include <unistd.h>
 #include <sys/time.h>
+#include <X11/Xlib.h>
+#include <X11/keysym.h>
+#include <X11/extensions/XTest.h>
 
 #define INVALID_HANDLE 0xFFFFFFFFu
 #define HANDLE_EEPROM 0x4545u
@@ -266,8 +270,44 @@ int SetCursor(int cursor)
     return old;
 }
 
+/* The virtual keys of the panel's numerical keyboard as X key symbols (US layout, as Xvfb has it). */
+static KeySym key_symbol(uint8_t vk)
+{
+    if (vk >= 0x30 && vk <= 0x39)
+        return XK_0 + (vk - 0x30);
+    switch (vk) {
+    case 0x08: return XK_BackSpace;
+    case 0x0D: return XK_Return;
+    case 0x10: return XK_Shift_L;
+    case 0x6D: return XK_minus;
+    case 0x6E: return XK_period;
+    case 0xBA: return XK_semicolon;
+    }
+    return NoSymbol;
+}
+
+/* The key goes into the X server's input (XTest), as a hardware key into the system's: the window that
+ * has the focus gets it. A key given down only (as the keyboard's keys are) is not held, since the X
+ * server would repeat it and take its next press for none: it is pressed and released at once, as the
+ * device types such a key once; Shift is held until it is released. */
 void keybd_event(uint8_t vk, uint8_t scan, uint32_t flags, uint32_t extra)
 {
+    static Display *display;
+    KeySym symbol = key_symbol(vk);
     (void)scan; (void)extra;
     record(flags & 2 ? "key up" : "key down", (long)vk);
+    pthread_mutex_lock(&g_lock);
+    if (display == NULL)
+        display = XOpenDisplay(NULL);
+    if (display != NULL && symbol != NoSymbol) {
+        KeyCode code = XKeysymToKeycode(display, symbol);
+        if (symbol == XK_Shift_L)
+            XTestFakeKeyEvent(display, code, !(flags & 2), CurrentTime);
+        else if (!(flags & 2)) {
+            XTestFakeKeyEvent(display, code, True, CurrentTime);
+            XTestFakeKeyEvent(display, code, False, CurrentTime);
+        }
+        XFlush(display);
+    }
+    pthread_mutex_unlock(&g_lock);
 }
