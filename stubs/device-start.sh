@@ -4,7 +4,8 @@
 # browser, the touch-calibration and registry-saving programs in \Windows, and the configuration image
 # from sample/ in \Application Data\Eib\EtsPlugIn. Device paths land under / (MONO_IOMAP=all).
 # Run after `dotnet build TouchPanel.slnx`. Everything runs in out/device/; the records of the stand-ins
-# are written there (watchdog.txt, gui.txt with the coredll records, screen-N.png every SHOT seconds);
+# are written there (watchdog.txt, gui.txt with the coredll records, cmd.txt with the scripts started,
+# screen-N.png every SHOT seconds);
 # after the first screenshot a Return key acknowledges the message box then shown (xdotool), then the
 # xdotool commands in STEPS are played, e.g. STEPS='mousemove 205 147 click 1 sleep 2 mousemove 170 484 click 1'
 # (the stick's folder "Configuration", then "Read Configuration" on the commissioning start-up page).
@@ -18,7 +19,7 @@ shot=${SHOT:-10}
 gui=$root/022_GUI/bin/Debug/GUI.exe
 [ -f "$gui" ] || gui=$root/022_GUI/bin/Release/GUI.exe
 bin() { ls "$root"/stubs/$1/bin/*/$2 2>/dev/null | head -1; }
-export MONO_IOMAP=all MNCFHWLIB_RECORD=$run/gpio.txt
+export MONO_IOMAP=all MNCFHWLIB_RECORD=$run/gpio.txt CMD_RECORD=$run/cmd.txt PATH=$root/stubs/cmd:$PATH
 
 rm -rf "$run" && mkdir -p "$run/Hard Disk" && cd "$run" || exit 1
 pids=()

@@ -406,7 +406,7 @@ namespace Tests.Pages
             return clHex.Append(":00000001FF\r\n").ToString();
         }
 
-        static string strRepository()
+        public static string strRepository()
         {
             string strPath = Path.GetDirectoryName(typeof(Panel).Assembly.Location);
             while (!Directory.Exists(Path.Combine(strPath, "sample")))

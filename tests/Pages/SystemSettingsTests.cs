@@ -17,7 +17,7 @@ namespace Tests.Pages
     /// <summary>
     /// Image of the system settings tests: the device's own data (DeviceStartTests.InstallDevice), a home
     /// page (2) with one switch, the clock in the title bar, and a stick
-    /// ("Hard Disk" in the panel's folder, the working folder) with a script and an empty folder.
+    /// ("Hard Disk" in the panel's folder, the working folder) with a script, the script encoded and an empty folder.
     /// </summary>
     public sealed class SystemSettingsPanel : IDisposable
     {
@@ -52,9 +52,15 @@ namespace Tests.Pages
             Directory.CreateDirectory(strStick);
             // (named as a stick's file system gives it to the device, whose file names ignore case)
             File.WriteAllText(Path.Combine(strStick, "SCRIPT.BAT"), "echo one\r\n");
+            // and the script encoded (016's MD5 line on top), which the panel starts through the command processor:
+            // the stand-in stubs/cmd writes its calls to cmd.txt
+            FileHandling.Coding.MD5HashCodeHandler.clBatchFileEncode(new FileInfo(Path.Combine(strStick, "SCRIPT.BAT")));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Panel.strRepository(), "stubs", "cmd") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("CMD_RECORD", Path.Combine(clPanel.strDirectory, "cmd.txt"));
             // the program names them relative to the root with '\', which Mono does not map: the folder is
             // written under that name, the stick lists it through a link
-            DeviceStartTests.Shell("cd '" + clPanel.strDirectory + "' && mkdir 'Hard Disk/Backup' && ln -s 'Hard Disk/SCRIPT.BAT' 'Hard Disk\\SCRIPT.BAT'");
+            DeviceStartTests.Shell("cd '" + clPanel.strDirectory + "' && mkdir 'Hard Disk/Backup' && ln -s 'Hard Disk/SCRIPT.BAT' 'Hard Disk\\SCRIPT.BAT'"
+                + " && ln -s 'Hard Disk/SCRIPT_Encoded.BAT' 'Hard Disk\\SCRIPT_Encoded.BAT'");
             Environment.CurrentDirectory = clPanel.strDirectory;
         }
 
@@ -350,6 +356,13 @@ namespace Tests.Pages
             TreeView clFiles = Panel.Find<GUITreeView>(clScript)[0];
             m_clPanel.Ui(() => clFiles.SelectedNode = clFiles.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "SCRIPT.BAT"));
             m_clPanel.PressAndAnswer((Control)Panel.Field(clScript, "m_clButtonScritpExecute"), SettingsUi.Expect("strTextInvalidBatchFileHard Disk\\SCRIPT.BAT", DialogResult.OK));
+            // the encoded one is started
+            m_clPanel.Ui(() => clFiles.SelectedNode = clFiles.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "SCRIPT_Encoded.BAT"));
+            m_clPanel.Press((Control)Panel.Field(clScript, "m_clButtonScritpExecute"));
+            string strCmd = Path.Combine(m_clPanel.strDirectory, "cmd.txt");
+            for (int i = 0; i < 50 && !File.Exists(strCmd); i++)
+                Thread.Sleep(100);
+            Assert.Equal("cmd /C Hard Disk\\SCRIPT_Encoded.BAT\n", File.ReadAllText(strCmd));
             m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clScript)));
             // a press on these buttons is no long press of a link button: no link editor follows after 3 s
             Thread.Sleep(3500);
