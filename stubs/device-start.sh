@@ -4,8 +4,7 @@
 # browser, the touch-calibration and registry-saving programs in \Windows, and the configuration image
 # from sample/ in \Application Data\Eib\EtsPlugIn. Device paths land under / (MONO_IOMAP=all).
 # Run after `dotnet build TouchPanel.slnx`. Everything runs in out/device/; the records of the stand-ins
-# are written there (watchdog.txt, gui.txt with the coredll records, cmd.txt with the scripts started,
-# screen-N.png every SHOT seconds);
+# are written there (watchdog.txt, gui.txt with the coredll records, screen-N.png every SHOT seconds);
 # after the first screenshot a Return key acknowledges the message box then shown (xdotool), then the
 # xdotool commands in STEPS are played, e.g. STEPS='mousemove 205 147 click 1 sleep 2 mousemove 170 484 click 1'
 # (the stick's folder "Configuration", then "Read Configuration" on the commissioning start-up page).
@@ -19,7 +18,7 @@ shot=${SHOT:-10}
 gui=$root/022_GUI/bin/Debug/GUI.exe
 [ -f "$gui" ] || gui=$root/022_GUI/bin/Release/GUI.exe
 bin() { ls "$root"/stubs/$1/bin/*/$2 2>/dev/null | head -1; }
-export MONO_IOMAP=all MNCFHWLIB_RECORD=$run/gpio.txt CMD_RECORD=$run/cmd.txt PATH=$root/stubs/cmd:$PATH
+export MONO_IOMAP=all MNCFHWLIB_RECORD=$run/gpio.txt
 
 rm -rf "$run" && mkdir -p "$run/Hard Disk" && cd "$run" || exit 1
 pids=()
@@ -98,17 +97,6 @@ done
 # the display angle that the device image's registry holds (System\GDI\ROTATION)
 reg=/etc/mono/registry/LocalMachine/system/gdi/rotation
 [ -f $reg/values.xml ] || { mkdir -p $reg && echo '<values><value name="Angle" type="int">0</value></values>' > $reg/values.xml; }
-# the values of the device image's registry that the network information and the date and time forms read:
-# the adapter's address and settings, automatic daylight saving and time update off, two time zones
-key() { mkdir -p "/etc/mono/registry/LocalMachine/$1" && echo "<values>$2</values>" > "/etc/mono/registry/LocalMachine/$1/values.xml"; }
-val() { echo -n "<value name=\"$1\" type=\"$2\">$3</value>"; }
-tzi() { python3 -c 'import base64, struct, sys; print(base64.b64encode(struct.pack("<iii", int(sys.argv[1]), 0, -60) + bytes(32)).decode())' "$1"; }
-key comm/lan90001/parms "$(val NetworkAddress string 00-50-C2-00-00-01)"
-key comm/lan90001/parms/tcpip "$(val EnableDHCP int 0)$(val IpAddress string 127.0.0.1)$(val Subnetmask string 255.0.0.0)$(val DefaultGateway string 127.0.0.1)"
-key software/microsoft/clock "$(val AutoDST int 0)"
-key services/timesvc "$(val AutoUpdate int 0)"
-key "time zones/gmt standard time" "$(val Display string '(GMT) London')$(val Std string 'GMT Standard Time')$(val Dlt string 'GMT Daylight Time')$(val TZI bytearray "$(tzi 0)")"
-key "time zones/w. europe standard time" "$(val Display string '(GMT+01:00) Berlin')$(val Std string 'W. Europe Standard Time')$(val Dlt string 'W. Europe Daylight Time')$(val TZI bytearray "$(tzi -60)")"
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/TouchCalibration.exe
 cp "$(bin TouchCalibration TouchCalibration.exe)" /Windows/SaveRegistry.exe
 
