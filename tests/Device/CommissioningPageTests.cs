@@ -62,7 +62,7 @@ namespace Tests.DeviceProgram
                 Assert.True(DeviceStartTests.WaitFor(() => (clMessage = FindMessageBox()) != null, 60000));
                 clMessage.Invoke(new Action(clMessage.Close));
                 Assert.True(clGui.Join(20000));
-                Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
+                Assert.True(DeviceStartTests.WaitFor(() => clWatchdog.Count(WatchdogMessages.csdwForce) == 1, 5000));
                 Assert.Equal(strHashTable, File.ReadAllText("/Application Data/Eib/EtsPlugIn/hashtable.xml"));
                 Assert.True(File.Exists("/Application Data/Eib/EtsPlugIn/System/bgnd/Base.png"));
             }
@@ -110,7 +110,8 @@ namespace Tests.DeviceProgram
                 Assert.True(File.Exists(Path.Combine(GUI.GUI.cstrProgressErrorDirectory, "100%.prg")));
                 clMessage.Invoke(new Action(clMessage.Close));
                 Assert.True(clGui.Join(20000));
-                Assert.Equal(1, clWatchdog.Count(WatchdogMessages.csdwForce));
+                // (the message crosses to the watchdog's window after the thread has ended)
+                Assert.True(DeviceStartTests.WaitFor(() => clWatchdog.Count(WatchdogMessages.csdwForce) == 1, 5000));
                 // without a configuration read, a timer restarts 10 s later in case nobody acknowledges the message;
                 // here the process lives on, so it is waited for (it would end the next test's forms)
                 Assert.True(DeviceStartTests.WaitFor(() => clWatchdog.Count(WatchdogMessages.csdwForce) == 2, 15000));
