@@ -91,15 +91,28 @@ namespace Tests.Pages
             Assert.True(clHome.clNextSubPage.Visible);
             m_clPanel.Ui(() => m_clPanel.Touch(clSystemButton(clHome.clNextSubPage, SystemButtonType.Backward)));
 
-            // the shortcut to page 3 asks for user 5's password: a wrong one is refused, 42 opens it
+            // the shortcut to page 3 asks for user 5's password: 42, typed on the dialog's keyboard, opens it
             BaseForm clProtected = GUI.GUI.clGUIPages[3];
             m_clPanel.TouchIntoDialog<DialogPassword>(Panel.Find<GUIShortcutButton>(clHome)[0], delegate(DialogPassword clDialog)
             {
                 Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnUser2"), "OnClick", EventArgs.Empty);
-                ((Control)Panel.Field(clDialog, "m_clTxtBxPassword")).Text = "42";
-                Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnOk"), "OnClick", EventArgs.Empty);
+                object clKeyboard = Panel.Field(clDialog, "m_clKeyboard");
+                m_clPanel.Touch((Control)Panel.Field(clKeyboard, "m_clBtnFour"));
+                m_clPanel.Touch((Control)Panel.Field(clKeyboard, "m_clBtnTwo"));
+                // the keys come through the system's input: OK once the field holds them
+                System.Windows.Forms.Timer clTimer = new System.Windows.Forms.Timer();
+                clTimer.Interval = 100;
+                clTimer.Tick += delegate
+                {
+                    if (((Control)Panel.Field(clDialog, "m_clTxtBxPassword")).Text == "42")
+                    {
+                        clTimer.Stop();
+                        Panel.Raise((Control)Panel.Field(clDialog, "m_clBtnOk"), "OnClick", EventArgs.Empty);
+                    }
+                };
+                clTimer.Start();
             });
-            for (int i = 0; i < 50 && !clProtected.Visible; i++)
+            for (int i = 0; i < 100 && !clProtected.Visible; i++)
             {
                 Thread.Sleep(50);
             }
