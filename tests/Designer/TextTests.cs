@@ -59,6 +59,10 @@ namespace Tests.Designer
 
 				clTexts.SetText(clPage.Caption, 1, "Küche");
 				string strCsv = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+				// The dialog opens on the designer's export folder; without one Mono takes the folder it used last (kept
+				// in its settings), and where that is gone (an earlier test's), the desktop, which has no folder here:
+				// there it refuses the file in a message and stays open.
+				GlobalUserSettings.Set("TextExportImportFolder", Path.GetTempPath());
 				try
 				{
 					DesignerSession.WhenOpen<Form>(d => ChooseFile(d, strCsv), d => d.GetType().Name == "DialogForm");
