@@ -305,18 +305,8 @@ namespace Tests.Pages
             Assert.True(clWritten.boButtonFeedback);
 
             // data exchange: a stick folder without a configuration is refused for reading
-            m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
-            m_clPanel.Press(aclFirst[1]);
-            FrmDataExchange clDataExchange = m_clPanel.Open<FrmDataExchange>();
-            TreeView clTree = Panel.Find<GUITreeView>(clDataExchange)[0];
-            TreeNode clBackup = null;
-            for (int i = 0; i < 50 && clBackup == null; i++)
-            {
-                Thread.Sleep(100);
-                m_clPanel.Ui(() => clBackup = clTree.Nodes[0].Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Backup"));
-            }
-            m_clPanel.Ui(() => clTree.SelectedNode = clBackup);
-            m_clPanel.PressAndAnswer((Control)Panel.Field(clDataExchange, "m_clButtonReadConfiguration"), SettingsUi.Expect("strTextNoValidConfiguration", DialogResult.OK));
+            FrmDataExchange clDataExchange = m_clPanel.OpenDataExchange("Backup");
+            m_clPanel.PressAndAnswer(clDataExchange, "m_clButtonReadConfiguration", SettingsUi.Expect("strTextNoValidConfiguration", DialogResult.OK));
             m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clDataExchange)));
 
             m_clPanel.Ui(() => m_clPanel.Touch(Panel.Find<GUISystemButton>(clHome).First(b => b.enButtonType == SystemButtonType.SystemSettings)));
