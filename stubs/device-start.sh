@@ -120,8 +120,9 @@ xvfb-run -a -s "-screen 0 800x600x24" bash -c '
   # a window manager frames the windows outside their client area, as the device shows them (without one,
   # Mono takes the frame from the commissioning page, which then scrolls and waits for an X event forever)
   printf "RandomPlacement\nUsePPosition \"on\"\nNoTitle\n" > twmrc && twm -f twmrc & 
-  # the watchdog restarts the program when it ends (force or reboot)
-  while :; do mono "'"$gui"'" '"$handle"' >> gui.txt 2>&1 & echo $! > gui.pid; wait $!; echo "-- restart" >> gui.txt; done & g=$!
+  # the watchdog restarts the program when it ends (force or reboot); the device file system stand-in creates
+  # folders with "\" as the separator (stubs/native/filesys)
+  while :; do LD_PRELOAD="'"$(dirname "$gui")"'/libfilesys.so" mono "'"$gui"'" '"$handle"' >> gui.txt 2>&1 & echo $! > gui.pid; wait $!; echo "-- restart" >> gui.txt; done & g=$!
   for ((i = '"$shot"'; i <= '"$seconds"'; i += '"$shot"')); do
     sleep '"$shot"'; import -window root screen-$i.png
     # the first message box is acknowledged, as by a touch on its OK button

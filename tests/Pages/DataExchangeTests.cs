@@ -85,6 +85,43 @@ namespace Tests.Pages
         }
 
         [Fact]
+        public void ConfigurationIsWrittenOntoAStickFolderThatHeldAFile()
+        {
+            string strFolder = m_clPanel.Folder("Export", "OLD.TXT");
+
+            FrmDataExchange clForm = m_clPanel.OpenDataExchange("Export");
+            m_clPanel.PressAndAnswer(clForm, "m_clButtonWriteConfiguration", SettingsUi.Expect("strTextDestinationPathNotEmpty", DialogResult.OK),
+                SettingsUi.Expect("strTextConfigurationWrittenToUsb", DialogResult.OK));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clForm)));
+
+            string[] astrFiles = Directory.GetFiles(strFolder).Select(Path.GetFileName).ToArray();
+            Assert.Contains("config.hex", astrFiles);
+            Assert.Contains("hashtable.xml", astrFiles);
+            Assert.DoesNotContain("OLD.TXT", astrFiles);
+            Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
+        }
+
+        [Fact]
+        public void SlideShowPicturesAreWrittenOntoAStickFolder()
+        {
+            string strFolder = m_clPanel.Folder("Slides");
+            if (Directory.Exists("/Storage Card/dia"))
+                Directory.Delete("/Storage Card/dia", true);
+            Directory.CreateDirectory("/Storage Card/dia");
+            File.WriteAllText("/Storage Card/dia/a.png", "picture a");
+            File.WriteAllText("/Storage Card/dia/c.png", "picture c");
+
+            FrmDataExchange clForm = m_clPanel.OpenDataExchange("Slides");
+            m_clPanel.PressAndAnswer(clForm, "m_clButtonWriteDiaShow", SettingsUi.Expect("strTextDiaShowPicturesStored", DialogResult.OK));
+            m_clPanel.Ui(() => m_clPanel.Touch(SettingsUi.Home(clForm)));
+
+            Assert.Equal(new[] { "a.png", "c.png" }, Directory.GetFiles(strFolder).Select(Path.GetFileName).OrderBy(s => s, StringComparer.Ordinal));
+            Assert.Equal("picture a", File.ReadAllText(Path.Combine(strFolder, "a.png")));
+            Assert.Equal("picture c", File.ReadAllText(Path.Combine(strFolder, "c.png")));
+            Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
+        }
+
+        [Fact]
         public void WritingRefusesTheStickAndLeavesAFolderWhoseOverwriteIsCancelled()
         {
             string strFolder = m_clPanel.Folder("Backup", "OLD.TXT");
