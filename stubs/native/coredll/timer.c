@@ -1,8 +1,9 @@
 /*
  * Stand-in for coredll.dll's ExitThread (Windows CE), imported by 015_UserThreading NativeUserTimer.cs
  * (UserTimer.Detach ends the timer's host thread with it).
- * On the mmTimer stand-in's dispatcher thread the thread ends once the running callback has returned
- * (the managed frames above it are left to unwind normally); any other thread ends at once.
+ * On a thread running an mmTimer stand-in callback, that thread and the stand-in's dispatcher end once
+ * the callback has returned (the managed frames above it are left to unwind normally); any other thread
+ * ends at once.
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>

@@ -4,13 +4,12 @@
  * One dispatcher thread keeps the pending events ordered by due time (CLOCK_MONOTONIC) and calls each
  * callback on expiry; TIME_PERIODIC events re-arm themselves. An event being called back can still be
  * killed until its callback returns, as UserTimer kills and restarts events from other threads.
- * ExitThread (coredll stand-in) asks the dispatcher thread to end after the running callback.
- * Windows ends a process whatever its timer thread does; Mono waits at exit for every thread that ran
- * managed code, so the dispatcher detaches itself from the Mono runtime after each callback (the next
- * callback attaches it again).
+ * ExitThread (coredll stand-in), called from a callback, asks the dispatcher thread to end after it.
+ * Windows ends a process whatever its timer thread does; Mono waits at exit for every thread attached to
+ * it, so the dispatcher never runs managed code itself: each callback runs on a thread of its own, which
+ * the dispatcher creates and joins, and which Mono forgets as it ends.
  */
 #define _GNU_SOURCE
-#include <dlfcn.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdlib.h>
@@ -41,8 +40,9 @@ static pthread_t s_Thread;
 static Event *s_pEvents;      /* pending events, earliest first */
 static Event *s_pRunning;     /* event whose callback is running */
 static int s_boRunningKilled;
+static pthread_t s_Callback;  /* thread running s_pRunning's callback */
 static uint32_t s_dwNextId = 1;
-static __thread int s_boExitRequested;
+static int s_boExitRequested;
 
 static void AddMs(struct timespec *pst, uint32_t dwMs)
 {
@@ -70,25 +70,11 @@ static void Insert(Event *pEvent)
   *pp = pEvent;
 }
 
-/* Detaches the calling thread from the Mono runtime, where the program runs on Mono. */
-static void DetachFromRuntime(void)
+static void *RunCallback(void *pArg)
 {
-  static void *(*pfnRootDomain)(void);
-  static void *(*pfnAttach)(void *);
-  static void (*pfnDetach)(void *);
-  if (pfnRootDomain == NULL)
-  {
-    pfnRootDomain = (void *(*)(void))dlsym(RTLD_DEFAULT, "mono_get_root_domain");
-    pfnAttach = (void *(*)(void *))dlsym(RTLD_DEFAULT, "mono_thread_attach");
-    pfnDetach = (void (*)(void *))dlsym(RTLD_DEFAULT, "mono_thread_detach");
-  }
-  if (pfnRootDomain && pfnAttach && pfnDetach)
-  {
-    /* mono_thread_attach returns the thread of a thread already attached. */
-    void *pThread = pfnAttach(pfnRootDomain());
-    if (pThread)
-      pfnDetach(pThread);
-  }
+  Event *pEvent = pArg;
+  pEvent->pfnCallback(pEvent->dwId, 0, pEvent->dwUser, 0, 0);
+  return NULL;
 }
 
 static void *Dispatch(void *pArg)
@@ -113,12 +99,12 @@ static void *Dispatch(void *pArg)
     s_pEvents = pEvent->pNext;
     s_pRunning = pEvent;
     s_boRunningKilled = 0;
-    pthread_mutex_unlock(&s_Mutex);
-
-    pEvent->pfnCallback(pEvent->dwId, 0, pEvent->dwUser, 0, 0);
-    DetachFromRuntime();
-
-    pthread_mutex_lock(&s_Mutex);
+    if (pthread_create(&s_Callback, NULL, RunCallback, pEvent) == 0)
+    {
+      pthread_mutex_unlock(&s_Mutex);
+      pthread_join(s_Callback, NULL);
+      pthread_mutex_lock(&s_Mutex);
+    }
     s_pRunning = NULL;
     if ((pEvent->dwFlags & TIME_PERIODIC) && !s_boRunningKilled)
     {
@@ -130,6 +116,7 @@ static void *Dispatch(void *pArg)
     if (s_boExitRequested)
       break;
   }
+  s_boExitRequested = 0;
   s_boThreadRunning = 0;
   pthread_mutex_unlock(&s_Mutex);
   return NULL;
@@ -205,15 +192,15 @@ uint32_t timeKillEvent(uint32_t uTimerID)
   return dwResult;
 }
 
-/* Called by the coredll stand-in's ExitThread: returns 1 when the calling thread is the dispatcher,
-   which then ends once the running callback returns; events set later start a new dispatcher. */
+/* Called by the coredll stand-in's ExitThread: returns 1 when the calling thread runs a callback; the
+   dispatcher then ends once that callback returns; events set later start a new dispatcher. */
 int mmTimerExitThread(void)
 {
-  int boDispatcher;
+  int boCallback;
   pthread_mutex_lock(&s_Mutex);
-  boDispatcher = s_boThreadRunning && pthread_equal(pthread_self(), s_Thread);
-  pthread_mutex_unlock(&s_Mutex);
-  if (boDispatcher)
+  boCallback = s_pRunning && pthread_equal(pthread_self(), s_Callback);
+  if (boCallback)
     s_boExitRequested = 1;
-  return boDispatcher;
+  pthread_mutex_unlock(&s_Mutex);
+  return boCallback;
 }
