@@ -36,7 +36,6 @@ static pthread_mutex_t s_Mutex = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t s_Cond;
 static int s_boInit;
 static int s_boThreadRunning;
-static pthread_t s_Thread;
 static Event *s_pEvents;      /* pending events, earliest first */
 static Event *s_pRunning;     /* event whose callback is running */
 static int s_boRunningKilled;
@@ -148,13 +147,14 @@ uint32_t timeSetEvent(uint32_t uDelay, uint32_t uResolution, TIMECALLBACK pfnCal
   }
   if (!s_boThreadRunning)
   {
-    if (pthread_create(&s_Thread, NULL, Dispatch, NULL) != 0)
+    pthread_t stThread;
+    if (pthread_create(&stThread, NULL, Dispatch, NULL) != 0)
     {
       pthread_mutex_unlock(&s_Mutex);
       free(pEvent);
       return 0;
     }
-    pthread_detach(s_Thread);
+    pthread_detach(stThread);
     s_boThreadRunning = 1;
   }
   pEvent->dwId = s_dwNextId++;
