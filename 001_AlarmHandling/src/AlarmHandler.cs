@@ -112,9 +112,9 @@ namespace AlarmHandling
                 m_clAlarmAppearedTriggerCallback = new TimerCallback(this.OnAlarmAppearedTrigger);
                 m_clAlarmAppearedLock = new object();
                 m_clAlarmDisAppearedTriggerCallback = new TimerCallback(this.OnAlarmDisAppearedTrigger);
-                m_clAlarmDisAppearedLock = new object();
+                m_clAlarmDisAppearedLock = m_clAlarmAppearedLock;
                 m_clAlarmConfirmedExternallyTriggerCallback = new TimerCallback(this.OnAlarmConfirmedExternallyTrigger);
-                m_clAlarmConfirmedLock = new object();
+                m_clAlarmConfirmedLock = m_clAlarmAppearedLock;
                 m_clBuzzerTimeoutCallback = new TimerCallback(this.OnBuzzerTimeout);
                 m_clTimerReferences = new List<Timer>();
                 m_clBuzzerTimeout = null;
@@ -219,32 +219,34 @@ namespace AlarmHandling
         {
             try
             {
-                Boolean boReferenceFound = false;
-                int sdwPosition;
-                for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwPosition] == null)
+                    Boolean boReferenceFound = false;
+                    int sdwPosition;
+                    for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
                     {
-                        boReferenceFound = true;
-                        break;
+                        if (m_clTimerReferences[sdwPosition] == null)
+                        {
+                            boReferenceFound = true;
+                            break;
+                        }
                     }
-                }
-                if (boReferenceFound == false)
-                {
-                    // No free slot was found, so sdwPosition equals Count here and the insert
-                    // appends a new null slot at the end.
-                    m_clTimerReferences.Insert(sdwPosition, null);
-                }
+                    if (boReferenceFound == false)
+                    {
+                        // No free slot was found, so sdwPosition equals Count here and the insert
+                        // appends a new null slot at the end.
+                        m_clTimerReferences.Insert(sdwPosition, null);
+                    }
 
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
-                clTimerTrigger.clAlarmMessage = clAlarmMessage;
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
+                    clTimerTrigger.clAlarmMessage = clAlarmMessage;
 
-                Timer clTimer = new Timer(m_clAlarmAppearedTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-                // The timer is stored only after it is created; with a due time of 0 the callback
-                // may run first and find the slot still empty, in which case it skips the dispose
-                // step.
-                m_clTimerReferences[sdwPosition] = clTimer;
+                    Timer clTimer = new Timer(m_clAlarmAppearedTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+                    // The timer is stored under the list lock, so the callback, which takes the same
+                    // lock, always finds it in its slot.
+                    m_clTimerReferences[sdwPosition] = clTimer;
+                }
             }
             catch (Exception clException)
             {
@@ -265,10 +267,13 @@ namespace AlarmHandling
                 if (clTimerTriggerAsObject.GetType() == typeof(TimerTrigger))
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     this.AlarmAppeared(clTimerTrigger.clAlarmMessage);
@@ -291,26 +296,29 @@ namespace AlarmHandling
         {
             try
             {
-                Boolean boReferenceFound = false;
-                int sdwPosition;
-                for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwPosition] == null)
+                    Boolean boReferenceFound = false;
+                    int sdwPosition;
+                    for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
                     {
-                        boReferenceFound = true;
-                        break;
+                        if (m_clTimerReferences[sdwPosition] == null)
+                        {
+                            boReferenceFound = true;
+                            break;
+                        }
                     }
-                }
-                if (boReferenceFound == false)
-                {
-                    m_clTimerReferences.Insert(sdwPosition, null);
-                }
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
-                clTimerTrigger.clAlarmMessage = clAlarmMessage;
+                    if (boReferenceFound == false)
+                    {
+                        m_clTimerReferences.Insert(sdwPosition, null);
+                    }
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
+                    clTimerTrigger.clAlarmMessage = clAlarmMessage;
 
-                Timer clTimer = new Timer(m_clAlarmDisAppearedTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-                m_clTimerReferences[sdwPosition] = clTimer;
+                    Timer clTimer = new Timer(m_clAlarmDisAppearedTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+                    m_clTimerReferences[sdwPosition] = clTimer;
+                }
             }
             catch (Exception clException)
             {
@@ -325,10 +333,13 @@ namespace AlarmHandling
                 if (clTimerTriggerAsObject.GetType() == typeof(TimerTrigger))
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     this.AlarmDisAppeared(clTimerTrigger.clAlarmMessage);
@@ -352,27 +363,30 @@ namespace AlarmHandling
         {
             try
             {
-                Boolean boReferenceFound = false;
-                int sdwPosition;
-                for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwPosition] == null)
+                    Boolean boReferenceFound = false;
+                    int sdwPosition;
+                    for (sdwPosition = 0; sdwPosition < m_clTimerReferences.Count; sdwPosition++)
                     {
-                        boReferenceFound = true;
-                        break;
+                        if (m_clTimerReferences[sdwPosition] == null)
+                        {
+                            boReferenceFound = true;
+                            break;
+                        }
                     }
-                }
-                if (boReferenceFound == false)
-                {
-                    m_clTimerReferences.Insert(sdwPosition, null);
-                }
+                    if (boReferenceFound == false)
+                    {
+                        m_clTimerReferences.Insert(sdwPosition, null);
+                    }
 
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
-                clTimerTrigger.clAlarmMessage = clAlarmMessage;
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    clTimerTrigger.sdwTimerReferencePosition = sdwPosition;
+                    clTimerTrigger.clAlarmMessage = clAlarmMessage;
 
-                Timer clTimer = new Timer(m_clAlarmConfirmedExternallyTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-                m_clTimerReferences[sdwPosition] = clTimer;
+                    Timer clTimer = new Timer(m_clAlarmConfirmedExternallyTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+                    m_clTimerReferences[sdwPosition] = clTimer;
+                }
             }
             catch (Exception clException)
             {
@@ -387,10 +401,13 @@ namespace AlarmHandling
                 if (clTimerTriggerAsObject.GetType() == typeof(TimerTrigger))
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     this.AlarmConfirmedExternally(clTimerTrigger.clAlarmMessage);
@@ -481,7 +498,10 @@ namespace AlarmHandling
         {
             try
             {
-                this.BuzzerStop();
+                lock (m_clAlarmAppearedLock)
+                {
+                    this.BuzzerStop();
+                }
             }
             catch (Exception clException)
             {
