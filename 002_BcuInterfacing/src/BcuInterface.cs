@@ -111,10 +111,9 @@ namespace BcuInterfacing
         private String m_strSerialPortName;
         private Int32 m_sdwBaudRate;
         /// <summary>
-        /// This field is static, so every BcuInterface instance in the process shares one port
-        /// object and one open or closed state.
+        /// Each instance owns its own port; disposing an instance closes only its port.
         /// </summary>
-        private static SerialPort m_clSerialPort;
+        private SerialPort m_clSerialPort;
 
         /// <summary>
         /// Every request and the Open, Close and Dispose calls take this lock. Only one request or
@@ -643,12 +642,15 @@ namespace BcuInterfacing
                     ObjectIndication clObjectIndication = m_clObjectIndicationQueue.Dequeue();
                     ObjectUpdated(clObjectIndication.bObjectNumber, clObjectIndication.abObjectValue);
                 }
-                m_clProcessObjectIndicationTriggerTimer.Change(m_cdwProcessObjectIndicationTriggerInterval, Timeout.Infinite);
             }
             catch (Exception Ex)
             {
                 String strMessage = "OnProcessObjectIndicationTrigger() failed.";
                 ExceptionOccured(new BcuInterfaceException(strMessage, Ex));
+            }
+            finally
+            {
+                m_clProcessObjectIndicationTriggerTimer.Change(m_cdwProcessObjectIndicationTriggerInterval, Timeout.Infinite);
             }
         }
         #endregion //ObjectIndications
