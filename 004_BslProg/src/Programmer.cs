@@ -134,7 +134,10 @@ namespace BslProg
 
                 // The port is static and shared by every Programmer instance, so disposing one
                 // instance also closes the port for all others.
-                clSerialPort = new SerialPort();
+                if ((clSerialPort == null) || (clSerialPort.IsOpen != true))
+                {
+                    clSerialPort = new SerialPort();
+                }
                 m_clProtocolHandler = new ProtocolHandler.ProtocolHandler();
 
                 // initialize Programmer data fields
