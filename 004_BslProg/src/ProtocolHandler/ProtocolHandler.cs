@@ -158,7 +158,10 @@ namespace BslProg.ProtocolHandler
                         // Add received data to receive buffer
                         byte[] abReceiveData = new byte[Programmer.clSerialPort.BytesToRead];
                         Programmer.clSerialPort.Read(abReceiveData, 0, abReceiveData.Length);
-                        m_abReceiveDataRaw = abReceiveData;
+                        if (abReceiveData.Length > 0)
+                        {
+                            m_abReceiveDataRaw = abReceiveData;
+                        }
                         break; 
                 }
             }
