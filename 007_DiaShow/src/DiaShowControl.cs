@@ -493,7 +493,7 @@ namespace DiaShow
 			finally
 			{
 				// Dispose old image.
-				if ( clOldImage != null )
+				if ( clOldImage != null && m_clPictureBox.Image != clOldImage )
 				{
 					clOldImage.Dispose();
 					clOldImage = null;
