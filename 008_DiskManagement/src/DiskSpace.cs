@@ -130,7 +130,7 @@ namespace DiskManagement
                 // create dummy file and measure free space
                 using (FileStream clNewFileH = File.Create(strFilePath))
                 {
-                    byte[] abBuffer = new byte[1]; // file size of one byte
+                    byte[] abBuffer = new byte[32769]; // one byte more than the largest valid cluster size, so it is never stored inside the file record
                     clNewFileH.Write(abBuffer, 0, abBuffer.Length);
                 }
                 if (!NativeMemory.GetDiskFreeSpaceExW(clDiskVolume.FullName, ref qwMemoryAfter, ref qwDiskUsedSpace, ref qwDiskFreeSpace))
@@ -139,7 +139,9 @@ namespace DiskManagement
                 }
 
                 // get cluster size
-                return (UInt32)(qwMemoryBefore - qwMemoryAfter); // free disk space consumed by one byte
+                // 32769 bytes take 32768 bytes plus exactly one more cluster for any valid cluster size
+                UInt64 qwConsumed = qwMemoryBefore - qwMemoryAfter;
+                return (qwConsumed > 32768) ? (UInt32)(qwConsumed - 32768) : 0;
             }
             finally
             {
