@@ -403,10 +403,10 @@ namespace DiskManagement
 
                 // With boIgnoreReadOnly the children are deleted one by one, each after its
                 // read-only flag is cleared. A recursive delete would otherwise stop on a
-                // read-only file. This loop empties the tree even when boRecursive is false.
+                // read-only file. The children are only visited when boRecursive is true.
                 if (boIgnoreReadOnly)
                 {
-                    FileSystemInfo[] arFiles = clDirectory.GetFileSystemInfos();
+                    FileSystemInfo[] arFiles = boRecursive ? clDirectory.GetFileSystemInfos() : new FileSystemInfo[0];
                     foreach (FileSystemInfo clSystemInfo in arFiles)
                     {
                         if (clSystemInfo.GetType() == typeof(DirectoryInfo))
