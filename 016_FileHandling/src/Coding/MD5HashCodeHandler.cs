@@ -123,20 +123,21 @@ namespace FileHandling.Coding
 
 				// Write hash code line and original content into encoded batch file.
 				// Open new batch file to write into.
-				using (StreamWriter clEncodedFileWriter = File.CreateText(clEncodedFile.FullName))
+				using (FileStream clEncodedFileWriter = new FileStream(clEncodedFile.FullName, FileMode.Create, FileAccess.Write))
 				{
 					// Open original batch file with original content to append hash code line and original batch file stream afterwards.
-					using (StreamReader clOriginalFileReader = File.OpenText(clFile.FullName))
+					using (FileStream clOriginalFileReader = new FileStream(clFile.FullName, FileMode.Open, FileAccess.Read))
 					{
 						// Append hash code.
-						clEncodedFileWriter.WriteLine(strHashCodeLine);
+						byte[] abHashCodeLine = Encoding.ASCII.GetBytes(strHashCodeLine + Environment.NewLine);
+						clEncodedFileWriter.Write(abHashCodeLine, 0, abHashCodeLine.Length);
 							
 						// Copy original batch file content into new file.
-						char[] achFileContent = new char[cdwStreamBufferSizeReading];
-						while (!clOriginalFileReader.EndOfStream)
+						byte[] abFileContent = new byte[cdwStreamBufferSizeReading];
+						int iRealReadReturnValue;
+						while ((iRealReadReturnValue = clOriginalFileReader.Read(abFileContent, 0, abFileContent.Length)) > 0)
 						{
-							int iRealReadReturnValue = clOriginalFileReader.Read(achFileContent, 0, achFileContent.Length);
-							clEncodedFileWriter.Write(achFileContent, 0, iRealReadReturnValue);
+							clEncodedFileWriter.Write(abFileContent, 0, iRealReadReturnValue);
 						}
 					}
 				}
@@ -193,22 +194,25 @@ namespace FileHandling.Coding
 
 				// Write content without hash code line into decoded batch file.
 				// Open new batch file to write into.
-				using (StreamWriter clDecodedFileWriter = File.CreateText(clDecodedFile.FullName))
+				using (FileStream clDecodedFileWriter = new FileStream(clDecodedFile.FullName, FileMode.Create, FileAccess.Write))
 				{
-					using (StreamReader clEncodedFileReader = File.OpenText(clFile.FullName))
+					using (FileStream clEncodedFileReader = new FileStream(clFile.FullName, FileMode.Open, FileAccess.Read))
 					{
 						// Extract embedded MD5 hash code.
-						if (!clEncodedFileReader.EndOfStream)
+						StringBuilder clHashCodeLine = new StringBuilder();
+						int iByte;
+						while ((iByte = clEncodedFileReader.ReadByte()) >= 0 && iByte != '\n')
 						{
-							strHashCodeLine = clEncodedFileReader.ReadLine();
+							clHashCodeLine.Append((char)iByte);
 						}
+						strHashCodeLine = clHashCodeLine.ToString();
 						
 						// Copy decoded batch file content into new file.
-						char[] achFileContent = new char[cdwStreamBufferSizeReading];
-						while (!clEncodedFileReader.EndOfStream)
+						byte[] abFileContent = new byte[cdwStreamBufferSizeReading];
+						int iRealReadReturnValue;
+						while ((iRealReadReturnValue = clEncodedFileReader.Read(abFileContent, 0, abFileContent.Length)) > 0)
 						{
-							int iRealReadReturnValue = clEncodedFileReader.Read(achFileContent, 0, achFileContent.Length);
-							clDecodedFileWriter.Write(achFileContent, 0, iRealReadReturnValue);
+							clDecodedFileWriter.Write(abFileContent, 0, iRealReadReturnValue);
 						}
 					}
 				}
