@@ -33,6 +33,12 @@ namespace Locking
         /// null slot is free and may be reused by the next trigger.
         /// </summary>
         private List<Timer> m_clTimerReferences;
+        /// <summary>
+        /// Triggers in arrival order; each timer callback sends the oldest one, so sends keep bus
+        /// order.
+        /// </summary>
+        private Queue<TimerTrigger> m_clPendingTimerTriggers;
+        private object m_clSendOrderLock;
         private string m_strDirectoryBase;
         private FileLoggerTxt m_clLogFile;
         /// <summary>
@@ -78,6 +84,8 @@ namespace Locking
                 m_clSendLockIndicationTriggerCallback = new TimerCallback(OnSendLockIndicationTrigger);
                 m_clSendLockIndicationLock = new object();
                 m_clTimerReferences = new List<Timer>();
+                m_clPendingTimerTriggers = new Queue<TimerTrigger>();
+                m_clSendOrderLock = new object();
                 m_clLogFile = new FileLoggerTxt(Path.Combine(strDirectoryBase, m_cstrFileNameLogFile), enLogLevel);
                 m_clLogFile.WriteLine("-------------------------------------------------", LogCategory.Information);
                 // Subscribed last, so an update can only arrive after the dictionary, lock and log
@@ -159,6 +167,7 @@ namespace Locking
                     // Stored under the same lock that the callback takes, so the callback never
                     // reads this slot before the timer is placed in it.
                     m_clTimerReferences[sdwTimerReferencePosition] = clTimerReference;
+                    m_clPendingTimerTriggers.Enqueue(clTimerTrigger);
                 }
             }
             catch (System.Exception clException)
@@ -176,8 +185,7 @@ namespace Locking
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
                     // Frees the slot before sending, so a slow or failing send does not hold the
-                    // slot. Only the list access is under the lock, and separate sends may run at
-                    // the same time.
+                    // slot. Sends are made one at a time, in the order the triggers were queued.
                     lock (m_clSendLockIndicationLock)
                     {
                         if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
@@ -186,7 +194,15 @@ namespace Locking
                             m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
                         }
                     }
-                    SendLockIndication(clTimerTrigger.clLockModule, clTimerTrigger.abObjectValue);
+                    lock (m_clSendOrderLock)
+                    {
+                        TimerTrigger clNextTimerTrigger;
+                        lock (m_clSendLockIndicationLock)
+                        {
+                            clNextTimerTrigger = m_clPendingTimerTriggers.Dequeue();
+                        }
+                        SendLockIndication(clNextTimerTrigger.clLockModule, clNextTimerTrigger.abObjectValue);
+                    }
                 }
                 else
                 {
