@@ -225,8 +225,14 @@ namespace Timing
                     }
                     else
                     {
-                        ProcessIndication(clTimerEvent);
-                        TriggerNextTimerEvent();
+                        try
+                        {
+                            ProcessIndication(clTimerEvent);
+                        }
+                        finally
+                        {
+                            TriggerNextTimerEvent();
+                        }
                     }
                 }
                 else
