@@ -144,27 +144,34 @@ namespace BusinessLogic
         /// <param name="clState">state object - unused</param>
         private void SendDateTime(object clState)
         {
-            // Date and time are taken from a single DateTime.Now reading so the time and date
-            // telegrams describe the same instant, even when the send falls on midnight.
-            DateTime clActDate = DateTime.Now;
-            byte[] abDPT10 = ConversionCollection.TypeConversion.abDateTimeToDPT10(clActDate);
-            byte[] abDPT11 = ConversionCollection.TypeConversion.abDateTimeToDPT11(clActDate);
-            byte[] abDPT10_reverse = new byte[3];
-
-            //Reorder DPT10 (Time) for writing of object
-            for (int i = 0; i < 3; i++)
+            try
             {
-                abDPT10_reverse[i] = abDPT10[2 - i];
+                // Date and time are taken from a single DateTime.Now reading so the time and date
+                // telegrams describe the same instant, even when the send falls on midnight.
+                DateTime clActDate = DateTime.Now;
+                byte[] abDPT10 = ConversionCollection.TypeConversion.abDateTimeToDPT10(clActDate);
+                byte[] abDPT11 = ConversionCollection.TypeConversion.abDateTimeToDPT11(clActDate);
+                byte[] abDPT10_reverse = new byte[3];
+
+                //Reorder DPT10 (Time) for writing of object
+                for (int i = 0; i < 3; i++)
+                {
+                    abDPT10_reverse[i] = abDPT10[2 - i];
+                }
+
+                //Send date and time to Group Address
+                Program.clBcuInterface.WriteObjectValue((byte)GUI.GUI.clGeneralSettings.wObjectReferenceExternal, abDPT10_reverse);
+                Program.clBcuInterface.WriteObjectValue((byte)(GUI.GUI.clGeneralSettings.wObjectReferenceExternal + 1), abDPT11);
+
+                // The timer is created as one-shot (period Timeout.Infinite), so each callback re-arms
+                // it. If anything above throws, this line is never reached and the master clock stops
+                // sending until it is restarted.
+                m_clMasterClockSendTimer.Change(m_dwMasterClockSendIntervall, -1);
             }
-
-            //Send date and time to Group Address
-            Program.clBcuInterface.WriteObjectValue((byte)GUI.GUI.clGeneralSettings.wObjectReferenceExternal, abDPT10_reverse);
-            Program.clBcuInterface.WriteObjectValue((byte)(GUI.GUI.clGeneralSettings.wObjectReferenceExternal + 1), abDPT11);
-
-            // The timer is created as one-shot (period Timeout.Infinite), so each callback re-arms
-            // it. If anything above throws, this line is never reached and the master clock stops
-            // sending until it is restarted.
-            m_clMasterClockSendTimer.Change(m_dwMasterClockSendIntervall, -1);
+            catch (Exception clException)
+            {
+                Program.LogException(new BusinessLogicException("Exception in BusinessLogic.SendDateTime !", clException));
+            }
         }
 
 
