@@ -86,9 +86,18 @@ namespace BusinessLogic
         {
             // The timer callback runs on a worker thread, so Step is marshalled to the UI thread;
             // Invoke blocks until it is done, so steps do not overlap.
-            m_clGUIButton.Invoke(new StepInvokation(Step));
+            m_clGUIButton.Invoke(new StepInvokation(StepAndRearm));
+        }
+
+        // Runs on the UI thread, so the state check and rearm cannot interleave with OnMouseUp
+        private void StepAndRearm()
+        {
+            Step();
             // Rearmed after each step, giving a repeat every 500 ms until OnMouseUp disables it.
-            m_clStepTimer.Change(m_cwAutoStepInterval, -1);  // start timer to next step
+            if (m_enState == State.Increment || m_enState == State.Decrement)
+            {
+                m_clStepTimer.Change(m_cwAutoStepInterval, -1);  // start timer to next step
+            }
         }
 
         protected delegate void SendValueInvokation();
