@@ -118,12 +118,12 @@ namespace DeviceSettings
             object obydaten;
 
             // CreateSubKey opens the key or creates it empty; if the value is absent, GetValue
-            // returns null and the indexing below throws.
+            // returns null and the default values are returned.
             m_clRegistryKeyProxyServer = Registry.CurrentUser.CreateSubKey(m_cstrRegistryKeyProxyServer);
             obydaten = m_clRegistryKeyProxyServer.GetValue(m_cstrRegistryValueProxyServer);
             abystring = (byte[])obydaten;
             // Proxy Activation
-            if (abystring[8] == cdwInternetOpenTypeProxy)
+            if (abystring != null && abystring[8] == cdwInternetOpenTypeProxy)
             {
                 boActivateProxy = true;
             }
@@ -330,7 +330,7 @@ namespace DeviceSettings
             m_clRegistryKeyNetworkAdapter = Registry.LocalMachine.CreateSubKey(m_cstrRegistryKeyNetworkAdapter);
 
             // The old values are read first so the return value can report whether anything
-            // affecting the address changed; a missing old string makes CompareTo below throw.
+            // affecting the address changed; a missing old string counts as a change.
             bool boEnableDhcpOld = ((int)m_clRegistryKeyNetworkAdapter.GetValue(m_cstrEnableDhcp)) > 0;
             string strIpAddressOld = (string)m_clRegistryKeyNetworkAdapter.GetValue(m_cstrIpAddress);            
             string strSubnetMaskOld = (string)m_clRegistryKeyNetworkAdapter.GetValue(m_cstrSubnetMask);            
@@ -348,9 +348,9 @@ namespace DeviceSettings
             // Switching off DHCP always counts as a change, as does any difference in address,
             // mask or gateway.
             boIpAdressChanged |= (boEnableDhcpOld != false);
-            boIpAdressChanged |= ((strIpAddressOld.CompareTo(strIpAddress)) != 0);
-            boIpAdressChanged |= ((strSubnetMaskOld.CompareTo(strSubnetMask)) != 0);
-            boIpAdressChanged |= ((strDefaultGatewayOld.CompareTo(strDefaultGateway)) != 0);
+            boIpAdressChanged |= (string.Compare(strIpAddressOld, strIpAddress) != 0);
+            boIpAdressChanged |= (string.Compare(strSubnetMaskOld, strSubnetMask) != 0);
+            boIpAdressChanged |= (string.Compare(strDefaultGatewayOld, strDefaultGateway) != 0);
 
             // to find out the necessity of changing IP adresses is not necessary every time
             // Active DHCP causes changes of address
