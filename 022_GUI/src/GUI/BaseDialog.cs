@@ -58,10 +58,10 @@ namespace GUI
 			m_sdwNrOfLines = sdwNrOfLines;
 			// One unit width more than the column count is reserved, e.g. 2 columns in landscape
 			// give 3 * 224 + 15 + 15 = 702 pixels.
-			Width = (m_sdwNrOfColumns + 1) * m_sdwUnitWidth + m_csdwBorderLeft + m_csdwBorderRight;
+			Width = Math.Min((m_sdwNrOfColumns + 1) * m_sdwUnitWidth + m_csdwBorderLeft + m_csdwBorderRight, GUI.cwScreenWidth);
 			// Lines use the large unit height with one extra line plus borders and caption, e.g. 2
 			// lines give 3 * 92 + 15 + 15 + 28 = 334 pixels.
-			Height = (m_sdwNrOfLines + 1) * m_csdwLargeUnitHeight + m_csdwBorderTop + m_csdwBorderBottom + m_csdwCaptionHeight;
+			Height = Math.Min((m_sdwNrOfLines + 1) * m_csdwLargeUnitHeight + m_csdwBorderTop + m_csdwBorderBottom + m_csdwCaptionHeight, GUI.cwScreenHeight);
 		}
 
         // Center the dialog with respect to the display
@@ -96,6 +96,7 @@ namespace GUI
 		{
 			// Releases the page image from the picture box when the dialog closes.
 			clPictureBox.Image = null;
+			base.OnClosed(e);
 		}
 	}
 }
