@@ -630,10 +630,13 @@ namespace GUI
                 foreach (Control clControl in Controls)
                 {
                     // Only controls whose direct base class is GUIInteractionUnit, or whose type
-                    // is exactly GUIValueSetButton, are drawn. A type further down the hierarchy
+                    // is exactly GUIValueSetButton, GUISwitchControlButton or
+                    // GUIThermostatControlButton, are drawn. A type further down the hierarchy
                     // is skipped unless it is added here.
                     if ((clControl.GetType().BaseType == typeof(GUIInteractionUnit)) ||
-                        (clControl.GetType() == typeof(GUIValueSetButton)))
+                        (clControl.GetType() == typeof(GUIValueSetButton)) ||
+                        (clControl.GetType() == typeof(GUISwitchControlButton)) ||
+                        (clControl.GetType() == typeof(GUIThermostatControlButton)))
                     {
                         GUIInteractionUnit  clGUIInteractionUnit = (GUIInteractionUnit)clControl;
                         // Each unit draws at its own form location on the shared page graphics, so
