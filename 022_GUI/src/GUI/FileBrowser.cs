@@ -60,6 +60,7 @@ namespace GUI{
 			// an exception produces the "no stick" entry.
 			if (AddChildDirectoriesAndFiles(clRootNode, "Hard Disk"))
 			{
+				ClearTreeView();
 				m_clDirectoryTreeView.Nodes.Add(clRootNode);
 				clRootNode.Expand();
 			}
