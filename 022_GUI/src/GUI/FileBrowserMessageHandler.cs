@@ -76,8 +76,8 @@ namespace GUI{
 						return;
 						
 					default:
-						// Any other device-change parameter throws out of the window procedure.
-						throw new ApplicationException("Unknown Parameter for the Device Changed message: " + stMessage.WParam);
+						// Any other device-change parameter goes to the default handler.
+						break;
 				}	//end switch(dwMessageParameter)
 			}	// end if (dwMessage == m_csdwWindowsMessageDeviceChanged)
 			base.WndProc(ref stMessage);	// Process ordinary messages
