@@ -48,6 +48,8 @@ namespace GUI
 		bool					m_boOverwriteExisting;
 		bool					m_boIgnoreWriteOnly;
 		Byte					m_bProgress;
+		private object			m_clProgressLock			= new object();
+		bool					m_boProgressTimerStopped;
 		#endregion
 		
 		public FileManagerProxy()
@@ -82,10 +84,14 @@ namespace GUI
 						ProgressIndication(m_bProgress);
 	
 					// One-shot timer (period -1); each tick re-arms it, so ticks never overlap.
-					m_clProgressIndicationTimer = new Timer(new TimerCallback(ProgressTimerTick), null, m_csdwProgressInterval, -1);
+					lock(m_clProgressLock)
+					{
+						m_boProgressTimerStopped = false;
+						m_clProgressIndicationTimer = new Timer(new TimerCallback(ProgressTimerTick), null, m_csdwProgressInterval, -1);
+					}
 					FileManager.Copy(m_clSourceItem, m_clDestinationDirectory, m_boOverwriteExisting, m_boIgnoreWriteOnly);
 					// Disposing stops further ticks before the final 100 is reported.
-					m_clProgressIndicationTimer.Dispose();
+					StopProgressTimer();
 					m_bProgress = m_cbProgressEndValue;
 
 					if(ProgressIndication != null)
@@ -99,27 +105,43 @@ namespace GUI
 				{
 					// Raised after success and after failure alike, so listeners can always close
 					// their progress display.
+					StopProgressTimer();
 					if(OperationCompleted != null)
 						OperationCompleted();
 				}
 			}
 		}
 
+		private void StopProgressTimer()
+		{
+			lock(m_clProgressLock)
+			{
+				m_boProgressTimerStopped = true;
+				if(m_clProgressIndicationTimer != null)
+					m_clProgressIndicationTimer.Dispose();
+			}
+		}
+
 		private void ProgressTimerTick(object clDummy)
 		{
+			lock(m_clProgressLock)
+			{
+				if(m_boProgressTimerStopped)
+					return;
 
-			// Saturates at 100 instead of wrapping the byte: starting from 1, the ticks give 11,
-			// 21 … 91, then 100 from the tenth tick on.
-			if(m_bProgress + m_csdwProgressStepSize < m_cbProgressEndValue)
-				m_bProgress += m_csdwProgressStepSize;
-			else
-				m_bProgress = m_cbProgressEndValue;
+				// Saturates at 100 instead of wrapping the byte: starting from 1, the ticks give 11,
+				// 21 … 91, then 100 from the tenth tick on.
+				if(m_bProgress + m_csdwProgressStepSize < m_cbProgressEndValue)
+					m_bProgress += m_csdwProgressStepSize;
+				else
+					m_bProgress = m_cbProgressEndValue;
 
-			if(ProgressIndication != null)
-				ProgressIndication(m_bProgress);
+				if(ProgressIndication != null)
+					ProgressIndication(m_bProgress);
 
-			// Re-arms the one-shot timer for the next step.
-			m_clProgressIndicationTimer.Change(m_csdwProgressInterval, -1);
+				// Re-arms the one-shot timer for the next step.
+				m_clProgressIndicationTimer.Change(m_csdwProgressInterval, -1);
+			}
 		}
 	}
 }
