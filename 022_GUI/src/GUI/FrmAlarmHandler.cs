@@ -176,12 +176,11 @@ namespace GUI
 
                 if (clDialogResult == DialogResult.OK)
                 {
-                    // The current first entry is confirmed, not the local copy: if a newer alarm
-                    // was added while the box was open, that newer alarm is the one confirmed and
-                    // removed.
-                    this.m_clAlarmHandlerProxy.AlarmConfirmedManually(m_clAlarmMessageDictionary.clFirst);
+                    // The alarm that was shown is confirmed and removed, even if the list changed
+                    // while the box was open.
+                    this.m_clAlarmHandlerProxy.AlarmConfirmedManually(clAlarmMessage);
 
-                    RemoveAlarm(m_clAlarmMessageDictionary.clFirst);
+                    RemoveAlarm(clAlarmMessage);
                 }
 
                 // When the box was closed by CloseAlarmMessageBox, the field is already null and

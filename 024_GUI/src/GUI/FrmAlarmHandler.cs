@@ -117,9 +117,9 @@ namespace GUI
                 if (dr == DialogResult.OK)
                 {
                     // Pass acknowledge on to Runtime
-                    m_clAlarmHandlerProxy.AlarmConfirmedManually(m_clAlarmMessageDictionary.clFirst);
+                    m_clAlarmHandlerProxy.AlarmConfirmedManually(clAlarmMessage);
 
-                    RemoveAlarm(m_clAlarmMessageDictionary.clFirst);
+                    RemoveAlarm(clAlarmMessage);
                 }
 
                 // Close MessageBox
