@@ -713,8 +713,9 @@ namespace GUI
             }
 
             
-            // On error the flag is only cleared here. The error message has already been shown by
-            // OnExceptionInvoke.
+            // On error the flag is cleared here for a slideshow run only; a configuration run
+            // keeps it for CommissioningDataCompleted. The error message has already been shown
+            // by OnExceptionInvoke.
             if (!m_boDownloadUploadError)
             {
                 // No success text is shown for the slideshow part of a configuration write. That
@@ -722,7 +723,7 @@ namespace GUI
                 if (m_enState != State.WriteCommissioningData)
                     Touch2MessageBox.Show(m_strActionComplete, MessageBoxButtons.OK);
             }
-            else
+            else if (m_enState != State.WriteCommissioningData && m_enState != State.ReadCommissioningData)
                 m_boDownloadUploadError = false;
         }
 
