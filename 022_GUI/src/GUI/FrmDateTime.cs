@@ -274,9 +274,20 @@ namespace GUI
             {
                 Program.clLogFile.WriteLine(clException.ObjectName + ": " + clException.Message, LogCategory.Debug);
             }
+            catch (InvalidOperationException clException)
+            {
+                Program.clLogFile.WriteLine(clException.Message, LogCategory.Debug);
+            }
             // Re-arms the one-shot timer for another second. This also runs after the disposal
             // exception.
-            m_clWatchIntervallTimer.Change(1000, System.Threading.Timeout.Infinite);
+            try
+            {
+                m_clWatchIntervallTimer.Change(1000, System.Threading.Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The timer was disposed together with the page; no further ticks are needed.
+            }
 
         }
 
