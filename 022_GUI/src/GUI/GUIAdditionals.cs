@@ -493,9 +493,9 @@ namespace GUI
 
                         default:
                         {
-                            // Any other device-change wParam throws out of WndProc, and
-                            // base.WndProc is never called for that message.
-                            throw new ApplicationException ( "Unknown Parameter for the Device Changed message: " + stMessage.WParam.ToString ( ) );
+                            // Any other device-change wParam is passed on to the base handler.
+                            base.WndProc ( ref stMessage );
+                            break;
                         }
                     }
 
