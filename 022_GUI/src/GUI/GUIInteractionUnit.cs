@@ -79,7 +79,10 @@ namespace GUI
 		}
 		protected override void OnPaintBackground(PaintEventArgs pevent)
 		{
+			// DrawBackground uses parent coordinates, so shift them onto the unit's own surface.
+			pevent.Graphics.TranslateTransform(-Location.X, -Location.Y);
 			DrawBackground(pevent);
+			pevent.Graphics.TranslateTransform(Location.X, Location.Y);
 		}
 		//////////////////////////////////////////////////////////////////////////////
 		// OnKeyDown
@@ -145,7 +148,10 @@ namespace GUI
 					(int)(1.8 * GUI.csdwFontSizeSmall)); // height
 
             if (Text != null)
-			    clPaintArgs.Graphics.DrawString(Text, clFontSmall, new SolidBrush(clColorTextTitle), clRect, clStrFormatCentered);
+			    using (SolidBrush clBrush = new SolidBrush(clColorTextTitle))
+			        clPaintArgs.Graphics.DrawString(Text, clFontSmall, clBrush, clRect, clStrFormatCentered);
+			clStrFormatCentered.Dispose();
+			clFontSmall.Dispose();
 		}
 		//////////////////////////////////////////////////////////////////////////////
 		// OnMouseDown

@@ -85,7 +85,10 @@ namespace GUI
 
         protected override void OnPaintBackground(PaintEventArgs pevent)
         {
+            // DrawBackground uses parent coordinates, so shift them onto the unit's own surface.
+            pevent.Graphics.TranslateTransform(-Location.X, -Location.Y);
             DrawBackground(pevent);
+            pevent.Graphics.TranslateTransform(Location.X, Location.Y);
         }
 
         protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
