@@ -60,6 +60,8 @@ namespace GUI
                 GraphicsUnit.Pixel);
 
 
+			clGraphWorker.Dispose();
+			clBackground.Dispose();
 			clStrFormatCentered = null;
 			clBackground = null;
 			clGraphWorker = null;
