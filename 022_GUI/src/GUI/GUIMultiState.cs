@@ -52,19 +52,19 @@ namespace GUI {
 				// The symbol number is written as four uppercase hex digits, e.g. 0x001A gives
 				// "X001A_OffReleased.ico".
 				string strIconWay = GUI.strSymbolPath + "X" + clConfigSwitchControl.wSymbolStatusOn.ToString("X4") + "_OffReleased.ico";
-				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 				this.m_aclIconState[0] = new Icon(clIconStream);
 				clIconStream.Close();
 			}
 			if (clConfigSwitchControl.wSymbolStatusOff != 0xFFFF) {
 				string strIconWay = GUI.strSymbolPath + "X" + clConfigSwitchControl.wSymbolStatusOff.ToString("X4") + "_OffReleased.ico";
-				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 				this.m_aclIconState[1] = new Icon(clIconStream);
 				clIconStream.Close();
 			}
 			if (clConfigSwitchControl.wSymbolStatusAuto != 0xFFFF) {
 				string strIconWay = GUI.strSymbolPath + "X" + clConfigSwitchControl.wSymbolStatusAuto.ToString("X4") + "_OffReleased.ico";
-				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+				System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 				this.m_aclIconState[2] = new Icon(clIconStream);
 				clIconStream.Close();
 			}
@@ -104,31 +104,31 @@ namespace GUI {
 			}
 
 			string strIconWay = GUI.strSymbolPath + "X000E_OffReleased.ico";
-			System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+			System.IO.Stream clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			this.m_aclIconState[0] = new Icon(clIconStream);
 			clIconStream.Close();
 
 			strIconWay = GUI.strSymbolPath + "X000D_OffReleased.ico";
-			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			this.m_aclIconState[1] = new Icon(clIconStream);
 			clIconStream.Close();
 
 			strIconWay = GUI.strSymbolPath + "X0019_OffReleased.ico";
-			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			this.m_aclIconState[2] = new Icon(clIconStream);
 			clIconStream.Close();
 
 			strIconWay = GUI.strSymbolPath + "X000F_OffReleased.ico";
-			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open);
+			clIconStream = new System.IO.FileStream(strIconWay, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			this.m_aclIconState[3] = new Icon(clIconStream);
 			clIconStream.Close();
 		}
 
 		public override void Draw ( PaintEventArgs clPaintArgs, bool boRefresh ) {
+			Graphics clGraphics = null;
+			Bitmap clStatusBitmap = null;
 			try {
 				int iSymbolPosY;
-				Graphics clGraphics;
-				Bitmap clStatusBitmap;
 				if ( this.boLargeControl ) {
 					clStatusBitmap = new Bitmap( GUI.clImageStatusLarge );
 					iSymbolPosY = GUI.csdwLargeControlIconCenterPosY;
@@ -164,7 +164,11 @@ namespace GUI {
 					myFormat.LineAlignment = StringAlignment.Center;
 					myFormat.Alignment = StringAlignment.Center;
 					Color __clTextColor = GUI.clTextColorStatus;
-					clGraphics.DrawString ( m_astrMarking[m_bState], clStringFont, new SolidBrush ( __clTextColor ), clRectangle, myFormat );
+					SolidBrush clBrush = new SolidBrush ( __clTextColor );
+					clGraphics.DrawString ( m_astrMarking[m_bState], clStringFont, clBrush, clRectangle, myFormat );
+					clBrush.Dispose();
+					myFormat.Dispose();
+					clStringFont.Dispose();
 					clPaintArgs.Graphics.DrawImage( clStatusBitmap, clPaintArgs.ClipRectangle, stArea, GraphicsUnit.Pixel );
 				}
 				else {
@@ -180,6 +184,10 @@ namespace GUI {
 			}
 			catch ( GUIException clException ) {
 				Program.ViewAndLogException ( clException );
+			}
+			finally {
+				if ( clGraphics != null ) clGraphics.Dispose();
+				if ( clStatusBitmap != null ) clStatusBitmap.Dispose();
 			}
 
 
