@@ -104,10 +104,15 @@ namespace GUI
 
 			// Show the result !
 			clGraphWorker = System.Drawing.Graphics.FromImage(clBackground);
-			clGraphWorker.DrawString(Text, clFontLarge, new SolidBrush(dwTextColor),
+			using (SolidBrush clBrush = new SolidBrush(dwTextColor))
+				clGraphWorker.DrawString(Text, clFontLarge, clBrush,
 					clRect, clStrFormatCentered);
 			clPaintArgs.Graphics.DrawImage(clBackground, clPaintArgs.ClipRectangle,
 					clRectSource, GraphicsUnit.Pixel);
+			clGraphWorker.Dispose();
+			clBackground.Dispose();
+			clFontLarge.Dispose();
+			clStrFormatCentered.Dispose();
         }
 		public override void DrawBackground(PaintEventArgs clPaintArgs)
 		{
@@ -302,7 +307,8 @@ namespace GUI
 			{
 				// Releasing a link button stops the long-press timer. The link opens only if the
 				// editor was not triggered.
-				m_clTimerButtonPressDuration.Dispose();
+				if (m_clTimerButtonPressDuration != null)
+					m_clTimerButtonPressDuration.Dispose();
 				m_clTimerButtonPressDuration = null;
 
 				if (!m_boLongPush)

@@ -86,6 +86,7 @@ namespace GUI
                 clGraphics_Released.DrawString(Text, clFont, new SolidBrush(clFontColor_Released), (RectangleF)clTextRectangle_Released, clStringFormat);
                 clPaintArgs.Graphics.DrawImage(clBitmap_Released, clPaintArgs.ClipRectangle, clRectangle, GraphicsUnit.Pixel);
             }            
+            clStringFormat.Dispose();
              
         }
 
