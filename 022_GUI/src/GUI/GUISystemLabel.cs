@@ -72,9 +72,14 @@ namespace GUI
 			clGraphWorker = System.Drawing.Graphics.FromImage(clBackground);
             // An empty caption draws nothing; the bitmap is still copied.
             if (strCaption != "")
-			    clGraphWorker.DrawString(strCaption, clFontLarge, new SolidBrush(dwTextColor), clRect, clStrFormatCentered);
+			    using (SolidBrush clBrush = new SolidBrush(dwTextColor))
+			        clGraphWorker.DrawString(strCaption, clFontLarge, clBrush, clRect, clStrFormatCentered);
 			clPaintArgs.Graphics.DrawImage(clBackground, clPaintArgs.ClipRectangle,
 					clRectSource, GraphicsUnit.Pixel);
+			clGraphWorker.Dispose();
+			clBackground.Dispose();
+			clFontLarge.Dispose();
+			clStrFormatCentered.Dispose();
 		}
 
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
