@@ -25,6 +25,7 @@ namespace GUI {
 			else
 				m_bValue = (byte)( ( bValue ) /10 );
 			Draw ( clPaintArgs, true );
+			clPaintArgs.Graphics.Dispose();
 		}
 
 		public void SetValueKNX( byte bValue ) {
@@ -35,6 +36,7 @@ namespace GUI {
 			iValue = ( iValue * 100 / 255 ) + 5;
 			m_bValue = (byte)( ( iValue  ) /10 );
 			Draw ( clPaintArgs, true );
+			clPaintArgs.Graphics.Dispose();
 		}
 
 		public GUIValueState( Configuration.ValueState clConfigValueState, bool boLargeControl, int wTopLeftX, int wTopLeftY ) : base ( clConfigValueState, boLargeControl, wTopLeftX, wTopLeftY ) {
@@ -57,6 +59,7 @@ namespace GUI {
 				stArea = new Rectangle ( 0, 0, this.Width, this.Height );
 			}
 			clPaintArgs.Graphics.DrawImage( stBitmap, clPaintArgs.ClipRectangle, stArea, GraphicsUnit.Pixel );
+			stBitmap.Dispose();
 		}
 
 		protected override void OnPaint(PaintEventArgs e) {
