@@ -134,7 +134,12 @@ namespace GUI {
 			Color __clTextColor = GUI.clTextColorStatus;
 
 			clGraphics = Graphics.FromImage( stBitmap );
-			clGraphics.DrawString ( clConfig.strPrefix + this.ToString() + clConfig.strSuffix, clStringFont, new SolidBrush ( __clTextColor ), stRectangle, myFormat );
+			SolidBrush clBrush = new SolidBrush ( __clTextColor );
+			clGraphics.DrawString ( clConfig.strPrefix + this.ToString() + clConfig.strSuffix, clStringFont, clBrush, stRectangle, myFormat );
+			clBrush.Dispose();
+			clGraphics.Dispose();
+			myFormat.Dispose();
+			clStringFont.Dispose();
 
 			if ( boRefresh ) {
 				stArea = clPaintArgs.ClipRectangle;
@@ -142,6 +147,7 @@ namespace GUI {
 				stArea = new Rectangle ( 0, 0, this.Width, this.Height );
 			}
 			clPaintArgs.Graphics.DrawImage( stBitmap, clPaintArgs.ClipRectangle, stArea, GraphicsUnit.Pixel );
+			stBitmap.Dispose();
 		}
 
 		protected override void OnPaint(PaintEventArgs e) {
