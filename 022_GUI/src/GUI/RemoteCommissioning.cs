@@ -205,9 +205,9 @@ namespace GUI
                 if (this.CommissioningInProgress != null)
                     this.CommissioningInProgress(false);
 
-                // This uses GeneralSettings unguarded, unlike the check above. A null
-                // GeneralSettings throws here, inside the catch.
-                Touch2MessageBox.Show(GUI.clGeneralSettings.strTextConfiguationNotRead, MessageBoxButtons.OK);
+                // The abort text chosen above also covers the startup page, where GeneralSettings
+                // may not be loaded.
+                Touch2MessageBox.Show(m_strActionAborted, MessageBoxButtons.OK);
             }
 
         }
