@@ -115,9 +115,16 @@ namespace GUI
 				// BeginInvoke marshals the report onto the UI thread, since the log dialog must
 				// not be shown from this worker thread; it also returns at once, so the worker
 				// ends without waiting for the dialog.
-				this.BeginInvoke(
-					new ViewAndLogExceptionDelegate( LogException ),
-					clException );
+				try
+				{
+					this.BeginInvoke(
+						new ViewAndLogExceptionDelegate( LogException ),
+						clException );
+				}
+				catch ( InvalidOperationException )
+				{
+					// The form has already been closed; there is no page left to report to.
+				}
 			}
 		}//WriteObjectValue
 
@@ -140,9 +147,16 @@ namespace GUI
 			}
 			catch ( Exception clException )
 			{
-				this.BeginInvoke(
-					new ViewAndLogExceptionDelegate( LogException ),
-					clException );
+				try
+				{
+					this.BeginInvoke(
+						new ViewAndLogExceptionDelegate( LogException ),
+						clException );
+				}
+				catch ( InvalidOperationException )
+				{
+					// The form has already been closed; there is no page left to report to.
+				}
 			}
 		}//SetObjectValue
 
@@ -165,9 +179,16 @@ namespace GUI
 			}
 			catch( Exception clException )
 			{
-				this.BeginInvoke(
-					new ViewAndLogExceptionDelegate( LogException ),
-					clException );
+				try
+				{
+					this.BeginInvoke(
+						new ViewAndLogExceptionDelegate( LogException ),
+						clException );
+				}
+				catch ( InvalidOperationException )
+				{
+					// The form has already been closed; there is no page left to report to.
+				}
 			}
 
 		}//ReadObjectValue
@@ -193,9 +214,16 @@ namespace GUI
 			}
 			catch( Exception clException )
 			{
-				this.BeginInvoke(
-					new ViewAndLogExceptionDelegate( LogException ),
-					clException );
+				try
+				{
+					this.BeginInvoke(
+						new ViewAndLogExceptionDelegate( LogException ),
+						clException );
+				}
+				catch ( InvalidOperationException )
+				{
+					// The form has already been closed; there is no page left to report to.
+				}
 			}
 
 		}//GetObjectValue
