@@ -290,16 +290,16 @@ namespace GUI
 			m_clTimerModule.aclChannels[nChannelNr].aclSwitchTimes[nSwitchTimeNr].clWeekDay.boSaturday = clSwitchTime.clWeekDay.boSaturday;
 			m_clTimerModule.aclChannels[nChannelNr].aclSwitchTimes[nSwitchTimeNr].clWeekDay.boSunday = clSwitchTime.clWeekDay.boSunday;
 
-			clSwitchTime.boEdited = false;
 			m_clBtnSave.Enabled = false;
 
 			// The counter is unsigned and Save can be pressed on a switch time that was never
-			// counted, so it is only decremented while above zero to avoid wrapping to a huge
-			// value.
-			if (m_dwNrOfChangedValues > 0)
+			// counted, so it is only decremented for a counted switch time and while above zero
+			// to avoid wrapping to a huge value.
+			if (clSwitchTime.boEdited && (m_dwNrOfChangedValues > 0))
 			{
 				m_dwNrOfChangedValues--;
 			}
+			clSwitchTime.boEdited = false;
 			Program.clTimerHandler.Update();
 		}
 
@@ -943,7 +943,7 @@ namespace GUI
 						if (clGeneralSettings.enScenePhilosophy == ScenePhilosophy.NewConcept)
 						{
 							m_clSwitchValueNumeric.Text = Convert.ToString((byte)(clSwitchTime.abValue[0] + 1));
-							m_clSwitchValueNumeric.Enabled = true;
+							m_clSwitchValueNumeric.Enabled = m_boEditEnabled;
 						}
 						else
 						{
