@@ -610,8 +610,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 						// Only turning the option off can hide objects. Turning it on never
 						// prompts.
 						if (!(Boolean) value)
-							if ((co.Name == "AlertSwitch") || (co.Name == "AckSwitch") || 
-								(co.Name == "AlertText") || (co.Name == "AckText"))
+							if ((co.Name == "AckSwitch") || (co.Name == "AckText"))
 								clGroupAddrList.Add(co);
 					}
 					else if (strProperty == "ExternalConfirmation") 
