@@ -677,7 +677,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
               if (clCO.Name == "UpDownBlinds" || clCO.Name == "StepStopBlinds")
                 lstDeletedCommunicationObjects.Add(clCO);
             }
-            if ((ButtonMainFunction)value != ButtonMainFunction.SceneOld)
+            if ((ButtonMainFunction)value != ButtonMainFunction.SceneOld && clCO.Name == "SceneRecallN")
+              lstDeletedCommunicationObjects.Add(clCO);
+            if ((ButtonMainFunction)value != ButtonMainFunction.SceneNew)
             {
               if (clCO.Name == "SceneRecall" || clCO.Name == "SceneRecallSave")
                 lstDeletedCommunicationObjects.Add(clCO);
