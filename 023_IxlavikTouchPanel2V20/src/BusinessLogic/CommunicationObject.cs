@@ -166,15 +166,16 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		{
 			get
 			{
-				// An empty or null name is replaced by the localized default and stored, so later
-				// calls skip this step.
-				if ((m_strDisplayName == null) || (m_strDisplayName.Length == 0))
+				// An empty or null name is replaced by the localized default, built anew on each
+				// call.
+				string strDisplayName = m_strDisplayName;
+				if ((strDisplayName == null) || (strDisplayName.Length == 0))
 				{
-					m_strDisplayName = DefaultInternalDisplayName;
+					strDisplayName = DefaultInternalDisplayName;
 				}
 				// "$(Parent.Caption)" is a placeholder resolved against the current language on
 				// each read. Inside a Container the grandparent's caption is used.
-				if ((m_strDisplayName == "$(Parent.Caption)") && (Parent != null))
+				if ((strDisplayName == "$(Parent.Caption)") && (Parent != null))
 				{
 					TextRef clCaption = null;
 					if (Parent.Parent is Container)
@@ -194,7 +195,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					{
 					}
 				}
-				else if ((m_strDisplayName == "$(Parent.Parent.Caption)") && (Parent != null) && (Parent.Parent != null))
+				else if ((strDisplayName == "$(Parent.Parent.Caption)") && (Parent != null) && (Parent.Parent != null))
 				{
 					try
 					{
@@ -204,7 +205,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					{
 					}
 				}
-				return m_strDisplayName;
+				return strDisplayName;
 			}
 			set
 			{
@@ -293,11 +294,12 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		{
 			get
 			{
-				if ((m_strDisplayFunction == null) || (m_strDisplayFunction.Length == 0))
+				string strDisplayFunction = m_strDisplayFunction;
+				if ((strDisplayFunction == null) || (strDisplayFunction.Length == 0))
 				{
-					m_strDisplayFunction = DefaultInternalDisplayFunction;
+					strDisplayFunction = DefaultInternalDisplayFunction;
 				}
-				if ((m_strDisplayFunction == "$(Parent.Caption)") && (Parent != null))
+				if ((strDisplayFunction == "$(Parent.Caption)") && (Parent != null))
 				{
 					try
 					{
@@ -307,7 +309,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					{
 					}
 				}
-				else if ((m_strDisplayFunction.IndexOf("$(Parent.SceneName)") >= 0) && (Parent != null))
+				else if ((strDisplayFunction.IndexOf("$(Parent.SceneName)") >= 0) && (Parent != null))
 				{
 					if ((Parent is FunctionButton) && (((FunctionButton) Parent).MainFunction == ButtonMainFunction.SceneOld))
 					{
@@ -320,7 +322,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 							string strSceneName = LocalizedEnumConverter.GetSceneName(Parent.Root, swScene);
 							if (strSceneName != null)
 							{
-								return m_strDisplayFunction.Replace("$(Parent.SceneName)", strSceneName);
+								return strDisplayFunction.Replace("$(Parent.SceneName)", strSceneName);
 							}
 						}
 					}
@@ -332,16 +334,16 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 							string strSceneName = LocalizedEnumConverter.GetSceneName(Parent.Root, swScene);
 							if (strSceneName != null)
 							{
-								return m_strDisplayFunction.Replace("$(Parent.SceneName)", strSceneName);
+								return strDisplayFunction.Replace("$(Parent.SceneName)", strSceneName);
 							}
 						}
 					}
 				}
-				else if ((m_strDisplayFunction.IndexOf("$(Parent.SceneNumber)") >= 0) && (Parent != null) && (Parent is FunctionButton) && (((FunctionButton) Parent).MainFunction == ButtonMainFunction.SceneNew))
+				else if ((strDisplayFunction.IndexOf("$(Parent.SceneNumber)") >= 0) && (Parent != null) && (Parent is FunctionButton) && (((FunctionButton) Parent).MainFunction == ButtonMainFunction.SceneNew))
 				{
-					return m_strDisplayFunction.Replace("$(Parent.SceneNumber)", ((FunctionButton) Parent).SceneNumber.ToString());
+					return strDisplayFunction.Replace("$(Parent.SceneNumber)", ((FunctionButton) Parent).SceneNumber.ToString());
 				}
-				return m_strDisplayFunction;
+				return strDisplayFunction;
 			}
 			set
 			{
