@@ -157,6 +157,10 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 								ushort wExtAddrIdx = AddExternalGroupAddress((ushort)clAddress.CompleteAddress);
 	
 								//3. Create associations
+								if (m_boThrowOverflowOnCreate && (m_astAssociationsExt.Count >= MaxExternalAssociations))
+								{
+									throw new CreateImageException(CreateImageException.Reason.ExternalAssociationOverflow);
+								}
 								Association stExternalAssoc = new Association();
 								stExternalAssoc.GroupAddressIndex = wExtAddrIdx;
 								stExternalAssoc.ObjectIndex = wExtObjIdx;
