@@ -1478,7 +1478,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			public bool Cancel
 			{
 				get { return m_boCancel; }
-				set { m_boCancel = true; }
+				set { m_boCancel = value; }
 			}
 		}
 
@@ -1924,6 +1924,11 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 				{
 					String strEntry = clEntry.Name.Replace("/", "\\");
 					String strOutFile = Path.Combine(strDirectory, strEntry);
+					String strBaseDirectory = Path.GetFullPath(strDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+					if (!Path.GetFullPath(strOutFile).StartsWith(strBaseDirectory, StringComparison.OrdinalIgnoreCase))
+					{
+						continue;
+					}
 					if (clEntry.IsDirectory)
 					{
 						if (!Directory.Exists(strOutFile))
