@@ -662,8 +662,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					}
 					ClipboardData clipboardData = data.GetData (ClipboardFormat) as ClipboardData;
 					// Returns false when the clipboard object cannot be read as ClipboardData at
-					// all.
-					if (clipboardData == null)
+					// all, or when its element cannot be resolved in this process.
+					if (clipboardData == null || clipboardData.m_clElement == null)
 						return false;
 					// A cut pastes as a move within the same tree, and anything else as a copy.
 					// Both checks use -1, meaning "append at the end".
