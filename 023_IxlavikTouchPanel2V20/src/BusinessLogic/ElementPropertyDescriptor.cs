@@ -406,6 +406,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 											if (clUndoUnit != null)
 											{
 												clRoot.Device.UndoManager.Close(clUndoUnit, true);
+												clUndoUnit = null;
 											}
 											// Set value
 											boSetValue = true;
