@@ -118,7 +118,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
             {
                 ared[i] = false;
             }
-            // Only children already in memory are counted here.
+            // Loads first so the stored groups are counted as well.
+            Load();
             foreach (ExternalMainGroup clChild in m_aclChildren)
             {
                 ared[clChild.Address] = true;
