@@ -80,9 +80,10 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 				aboFlags[i] = false;
 			}
 			
+			Load();
 			foreach (ExternalMiddleGroup clMiddleGroup in m_aclChildren)
 			{
-				// Reads the list without calling Load, so unloaded children are not considered.
+				// Reads the list after Load, so persisted children are considered.
 				aboFlags[clMiddleGroup.Address] = true;
 			}
 			
