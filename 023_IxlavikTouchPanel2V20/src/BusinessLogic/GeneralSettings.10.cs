@@ -678,7 +678,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
               }
             }
           }
-          else if (strProperty == "PresenceLocakble")
+          else if (strProperty == "PresenceLockable")
           {
             if ((bool)value == false)
             {
