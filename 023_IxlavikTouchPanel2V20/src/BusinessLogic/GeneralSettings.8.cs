@@ -824,8 +824,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 
         private void ResetCaptionDeleteAllButton()
         {
-			// This assigns CaptionDeleteButton, using the default stored under the DeleteAll key.
-			this.CaptionDeleteButton = GetLocalizedDefaultText("Default_CaptionDeleteAllButton");
+			// This assigns CaptionDeleteAllButton, using the default stored under the DeleteAll key.
+			this.CaptionDeleteAllButton = GetLocalizedDefaultText("Default_CaptionDeleteAllButton");
 		}
 
         private void ResetColumnTitleMemoryType()
