@@ -281,8 +281,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 						// group 3 and address 5.
 						ushort wMiddleGroup = (ushort)(value >> 8);
 						ushort wGroupAddress = (ushort)(value & 255);
-						// A move to another middle group bypasses the Address setter, so no
-						// uniqueness check runs in the new group here.
+						// A move to another middle group bypasses the Address setter, so the
+						// new group is checked directly below.
 						if (wMiddleGroup != this.ParentMiddleGroup.Address)
 						{
 							// insert group address into new middle group
@@ -304,6 +304,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 									clNewMiddleGroup = new ExternalMiddleGroup(wMiddleGroup);
 									clMainGroup.MiddleGroups.Add(clNewMiddleGroup);
 								}
+								CheckNewAddressOK(clNewMiddleGroup, wGroupAddress);
 								// remove group address from old middle group and insert it to new one	
 								this.ParentMiddleGroup.GroupAddresses.Remove(this);
 								// The address is written after removal from the old group and
