@@ -50,9 +50,14 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 		}
 		public override int GetHashCode()
 		{
-			// Hashes the array reference, so two equal resources with separate arrays usually hash
-			// differently.
-			return Data.GetHashCode();
+			// Hashes the byte content, so equal resources with separate arrays hash alike.
+			int hash = 17;
+			if (Data != null)
+			{
+				foreach (byte b in Data)
+					hash = unchecked(hash * 31 + b);
+			}
+			return hash;
 		}
 		#endregion
 
@@ -75,13 +80,16 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 				}
 				else
 				{
-					return (Bitmap) Image.FromStream(clStream);
+					using (Image image = Image.FromStream(clStream))
+					{
+						return new Bitmap(image);
+					}
 				}
 			}
 			finally
 			{
-				// The stream is closed before the bitmap is used; for non-icon formats GDI+ may
-				// still need it, so the returned bitmap can fail later.
+				// The stream is closed before the bitmap is used; the returned bitmap is a copy
+				// that no longer depends on it.
 				clStream.Close();
 			}
 		}
