@@ -614,9 +614,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			{
 				foreach (string strFile in astrFiles)
 				{
-					// Directory.GetFiles returns full paths, so the filter list must hold full
-					// paths as well.
-					if (astrImages == null || Array.IndexOf(astrImages, strFile) >= 0)
+					// Directory.GetFiles returns full paths, so only the file name is compared
+					// with the filter list.
+					if (astrImages == null || Array.IndexOf(astrImages, Path.GetFileName(strFile)) >= 0)
 					{
 						string strPath = Path.Combine(strDirectory, strFile);
 						byte[] abImageBits = null;
