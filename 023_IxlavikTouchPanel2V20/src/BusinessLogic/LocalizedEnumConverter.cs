@@ -181,8 +181,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
                 foreach (object value in GetStandardValues())
                 {
                     string strText2 = ValueToString(clContext, clCulture, value);
-                    // Hashtable.Add throws if two values have the same display text.
-                    m_clStringToValue.Add(strText2, value);
+                    // If two values have the same display text, the first one is kept.
+                    if (!m_clStringToValue.ContainsKey(strText2))
+                        m_clStringToValue.Add(strText2, value);
                 }
             }
             if (m_clStringToValue.ContainsKey(strText))
