@@ -192,8 +192,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
           }
           else
           {
-            // An invisible target only counts when both this button and its page are visible.
-            if ((Visible) && (((Page) clPage).Visible) && (!clDestPage.Visible))
+            // An invisible target only counts when this button and its page, if any, are visible.
+            if ((Visible) && ((clPage == null) || ((Page) clPage).Visible) && (!clDestPage.Visible))
             {
               if (enOptions != Device.CheckOptions.Preview)
               {
