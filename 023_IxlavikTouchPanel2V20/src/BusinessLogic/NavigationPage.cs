@@ -133,11 +133,10 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
                   break;
                 clElement = clElement.Parent;
               }
-              // Only the first navigation-button reference is examined. If it lies inside the
-              // subtree, the search ends with no match; if outside, it counts as another
-              // reference.
+              // A navigation-button reference inside the subtree is skipped; the first one outside
+              // counts as another reference.
               if (clElement != null)
-                break;
+                continue;
 
               boOtherReferenceFound = true;
               break;
