@@ -97,7 +97,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					}
 					for (int iCount = value.Length; iCount < 15; iCount++)
 					{
-						m_abSceneValues[iCount] = 2; // invalid value as default
+						m_abSceneValuesFromImage[iCount] = 2; // invalid value as default
 					}
 				}
 				else
