@@ -586,27 +586,27 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
         }
         private bool ShouldSerializeMarkingStatusOn()
         {
-            return ImplementShouldSerializeText(m_clMarkingStatusOn, "Default_StatusButtonOn");
+            return ImplementShouldSerializeText(m_clMarkingStatusOn, "Default_MarkingStatusOn");
         }
         private bool ShouldSerializeMarkingStatusOff()
         {
-            return ImplementShouldSerializeText(m_clMarkingStatusOff, "Default_StatusButtonOff");
+            return ImplementShouldSerializeText(m_clMarkingStatusOff, "Default_MarkingStatusOff");
         }
         private bool ShouldSerializeMarkingStatusAuto()
         {
-            return ImplementShouldSerializeText(m_clMarkingStatusAuto, "Default_StatusButtonAuto");
+            return ImplementShouldSerializeText(m_clMarkingStatusAuto, "Default_MarkingStatusAuto");
         }
         private void ResetMarkingStatusOn()
         {
-            this.MarkingStatusOn = GetLocalizedDefaultText("Default_StatusButtonOn");
+            this.MarkingStatusOn = GetLocalizedDefaultText("Default_MarkingStatusOn");
         }
         private void ResetMarkingStatusOff()
         {
-            this.MarkingStatusOff = GetLocalizedDefaultText("Default_StatusButtonOff");
+            this.MarkingStatusOff = GetLocalizedDefaultText("Default_MarkingStatusOff");
         }
         private void ResetMarkingStatusAuto()
         {
-            this.MarkingStatusAuto = GetLocalizedDefaultText("Default_StatusButtonAuto");
+            this.MarkingStatusAuto = GetLocalizedDefaultText("Default_MarkingStatusAuto");
         }
 
         /// <summary>
