@@ -619,6 +619,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 
 		  if (wLang == m_wCurrentUILanguage)
 			m_wCurrentUILanguage = 0;
+		  else if (wLang < m_wCurrentUILanguage)
+			m_wCurrentUILanguage--;
 
 		  // Sprachbenennung löschen
 
