@@ -2044,7 +2044,7 @@ using System.Runtime.Serialization;
 				{
 					if( strProperty == "ThermostatInputObjects" )
 					{
-						if ( (byte)(ThermostatInputObjects)value == (byte)ThermostatInputObjects.SingleObjects )
+						if ( (byte)(ThermostatInputObjects)value != (byte)ThermostatInputObjects.SingleObjects )
 						{
 							if ( clCommunicationObject.Name == "ModeComfort" || 
 									clCommunicationObject.Name == "ModeNight" ||
