@@ -437,10 +437,14 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
                     }
                     else if (strProperty == "ThermostatOutputObjects")
                     {
-                        // Leaving SingleObjects collects every Mode-prefixed object that has
-                        // addresses, including "Mode" itself. Switching to SingleObjects collects
-                        // nothing.
-                        if ((ThermostatInputObjects)value != ThermostatInputObjects.SingleObjects)
+                        // Collects the Mode objects that the new value hides: "Mode" itself when
+                        // leaving Konnex, the other Mode-prefixed objects when leaving SingleObjects.
+                        if (co.Name == "Mode")
+                        {
+                            if ((ThermostatInputObjects)value != ThermostatInputObjects.Konnex)
+                                arlAffected.Add(co);
+                        }
+                        else if ((ThermostatInputObjects)value != ThermostatInputObjects.SingleObjects)
                         {
                             if (co.Name.StartsWith("Mode"))
                                 arlAffected.Add(co);
