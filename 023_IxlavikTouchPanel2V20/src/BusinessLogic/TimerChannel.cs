@@ -187,8 +187,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
             {
                 if (!object.Equals(value, m_enThermostatInputObjects))
                 {
-                    // Leaving SingleObjects prompts for every linked object whose name starts with
-                    // Thermostat.
+                    // Prompts for every linked Thermostat object that the new value hides.
                     CheckOkToDeleteAssociations("ThermostatInputObjects", value);
                     ThermostatInputObjects enOldValue = m_enThermostatInputObjects;
                     m_enThermostatInputObjects = value;
@@ -470,7 +469,9 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
                     }
                     else if (strProperty == "ThermostatInputObjects")
                     {
-                        if (((ThermostatInputObjects)value != ThermostatInputObjects.SingleObjects) && (clCO.Name.StartsWith("Thermostat")))
+                        if (((ThermostatInputObjects)value != ThermostatInputObjects.SingleObjects) && (clCO.Name.StartsWith("Thermostat")) && (clCO.Name != "ThermostatMode"))
+                            col.Add(clCO);
+                        if (((ThermostatInputObjects)value != ThermostatInputObjects.Konnex) && (clCO.Name == "ThermostatMode"))
                             col.Add(clCO);
                     }
                     else if (strProperty == "ValueType")
