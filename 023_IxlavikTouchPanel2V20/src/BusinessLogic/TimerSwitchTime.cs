@@ -561,13 +561,13 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 					
 					if ((dwData & 0x00008000) != 0)
 					{
-						nMantisse = -nMantisse;
+						nMantisse -= 0x800;
 					}
 				
-					// Bits 0–10 hold the mantissa magnitude, bit 15 its sign and bits 11–14 the
+					// Bits 0–10 hold the low mantissa bits, bit 15 its sign and bits 11–14 the
 					// exponent, giving 0.01 × mantissa × 2^exponent. Example: 0x0C1A has exponent
-					// 1 and mantissa 0x41A = 1050, so 0.01 × 1050 × 2 = 21.0. The sign bit negates
-					// the 11-bit magnitude.
+					// 1 and mantissa 0x41A = 1050, so 0.01 × 1050 × 2 = 21.0. The sign bit makes the
+					// 12-bit mantissa a two's-complement value.
 					int nExponent = ((ushort)dwData & 0x7800) >> 11;
 				
 					// Zahl kalkulieren
