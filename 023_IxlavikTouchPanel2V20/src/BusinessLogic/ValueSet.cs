@@ -749,7 +749,10 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			// because each limit setter resets InitialValue to the midpoint and would overwrite
 			// the stored value.
 			LowerLimit				= ctxt.ReadElementDataFloat();
-			UpperLimit				= ctxt.ReadElementDataFloat();
+			// The stored float can round above the datapoint type's maximum, so it is capped there.
+			RangeAttribute clRange = new RangeAttribute((double)Single.MinValue, (double)Single.MaxValue);
+			InitValueRange(clRange);
+			UpperLimit				= Math.Min((double)ctxt.ReadElementDataFloat(), Convert.ToDouble(clRange.MaxValue));
 			StepSize				= ctxt.ReadElementDataFloat();
 			InitialValue			= ctxt.ReadElementDataFloat();
 
