@@ -468,7 +468,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 
             foreach( CommunicationObject clObject in CommunicationObjects )
                 if( clObject.GroupAddresses.Length > 0 )
-                    if( strProperty == "DataType" )
+                    if( strProperty == "DatapointType" )
                         clCheckObjects.Add( clObject );
 
             // A refusal throws OperationAbortedException. The calling setter catches it, rolls
