@@ -562,6 +562,7 @@ namespace Ixlavik.TouchPanel2V20.MainUI
 						}
 						MessageBox.Show (this, sMsg, MessageBoxCaption, 
 							MessageBoxButtons.OK, MessageBoxIcon.Error);
+						return false;
 					}
 
 					if (clPersistence.TextConversionLosses != 0)
@@ -572,8 +573,8 @@ namespace Ixlavik.TouchPanel2V20.MainUI
 					}
 				}
 
-				// Runs even when SaveDeviceData threw, so undo history and the modified flag are
-				// cleared after a failed save as well.
+				// Only reached when SaveDeviceData did not throw, so undo history and the modified
+				// flag are kept after a failed save.
 				m_clDevice.UndoManager.Clear();
 				m_clDevice.Modified = false;
 			}
