@@ -58,13 +58,12 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 				{
 					// A null name is skipped unless it is the current value, so the current scheme
 					// always appears and is shown by its number.
-					if ( astrColorNames[swLoop] != null || (value is ushort && (short)value == swLoop) )
+					if ( astrColorNames[swLoop] != null || (value is ushort && (ushort)value == swLoop) )
 					{
 						int iListIndex = m_clList.Items.Add(new ColorSchemeItem(swLoop, astrColorNames[swLoop]));
-						// The value arrives boxed as ushort but is unboxed as short, which throws
-						// InvalidCastException; "is ushort" must not be widened without fixing the
-						// cast.
-						if (value is ushort && (short)value == swLoop)
+						// The value arrives boxed as ushort and is unboxed as ushort; "is ushort"
+						// must not be widened without changing the cast.
+						if (value is ushort && (ushort)value == swLoop)
 						{
 							m_clList.SelectedIndex = iListIndex;
 						}
