@@ -163,6 +163,7 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 			if(m_strCurrentURL != "about:blank")
 			{
 				m_clWebBrowser.ShowEmpty();
+				m_strLastURL = null;
 			}
 		}
 
