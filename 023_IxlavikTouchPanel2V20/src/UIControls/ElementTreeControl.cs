@@ -218,7 +218,8 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 		public void GetSelectedPageAndElement(out Page clPage, out int sdwElement)
 		{
 			// Element numbering counts a shortcut bar as its children rather than as one entry; a
-			// node inside a bar gets its index within that bar only.
+			// node inside a bar gets the count of page entries before the bar plus its index
+			// within that bar.
 			clPage = null;
 			sdwElement = -1;
 
@@ -269,12 +270,28 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 							// A shortcut bar's tree node always sits directly under its page node
 							// here, so the grandparent's tag is taken as the page.
 							clPage = (Page)clParent.Parent.Tag;
+							int sdwOffset = 0;
+							foreach(Element clElement in clPage.Children)
+							{
+								if(clElement == clShortcutBar)
+								{
+									break;
+								}
+								else if(clElement is ShortcutBar)
+								{
+									sdwOffset += clElement.Children.Count;
+								}
+								else
+								{
+									sdwOffset++;
+								}
+							}
 												
 							for(int sdwElementIndex = 0; sdwElementIndex < clShortcutBar.Children.Count; sdwElementIndex++)
 							{
 								if(clShortcutBar.Children[sdwElementIndex] == clNode.Tag)
 								{
-									sdwElement = sdwElementIndex;
+									sdwElement = sdwOffset + sdwElementIndex;
 									break;
 								}
 							}
