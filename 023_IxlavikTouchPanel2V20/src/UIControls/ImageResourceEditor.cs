@@ -483,7 +483,7 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 		{
 			if (m_clParentUndoUnit != null)
 			{
-				m_clDevice.UndoManager.Close(m_clParentUndoUnit, false);
+				m_clDevice.UndoManager.Close(m_clParentUndoUnit, true);
 				m_clParentUndoUnit = null;
 			}
 		}
