@@ -269,7 +269,11 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 						{
 							string strUserName = Device.TextResourceManager.GetText(((User)element).Caption, 0);
 							clColumn = new UserDataColumn(strUserName, ((User)element).UserID);
-							DataTable.Columns.Add(clColumn);
+							try
+							{
+								DataTable.Columns.Add(clColumn);
+							}
+							catch(System.Data.DuplicateNameException) {}
 
 							// The hint text is used as a format string with the administrator's
 							// name as {0}.
@@ -284,7 +288,11 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 						{
 							string strUserName = Device.TextResourceManager.GetText(((User)element).Caption, 0);
 							clColumn = new UserDataColumn(strUserName, ((User)element).UserID);
-							DataTable.Columns.Add(clColumn);
+							try
+							{
+								DataTable.Columns.Add(clColumn);
+							}
+							catch(System.Data.DuplicateNameException) {} // doppelte Benutzer werden nicht reingeschrieben
 						}
 					}
 				}
