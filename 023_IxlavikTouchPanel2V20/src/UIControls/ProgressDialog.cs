@@ -83,9 +83,12 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 
         ~ProgressDialog()
         {
-            if (!m_boDisposed)
+            // Only the native module handle is released here; the UI control and the COM object
+            // belong to other threads and are left to their own finalization.
+            if (!m_boDisposed && m_hInstShell32 != IntPtr.Zero)
             {
-                Dispose();
+                FreeLibrary(m_hInstShell32);
+                m_hInstShell32 = IntPtr.Zero;
             }
         }
         #endregion
