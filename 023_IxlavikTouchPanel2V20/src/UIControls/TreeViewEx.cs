@@ -57,6 +57,7 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 			m_clAutoScrollTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.AutoScrollTimerElapsed);
 			m_clAutoExpandTimer = new System.Timers.Timer();
 			m_clAutoExpandTimer.Enabled = false;
+			m_clAutoExpandTimer.SynchronizingObject = this;
 			m_clAutoExpandTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.AutoExpandTimerElapsed);
 			m_clDropInsertBefore = null;
 
