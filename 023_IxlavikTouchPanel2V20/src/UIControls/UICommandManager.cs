@@ -31,10 +31,12 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 				// items run their command on click.
 				if (clItem.MenuItems.Count > 0)
 				{
+					clItem.Popup -= new EventHandler(MenuItemPopup);
 					clItem.Popup += new EventHandler(MenuItemPopup);
 				}
 				else
 				{
+					clItem.Click -= new EventHandler(MenuItemClick);
 					clItem.Click += new EventHandler(MenuItemClick);
 				}
 			}
