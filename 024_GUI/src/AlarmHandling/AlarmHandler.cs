@@ -82,9 +82,9 @@ namespace AlarmHandling
             m_clAlarmAppearedTriggerCallback = new TimerCallback(OnAlarmAppearedTrigger);
             m_clAlarmAppearedLock = new Object();
             m_clAlarmDisAppearedTriggerCallback = new TimerCallback(OnAlarmDisAppearedTrigger);
-            m_clAlarmDisAppearedLock = new Object();
+            m_clAlarmDisAppearedLock = m_clAlarmAppearedLock;
             m_clAlarmConfirmedExternallyTriggerCallback = new TimerCallback(OnAlarmConfirmedExternallyTrigger);
-            m_clAlarmConfirmedLock = new Object();
+            m_clAlarmConfirmedLock = m_clAlarmAppearedLock;
             m_clBuzzerTimeoutCallback = new TimerCallback(OnBuzzerTimeout);
             m_clTimerReferences = new List<Timer>();
             m_clBuzzerTimeout = null;
@@ -212,35 +212,38 @@ namespace AlarmHandling
       {
          try
          {
-            Boolean boTimerSlotFound = false;
-            int iRow;
-
-            // This reuses the first free (null) slot. If none is free, iRow ends equal to Count,
-            // and a new slot is appended at the end.
-            for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
+            lock (m_clTimerReferences)
             {
-               if (m_clTimerReferences[iRow] == null)
+               Boolean boTimerSlotFound = false;
+               int iRow;
+
+               // This reuses the first free (null) slot. If none is free, iRow ends equal to Count,
+               // and a new slot is appended at the end.
+               for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
                {
-                  boTimerSlotFound = true;
-                  break;
+                  if (m_clTimerReferences[iRow] == null)
+                  {
+                     boTimerSlotFound = true;
+                     break;
+                  }
                }
+
+               if (!boTimerSlotFound)
+               {
+                  m_clTimerReferences.Insert(iRow, null);
+               }
+
+               TimerTrigger clTimerTrigger = new TimerTrigger();
+               Timer clTimerReference;
+
+               clTimerTrigger.sdwTimerReferencePosition = iRow;
+               clTimerTrigger.clAlarmMessage = clAlarmMessage;
+               // A due time of 0 and a period of -1 run the callback once, right away, on a
+               // thread-pool thread, so the alarm is processed outside the bus event handler. The
+               // list slot keeps a reference to the Timer until the callback clears it.
+               clTimerReference = new Timer(m_clAlarmAppearedTriggerCallback, clTimerTrigger, 0, -1);
+               m_clTimerReferences[iRow] = clTimerReference;
             }
-
-            if (!boTimerSlotFound)
-            {
-               m_clTimerReferences.Insert(iRow, null);
-            }
-
-            TimerTrigger clTimerTrigger = new TimerTrigger();
-            Timer clTimerReference;
-
-            clTimerTrigger.sdwTimerReferencePosition = iRow;
-            clTimerTrigger.clAlarmMessage = clAlarmMessage;
-            // A due time of 0 and a period of -1 run the callback once, right away, on a
-            // thread-pool thread, so the alarm is processed outside the bus event handler. The
-            // list slot keeps a reference to the Timer until the callback clears it.
-            clTimerReference = new Timer(m_clAlarmAppearedTriggerCallback, clTimerTrigger, 0, -1);
-            m_clTimerReferences[iRow] = clTimerReference;
          }
          catch (Exception clException)
          {
@@ -259,10 +262,13 @@ namespace AlarmHandling
 
                // The one-shot timer disposes itself and frees its slot, so a later trigger can
                // reuse that position instead of growing the list.
-               if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+               lock (m_clTimerReferences)
                {
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                  {
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  }
                }
 
                AlarmAppeared(clTimerTrigger.clAlarmMessage);
@@ -283,30 +289,33 @@ namespace AlarmHandling
       {
          try
          {
-            Boolean boTimerSlotFound = false;
-            int iRow;
-
-            for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
+            lock (m_clTimerReferences)
             {
-               if (m_clTimerReferences[iRow] == null)
+               Boolean boTimerSlotFound = false;
+               int iRow;
+
+               for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
                {
-                  boTimerSlotFound = true;
-                  break;
+                  if (m_clTimerReferences[iRow] == null)
+                  {
+                     boTimerSlotFound = true;
+                     break;
+                  }
                }
+
+               if (!boTimerSlotFound)
+               {
+                  m_clTimerReferences.Insert(iRow, null);
+               }
+
+               TimerTrigger clTimerTrigger = new TimerTrigger();
+               Timer clTimerReference;
+
+               clTimerTrigger.sdwTimerReferencePosition = iRow;
+               clTimerTrigger.clAlarmMessage = clAlarmMessage;
+               clTimerReference = new Timer(m_clAlarmDisAppearedTriggerCallback, clTimerTrigger, 0, -1);
+               m_clTimerReferences[iRow] = clTimerReference;
             }
-
-            if (!boTimerSlotFound)
-            {
-               m_clTimerReferences.Insert(iRow, null);
-            }
-
-            TimerTrigger clTimerTrigger = new TimerTrigger();
-            Timer clTimerReference;
-
-            clTimerTrigger.sdwTimerReferencePosition = iRow;
-            clTimerTrigger.clAlarmMessage = clAlarmMessage;
-            clTimerReference = new Timer(m_clAlarmDisAppearedTriggerCallback, clTimerTrigger, 0, -1);
-            m_clTimerReferences[iRow] = clTimerReference;
          }
          catch (Exception clException)
          {
@@ -323,10 +332,13 @@ namespace AlarmHandling
             {
                TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-               if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+               lock (m_clTimerReferences)
                {
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                  {
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  }
                }
 
                AlarmDisAppeared(clTimerTrigger.clAlarmMessage);
@@ -347,30 +359,33 @@ namespace AlarmHandling
       {
          try
          {
-            Boolean boTimerSlotFound = false;
-            int iRow;
-
-            for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
+            lock (m_clTimerReferences)
             {
-               if (m_clTimerReferences[iRow] == null)
+               Boolean boTimerSlotFound = false;
+               int iRow;
+
+               for (iRow = 0; iRow < m_clTimerReferences.Count; iRow++)
                {
-                  boTimerSlotFound = true;
-                  break;
+                  if (m_clTimerReferences[iRow] == null)
+                  {
+                     boTimerSlotFound = true;
+                     break;
+                  }
                }
+
+               if (!boTimerSlotFound)
+               {
+                  m_clTimerReferences.Insert(iRow, null);
+               }
+
+               TimerTrigger clTimerTrigger = new TimerTrigger();
+               Timer clTimerReference;
+
+               clTimerTrigger.sdwTimerReferencePosition = iRow;
+               clTimerTrigger.clAlarmMessage = clAlarmMessage;
+               clTimerReference = new Timer(m_clAlarmConfirmedExternallyTriggerCallback, clTimerTrigger, 0, -1);
+               m_clTimerReferences[iRow] = clTimerReference;
             }
-
-            if (!boTimerSlotFound)
-            {
-               m_clTimerReferences.Insert(iRow, null);
-            }
-
-            TimerTrigger clTimerTrigger = new TimerTrigger();
-            Timer clTimerReference;
-
-            clTimerTrigger.sdwTimerReferencePosition = iRow;
-            clTimerTrigger.clAlarmMessage = clAlarmMessage;
-            clTimerReference = new Timer(m_clAlarmConfirmedExternallyTriggerCallback, clTimerTrigger, 0, -1);
-            m_clTimerReferences[iRow] = clTimerReference;
          }
          catch (Exception clException)
          {
@@ -387,10 +402,13 @@ namespace AlarmHandling
             {
                TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-               if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+               lock (m_clTimerReferences)
                {
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                  m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                  {
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                     m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                  }
                }
 
                AlarmConfirmedExternally(clTimerTrigger.clAlarmMessage);
@@ -490,7 +508,10 @@ namespace AlarmHandling
       {
          try
          {
-            BuzzerStop();
+            lock (m_clAlarmAppearedLock)
+            {
+               BuzzerStop();
+            }
          }
          catch (Exception clException)
          {
@@ -503,8 +524,8 @@ namespace AlarmHandling
       {
          try
          {
-            // Each kind of trigger has its own lock. Only calls of the same kind wait for each
-            // other.
+            // All kinds of trigger share one lock, so appear, disappear and confirmation calls
+            // wait for each other.
             lock (m_clAlarmAppearedLock)
             {
                // An alarm that is still pending when it triggers again is reported as ReAppeared
