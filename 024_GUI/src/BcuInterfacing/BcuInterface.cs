@@ -710,13 +710,16 @@ namespace BcuInterfacing
                     ObjectIndication clObjectIndication = m_clObjectIndicationQueue.Dequeue();
                     ObjectUpdated(clObjectIndication.bObjectNumber, clObjectIndication.abObjectValue);
                 }
-                // re-trigger timer
-                m_clProcessObjectIndicationTriggerTimer.Change(m_cdwProcessObjectIndicationTriggerInterval, Timeout.Infinite);
             }
             catch (Exception clExceptionCaught)
             {
                 string strMessageBoxText = "OnProcessObjectIndicationTrigger() failed.";
                 ExceptionOccured(new BcuInterfaceException(strMessageBoxText, clExceptionCaught));
+            }
+            finally
+            {
+                // re-trigger timer
+                m_clProcessObjectIndicationTriggerTimer.Change(m_cdwProcessObjectIndicationTriggerInterval, Timeout.Infinite);
             }
         }
         #endregion
@@ -1848,10 +1851,9 @@ namespace BcuInterfacing
         private string m_strSerialPortName;
         private int m_sdwBaudRate;
         /// <summary>
-        /// This field is static, so all instances share one serial port; disposing any instance
-        /// closes it for all.
+        /// Each instance owns its own serial port; disposing an instance closes only its port.
         /// </summary>
-        private static System.IO.Ports.SerialPort m_clSerialPort;
+        private System.IO.Ports.SerialPort m_clSerialPort;
         // BCU abstraction management members
         private Timer m_clTimeoutByteReception;
         private TimerCallback m_clTimeoutByteReceptionCallback;
