@@ -50,7 +50,7 @@ namespace DeviceSettings
             // int, and any value above 0 counts as enabled.
             RegistryKey rkFtpDKey = Registry.LocalMachine.CreateSubKey(m_cstrRegistryKeyFtpD);
             object obj = rkFtpDKey.GetValue(m_cstrRegistryValueFtpEnable);
-            bool boEnabled = ((int)obj > 0);
+            bool boEnabled = (obj != null && (int)obj > 0);
             return boEnabled;
         }
 
