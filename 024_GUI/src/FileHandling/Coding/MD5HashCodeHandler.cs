@@ -69,9 +69,9 @@ namespace FileHandling.Coding
 
 
 
-                using (StreamWriter sw = File.CreateText(clEncodedFile.FullName))
+                using (StreamWriter sw = new StreamWriter(clEncodedFile.FullName, false, Encoding.GetEncoding("iso-8859-1")))
                 {
-                    using (StreamReader sr = File.OpenText(clFile.FullName))
+                    using (StreamReader sr = new StreamReader(clFile.FullName, Encoding.GetEncoding("iso-8859-1"), false))
                     {
                         sw.WriteLine(strHashCodeLine);
                         char[] acBuffer = new char[cdwStreamBufferSizeReading];
@@ -120,9 +120,9 @@ namespace FileHandling.Coding
                 string strFilePath = Path.Combine(clFile.DirectoryName, strFileName);
                 clDecodedFile = new FileInfo(strFilePath);
 
-                using (StreamWriter sw = File.CreateText(clDecodedFile.FullName))
+                using (StreamWriter sw = new StreamWriter(clDecodedFile.FullName, false, Encoding.GetEncoding("iso-8859-1")))
                 {
-                    using (StreamReader sr = File.OpenText(clFile.FullName))
+                    using (StreamReader sr = new StreamReader(clFile.FullName, Encoding.GetEncoding("iso-8859-1"), false))
                     {
                         if (sr.EndOfStream == false)
                         {
