@@ -167,6 +167,7 @@ namespace GUI
             Rectangle clRawRectangle = new Rectangle(0, 0, clBitmap.Size.Width, clBitmap.Size.Height);
             Rectangle clTargetRectangle = new Rectangle(GUI.cwMainBarLinePosX, GUI.cwMainBarLinePosY, clBitmap.Size.Width, clBitmap.Size.Height);
             m_clPageGraphics.DrawImage(clBitmap, clTargetRectangle, clRawRectangle, GraphicsUnit.Pixel);
+            clBitmap.Dispose();
             return clPageBitmap;
         }
 
