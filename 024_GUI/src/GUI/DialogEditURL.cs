@@ -38,9 +38,8 @@ namespace GUI
             : base(strUrl, MessageBoxButtons.OKCancel, false, csdwTitleHeight)
         {
 
-            // The URL-only form has no lower box, yet its handler for the message box writes to
-            // strTextUpper, so strTextLower keeps this initial value unless the caller reads the
-            // upper field.
+            // The URL-only form has no lower box, so its handler for the message box writes the
+            // address to strTextLower as well as strTextUpper.
             this.strTextLower = strUrl;
             // Must run before the handlers below are attached, because in the two-box variant it
             // creates m_clLowerTextBox.
@@ -178,9 +177,13 @@ namespace GUI
         /// <param name="e"></param>
         private void m_clMessageTextBox_LostFocus(object sender, System.EventArgs e)
         {
-            // In the URL-only form this box holds the address, yet the value still lands in
-            // strTextUpper.
+            // In the URL-only form this box holds the address, so the value also lands in
+            // strTextLower.
             this.strTextUpper = this.m_clMessageTextBox.Text;
+            if (this.m_clLowerTextBox == null)
+            {
+                this.strTextLower = this.m_clMessageTextBox.Text;
+            }
             DeviceSettings.SoftKeyboard.Hide();
         }
 
