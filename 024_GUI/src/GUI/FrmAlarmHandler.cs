@@ -409,6 +409,10 @@ namespace GUI
             {
                 components.Dispose();
             }
+            if (disposing && (m_clMessageBoxTimer != null))
+            {
+                m_clMessageBoxTimer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
