@@ -53,7 +53,7 @@ namespace GUI
                 String strImageFileName = GUI.strSymbolPath + "X" + clConfigBoolState.wOffSymbolFileRef.ToString("X4") + "_OffReleased.ico";
                 // A missing file throws FileNotFoundException, so the constructor fails. A
                 // reference of 0xFFFF skips loading and leaves the icon null.
-                Stream stmImageFileStream = new FileStream(strImageFileName, FileMode.Open);
+                Stream stmImageFileStream = new FileStream(strImageFileName, FileMode.Open, FileAccess.Read);
                 m_clIconStateOff = new Icon(stmImageFileStream);
                 // The icon is built before the stream is closed, so the icon data is read while
                 // the file is still open.
@@ -62,7 +62,7 @@ namespace GUI
             if (clConfigBoolState.wOnSymbolFileRef != 0xFFFF)
             {
                 String strImageFileName = GUI.strSymbolPath + "X" + clConfigBoolState.wOnSymbolFileRef.ToString("X4") + "_OffReleased.ico";
-                Stream stmImageFileStream = new FileStream(strImageFileName, FileMode.Open);
+                Stream stmImageFileStream = new FileStream(strImageFileName, FileMode.Open, FileAccess.Read);
                 m_clIconStateOn = new Icon(stmImageFileStream);
                 stmImageFileStream.Close();
             }
@@ -77,6 +77,7 @@ namespace GUI
             PaintEventArgs clPaintArgs = new PaintEventArgs(this.CreateGraphics(), this.ClientRectangle);
             m_boStateOn = boOn;
             this.Draw(clPaintArgs, true);
+            clPaintArgs.Graphics.Dispose();
         }
 
         /// <summary>
@@ -141,9 +142,13 @@ namespace GUI
                 else
                     strText = clConfigFunction.strOffCaption;
 
-                clBitmapHandle.DrawString(strText, clFont, new SolidBrush(clTextColor), clTextSpace, clFormat); // draw the text
+                SolidBrush clBrush = new SolidBrush(clTextColor);
+                clBitmapHandle.DrawString(strText, clFont, clBrush, clTextSpace, clFormat); // draw the text
                 // draw the place
                 clPaintArgs.Graphics.DrawImage(clImage, clPaintArgs.ClipRectangle, clPaintRect, GraphicsUnit.Pixel);
+                clBrush.Dispose();
+                clFormat.Dispose();
+                clFont.Dispose();
             }
             else // icon view
             {
@@ -165,6 +170,8 @@ namespace GUI
                 // draw the place
                 clPaintArgs.Graphics.DrawImage(clImage, clPaintArgs.ClipRectangle, clPaintRect, GraphicsUnit.Pixel);
             }
+            clBitmapHandle.Dispose();
+            clImage.Dispose();
         }
 
         /// <summary>
