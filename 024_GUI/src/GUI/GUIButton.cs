@@ -393,6 +393,7 @@ namespace GUI
             PaintEventArgs clPaintArgs = new PaintEventArgs(this.CreateGraphics(), this.ClientRectangle);
             m_boOn = boOn;
             Draw(clPaintArgs, true);
+            clPaintArgs.Graphics.Dispose();
         }
 
         /// <summary>
@@ -427,6 +428,7 @@ namespace GUI
                 m_boButtonRightPushed = false;
             }
             Draw(clPaintArgs, true);
+            clPaintArgs.Graphics.Dispose();
         }
 
         /// <summary>
