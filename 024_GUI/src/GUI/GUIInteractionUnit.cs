@@ -113,14 +113,13 @@ namespace GUI
          
         public virtual void DrawBackground(PaintEventArgs clPaintArgs)
         {
-            // Title drawing uses the control's Location, that is parent coordinates, not client
-            // coordinates.
+            // Title drawing uses client coordinates.
             if (!boSuppressTitle)
             {
                 Color clColor = GUI.clTextColorTitle;
                 Font clFont = GUI.CreateFont(FontSizeAndStyle.Small);
-                int x = Location.X;
-                int y = Location.Y;
+                int x = 0;
+                int y = 0;
 
                 Rectangle clSourceTitleRectangle = new Rectangle(0, 0, GUI.clInteractionUnitTitle.Width, GUI.clInteractionUnitTitle.Height); 
                 Rectangle clTargetTitleRectangle = new Rectangle(x, y + GUI.csdwBgndOffsetY, GUI.clInteractionUnitTitle.Width, GUI.clInteractionUnitTitle.Height);
@@ -132,7 +131,10 @@ namespace GUI
                 // font size 10 it is 18 px high and starts 18 px above y plus csdwTextPosY.
                 Rectangle clUpperTextRectangle = new Rectangle(x + GUI.csdwTextPosX, y - (int)(1.80 * GUI.csdwFontSizeSmall) + GUI.csdwTextPosY, GUI.clInteractionUnitTitle.Width - 2 * GUI.csdwTextPosX, (int)(1.80 * GUI.csdwFontSizeSmall));
 
-                clPaintArgs.Graphics.DrawString(Text, clFont, new SolidBrush(clColor), (RectangleF)clUpperTextRectangle, clStringFormat_Upper);
+                using (SolidBrush clBrush = new SolidBrush(clColor))
+                    clPaintArgs.Graphics.DrawString(Text, clFont, clBrush, (RectangleF)clUpperTextRectangle, clStringFormat_Upper);
+                clStringFormat_Upper.Dispose();
+                clFont.Dispose();
             }
         }        
 
@@ -187,15 +189,17 @@ namespace GUI
             clStringFormat.LineAlignment = StringAlignment.Far;
             clStringFormat.Alignment = StringAlignment.Far;
 
-            clGraphics.FillRectangle(new SolidBrush(this.BackColor), this.ClientRectangle);                
+            using (SolidBrush clBackBrush = new SolidBrush(this.BackColor))
+                clGraphics.FillRectangle(clBackBrush, this.ClientRectangle);                
 
-            clGraphics.DrawString(Text, Font, new SolidBrush(ForeColor), new Rectangle(0, 0, Size.Width, Size.Height), clStringFormat);
+            using (SolidBrush clForeBrush = new SolidBrush(ForeColor))
+                clGraphics.DrawString(Text, Font, clForeBrush, new Rectangle(0, 0, Size.Width, Size.Height), clStringFormat);
 
             clPaintArgs.Graphics.DrawImage(clBitmap, clPaintArgs.ClipRectangle, clRectangle, GraphicsUnit.Pixel);
             
-            clStringFormat = null;
-            clBitmap = null;
-            clGraphics = null;
+            clStringFormat.Dispose();
+            clGraphics.Dispose();
+            clBitmap.Dispose();
         }
         /// <summary>
         /// Background painting is skipped because Draw fills the whole client area itself.
