@@ -70,8 +70,12 @@ namespace GUI
 
                 Graphics clGraphics_Pushed = Graphics.FromImage(clBitmap_Pushed);
 
-                clGraphics_Pushed.DrawString(Text, clFont, new SolidBrush(clFontColor_Pushed), (RectangleF)clTextRectangle_Pushed, clStringFormat);
+                using (SolidBrush clBrush_Pushed = new SolidBrush(clFontColor_Pushed))
+                    clGraphics_Pushed.DrawString(Text, clFont, clBrush_Pushed, (RectangleF)clTextRectangle_Pushed, clStringFormat);
+                clGraphics_Pushed.Dispose();
+                clFont.Dispose();
                 clPaintArgs.Graphics.DrawImage(clBitmap_Pushed, clPaintArgs.ClipRectangle, clRectangle, GraphicsUnit.Pixel);
+                clBitmap_Pushed.Dispose();
             }
             else
             {
@@ -83,8 +87,12 @@ namespace GUI
 
                 Graphics clGraphics_Released = Graphics.FromImage(clBitmap_Released);                
 
-                clGraphics_Released.DrawString(Text, clFont, new SolidBrush(clFontColor_Released), (RectangleF)clTextRectangle_Released, clStringFormat);
+                using (SolidBrush clBrush_Released = new SolidBrush(clFontColor_Released))
+                    clGraphics_Released.DrawString(Text, clFont, clBrush_Released, (RectangleF)clTextRectangle_Released, clStringFormat);
+                clGraphics_Released.Dispose();
+                clFont.Dispose();
                 clPaintArgs.Graphics.DrawImage(clBitmap_Released, clPaintArgs.ClipRectangle, clRectangle, GraphicsUnit.Pixel);
+                clBitmap_Released.Dispose();
             }            
             clStringFormat.Dispose();
              
