@@ -48,9 +48,14 @@ namespace GUI
             
             // An empty caption draws only the bitmap; a null caption is passed to DrawString.
             if (strCaption != "")
-                clGraphics.DrawString(strCaption, clFont, new SolidBrush(clColor), clWelcomeMessageRectangle, clStringFormat);
+                using (SolidBrush clBrush = new SolidBrush(clColor))
+                    clGraphics.DrawString(strCaption, clFont, clBrush, clWelcomeMessageRectangle, clStringFormat);
 
             clPaintArgs.Graphics.DrawImage(clBitmap, clPaintArgs.ClipRectangle, clRectangle, GraphicsUnit.Pixel);  
+            clGraphics.Dispose();
+            clStringFormat.Dispose();
+            clFont.Dispose();
+            clBitmap.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)
