@@ -107,6 +107,9 @@ namespace GUI
 
 			CommonConstructor(strText, MessageBoxButtons.OK, true, 0);
 
+			// Without buttons the box closes with OK when the countdown runs out.
+			m_enAutoCloseDialogResult = DialogResult.OK;
+
 			// The text is set again here because the countdown time is only known after the layout
 			// has run.
 			m_sdwAutoCloseTime = sdwAutoCloseTime;
@@ -202,9 +205,19 @@ namespace GUI
 		{
             // The timer runs on a pool thread, so UI work is marshalled to the form thread.
             this.BeginInvoke(new TimerIntervalDelegate(OneSecondElapsedInvoke));
-            // Change throws if the timer has already been disposed and set to null by a button or
-            // the countdown.
-            m_clOneSecondIntervalTimer.Change(1000, System.Threading.Timeout.Infinite);
+            // The timer may already have been disposed and set to null by a button or the
+            // countdown.
+            System.Threading.Timer clTimer = m_clOneSecondIntervalTimer;
+            if (clTimer != null)
+            {
+                try
+                {
+                    clTimer.Change(1000, System.Threading.Timeout.Infinite);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
 		}
 
 		#endregion
