@@ -236,13 +236,13 @@ namespace GUI
             m_clTimerModule.aclChannels[nChannelNr].aclSwitchTimes[nSwitchTimeNr].clWeekDay.boFriday = clSwitchTime.clWeekDay.boFriday;
             m_clTimerModule.aclChannels[nChannelNr].aclSwitchTimes[nSwitchTimeNr].clWeekDay.boSaturday = clSwitchTime.clWeekDay.boSaturday;
             m_clTimerModule.aclChannels[nChannelNr].aclSwitchTimes[nSwitchTimeNr].clWeekDay.boSunday = clSwitchTime.clWeekDay.boSunday;
-            clSwitchTime.boEdited = false;
             m_clBtnSave.Enabled = false;
 
-            // The counter is lowered by one without checking whether this switch time was marked
-            // edited, and it is kept from wrapping below zero because it is unsigned.
-            if (m_dwNrOfChangedValues > 0)
+            // The counter is lowered by one only when this switch time was marked edited, and it
+            // is kept from wrapping below zero because it is unsigned.
+            if (clSwitchTime.boEdited && (m_dwNrOfChangedValues > 0))
                 m_dwNrOfChangedValues--;
+            clSwitchTime.boEdited = false;
         }
 
         // function to initialize all bitmaps
@@ -887,7 +887,7 @@ namespace GUI
                                 // set scene number in OT style: 1 .. 64
                                 byte bySceneNumber = (byte)(clSwitchTimeLocal.abValue[0] + 1);
                                 m_clSwitchValueNumeric.Text = bySceneNumber.ToString();
-                                m_clSwitchValueNumeric.Enabled = true;
+                                m_clSwitchValueNumeric.Enabled = m_boEditEnabled;
                             }
                             else
                             {   // TUCSON scene philosophy
