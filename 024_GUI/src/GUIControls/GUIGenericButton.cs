@@ -182,7 +182,7 @@ namespace GUIControls
             Stream f;
             if (File.Exists(strIconPath))
             {
-                f = new FileStream(strIconPath, FileMode.Open);
+                f = new FileStream(strIconPath, FileMode.Open, FileAccess.Read);
             }
             else
             {
@@ -307,6 +307,7 @@ namespace GUIControls
                 clRectWork = new Rectangle(0, 0, this.Width, this.Height);
             }
 
+            if (clBitmap != null)
             e.Graphics.DrawImage(clBitmap //Image Object
                 , e.ClipRectangle //destination rectangle
                 , clRectWork //source rectangle
