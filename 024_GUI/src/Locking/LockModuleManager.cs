@@ -34,6 +34,8 @@ namespace Locking
         private TimerCallback m_clSendLockIndicationTriggerCallback;
         private Object m_clSendLockIndicationLock;
         private List<Timer> m_clTimerReferences;
+        private Queue<TimerTrigger> m_clPendingTimerTriggers;
+        private Object m_clSendOrderLock;
 
         private String m_strDirectoryBase;
         private FileLoggerTxt m_clLogFile;
@@ -97,6 +99,8 @@ namespace Locking
 
                 // Create timer reference table
                 m_clTimerReferences = new List<Timer>();
+                m_clPendingTimerTriggers = new Queue<TimerTrigger>();
+                m_clSendOrderLock = new Object();
 
                 // Open log file
                 m_clLogFile = new FileLoggerTxt(Path.Combine(strDirectoryBase, m_cstrFileNameLogFile), enLogLevel);
@@ -172,6 +176,8 @@ namespace Locking
         {
             try
             {
+                lock (m_clSendLockIndicationLock)
+                {
                 // Reuses the first free slot. When no slot is free, the loop leaves the index at
                 // Count, so the Insert below appends.
                 Boolean bFreeTimerReferenceFound = false;
@@ -200,6 +206,8 @@ namespace Locking
                 Timer clTimerReference = new Timer(m_clSendLockIndicationTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
                 
                 m_clTimerReferences[sdwTimerReferencePosition] = clTimerReference;
+                m_clPendingTimerTriggers.Enqueue(clTimerTrigger);
+                }
             }
             catch (Exception clException)
             {
@@ -222,13 +230,26 @@ namespace Locking
 
                     // Disposes this trigger's one-shot timer and frees its slot for later
                     // triggers.
+                    lock (m_clSendLockIndicationLock)
+                    {
                     if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
 					{
 						m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
 						m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
 					}
+                    }
 
-                    SendLockIndication(clTimerTrigger.clLockModule, clTimerTrigger.abObjectValue);
+                    // Each callback sends the oldest queued trigger, one at a time, so sends keep
+                    // bus order.
+                    lock (m_clSendOrderLock)
+                    {
+                        TimerTrigger clNextTimerTrigger;
+                        lock (m_clSendLockIndicationLock)
+                        {
+                            clNextTimerTrigger = m_clPendingTimerTriggers.Dequeue();
+                        }
+                        SendLockIndication(clNextTimerTrigger.clLockModule, clNextTimerTrigger.abObjectValue);
+                    }
                 }
                 else
                 {
