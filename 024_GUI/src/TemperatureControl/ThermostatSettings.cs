@@ -166,8 +166,7 @@ namespace TemperatureControl
                     throw new ThermostatSettingsException("Thermostat settings dictionary is empty.");
                 }
 
-                // Create the XML text writer.
-                using (XmlTextWriter clTextWriter = new XmlTextWriter(strFileThermostatSettings, new UTF8Encoding()))
+                // Build the XML document before the file is opened.
                 {
                     // Create the XML document.
                     XmlDocument clDocument = new XmlDocument();
@@ -220,9 +219,13 @@ namespace TemperatureControl
                     // Write the document.
                     try
                     {
-                        // Formatting must be set before Save writes anything.
-                        clTextWriter.Formatting = Formatting.Indented;
-                        clDocument.Save(clTextWriter);
+                        // Create the XML text writer.
+                        using (XmlTextWriter clTextWriter = new XmlTextWriter(strFileThermostatSettings, new UTF8Encoding()))
+                        {
+                            // Formatting must be set before Save writes anything.
+                            clTextWriter.Formatting = Formatting.Indented;
+                            clDocument.Save(clTextWriter);
+                        }
                     }
                     catch (XmlException clException)
                     {
