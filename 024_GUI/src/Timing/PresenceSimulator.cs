@@ -522,6 +522,9 @@ namespace Timing
         {
             try
             {
+                // THREAD SAFE -- START
+                lock (m_clTimerReferences)
+                {
                 Boolean boTimerReferenceFree = false;
                 Int32 sdwTimerReferencePosition;
                 for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
@@ -550,6 +553,8 @@ namespace Timing
 
                 // Store timer reference in a "thread safe" manner
                 m_clTimerReferences[sdwTimerReferencePosition] = clTimer;
+                }
+                // THREAD SAFE -- END
             }
             catch (Exception clException)
             {
@@ -572,10 +577,13 @@ namespace Timing
 
                     // The slot index travels in the TimerTrigger, so the callback frees exactly
                     // the slot that its own timer occupies.
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     RuntimeModeChangeInternally(clTimerTrigger.enMode);
@@ -607,6 +615,9 @@ namespace Timing
         {
             try
             {
+                // THREAD SAFE -- START
+                lock (m_clTimerReferences)
+                {
                 Boolean boTimerReferenceFree = false;
                 Int32 sdwTimerReferencePosition;
                 for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
@@ -634,6 +645,8 @@ namespace Timing
 
                 // Store timer reference in a "thread safe" manner
                 m_clTimerReferences[sdwTimerReferencePosition] = clTimer;
+                }
+                // THREAD SAFE -- END
             }
             catch (Exception clException)
             {
@@ -654,10 +667,13 @@ namespace Timing
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     SwitchTimeWrite(clTimerTrigger.clChannelInternal, clTimerTrigger.abObjectValue);
@@ -1206,6 +1222,7 @@ namespace Timing
             try
             {
                 // THREAD SAFE -- START
+                lock (m_clRuntimeModeChangeInternallyLock)
                 lock (m_clRecordingFilesLock)
                 {
                     m_clLogFile.WriteLine(this.ToString() + ".RecordingFilesClear()", LogCategory.Debug);
