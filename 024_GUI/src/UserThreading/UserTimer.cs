@@ -17,6 +17,11 @@ namespace UserThreading
         static private UInt32 dwMAX_SUPPORTED_TIMEOUT = UInt32.MaxValue - 1;
 
         /// <summary>
+        /// Native callback of the detached timer, kept reachable until the native timer fires.
+        /// </summary>
+        static private NativeUserTimer.CallbackDelegate m_clDetachNativeCallback;
+
+        /// <summary>
         /// Client callback.
         /// </summary>
         private TimerCallback m_clCallback;
@@ -447,7 +452,7 @@ namespace UserThreading
                 //can't use any references to class members without their being contained within a 
                 //new temporary instance. Yet, those members should be static inside the class that
                 //is about to be unloaded, so it can work.
-                NativeUserTimer.CallbackDelegate clNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
+                NativeUserTimer.CallbackDelegate clNativeCallback = m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
                 //Get handle of a newly created native timer.
                 Int32 sdwNativeTimerHandle = (Int32)NativeUserTimer.dwTimeSetEvent(dwIntervalMS, 0, clNativeCallback, 0, 0);
                 //Check for errors
