@@ -159,10 +159,10 @@ namespace VisualStateInterface.Definitions.Thermostat
         public const byte cbOBJECT_SWITCH = 0;
         public const byte cbOBJECT_VALUE = 0;
         /// <summary>
-        /// Both of these constants are false, so they cannot be used to tell on from off.
+        /// Off is false and on is true, so these constants tell on from off.
         /// </summary>
         public const bool cboOFF = false;
-        public const bool cboON = false;
+        public const bool cboON = true;
         public const byte cbONE = 1;
         public const byte cbPARTY = 9;
         public const byte cbSCENE_1ST_ACCESS = 0;
