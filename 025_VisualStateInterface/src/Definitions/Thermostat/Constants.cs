@@ -176,7 +176,7 @@ namespace VisualStateInterface.Definitions.Thermostat
 	public const byte cbOBJECT_SWITCH = 0x00;
 	public const byte cbOBJECT_VALUE = 0x00;
 	public const bool cboOFF = false;
-	public const bool cboON = false;
+	public const bool cboON = true;
 	public const byte cbONE = 0x01;
 	public const byte cbPARTY = 0x09;
 	public const byte cbSCENE_1ST_ACCESS = 0x00;
