@@ -338,6 +338,8 @@ namespace VisualStateInterface
 				// search for empty slots in the timer reference list
 				boTimerReferenceListHasEmptySlot = false;
 
+				lock (this.m_clTimerReferences)
+				{
 				// If no slot is null, the loop ends with sdwI equal to Count and the insert
 				// appends a new slot there.
 				for (sdwI = 0; sdwI < m_clTimerReferences.Count; sdwI++)
@@ -364,6 +366,7 @@ namespace VisualStateInterface
 
 				clTimer = new Timer(this.m_clPreProcessGeneralTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
 				this.m_clTimerReferences[sdwI] = clTimer;
+				}
 			}
 			catch (Exception clException)
 			{
@@ -386,8 +389,9 @@ namespace VisualStateInterface
 
 					clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-					// The callback can run before the assignment into the slot has happened; in
-					// that case the slot is still null and the timer is not disposed here.
+					// The callback can run before the assignment into the slot has happened; the
+					// list lock makes it wait until the slot is filled.
+					lock (this.m_clTimerReferences)
 					if (this.m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
 					{
 						this.m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
@@ -426,6 +430,8 @@ namespace VisualStateInterface
 				// search for empty slots in the timer reference list
 				boTimerReferenceListHasEmptySlot = false;
 
+				lock (this.m_clTimerReferences)
+				{
 				for (sdwI = 0; sdwI < m_clTimerReferences.Count; sdwI++)
 				{
 					if (m_clTimerReferences[sdwI] == null)
@@ -449,6 +455,7 @@ namespace VisualStateInterface
 
 				clTimer = new Timer(this.m_clPreProcessLockTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
 				this.m_clTimerReferences[sdwI] = clTimer;
+				}
 			}
 			catch (Exception clException)
 			{
@@ -471,6 +478,7 @@ namespace VisualStateInterface
 
 					clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
+					lock (this.m_clTimerReferences)
 					if (this.m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
 					{
 						this.m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
