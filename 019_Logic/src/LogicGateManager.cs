@@ -258,45 +258,48 @@ namespace Logic
         {
             try
             {
-                int sdwTimerReferencePosition;
-                bool boTimerSlotFound = false;
-
-                // search for a free timer reference
-                for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
+                lock (m_clTimerReferences)
                 {
-                    // is current timer reference free -> break loop
-                    if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                    int sdwTimerReferencePosition;
+                    bool boTimerSlotFound = false;
+
+                    // search for a free timer reference
+                    for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
                     {
-                        boTimerSlotFound = true;
-                        break;
+                        // is current timer reference free -> break loop
+                        if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                        {
+                            boTimerSlotFound = true;
+                            break;
+                        }
                     }
-                }
 
-                // if there is no free timer reference -> create an empty one
-                if (boTimerSlotFound == false)
-                {
-                    // Inserting at Count adds to the end, so earlier slot indices stored in
-                    // pending triggers stay valid.
-                    m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
-                }
+                    // if there is no free timer reference -> create an empty one
+                    if (boTimerSlotFound == false)
+                    {
+                        // Inserting at Count adds to the end, so earlier slot indices stored in
+                        // pending triggers stay valid.
+                        m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
+                    }
 
-                // create a new timer trigger object containing all necessary information
-                TimerTrigger clTimerTrigger = new TimerTrigger();
+                    // create a new timer trigger object containing all necessary information
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
                 
-                // store timer reference position in the trigger object (used o free the object)
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
+                    // store timer reference position in the trigger object (used o free the object)
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
 
-                // store logic gate internal object
-                clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
+                    // store logic gate internal object
+                    clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
 
-                // store object value
-                clTimerTrigger.abObjectValue = abObjectValue;
+                    // store object value
+                    clTimerTrigger.abObjectValue = abObjectValue;
 
-                // create a new timer which triggers it callback
-                Timer clTimerInstance = new Timer(m_clLockTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+                    // create a new timer which triggers it callback
+                    Timer clTimerInstance = new Timer(m_clLockTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
 
-                // store this timer object in the timer reference collection
-                m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
+                    // store this timer object in the timer reference collection
+                    m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
+                }
             }
             catch (System.Exception clException)
             {
@@ -319,10 +322,13 @@ namespace Logic
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
                     // release used timer by the timer trigger object
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     // go ahead with locking
@@ -349,40 +355,43 @@ namespace Logic
         {
             try
             {
-                int sdwTimerReferencePosition;
-                bool boTimerSlotFound = false;
-
-                // search for a free timer reference
-                for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
+                lock (m_clTimerReferences)
                 {
-                    // is current timer reference free -> break loop
-                    if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                    int sdwTimerReferencePosition;
+                    bool boTimerSlotFound = false;
+
+                    // search for a free timer reference
+                    for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
                     {
-                        boTimerSlotFound = true;
-                        break;
+                        // is current timer reference free -> break loop
+                        if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                        {
+                            boTimerSlotFound = true;
+                            break;
+                        }
                     }
+
+                    // if there is no free timer reference -> create an empty one
+                    if (boTimerSlotFound == false)
+                    {
+                        m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
+                    }
+
+                    // create a new timer trigger object containing all necessary information
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+
+                    // store timer reference position in the trigger object (used o free the object)
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
+
+                    // store logic gate internal object
+                    clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
+
+                    // create a new timer which triggers its callback after the specified time
+                    Timer clTimerInstance = new Timer(m_clSendOutputTriggerCallback, clTimerTrigger, (int)stOutputDelay.TotalMilliseconds, Timeout.Infinite);
+
+                    // store this timer object in the timer reference collection
+                    m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
                 }
-
-                // if there is no free timer reference -> create an empty one
-                if (boTimerSlotFound == false)
-                {
-                    m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
-                }
-
-                // create a new timer trigger object containing all necessary information
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-
-                // store timer reference position in the trigger object (used o free the object)
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
-
-                // store logic gate internal object
-                clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
-
-                // create a new timer which triggers its callback after the specified time
-                Timer clTimerInstance = new Timer(m_clSendOutputTriggerCallback, clTimerTrigger, (int)stOutputDelay.TotalMilliseconds, Timeout.Infinite);
-
-                // store this timer object in the timer reference collection
-                m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
             }
             catch (System.Exception clException)
             {
@@ -404,10 +413,13 @@ namespace Logic
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
                     // release used timer by the timer trigger object
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
                                         
                     // go ahead with output calculation
@@ -434,40 +446,43 @@ namespace Logic
         {
             try
             {
-                int sdwTimerReferencePosition;
-                bool boTimerSlotFound = false;
-
-                // search for a free timer reference
-                for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
+                lock (m_clTimerReferences)
                 {
-                    // is current timer reference free -> break loop
-                    if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                    int sdwTimerReferencePosition;
+                    bool boTimerSlotFound = false;
+
+                    // search for a free timer reference
+                    for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
                     {
-                        boTimerSlotFound = true;
-                        break;
+                        // is current timer reference free -> break loop
+                        if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                        {
+                            boTimerSlotFound = true;
+                            break;
+                        }
                     }
+
+                    // if there is no free timer reference -> create an empty one
+                    if (boTimerSlotFound == false)
+                    {
+                        m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
+                    }
+
+                    // create a new timer trigger object containing all necessary information
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+
+                    // store timer reference position in the trigger object (used o free the object)
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
+
+                    // store logic gate internal object
+                    clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
+
+                    // create a new timer which triggers it callback
+                    Timer clTimerInstance = new Timer(m_clProcessTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+
+                    // store this timer object in the timer reference collection
+                    m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
                 }
-
-                // if there is no free timer reference -> create an empty one
-                if (boTimerSlotFound == false)
-                {
-                    m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
-                }
-
-                // create a new timer trigger object containing all necessary information
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-
-                // store timer reference position in the trigger object (used o free the object)
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
-
-                // store logic gate internal object
-                clTimerTrigger.clLogicGateInternal = clLogicGateInternal;
-
-                // create a new timer which triggers it callback
-                Timer clTimerInstance = new Timer(m_clProcessTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-
-                // store this timer object in the timer reference collection
-                m_clTimerReferences[sdwTimerReferencePosition] = clTimerInstance;
             }
             catch (System.Exception clException)
             {
@@ -488,10 +503,13 @@ namespace Logic
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
                     // release used timer by the timer trigger object
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     // go ahead with process calculation

@@ -523,6 +523,7 @@ namespace Timing
         {
             try
             {
+                lock (m_clRuntimeModeChangeInternallyLock)
                 lock (m_clRecordingFilesLock)
                 {
                     m_clLogFile.WriteLine(ToString() + ".RecordingFilesClear()", LogCategory.Information);
@@ -747,34 +748,36 @@ namespace Timing
                 // Reuses the first free slot in the timer list, or appends one. The list keeps
                 // every pending one-shot timer referenced until its callback frees the slot, so
                 // the timer is not collected before it fires.
-                bool boFreeSlotInTimerReferencesFound = false;
-                int sdwTimerTriggerPosition;
-                for (sdwTimerTriggerPosition = 0; sdwTimerTriggerPosition < m_clTimerReferences.Count; sdwTimerTriggerPosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwTimerTriggerPosition] == null)
+                    bool boFreeSlotInTimerReferencesFound = false;
+                    int sdwTimerTriggerPosition;
+                    for (sdwTimerTriggerPosition = 0; sdwTimerTriggerPosition < m_clTimerReferences.Count; sdwTimerTriggerPosition++)
                     {
-                        boFreeSlotInTimerReferencesFound = true;
-                        break;
+                        if (m_clTimerReferences[sdwTimerTriggerPosition] == null)
+                        {
+                            boFreeSlotInTimerReferencesFound = true;
+                            break;
+                        }
                     }
+
+                    if (!boFreeSlotInTimerReferencesFound)
+                    {
+                        m_clTimerReferences.Insert(sdwTimerTriggerPosition, null);
+                    }
+
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerTriggerPosition;
+                    clTimerTrigger.enMode = enMode;
+
+                    // A due time of 0 runs the mode change right away on a thread-pool thread, so
+                    // callers such as the bus event handler return without waiting for it.
+                    Timer clTimer = new Timer(m_clRuntimeModeChangeInternallyTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+
+                    // The slot is filled under the list lock, which the callback also takes, so
+                    // the callback always finds this reference in its slot.
+                    m_clTimerReferences[sdwTimerTriggerPosition] = clTimer;
                 }
-
-                if (!boFreeSlotInTimerReferencesFound)
-                {
-                    m_clTimerReferences.Insert(sdwTimerTriggerPosition, null);
-                }
-
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerTriggerPosition;
-                clTimerTrigger.enMode = enMode;
-
-                // A due time of 0 runs the mode change right away on a thread-pool thread, so
-                // callers such as the bus event handler return without waiting for it.
-                Timer clTimer = new Timer(m_clRuntimeModeChangeInternallyTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-
-                // The slot is filled only after the timer has been created. The callback can
-                // already be running by then and may find the slot still null, in which case it
-                // leaves this reference behind.
-                m_clTimerReferences[sdwTimerTriggerPosition] = clTimer;
             }
             catch (Exception clException)
             {
@@ -794,10 +797,13 @@ namespace Timing
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
                     // free the reference within the list to the timer that called this method
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     // Errors on this timer thread cannot reach a caller, so they are reported
@@ -825,30 +831,33 @@ namespace Timing
         {
             try
             {
-                bool boFreeSlotInTimerReferencesFound = false;
-                int sdwTimerTriggerPosition;
-                for (sdwTimerTriggerPosition = 0; sdwTimerTriggerPosition < m_clTimerReferences.Count; sdwTimerTriggerPosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwTimerTriggerPosition] == null)
+                    bool boFreeSlotInTimerReferencesFound = false;
+                    int sdwTimerTriggerPosition;
+                    for (sdwTimerTriggerPosition = 0; sdwTimerTriggerPosition < m_clTimerReferences.Count; sdwTimerTriggerPosition++)
                     {
-                        boFreeSlotInTimerReferencesFound = true;
-                        break;
+                        if (m_clTimerReferences[sdwTimerTriggerPosition] == null)
+                        {
+                            boFreeSlotInTimerReferencesFound = true;
+                            break;
+                        }
                     }
+
+                    if (!boFreeSlotInTimerReferencesFound)
+                    {
+                        m_clTimerReferences.Insert(sdwTimerTriggerPosition, null);
+                    }
+
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerTriggerPosition;
+                    clTimerTrigger.clChannelInternal = clChannelInternal;
+                    clTimerTrigger.abObjectValue = abObjectValue;
+
+                    Timer clTimer = new Timer(m_clSwitchTimeWriteTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+
+                    m_clTimerReferences[sdwTimerTriggerPosition] = clTimer;
                 }
-
-                if (!boFreeSlotInTimerReferencesFound)
-                {
-                    m_clTimerReferences.Insert(sdwTimerTriggerPosition, null);
-                }
-
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerTriggerPosition;
-                clTimerTrigger.clChannelInternal = clChannelInternal;
-                clTimerTrigger.abObjectValue = abObjectValue;
-
-                Timer clTimer = new Timer(m_clSwitchTimeWriteTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-
-                m_clTimerReferences[sdwTimerTriggerPosition] = clTimer;
             }
             catch (Exception clException)
             {
@@ -866,10 +875,13 @@ namespace Timing
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
                     
                     // free the reference within the list to the timer that called this method
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     SwitchTimeWrite(clTimerTrigger.clChannelInternal, clTimerTrigger.abObjectValue);

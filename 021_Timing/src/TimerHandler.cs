@@ -446,48 +446,51 @@ namespace Timing
                 // Search for timer 
                 // reference position
                 //------------------------
-                bool boFound = false;
-                // Declared outside the loop because its final value is also the slot to use when
-                // no free slot is found.
-                int sdwTimerReferencePosition;
-                // Looks for the first null entry. For example, with [t0, null, t2] the slot is 1.
-                for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
+                lock (m_clTimerReferences)
                 {
-                    if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                    bool boFound = false;
+                    // Declared outside the loop because its final value is also the slot to use when
+                    // no free slot is found.
+                    int sdwTimerReferencePosition;
+                    // Looks for the first null entry. For example, with [t0, null, t2] the slot is 1.
+                    for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
                     {
-                        boFound = true;
-                        // Stops at the first free slot, so the lowest free index is reused.
-                        break;
+                        if (m_clTimerReferences[sdwTimerReferencePosition] == null)
+                        {
+                            boFound = true;
+                            // Stops at the first free slot, so the lowest free index is reused.
+                            break;
+                        }
                     }
+
+                    //------------------------
+                    // If no position found, 
+                    // create one
+                    //------------------------
+                    if (boFound == false)
+                    {
+                        // When no slot is free, the loop leaves the index equal to Count, so this
+                        // inserts at the end. For example, with three busy slots the new slot is 3.
+                        m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
+                    }
+
+                    //------------------------
+                    // Generate timer data
+                    //------------------------
+                    TimerTrigger clTimerTrigger = new TimerTrigger();
+                    // The callback uses this index to dispose the timer and free its slot.
+                    clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
+                    // The same byte array is kept and read later on the timer thread.
+                    clTimerTrigger.abObjectValue = abObjectValue;
+
+                    //------------------------
+                    // Set timer 
+                    //------------------------
+                    Timer clTimer = new Timer(m_clLockModuleTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
+                    // The reference is stored under the list lock, which the callback also takes
+                    // before it clears this slot, so the callback always finds it.
+                    m_clTimerReferences[sdwTimerReferencePosition] = clTimer;
                 }
-
-                //------------------------
-                // If no position found, 
-                // create one
-                //------------------------
-                if (boFound == false)
-                {
-                    // When no slot is free, the loop leaves the index equal to Count, so this
-                    // inserts at the end. For example, with three busy slots the new slot is 3.
-                    m_clTimerReferences.Insert(sdwTimerReferencePosition, null);
-                }
-
-                //------------------------
-                // Generate timer data
-                //------------------------
-                TimerTrigger clTimerTrigger = new TimerTrigger();
-                // The callback uses this index to dispose the timer and free its slot.
-                clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
-                // The same byte array is kept and read later on the timer thread.
-                clTimerTrigger.abObjectValue = abObjectValue;
-
-                //------------------------
-                // Set timer 
-                //------------------------
-                Timer clTimer = new Timer(m_clLockModuleTriggerCallback, clTimerTrigger, 0, Timeout.Infinite);
-                // The reference is stored after the timer starts. The callback clears this slot,
-                // and it only disposes when the entry is not null.
-                m_clTimerReferences[sdwTimerReferencePosition] = clTimer;
             }
             catch (Exception clException)
             {
@@ -516,12 +519,15 @@ namespace Timing
                     //------------------------
                     // Stop timer
                     //------------------------
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        // Disposing the one-shot timer and nulling the slot returns the slot for
-                        // reuse.
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            // Disposing the one-shot timer and nulling the slot returns the slot for
+                            // reuse.
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     //------------------------

@@ -283,6 +283,8 @@ namespace Timing
         {
             try
             {
+                lock (m_clTimerReferences)
+                {
                 Boolean boIsReferenceInserted = false;
                 Int32 sdwTimerReferencePosition;
                 // The first null slot in the list is reused. If there is none, the loop ends at
@@ -308,11 +310,11 @@ namespace Timing
                 clTimerTrigger.sdwTimerReferencePosition = sdwTimerReferencePosition;
                 clTimerTrigger.abObjectValue = abObjectValue;
 
-                // The timer may fire before the assignment on the next line. In that case the
-                // callback finds the slot still null, skips the Dispose, and the assignment then
-                // stores a timer that has already fired into the slot.
+                // The timer is stored under the list lock, which the callback also takes, so the
+                // callback always finds it in its slot.
                 System.Threading.Timer clTimerReference = new System.Threading.Timer(m_clLockModuleTriggerCallback, clTimerTrigger, 0, System.Threading.Timeout.Infinite);
                 m_clTimerReferences[sdwTimerReferencePosition] = clTimerReference;
+                }
             }
             catch (System.Exception err)
             {
@@ -335,12 +337,15 @@ namespace Timing
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-                    // The slot is only released when it holds a reference. A null slot means the
-                    // timer fired before LockModuleTrigger stored it.
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    // The slot is released under the list lock, after LockModuleTrigger has
+                    // stored the timer in it.
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     LockModule(clTimerTrigger.abObjectValue);
@@ -367,6 +372,8 @@ namespace Timing
         {
             try
             {
+                lock (m_clTimerReferences)
+                {
                 Boolean boIsReferenceInserted = false;
                 Int32 sdwTimerReferencePosition;
                 for (sdwTimerReferencePosition = 0; sdwTimerReferencePosition < m_clTimerReferences.Count; sdwTimerReferencePosition++)
@@ -389,6 +396,7 @@ namespace Timing
 
                 System.Threading.Timer clTimerReference = new System.Threading.Timer(m_clLockChannelTriggerCallback, clTimerTrigger, 0, System.Threading.Timeout.Infinite);
                 m_clTimerReferences[sdwTimerReferencePosition] = clTimerReference;
+                }
             }
             catch (System.Exception err)
             {
@@ -410,10 +418,13 @@ namespace Timing
                 {
                     TimerTrigger clTimerTrigger = (TimerTrigger)clTimerTriggerAsObject;
 
-                    if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                    lock (m_clTimerReferences)
                     {
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
-                        m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        if (m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] != null)
+                        {
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition].Dispose();
+                            m_clTimerReferences[clTimerTrigger.sdwTimerReferencePosition] = null;
+                        }
                     }
 
                     LockChannel(clTimerTrigger.clChannelInternal, clTimerTrigger.abObjectValue);
