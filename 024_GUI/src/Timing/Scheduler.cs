@@ -274,8 +274,14 @@ namespace Timing
                         // Listeners are notified on the timer thread before the next event is
                         // armed. A long handler therefore delays arming the next timer, and those
                         // events then fire with zero delay.
-                        ProcessIndication(clTimerEvent);
-                        TriggerNextTimerEvent();
+                        try
+                        {
+                            ProcessIndication(clTimerEvent);
+                        }
+                        finally
+                        {
+                            TriggerNextTimerEvent();
+                        }
                     }
                 }
                 else
