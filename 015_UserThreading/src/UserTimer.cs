@@ -39,6 +39,11 @@ namespace UserThreading
     private NativeUserTimer.CallbackDelegate m_clNativeCallback;
 
     /// <summary>
+    /// Native callback of the detached timer, kept reachable until the native timer fires.
+    /// </summary>
+    private static NativeUserTimer.CallbackDelegate m_clDetachNativeCallback;
+
+    /// <summary>
     /// In fact native timer handler is just unambiguous number identifying a 
     /// native timer event. It is assigned by the operating system and shall 
     /// not be confused with kernel handler of conventional native timers, 
@@ -329,7 +334,7 @@ namespace UserThreading
       try
       {
         // No handle is kept, so this event cannot be killed from managed code afterwards.
-        NativeUserTimer.CallbackDelegate clNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
+        NativeUserTimer.CallbackDelegate clNativeCallback = m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
         int sdwNativeTimerHandle = (int)NativeUserTimer.dwTimeSetEvent(1, 0, clNativeCallback, 0,
           NativeUserTimer.cdwTIME_ONESHOT | NativeUserTimer.cdwTIME_CALLBACK_FUNCTION);
 
