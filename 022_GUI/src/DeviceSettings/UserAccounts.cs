@@ -46,8 +46,8 @@ namespace DeviceSettings
             bool boRetVal;
             RegistryKey clRegistryKeyFtpD = Registry.LocalMachine.CreateSubKey(m_cstrRegistryKeyFtpD);
             object objCurVal = clRegistryKeyFtpD.GetValue(m_cstrRegistryValueFtpEnable);
-            // IsEnabled must exist as a DWORD or the cast throws.
-            boRetVal = ((int)objCurVal) > 0;
+            // A missing IsEnabled counts as disabled.
+            boRetVal = (objCurVal != null) && (((int)objCurVal) > 0);
             return (boRetVal);
         }
         public static void SetFtpServerState(bool boEnable)
