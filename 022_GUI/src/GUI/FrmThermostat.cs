@@ -537,15 +537,15 @@ namespace GUI
 			strIconPath = GUI.strSymbolPath + "X0002_OffReleased.ico";
 			// Each stream is closed right after the icon is read. An exception before Close leaves
 			// the file open.
-			stream = new FileStream( strIconPath, FileMode.Open );
+			stream = new FileStream( strIconPath, FileMode.Open, FileAccess.Read );
 			awState[ 0 ] = new Icon( stream );
 			stream.Close();
 			strIconPath = GUI.strSymbolPath + "X0017_OffReleased.ico";
-			stream = new FileStream( strIconPath, FileMode.Open );
+			stream = new FileStream( strIconPath, FileMode.Open, FileAccess.Read );
 			awState[ 1 ] = new Icon( stream );
 			stream.Close();
 			strIconPath = GUI.strSymbolPath + "X0018_OffReleased.ico";
-			stream = new FileStream( strIconPath, FileMode.Open );
+			stream = new FileStream( strIconPath, FileMode.Open, FileAccess.Read );
 			awState[ 2 ] = new Icon( stream );
 			stream.Close(); 
 

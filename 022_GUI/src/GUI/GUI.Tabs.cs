@@ -1094,7 +1094,7 @@ namespace GUIControls
             System.IO.Stream fs;
             if (System.IO.File.Exists(strIconPath))
             {
-                fs = new System.IO.FileStream(strIconPath, System.IO.FileMode.Open);
+                fs = new System.IO.FileStream(strIconPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             }
             else
             {

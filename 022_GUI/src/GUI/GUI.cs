@@ -1322,7 +1322,7 @@ namespace GUI
                 FileStream clStream;
                 if (File.Exists(clGUIInteractionUnitId.strIconName))
                 {
-                    clStream = new FileStream(clGUIInteractionUnitId.strIconName, FileMode.Open);
+                    clStream = new FileStream(clGUIInteractionUnitId.strIconName, FileMode.Open, FileAccess.Read);
                 }
                 else
                 {

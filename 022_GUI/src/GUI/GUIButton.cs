@@ -836,7 +836,7 @@ namespace GUI
             if (clConfigBoolState.wOffSymbolFileRef != 0xFFFF)          // icon is shown in 4-6-2 only
             {
                 String strOffSymbolFile = GUI.strSymbolPath + "X" + clConfigBoolState.wOffSymbolFileRef.ToString("X4") + "_OffReleased.ico";
-                Stream clIconStreamOff = new FileStream(strOffSymbolFile, FileMode.Open);
+                Stream clIconStreamOff = new FileStream(strOffSymbolFile, FileMode.Open, FileAccess.Read);
                 // The icon is read while the stream is open. The stream is closed right after, so
                 // the file is not held.
                 m_clIconStateOff = new System.Drawing.Icon(clIconStreamOff);
@@ -846,7 +846,7 @@ namespace GUI
             if (clConfigBoolState.wOnSymbolFileRef != 0xFFFF)          // icon is shown in 4-6-2 only
             {
                 String strOffSymbolFile = GUI.strSymbolPath + "X" + clConfigBoolState.wOnSymbolFileRef.ToString("X4") + "_OffReleased.ico";
-                Stream clIconStreamOn = new FileStream(strOffSymbolFile, FileMode.Open);
+                Stream clIconStreamOn = new FileStream(strOffSymbolFile, FileMode.Open, FileAccess.Read);
                 m_clIconStateOn = new System.Drawing.Icon(clIconStreamOn);
                 clIconStreamOn.Close();
             }

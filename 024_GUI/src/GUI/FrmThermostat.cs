@@ -560,17 +560,17 @@ namespace GUI
             strPath = GUI.strSymbolPath + "X0002_OffReleased.ico";
             // The file is opened before the Icon is built from it and closed afterwards; a missing
             // file throws here and aborts building the page.
-            clIconStream = new FileStream(strPath, FileMode.Open);
+            clIconStream = new FileStream(strPath, FileMode.Open, FileAccess.Read);
             aclIcons[0] = new Icon(clIconStream);
             clIconStream.Close();
 
             strPath = GUI.strSymbolPath + "X0017_OffReleased.ico";
-            clIconStream = new FileStream(strPath, FileMode.Open);
+            clIconStream = new FileStream(strPath, FileMode.Open, FileAccess.Read);
             aclIcons[1] = new Icon(clIconStream);
             clIconStream.Close();
 
             strPath = GUI.strSymbolPath + "X0018_OffReleased.ico";
-            clIconStream = new FileStream(strPath, FileMode.Open);
+            clIconStream = new FileStream(strPath, FileMode.Open, FileAccess.Read);
             aclIcons[2] = new Icon(clIconStream);
             clIconStream.Close();
 

@@ -1354,7 +1354,7 @@ namespace GUI
 
                 if (File.Exists(clGUIInteractionUnitId.strIconName))
                 {
-                    icoFileStream = new FileStream(clGUIInteractionUnitId.strIconName, FileMode.Open);
+                    icoFileStream = new FileStream(clGUIInteractionUnitId.strIconName, FileMode.Open, FileAccess.Read);
                 }
                 else
                 {
