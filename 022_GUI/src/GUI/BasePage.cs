@@ -181,6 +181,7 @@ namespace GUI
 					clMainbar.Size.Height);
 
 			m_clPageGraphics.DrawImage(clMainbar, clRectTarget, clRectSource, GraphicsUnit.Pixel);
+			clMainbar.Dispose();
 
 			return clBackground;
 		}
