@@ -155,9 +155,9 @@ namespace GUI
 		/// <param name="e"></param>
 		protected override void OnClosed(EventArgs e)
 		{
-			// The image is cleared so nothing is drawn for a closed dialog. base.OnClosed is not
-			// called, so Closed handlers do not fire.
+			// The image is cleared so nothing is drawn for a closed dialog.
 			this.clPictureBox.Image = null;
+			base.OnClosed(e);
 		}
 
 		#endregion 
