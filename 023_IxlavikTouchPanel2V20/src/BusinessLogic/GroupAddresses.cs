@@ -224,8 +224,8 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 				abOccupied[i] = false;
 			}
 
-			// Reads the children without Load, so on an unloaded external collection only
-			// addresses already present count as taken.
+			// Loads first so the stored addresses count as taken as well.
+			Load();
 			foreach(GroupAddress clAddress in m_aclChildren)
 			{
 				abOccupied[clAddress.Address] = true;
