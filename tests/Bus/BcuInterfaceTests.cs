@@ -86,6 +86,24 @@ namespace Tests.Bus
     }
 
     [Fact]
+    public void SubscriberThatThrowsOnce_DoesNotStopLaterIndications()
+    {
+      BcuInterface clInterface = clOpen();
+      List<string> clUpdates = new List<string>();
+      clInterface.OnObjectUpdated += (n, v) =>
+      {
+        lock (clUpdates) clUpdates.Add(n + ":" + BitConverter.ToString(v));
+        if (clUpdates.Count == 1)
+          throw new InvalidOperationException("subscriber");
+      };
+
+      m_clBcu.Command("update 9 0C");
+      Assert.True(boWait(() => strExceptions().Contains("OnProcessObjectIndicationTrigger")));
+      m_clBcu.Command("update 9 0D");
+      Assert.True(boWait(() => { lock (clUpdates) return clUpdates.Contains("9:0D"); }));
+    }
+
+    [Fact]
     public void ResetBcu_ReachesOnResetIndication()
     {
       BcuInterface clInterface = clOpen();

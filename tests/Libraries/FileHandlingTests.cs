@@ -203,6 +203,20 @@ namespace Tests.Libraries
         }
 
         [Fact]
+        public void BatchFileWithNonAsciiTextIsDecodedByteForByte()
+        {
+            FileInfo clPlain = new FileInfo(Path.Combine(m_strDir, "Script.bat"));
+            // "copy März.txt b" in code page 1252, where the 0xE4 for "ä" is no valid UTF-8.
+            byte[] abPlain = Encoding.ASCII.GetBytes("copy M?rz.txt b\r\n");
+            abPlain[6] = 0xE4;
+            File.WriteAllBytes(clPlain.FullName, abPlain);
+
+            FileInfo clEncoded = MD5HashCodeHandler.clBatchFileEncode(clPlain);
+            Assert.True(MD5HashCodeHandler.boBatchFileIsEncoded(clEncoded));
+            Assert.Equal(abPlain, File.ReadAllBytes(MD5HashCodeHandler.clBatchFileDecode(clEncoded).FullName));
+        }
+
+        [Fact]
         public void TamperedBatchFileIsRefused()
         {
             FileInfo clPlain = new FileInfo(Path.Combine(m_strDir, "Script.bat"));
