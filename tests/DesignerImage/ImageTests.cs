@@ -7,6 +7,10 @@ using Tests.Designer;
 using Xunit;
 using Configuration;
 using FileHandling.Logging;
+using DataPointTypeValueView = Ixlavik.TouchPanel2V20.BusinessLogic.DataPointTypeValueView;
+using TimeChannelFunc = Ixlavik.TouchPanel2V20.BusinessLogic.TimeChannelFunc;
+using Timer = Ixlavik.TouchPanel2V20.BusinessLogic.Timer;
+using ValueSet = Ixlavik.TouchPanel2V20.BusinessLogic.ValueSet;
 
 namespace Tests.DesignerImage
 {
@@ -87,6 +91,29 @@ namespace Tests.DesignerImage
 				FunctionPage clPage = DesignerSession.All(s.Device.Root).OfType<FunctionPage>().Single();
 				Assert.Equal("Living room", s.Device.TextResourceManager.GetText(clPage.Caption));
 				Assert.Single(clPage.Children.Cast<Element>().OfType<FunctionButton>());
+			}
+		}
+
+		[Fact]
+		public void ValuesAtTheEdgesOfTheirDatapointTypesAreImported()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				// a value set of DPT 12.001 up to its maximum, 4294967295 (a float of 4294967296 in the image),
+				// and a switch time of -1 on a DPT 9 timer channel (a negative mantissa in the image)
+				s.Add<ValueSet>(Design(s)).DatapointType = DataPointTypeValueView.DPT_12_001;
+				TimerChannel clChannel = s.Add<TimerChannel>(s.Add<Timer>(s.Device.Root));
+				clChannel.Function = TimeChannelFunc.Value;
+				clChannel.ValueType = DataPointTypeValueView.DPT_9_xxx;
+				s.Add<TimerSwitchTime>(clChannel).ValueFloat = -1.0f;
+				s.Device.CreateImage(m_strDirectory, false, true);
+			}
+			using (DesignerSession s = new DesignerSession())
+			{
+				Assert.Equal(new[] { "Import root." }, ClickWithFolder(s, "m_clDeviceReadMenuItem", m_strDirectory).Messages);
+				Assert.Empty(s.Errors);
+				Assert.Equal(4294967295.0, DesignerSession.All(s.Device.Root).OfType<ValueSet>().Single().UpperLimit);
+				Assert.Equal(-1.0f, DesignerSession.All(s.Device.Root).OfType<TimerSwitchTime>().Single().ValueFloat);
 			}
 		}
 

@@ -19,8 +19,9 @@ namespace Tests.Pages
     /// time switch (5), presence simulation (6) and alarm (7) pages.
     /// Thermostat (heat, one-byte mode object) from object 60: 60 mode/status, 61 output, 62 base set
     /// point, 63 set point status, 64 room temperature from the bus. Time switch channel: switch on
-    /// object 20. Presence simulation: play/record 30, stop 31, one switch channel on 40. Alarm
-    /// "Window open" on object 10 (On raises it), confirmation sent on 11.
+    /// object 20, on at 03:00 daily (a second switch time, off at 04:00, on no day). Presence
+    /// simulation: play/record 30, stop 31, one switch channel on 40. Alarm "Window open" on object
+    /// 10 (On raises it), confirmation sent on 11.
     /// </summary>
     public sealed class PredefinedPanel : IDisposable
     {
@@ -44,7 +45,8 @@ namespace Tests.Pages
                     Panel.abPage(ParamDesc.PageFunctionPredefined, 0xFFFF, cwThermostatPage, 2, false, 0xFFFF, abThermostat(60)),
                     Panel.abPage(ParamDesc.PageFunctionPredefined, 0xFFFF, cwTimeSwitchPage, 2, false, 0xFFFF, FunctionImage.abTimerModule(
                         FunctionImage.abTimerChannel(0, 0, false, 0, 20, FunctionImage.cwNone,
-                            FunctionImage.abSwitchTime(1, new DateTime(2000, 1, 1, 3, 0, 0), 0x7F)))),
+                            FunctionImage.abSwitchTime(1, new DateTime(2000, 1, 1, 3, 0, 0), 0x7F),
+                            FunctionImage.abSwitchTime(0, new DateTime(2000, 1, 1, 4, 0, 0), 0)))),
                     Panel.abPage(ParamDesc.PageFunctionPredefined, 0xFFFF, cwPresencePage, 2, false, 0xFFFF,
                         FunctionImage.abPresenceSimulation(0, 0, 30, FunctionImage.abPresenceChannel(0, 40))),
                     Panel.abPage(ParamDesc.PageFunctionPredefined, 0xFFFF, cwAlarmPage, 2, false, 0xFFFF,
@@ -288,6 +290,37 @@ namespace Tests.Pages
             m_clPanel.Ui(() => Click(Panel.Field(clPage, "m_clBtnSave")));
             Assert.Equal("bus 20 01", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus 20 "), 20000));
             Assert.InRange(DateTime.Now, stSwitch.AddSeconds(-1), stSwitch.AddSeconds(3));
+            Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
+        }
+
+        [Fact]
+        public void TimeSwitchEditStaysPendingWhenAnotherSwitchTimeIsSaved()
+        {
+            BaseForm clPage = clOpen(PredefinedPanel.cwTimeSwitchPage);
+            ComboBox clSwitchTimes = (ComboBox)Panel.Field(clPage, "m_clSwitchTimeRef");
+            // Monday ticked for switch time 2, then switch time 1 selected and saved unchanged
+            m_clPanel.Ui(delegate
+            {
+                clSwitchTimes.SelectedIndex = 1;
+                Click(Panel.Field(clPage, "m_clChkBxMonday"));
+                clSwitchTimes.SelectedIndex = 0;
+                Click(Panel.Field(clPage, "m_clBtnSave"));
+            });
+
+            // leaving the page still asks to save the one edited switch time, and Yes saves it
+            string strText = null;
+            m_clPanel.TouchIntoDialog<Touch2MessageBox>(Panel.Find<GUISystemButton>(clPage).First(b => b.enButtonType == SystemButtonType.Home), delegate(Touch2MessageBox clBox)
+            {
+                strText = ((Control)Panel.Field(clBox, "m_clMessageTextBox")).Text;
+                Panel.Answer(clBox, DialogResult.Yes);
+            });
+            Assert.Equal((GUI.GUI.clGeneralSettings.strTextSaveChangedValues + "1").Replace("\r\n", " "), strText);
+            TimerModule.SwitchTime clSwitchTime = ((TimerModule)Panel.Field(clPage, "m_clTimerModule")).aclChannels[0].aclSwitchTimes[1];
+            for (int i = 0; i < 50 && !clSwitchTime.clWeekDay.boMonday; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(clSwitchTime.clWeekDay.boMonday);
             Assert.True(m_clPanel.strExceptions() == "", m_clPanel.strExceptions());
         }
     }
