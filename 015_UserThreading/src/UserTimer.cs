@@ -334,8 +334,8 @@ namespace UserThreading
       try
       {
         // No handle is kept, so this event cannot be killed from managed code afterwards.
-        NativeUserTimer.CallbackDelegate clNativeCallback = m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
-        int sdwNativeTimerHandle = (int)NativeUserTimer.dwTimeSetEvent(1, 0, clNativeCallback, 0,
+        m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
+        int sdwNativeTimerHandle = (int)NativeUserTimer.dwTimeSetEvent(1, 0, m_clDetachNativeCallback, 0,
           NativeUserTimer.cdwTIME_ONESHOT | NativeUserTimer.cdwTIME_CALLBACK_FUNCTION);
 
         if (sdwNativeTimerHandle == (int)NativeUserTimer.cdwINVALID_TIMER_ID)

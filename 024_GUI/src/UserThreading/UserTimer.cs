@@ -452,9 +452,9 @@ namespace UserThreading
                 //can't use any references to class members without their being contained within a 
                 //new temporary instance. Yet, those members should be static inside the class that
                 //is about to be unloaded, so it can work.
-                NativeUserTimer.CallbackDelegate clNativeCallback = m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
+                m_clDetachNativeCallback = new NativeUserTimer.CallbackDelegate(DetachCallback);
                 //Get handle of a newly created native timer.
-                Int32 sdwNativeTimerHandle = (Int32)NativeUserTimer.dwTimeSetEvent(dwIntervalMS, 0, clNativeCallback, 0, 0);
+                Int32 sdwNativeTimerHandle = (Int32)NativeUserTimer.dwTimeSetEvent(dwIntervalMS, 0, m_clDetachNativeCallback, 0, 0);
                 //Check for errors
                 if (sdwNativeTimerHandle == (Int32)NativeUserTimer.Error.NoError)
                 {
