@@ -174,6 +174,47 @@ namespace Tests.Preview
         }
 
         [Fact]
+        public void ProtectedPageOpensOnlyWithItsUsersPassword()
+        {
+            PreviewWnd clWnd = clPreview(IntPtr.Zero, true);
+            clWnd.ReloadImageData(Path.Combine(m_strBase, "3"));
+            BaseForm clPage = Preview::GUI.GUI.clGUIPages[PreviewImage.cwThermostatPage];
+            clPage.boPasswordProtection = true;
+            clPage.wUserId = 1;
+            Preview::GUI.GUI.clUsers[0] = new PasswordUser { wUserID = 0, dwUserPassword = 1234, strCaption = "Admin" };
+            Preview::GUI.GUI.clUsers[1] = new PasswordUser { wUserID = 1, dwUserPassword = 5678, strCaption = "User" };
+            GUIShortcutButton clLink = Preview::GUI.GUI.clGUIPages[PreviewImage.cwMenuPage].Controls.OfType<GUIShortcutButton>()
+                .First(clButton => ((TButton)clButton.Tag).wDestinationPageID == PreviewImage.cwThermostatPage);
+
+            // The user's part: the dialog is cancelled, then the page user's password is entered.
+            string strPassword = null;
+            Timer clTimer = new Timer { Interval = 200 };
+            clTimer.Tick += (s, e) =>
+            {
+                foreach (DialogPassword clDialog in Application.OpenForms.OfType<DialogPassword>().Where(clForm => clForm.Visible).ToArray())
+                {
+                    if (strPassword == null)
+                    {
+                        clDialog.DialogResult = DialogResult.Cancel;
+                        continue;
+                    }
+                    Call(clDialog, "m_clBtnUser2_Click", clDialog, EventArgs.Empty);
+                    ((TextBox)Field(clDialog, "m_clTxtBxPassword")).Text = strPassword;
+                    Call(clDialog, "m_clBtnOk_Click", clDialog, EventArgs.Empty);
+                }
+            };
+            clTimer.Start();
+            Call(clLink, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.False(clPage.Visible);
+            strPassword = "5678";
+            Call(clLink, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            clTimer.Dispose();
+            Assert.True(clPage.Visible);
+            Assert.Equal(1, Preview::GUI.GUI.wCurrentUserId);
+            Preview::GUI.GUI.wCurrentUserId = ushort.MaxValue;
+        }
+
+        [Fact]
         public void LongPressOnAShortcutButtonWritesCaptionAndLinkBack()
         {
             PreviewWnd clWnd = clPreview(m_hHost, true);

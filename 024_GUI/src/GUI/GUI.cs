@@ -952,9 +952,47 @@ namespace GUI
         }
 
 
+        // Asks for the password of user 0 or of the page's user, as the panel does; the verified user stays logged in
         public static bool boCheckPassword(BaseForm clDestinationPage)
         {
-            return true;
+            // No password for an unprotected page, a page of the current user, or for user 0 (access to every page)
+            if ((clDestinationPage.boPasswordProtection == false) ||
+                (wCurrentUserId == clDestinationPage.wUserId) ||
+                (wCurrentUserId == 0))
+            {
+                return true;
+            }
+
+            if (m_clDialogPassword == null)
+            {
+                m_clDialogPassword = new DialogPassword("Password");
+            }
+
+            PasswordUser clUser;
+            // set password contents for administrator
+            if (clUsers.TryGetValue(0, out clUser))
+            {
+                m_clDialogPassword.clPasswordUser1 = clUser;
+                m_clDialogPassword.clPasswordUser2 = null;
+            }
+            else
+            {
+                throw new GUIException("Unexpected Error in GUI.boCheckPassword: The Administrator was not found!");
+            }
+
+            // set password contents for the user of the page
+            if ((clDestinationPage.wUserId != 0) && clUsers.TryGetValue(clDestinationPage.wUserId, out clUser))
+            {
+                m_clDialogPassword.clPasswordUser2 = clUser;
+            }
+
+            if (m_clDialogPassword.ShowDialog() == DialogResult.OK)
+            {
+                wCurrentUserId = m_clDialogPassword.wVerifiedUserId;
+                return true;
+            }
+
+            return false;
         }
         
         public static void ShowWaitCursor()
