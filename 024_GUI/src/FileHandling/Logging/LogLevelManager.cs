@@ -172,8 +172,10 @@ namespace FileHandling.Logging
                     throw new Exceptions.LogLevelManagerException("Log level settings dictionary is empty.");
                 }
 
-                // Create a XML text writer using UTF-8 format
-                using (XmlTextWriter clWriter = new XmlTextWriter(strFileLogLevelSettings, new UTF8Encoding()))
+                // Create a XML text writer using UTF-8 format; it writes to memory, so the file keeps its
+                // previous settings until the whole document is written
+                MemoryStream clStream = new MemoryStream();
+                using (XmlTextWriter clWriter = new XmlTextWriter(clStream, new UTF8Encoding()))
                 {
                     #region Create a XML document representing the log level settings
 
@@ -232,6 +234,7 @@ namespace FileHandling.Logging
                         throw new Exceptions.LogLevelManagerException(clMessage, clException);
                     }
                 }
+                File.WriteAllBytes(strFileLogLevelSettings, clStream.ToArray());
             }
             // Check if any error occurred
             catch (Exception clException)
