@@ -390,8 +390,10 @@ namespace PreviewWindow
 
         private void SaveWindowPosition()
         {
-            m_clRegistryKeyPreview.SetValue(m_cstrRegistryValueTop, Top, RegistryValueKind.DWord);
-            m_clRegistryKeyPreview.SetValue(m_cstrRegistryValueLeft, Left, RegistryValueKind.DWord);
+            // A minimized window lies off screen: the position of its normal state is saved instead.
+            Rectangle clBounds = (WindowState == FormWindowState.Minimized) ? RestoreBounds : Bounds;
+            m_clRegistryKeyPreview.SetValue(m_cstrRegistryValueTop, clBounds.Top, RegistryValueKind.DWord);
+            m_clRegistryKeyPreview.SetValue(m_cstrRegistryValueLeft, clBounds.Left, RegistryValueKind.DWord);
         }
 
         private void onTopToolStripMenuItem_Click(object sender, EventArgs e)
