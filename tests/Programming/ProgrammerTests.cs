@@ -146,6 +146,21 @@ namespace Tests.Programming
         }
 
         [Fact]
+        public void LoaderDriverWithASectionAtAnOddAddressIsVerified()
+        {
+            // the ROM loader verifies the driver by reading it back; its second section starts at an odd address
+            Write(Path.Combine(m_strRoot, "base", "Drivers", "BSL_Driver_V160_Complete.txt"), "@0220\r\n31 40 00 0A 3F 40 00 00 B0 12 34 12 30 41 00 00\r\n@0233\r\n12 34 56\r\nq\r\n");
+            string strFirmware = Path.Combine(m_strRoot, "msp");
+            WriteFirmware(strFirmware, 0x10, new byte[6], 0x1080, 0x00, true);
+
+            m_clProgrammer.BcuFirmwareProgram(MspType.MSP430F149, Path.Combine(strFirmware, "TOUCH2.HEX"), Path.Combine(strFirmware, "TOUCH2.MAP"), m_abSerialNew);
+            WaitCompleted();
+
+            Assert.Empty(m_aclExceptions);
+            Assert.Equal(new byte[] { 0x12, 0x34, 0x56 }, abMemory(0x0233, 3));
+        }
+
+        [Fact]
         public void FirmwareUpdateKeepsTheSerialNumberAndBacksUpTheOldFirmware()
         {
             string strOld = Path.Combine(m_strRoot, "msp_old");

@@ -193,6 +193,8 @@ namespace BslProg.ProtocolHandler
                 byte[] abResponseFrame = new byte[0];
                 byte bResponseDataExpectedLength = 0;
                 ushort wResponseFrameExpectedLength = 0;
+                // A read from an odd address starts one byte lower; that byte is not returned.
+                byte bResponseDataSkip = (byte)((enCommand == BslCommand.CmdReceiveData) ? (wAddress % 2) : 0);
 
                 // Verify protocol compliance of transmit data (and correct address and length setup)
                 VerifyProtocolComplianceTransmit(enCommand, ref wAddress, ref wLength, ref abTransmitData, abReceiveData);
@@ -268,7 +270,7 @@ namespace BslProg.ProtocolHandler
                 this.SendDataAndWaitForResponse(abRequestFrame, wRequestFrameLength, ref abResponseFrame, wResponseFrameExpectedLength);
                 
                 // Evaluate received response frame
-                this.EvaluateResponse(abResponseFrame, ref abReceiveData, bResponseDataExpectedLength);
+                this.EvaluateResponse(abResponseFrame, ref abReceiveData, bResponseDataExpectedLength, bResponseDataSkip);
             }
             catch(Exception e)
             {
@@ -408,9 +410,9 @@ namespace BslProg.ProtocolHandler
         /// <summary>
         /// An empty response means an ACK-only exchange and leaves abReceiveData unchanged.
         /// Otherwise the frame is checked and its data bytes, which follow the metadata, are copied
-        /// out.
+        /// out, less the first bSkip of them.
         /// </summary>
-        private void EvaluateResponse(byte[] abResponseFrame, ref byte[] abReceiveData, byte bLengthResponseData)
+        private void EvaluateResponse(byte[] abResponseFrame, ref byte[] abReceiveData, byte bLengthResponseData, byte bSkip)
         {
             try
             {
@@ -424,7 +426,7 @@ namespace BslProg.ProtocolHandler
                         abReceiveData = new byte[bLengthResponseData];
                     }
 
-                    Array.Copy(abResponseFrame, (int)BslFrame.LengthMetaData, abReceiveData, 0, bLengthResponseData);
+                    Array.Copy(abResponseFrame, (int)BslFrame.LengthMetaData + bSkip, abReceiveData, 0, bLengthResponseData - bSkip);
                 }
             }
             catch(Exception e)
