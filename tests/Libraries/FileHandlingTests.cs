@@ -141,6 +141,22 @@ namespace Tests.Libraries
         }
 
         [Fact]
+        public void MapLabelIsNotMatchedInsideALongerSymbol()
+        {
+            StreamReader clFile = clReader("   m_pSerialNo          F000   Data  Gb  main\n" +
+                                           "   main                 C000   Code  Gb  main\n" +
+                                           "   m_pSerialNoBackup    F100   Data  Gb  main\n" +
+                                           "   init                 C100   Code  Gb  main\n");
+            FileRecordMap[] aclRecords = { new FileRecordMap() };
+            aclRecords[0].strLabel = "m_pSerialNo";
+            while (!clFile.EndOfStream)
+            {
+                FileCoder.ParseMapFileData(clFile, ref aclRecords);
+            }
+            Assert.Equal(0xF000, aclRecords[0].wAddress);
+        }
+
+        [Fact]
         public void SerialNumberIsDecoded()
         {
             SerialNumber clSerialNumber = null;

@@ -126,8 +126,8 @@ namespace FileHandling.Coding
 					{
 						if (aclMapRecords[bLabel].strLabel != "")
 						{
-							// Try to find label in line.
-							int dwIndex = strLine.IndexOf(aclMapRecords[bLabel].strLabel);
+							// Try to find label in line, as a whole word.
+							int dwIndex = Array.IndexOf(strLine.Split(), aclMapRecords[bLabel].strLabel);
 
 							// If label was not found, continue with next label.
 							if (dwIndex < 0)
