@@ -3783,8 +3783,9 @@ namespace Commissioning
 								DirectoryInfo clDirectoryDeleteTarget
 									= new DirectoryInfo(strDirPath);
 								FileManager.Delete(clDirectoryDeleteTarget, true, true);
-								clExtractedDirectoryList.Add(strDir);
 							}
+							if(!clExtractedDirectoryList.Contains(strDir))
+								clExtractedDirectoryList.Add(strDir);
 						}
 						ExtractExistingFileAction	enExtractAction;
 						// Fonts already on the device are kept. All other files overwrite

@@ -167,6 +167,24 @@ namespace Tests.Commissioning
         }
 
         [Fact]
+        public void UnzipKeepsEveryFileOfANewFolder()
+        {
+            string strExchange = Directory.CreateDirectory(Path.Combine(m_strRoot, "exchange")).FullName;
+            using (ZipFile clZip = new ZipFile())
+            {
+                clZip.AddEntry("extra/one.txt", "one");
+                clZip.AddEntry("extra/two.txt", "two");
+                clZip.Save(Path.Combine(strExchange, "Config.zip"));
+            }
+            Commissioner clCommissioner = clCreateUpdated();
+
+            clCommissioner.CommissioningDataUnzip(strExchange);
+            Wait(m_clDataCompleted);
+            Assert.Empty(m_aclExceptions);
+            Assert.Equal(new[] { "one.txt", "two.txt" }, Directory.GetFiles(Path.Combine(m_strFlash, "extra")).Select(Path.GetFileName).OrderBy(s => s, StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void DiaShowDownloadReplacesTheSlideShowAndUploadCopiesIt()
         {
             string strSource = Path.Combine(m_strRoot, "diasource");
