@@ -3614,6 +3614,9 @@ namespace Commissioning
 							{
 								DirectoryInfo	clFontSource = new DirectoryInfo(clSourceEntry.FullName);
 								FileInfo[] aclFileInfo = clFontSource.GetFiles();
+								// An empty font directory brings no font; the one on the card stays.
+								if(aclFileInfo.Length == 0)
+									continue;
 								DirectoryInfo	clFlashCardDirectory
 									= new DirectoryInfo(Path.Combine(m_strBaseDirectoryOnFlashCard,
 									m_cstrDirectoryNameFont));

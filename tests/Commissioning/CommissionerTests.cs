@@ -185,6 +185,21 @@ namespace Tests.Commissioning
         }
 
         [Fact]
+        public void DownloadWithAnEmptyFontFolderKeepsTheFont()
+        {
+            string strExchange = Directory.CreateDirectory(Path.Combine(m_strRoot, "exchange")).FullName;
+            Commissioner clCommissioner = clCreateUpdated();
+            clCommissioner.CommissioningDataUpload(strExchange);
+            Wait(m_clDataCompleted);
+            File.Delete(Path.Combine(strExchange, "font", "panel.ttf"));
+
+            clCommissioner.CommissioningDataDownload(strExchange);
+            Wait(m_clDataCompleted);
+            Assert.Empty(m_aclExceptions);
+            Assert.True(File.Exists(Path.Combine(m_strCard, "font", "panel.ttf")));
+        }
+
+        [Fact]
         public void DiaShowDownloadReplacesTheSlideShowAndUploadCopiesIt()
         {
             string strSource = Path.Combine(m_strRoot, "diasource");
