@@ -3315,9 +3315,9 @@ namespace Commissioning
 						clSubElement.AppendChild(clText);			
 						clElement.AppendChild(clSubElement);
 
+						// go down one step back
+						clElement = (XmlElement)(clElement.ParentNode);
 					}
-                // go down one step back
-                clElement = (XmlElement)(clElement.ParentNode);
                 }
 			}
 			catch(Exception clException)

@@ -241,6 +241,21 @@ namespace Tests.Commissioning
         }
 
         [Fact]
+        public void SystemInformationListsFirmwareFilesBesideASubfolder()
+        {
+            Directory.CreateDirectory(Path.Combine(m_strFlash, "xs", "programfiles", "applicationxscale", "skins"));
+            Commissioner clCommissioner = clCreate();
+            clCommissioner.GetSystemInformation();
+            Wait(m_clInformationCompleted);
+            Assert.Empty(m_aclExceptions);
+
+            Assert.Contains(m_clSystemInformation.clSoftwareEntries, e => e.strFile == "panel.exe");
+            XmlDocument clInfo = new XmlDocument();
+            clInfo.Load(Path.Combine(m_strFlash, "info.xml"));
+            Assert.NotNull(clInfo.SelectSingleNode("/info/sw/xs/panel.exe"));
+        }
+
+        [Fact]
         public void TransfersReportMissingHashTableAndBadZips()
         {
             string strExchange = Directory.CreateDirectory(Path.Combine(m_strRoot, "exchange")).FullName;
