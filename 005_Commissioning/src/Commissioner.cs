@@ -3263,11 +3263,11 @@ namespace Commissioning
 
 						try
 						{
-							// Every file is tried as a .NET assembly. Files that fail to load are
+							// Every file is tried as a .NET assembly; only its name is read, so the
+							// file is neither loaded nor kept open. Files that are no assembly are
 							// still listed, with placeholder module and version text, so that date
 							// and hash are always present.
-							Assembly		clAssembly = Assembly.LoadFrom(clFileInfo.FullName);
-							AssemblyName	clAssemblyName = clAssembly.GetName();
+							AssemblyName	clAssemblyName = AssemblyName.GetAssemblyName(clFileInfo.FullName);
 
 							// Module
 							clSubElement = clDocument.CreateElement(m_cstrXmlElementNameModule);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -253,6 +255,27 @@ namespace Tests.Commissioning
             XmlDocument clInfo = new XmlDocument();
             clInfo.Load(Path.Combine(m_strFlash, "info.xml"));
             Assert.NotNull(clInfo.SelectSingleNode("/info/sw/xs/panel.exe"));
+        }
+
+        [Fact]
+        public void SystemInformationReadsTheVersionOfAReplacedFirmwareFile()
+        {
+            string strApplication = Path.Combine(m_strFlash, "xs", "programfiles", "applicationxscale");
+            Commissioner clCommissioner = clCreate();
+            foreach (string strVersion in new[] { "1.0.0.0", "2.0.0.0" })
+            {
+                // a download replaces the panel's assembly with a new version
+                string strBuild = Directory.CreateDirectory(Path.Combine(m_strRoot, "build" + strVersion)).FullName;
+                AssemblyBuilder clBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("panelfirmware") { Version = new Version(strVersion) }, AssemblyBuilderAccess.Save, strBuild);
+                clBuilder.DefineDynamicModule("panelfirmware", "panelfirmware.dll");
+                clBuilder.Save("panelfirmware.dll");
+                File.Copy(Path.Combine(strBuild, "panelfirmware.dll"), Path.Combine(strApplication, "panelfirmware.dll"), true);
+
+                clCommissioner.GetSystemInformation();
+                Wait(m_clInformationCompleted);
+                Assert.Empty(m_aclExceptions);
+                Assert.Equal(strVersion, m_clSystemInformation.clSoftwareEntries.Single(e => e.strFile == "panelfirmware.dll").strVersion);
+            }
         }
 
         [Fact]
