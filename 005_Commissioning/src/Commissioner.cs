@@ -3263,11 +3263,11 @@ namespace Commissioning
 
 						try
 						{
-							// Every file is tried as a .NET assembly. Files that fail to load are
+							// Every file is tried as a .NET assembly; only its name is read, so the
+							// file is neither loaded nor kept open. Files that are no assembly are
 							// still listed, with placeholder module and version text, so that date
 							// and hash are always present.
-							Assembly		clAssembly = Assembly.LoadFrom(clFileInfo.FullName);
-							AssemblyName	clAssemblyName = clAssembly.GetName();
+							AssemblyName	clAssemblyName = AssemblyName.GetAssemblyName(clFileInfo.FullName);
 
 							// Module
 							clSubElement = clDocument.CreateElement(m_cstrXmlElementNameModule);
@@ -3315,9 +3315,9 @@ namespace Commissioning
 						clSubElement.AppendChild(clText);			
 						clElement.AppendChild(clSubElement);
 
+						// go down one step back
+						clElement = (XmlElement)(clElement.ParentNode);
 					}
-                // go down one step back
-                clElement = (XmlElement)(clElement.ParentNode);
                 }
 			}
 			catch(Exception clException)
@@ -3614,6 +3614,9 @@ namespace Commissioning
 							{
 								DirectoryInfo	clFontSource = new DirectoryInfo(clSourceEntry.FullName);
 								FileInfo[] aclFileInfo = clFontSource.GetFiles();
+								// An empty font directory brings no font; the one on the card stays.
+								if(aclFileInfo.Length == 0)
+									continue;
 								DirectoryInfo	clFlashCardDirectory
 									= new DirectoryInfo(Path.Combine(m_strBaseDirectoryOnFlashCard,
 									m_cstrDirectoryNameFont));
@@ -3783,8 +3786,9 @@ namespace Commissioning
 								DirectoryInfo clDirectoryDeleteTarget
 									= new DirectoryInfo(strDirPath);
 								FileManager.Delete(clDirectoryDeleteTarget, true, true);
-								clExtractedDirectoryList.Add(strDir);
 							}
+							if(!clExtractedDirectoryList.Contains(strDir))
+								clExtractedDirectoryList.Add(strDir);
 						}
 						ExtractExistingFileAction	enExtractAction;
 						// Fonts already on the device are kept. All other files overwrite

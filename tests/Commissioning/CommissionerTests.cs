@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -167,6 +169,39 @@ namespace Tests.Commissioning
         }
 
         [Fact]
+        public void UnzipKeepsEveryFileOfANewFolder()
+        {
+            string strExchange = Directory.CreateDirectory(Path.Combine(m_strRoot, "exchange")).FullName;
+            using (ZipFile clZip = new ZipFile())
+            {
+                clZip.AddEntry("extra/one.txt", "one");
+                clZip.AddEntry("extra/two.txt", "two");
+                clZip.Save(Path.Combine(strExchange, "Config.zip"));
+            }
+            Commissioner clCommissioner = clCreateUpdated();
+
+            clCommissioner.CommissioningDataUnzip(strExchange);
+            Wait(m_clDataCompleted);
+            Assert.Empty(m_aclExceptions);
+            Assert.Equal(new[] { "one.txt", "two.txt" }, Directory.GetFiles(Path.Combine(m_strFlash, "extra")).Select(Path.GetFileName).OrderBy(s => s, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void DownloadWithAnEmptyFontFolderKeepsTheFont()
+        {
+            string strExchange = Directory.CreateDirectory(Path.Combine(m_strRoot, "exchange")).FullName;
+            Commissioner clCommissioner = clCreateUpdated();
+            clCommissioner.CommissioningDataUpload(strExchange);
+            Wait(m_clDataCompleted);
+            File.Delete(Path.Combine(strExchange, "font", "panel.ttf"));
+
+            clCommissioner.CommissioningDataDownload(strExchange);
+            Wait(m_clDataCompleted);
+            Assert.Empty(m_aclExceptions);
+            Assert.True(File.Exists(Path.Combine(m_strCard, "font", "panel.ttf")));
+        }
+
+        [Fact]
         public void DiaShowDownloadReplacesTheSlideShowAndUploadCopiesIt()
         {
             string strSource = Path.Combine(m_strRoot, "diasource");
@@ -205,6 +240,42 @@ namespace Tests.Commissioning
             XmlDocument clInfo = new XmlDocument();
             clInfo.Load(Path.Combine(m_strFlash, "info.xml"));
             Assert.Equal(new DriveInfo("/").TotalSize.ToString(), clInfo.SelectSingleNode("/info/hw/diskspace/harddisk/total").InnerText);
+        }
+
+        [Fact]
+        public void SystemInformationListsFirmwareFilesBesideASubfolder()
+        {
+            Directory.CreateDirectory(Path.Combine(m_strFlash, "xs", "programfiles", "applicationxscale", "skins"));
+            Commissioner clCommissioner = clCreate();
+            clCommissioner.GetSystemInformation();
+            Wait(m_clInformationCompleted);
+            Assert.Empty(m_aclExceptions);
+
+            Assert.Contains(m_clSystemInformation.clSoftwareEntries, e => e.strFile == "panel.exe");
+            XmlDocument clInfo = new XmlDocument();
+            clInfo.Load(Path.Combine(m_strFlash, "info.xml"));
+            Assert.NotNull(clInfo.SelectSingleNode("/info/sw/xs/panel.exe"));
+        }
+
+        [Fact]
+        public void SystemInformationReadsTheVersionOfAReplacedFirmwareFile()
+        {
+            string strApplication = Path.Combine(m_strFlash, "xs", "programfiles", "applicationxscale");
+            Commissioner clCommissioner = clCreate();
+            foreach (string strVersion in new[] { "1.0.0.0", "2.0.0.0" })
+            {
+                // a download replaces the panel's assembly with a new version
+                string strBuild = Directory.CreateDirectory(Path.Combine(m_strRoot, "build" + strVersion)).FullName;
+                AssemblyBuilder clBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("panelfirmware") { Version = new Version(strVersion) }, AssemblyBuilderAccess.Save, strBuild);
+                clBuilder.DefineDynamicModule("panelfirmware", "panelfirmware.dll");
+                clBuilder.Save("panelfirmware.dll");
+                File.Copy(Path.Combine(strBuild, "panelfirmware.dll"), Path.Combine(strApplication, "panelfirmware.dll"), true);
+
+                clCommissioner.GetSystemInformation();
+                Wait(m_clInformationCompleted);
+                Assert.Empty(m_aclExceptions);
+                Assert.Equal(strVersion, m_clSystemInformation.clSoftwareEntries.Single(e => e.strFile == "panelfirmware.dll").strVersion);
+            }
         }
 
         [Fact]
