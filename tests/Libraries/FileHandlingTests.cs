@@ -68,6 +68,9 @@ namespace Tests.Libraries
             Dictionary<string, LogLevel> clSettings = new Dictionary<string, LogLevel> { { "Gui", LogLevel.Verbose }, { "Bcu", LogLevel.Error } };
             LogLevelManager.Write(strFile, clSettings);
             Assert.Equal(clSettings, LogLevelManager.clRead(strFile));
+            // a key that is no XML name fails the write and leaves the settings written before
+            Assert.Throws<FileHandling.Logging.Exceptions.LogLevelManagerException>(() => LogLevelManager.Write(strFile, new Dictionary<string, LogLevel> { { "Main Main", LogLevel.Info } }));
+            Assert.Equal(clSettings, LogLevelManager.clRead(strFile));
 
             File.WriteAllText(strFile, "<LogLevelManager version=\"1.0\"><Timing>info</Timing></LogLevelManager>");
             Assert.Equal(LogLevel.Info, LogLevelManager.clRead(strFile)["Timing"]);

@@ -213,8 +213,10 @@ public static class LogLevelManager
         throw new LogLevelManagerException("Log level settings dictionary is empty.");
       }
 
-      // Create XML file save task.
-      using (XmlTextWriter clFile = new XmlTextWriter(strFileLogLevelSettings, new UTF8Encoding()))
+      // Create XML file save task; it writes to memory, so the file keeps its previous settings until
+      // the whole document is written.
+      MemoryStream clStream = new MemoryStream();
+      using (XmlTextWriter clFile = new XmlTextWriter(clStream, new UTF8Encoding()))
       {
         // Create XML document for setting of log levels.
         XmlDocument clDocument;
@@ -268,6 +270,7 @@ public static class LogLevelManager
           throw new LogLevelManagerException(strMessage, clException);
         }
       }
+      File.WriteAllBytes(strFileLogLevelSettings, clStream.ToArray());
     }
     catch (Exception clException)
     {
