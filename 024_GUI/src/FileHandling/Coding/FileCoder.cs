@@ -86,7 +86,7 @@ namespace FileHandling.Coding
                         {
                             if (aclMapRecords[b].strLabel != "")
                             {
-                                int pos = strLine.IndexOf(aclMapRecords[b].strLabel);
+                                int pos = Array.IndexOf(strLine.Split(), aclMapRecords[b].strLabel);
                                 if (pos > 0)
                                 {
                                     strLine += clFile.ReadLine();
