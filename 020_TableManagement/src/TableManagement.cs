@@ -279,11 +279,12 @@ namespace TableManagement
 						if((clFileRecord.wAddress >= m_clAddressTable.wAddressStart) && (clFileRecord.wAddress <= m_clAddressTable.wAddressEnd))
 						{
 							// Parse each two-byte big-endian group address entry fully contained
-							// in this record. wAddressTemp starts at the record address, or two
-							// bytes later when the record begins the table, so the length word is
-							// skipped. Example: a record at 0x0100 with 8 data bytes, starting
-							// with the length word, yields entries at 0x0102, 0x0104 and 0x0106.
-							while(wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - AddressTable.cbEntrySize))
+							// in this record and in the table. wAddressTemp starts at the record
+							// address, or two bytes later when the record begins the table, so the
+							// length word is skipped. Example: a record at 0x0100 with 8 data
+							// bytes, starting with the length word, yields entries at 0x0102,
+							// 0x0104 and 0x0106.
+							while((wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - AddressTable.cbEntrySize)) && (wAddressTemp <= (m_clAddressTable.wAddressEnd + 1 - AddressTable.cbEntrySize)))
 							{
 								UInt16 wGroupAddress = clFileRecord.abData[wAddressTemp - clFileRecord.wAddress + 1];
 								wGroupAddress |= (UInt16)(clFileRecord.abData[wAddressTemp - clFileRecord.wAddress] << 8);
@@ -312,7 +313,7 @@ namespace TableManagement
 							// entry size is consumed per step. The group address index and the
 							// object index of one association may therefore come from two
 							// different records.
-							while(wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - (AssociationTable.cbEntrySize / 2)))
+							while((wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - (AssociationTable.cbEntrySize / 2))) && (wAddressTemp <= (m_clAssociationTable.wAddressEnd + 1 - (AssociationTable.cbEntrySize / 2))))
 							{
 								// clAssociation keeps its state across records and loop passes. A
 								// half-filled association with only its group address index set is

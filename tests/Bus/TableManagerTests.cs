@@ -30,8 +30,9 @@ namespace Tests.Bus
 
     /// <summary>
     /// Group 0x0901 joins objects 256 (transmits) and 257; group 0x0902 holds object 258 (2 bytes).
+    /// abAddressTail follows the address table in its record.
     /// </summary>
-    private TableManager clInit()
+    private TableManager clInit(params byte[] abAddressTail)
     {
       Directory.CreateDirectory(m_strDirectory);
       string strFile = Path.Combine(m_strDirectory, "tables_i.hex");
@@ -41,7 +42,7 @@ namespace Tests.Bus
         strRecord(0x0802, 0x08, 0x20),
         strRecord(0x0804, 0x08, 0x30),
         // Address table: length, group addresses.
-        strRecord(0x0810, 0x00, 0x02, 0x09, 0x01, 0x09, 0x02),
+        strRecord(0x0810, new byte[] { 0x00, 0x02, 0x09, 0x01, 0x09, 0x02 }.Concat(abAddressTail).ToArray()),
         // Association table: length, (group address index, object number).
         strRecord(0x0820, 0x00, 0x03, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x01, 0x00, 0x01, 0x01, 0x02),
         // Object table: length, RAM flags pointer, (RAM pointer, flags, type): 0x54 = comm, write, transmit.
@@ -67,6 +68,17 @@ namespace Tests.Bus
       Assert.Equal(new[] { "257:01" }, clUpdates);
       Assert.Equal(new byte[] { 0x01 }, clManager.abGetObjectValue(257));
       Assert.Equal(new byte[] { 0x01 }, clManager.abGetObjectValue(256));
+    }
+
+    [Fact]
+    public void AddressTableEndingInsideItsRecord_TakesOnlyItsDeclaredAddresses()
+    {
+      TableManager clManager = clInit(0x0A, 0x01);
+      List<string> clUpdates = new List<string>();
+      clManager.OnObjectUpdated += (n, v) => clUpdates.Add(n + ":" + BitConverter.ToString(v));
+
+      clManager.WriteObjectValue(256, new byte[] { 0x01 });
+      Assert.Equal(new[] { "257:01" }, clUpdates);
     }
 
     [Fact]
