@@ -364,7 +364,7 @@ namespace TableManagement
 						}
 						if((clFileRecord.wAddress >= m_clCommunicationObjectTable.wAddressStart) && (clFileRecord.wAddress <= m_clCommunicationObjectTable.wAddressEnd))
 						{
-							while(wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - CommunicationObjectTable.cbEntrySize))
+							while((wAddressTemp <= (clFileRecord.wAddress + clFileRecord.bDataLength - CommunicationObjectTable.cbEntrySize)) && (wAddressTemp <= (m_clCommunicationObjectTable.wAddressEnd + 1 - CommunicationObjectTable.cbEntrySize)))
 							{
 								CommunicationObject clCommunicationObject = new CommunicationObject();
 

@@ -30,9 +30,9 @@ namespace Tests.Bus
 
     /// <summary>
     /// Group 0x0901 joins objects 256 (transmits) and 257; group 0x0902 holds object 258 (2 bytes).
-    /// abAddressTail follows the address table in its record.
+    /// abAddressTail follows the address table in its record; strObjectTable replaces the object table's record.
     /// </summary>
-    private TableManager clInit(params byte[] abAddressTail)
+    private TableManager clInit(byte[] abAddressTail = null, string strObjectTable = null)
     {
       Directory.CreateDirectory(m_strDirectory);
       string strFile = Path.Combine(m_strDirectory, "tables_i.hex");
@@ -42,11 +42,11 @@ namespace Tests.Bus
         strRecord(0x0802, 0x08, 0x20),
         strRecord(0x0804, 0x08, 0x30),
         // Address table: length, group addresses.
-        strRecord(0x0810, new byte[] { 0x00, 0x02, 0x09, 0x01, 0x09, 0x02 }.Concat(abAddressTail).ToArray()),
+        strRecord(0x0810, new byte[] { 0x00, 0x02, 0x09, 0x01, 0x09, 0x02 }.Concat(abAddressTail ?? new byte[0]).ToArray()),
         // Association table: length, (group address index, object number).
         strRecord(0x0820, 0x00, 0x03, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x01, 0x00, 0x01, 0x01, 0x02),
         // Object table: length, RAM flags pointer, (RAM pointer, flags, type): 0x54 = comm, write, transmit.
-        strRecord(0x0830, 0x00, 0x03, 0x02, 0x00, 0x02, 0x10, 0x54, 0x00, 0x02, 0x11, 0x14, 0x00, 0x02, 0x12, 0x54, 0x08),
+        strObjectTable ?? strRecord(0x0830, 0x00, 0x03, 0x02, 0x00, 0x02, 0x10, 0x54, 0x00, 0x02, 0x11, 0x14, 0x00, 0x02, 0x12, 0x54, 0x08),
         ":00000001FF",
       });
       TableManager clManager = new TableManager(strFile, Path.Combine(m_strDirectory, "log"), LogLevel.Off);
@@ -73,12 +73,22 @@ namespace Tests.Bus
     [Fact]
     public void AddressTableEndingInsideItsRecord_TakesOnlyItsDeclaredAddresses()
     {
-      TableManager clManager = clInit(0x0A, 0x01);
+      TableManager clManager = clInit(new byte[] { 0x0A, 0x01 });
       List<string> clUpdates = new List<string>();
       clManager.OnObjectUpdated += (n, v) => clUpdates.Add(n + ":" + BitConverter.ToString(v));
 
       clManager.WriteObjectValue(256, new byte[] { 0x01 });
       Assert.Equal(new[] { "257:01" }, clUpdates);
+    }
+
+    [Fact]
+    public void ObjectTableRecordWithBytesBeyondItsEnd_TakesOnlyItsDeclaredObjects()
+    {
+      TableManager clManager = clInit(strObjectTable: strRecord(0x0830, 0x00, 0x03, 0x02, 0x00, 0x02, 0x10, 0x54, 0x00, 0x02, 0x11, 0x14, 0x00)
+        + "\n" + strRecord(0x083C, 0x02, 0x12, 0x54, 0x08, 0xFF, 0xFF, 0xFF, 0xFF));
+
+      Assert.Throws<TableManagerException>(() => clManager.abGetObjectValue(259));
+      Assert.Equal(new byte[2], clManager.abGetObjectValue(258));
     }
 
     [Fact]
