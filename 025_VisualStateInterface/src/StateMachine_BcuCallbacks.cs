@@ -441,8 +441,8 @@ namespace VisualStateInterface
 						// merge values
 						for (bI = 0; bI < m_abTempBuffer.Length; bI++)
 						{
-							// do not overwrite with values without interaction or pending states
-							if (m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueLocked && m_abTempBuffer[bI] != (byte)Configuration.SceneValue1Bit.SceneValueDeleted)
+							// keep the stored value only where a requested value never came
+							if (m_abSceneBuffer[bI] == (byte)Configuration.SceneValue1Bit.SceneValueUndeleted)
 							{
 								// store data to buffer
 								m_abSceneBuffer[bI] = m_abTempBuffer[bI];

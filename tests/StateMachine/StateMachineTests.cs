@@ -361,7 +361,7 @@ namespace Tests.StateMachine
 
             Touch(30);
             AssertBus("bus 40 01");
-            AssertBus("bus 41 01");
+            AssertBus("bus 41 00");
         }
 
         [Fact]
