@@ -250,9 +250,9 @@ namespace Logic
         }
         
         /// <summary>
-        /// Starts a one-shot timer that fires at once and applies the lock value. The slot search
-        /// and list growth are not synchronized, so it relies on being called from one thread at a
-        /// time.
+        /// Starts a one-shot timer that fires at once and applies the lock value. The slot search,
+        /// list growth and storing the timer run under the list's lock, which the callback takes
+        /// before it frees the slot.
         /// </summary>
         private void LockTrigger(LogicGateInternal clLogicGateInternal, byte[] abObjectValue)
         {
