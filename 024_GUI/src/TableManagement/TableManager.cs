@@ -372,9 +372,10 @@ namespace TableManagement
                         if ((clRecord.wAddress >= m_clAddressTable.wAddressStart)
                             && (clRecord.wAddress <= m_clAddressTable.wAddressEnd))
                         {
-                            // Reads an entry only if both of its bytes lie inside this record; a
-                            // trailing odd byte is ignored.
-                            while (wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 2))
+                            // Reads an entry only if both of its bytes lie inside this record and
+                            // the table; a trailing odd byte is ignored.
+                            while ((wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 2))
+                                && (wByteRunner <= (m_clAddressTable.wAddressEnd + 1 - 2)))
                             {
                                 UInt16 wADD1 = clRecord.abData[wByteRunner - clRecord.wAddress + 1];
                                 wADD1 |= (ushort)(clRecord.abData[wByteRunner - clRecord.wAddress] << 8);
@@ -422,7 +423,8 @@ namespace TableManagement
                         if ((clRecord.wAddress >= m_clAssociationTable.wAddressStart)
                             && (clRecord.wAddress <= m_clAssociationTable.wAddressEnd))
                         {
-                            while (wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 2))
+                            while ((wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 2))
+                                && (wByteRunner <= (m_clAssociationTable.wAddressEnd + 1 - 2)))
                             {
                                 // An association is two big-endian words, group address index then
                                 // object index, and may span two records because clAssociation
@@ -504,8 +506,10 @@ namespace TableManagement
                         if ((clRecord.wAddress >= m_clCommunicationObjectTable.wAddressStart)
                             && (clRecord.wAddress <= m_clCommunicationObjectTable.wAddressEnd))
                         {
-                            // Reads an entry only if all four of its bytes lie inside this record.
-                            while (wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 4))
+                            // Reads an entry only if all four of its bytes lie inside this record
+                            // and the table.
+                            while ((wByteRunner <= (clRecord.wAddress + clRecord.bDataLength - 4))
+                                && (wByteRunner <= (m_clCommunicationObjectTable.wAddressEnd + 1 - 4)))
                             {
                                 CommunicationObject clCommunicationObject = new CommunicationObject();
 
