@@ -37,6 +37,21 @@ namespace Tests.Designer
 				Assert.Single(DesignerSession.All(clPageAgain).OfType<FunctionButton>());
 			}
 		}
+
+		[Fact]
+		public void InternalObjectKeepsItsTransmissionPriorityThroughSave()
+		{
+			using (DesignerSession s = new DesignerSession())
+			{
+				FunctionButton clButton = s.Add<FunctionButton>(s.Add<FunctionPage>(s.Device.Root));
+				clButton.CommunicationObjects.Single(o => o.Internal).TransmissionPriority = (TransmissionPriority)1;
+				s.Click("m_clFileSaveMenuItem");
+
+				Device clAgain = new EtsPersistence(s.EtsDevice).LoadDeviceData();
+				FunctionButton clAgainButton = DesignerSession.All(clAgain.Root).OfType<FunctionButton>().Single();
+				Assert.Equal((TransmissionPriority)1, clAgainButton.CommunicationObjects.Single(o => o.Internal).TransmissionPriority);
+			}
+		}
 	}
 
 	public class GroupAddressTests

@@ -1033,9 +1033,16 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			m_boTransmissionEnabled = clInfo.GetBoolean("TransmissionEnabled");
 			m_boUpdateEnabled       = clInfo.GetBoolean("UpdateEnabled");
 
-			// Priority is not stored in the stream, so a loaded object always comes back with low
+			// Streams written before the priority was stored lack it and come back with low
 			// priority.
-			m_enTransmissionPriority = TransmissionPriority.Low;
+			try
+			{
+				m_enTransmissionPriority = (TransmissionPriority) clInfo.GetByte("TransmissionPriority");
+			}
+			catch (SerializationException)
+			{
+				m_enTransmissionPriority = TransmissionPriority.Low;
+			}
 			
 			DeserializationContext clDecontext = clContext.Context as DeserializationContext;
 			// Default flags are read only from version 2 streams or later; older streams leave
@@ -1100,6 +1107,7 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
 			clInfo.AddValue("WriteEnabled", m_boWriteEnabled);
 			clInfo.AddValue("TransmissionEnabled", m_boTransmissionEnabled);
 			clInfo.AddValue("UpdateEnabled", m_boUpdateEnabled);
+			clInfo.AddValue("TransmissionPriority", (byte) m_enTransmissionPriority);
 
 			clInfo.AddValue("DefaultReadEnabled", m_boDefaultReadEnabled);
 			clInfo.AddValue("DefaultWriteEnabled", m_boDefaultWriteEnabled);
