@@ -117,6 +117,14 @@ namespace Tests.Designer
 		}
 
 		[Fact]
+		public void NumberFormatWithoutLeadingZerosReadsBackFromItsText()
+		{
+			NumberFormat stFormat = new NumberFormat(false, 2, 4);
+			System.ComponentModel.TypeConverter clConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(NumberFormat));
+			Assert.Equal(stFormat, clConverter.ConvertFrom(clConverter.ConvertToString(stFormat)));
+		}
+
+		[Fact]
 		public void CopyPasteCutDelete()
 		{
 			using (DesignerSession s = new DesignerSession())

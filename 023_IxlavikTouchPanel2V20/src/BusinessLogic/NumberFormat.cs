@@ -79,12 +79,12 @@ namespace Ixlavik.TouchPanel2V20.BusinessLogic
     {
       StringBuilder clSb = new StringBuilder();
       
-      // Without leading zeros the width is ignored, e.g. (false, 2, 4) gives "0.00", while (true,
-      // 2, 4) gives "0000.00".
+      // Without leading zeros the width is written as '#', e.g. (false, 2, 4) gives "####.00",
+      // while (true, 2, 4) gives "0000.00", so Parse reads both back.
       if (m_boViewLeadingZeros)
         clSb.Append('0', m_bFieldWidth);
       else
-        clSb.Append('0');
+        clSb.Append('#', m_bFieldWidth);
 
       if (m_bDecimalPlaces > 0)
       {
