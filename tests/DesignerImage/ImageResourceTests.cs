@@ -73,6 +73,28 @@ namespace Tests.DesignerImage
 			s.MessageBoxAnswer = DialogResult.OK;
 		}
 
+		/// <summary>The property grid's side of a picture property: its element and the dialog service.</summary>
+		class EditContext : System.ComponentModel.ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
+		{
+			public object Instance { get; set; }
+			public System.ComponentModel.IContainer Container { get { return null; } }
+			public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return null; } }
+			public void OnComponentChanged() { }
+			public bool OnComponentChanging() { return true; }
+			public object GetService(Type clType) { return this; }
+			public void CloseDropDown() { }
+			public void DropDownControl(Control clControl) { }
+			public DialogResult ShowDialog(Form clDialog) { return DialogResult.Cancel; }
+		}
+
+		[Fact]
+		public void PictureEditorsKeepTheValueOfAnElementOutsideAPage()
+		{
+			EditContext clContext = new EditContext { Instance = new Ixlavik.TouchPanel2V20.BusinessLogic.PictureBox() };
+			Assert.Equal("kept", new PageImgRefEditor().EditValue(clContext, clContext, "kept"));
+			Assert.Equal("kept", new SlideshowImgRefEditor().EditValue(clContext, clContext, "kept"));
+		}
+
 		[Fact]
 		public void PicturesAddedReplacedAndRemovedTravelInTheImage()
 		{

@@ -95,9 +95,9 @@ namespace Ixlavik.TouchPanel2V20.UIControls
 			}
 
 			Element _clElement=ctxt.Instance as Element;
-			if (_clElement!=null)
+			// As in PaintValue, an element without Root or Device keeps its value.
+			if (_clElement!=null && _clElement.Root!=null && _clElement.Root.Device!=null)
 			{
-				// Root and Device are not checked here as in PaintValue; a null on either throws.
 				Device					clDevice=_clElement.Root.Device;
 
 				using (ImageResourceEditor _clEditor=new ImageResourceEditor(clDevice, clDevice.PageImgResourceManager, true))

@@ -73,8 +73,8 @@ namespace Ixlavik.TouchPanel2V20.UIControls {
 			}
 
 			Element elem = ctxt.Instance as Element;
-			if( elem != null ) {
-				// Root and Device are used without null checks here, unlike in PaintValue.
+			// As in PaintValue, an element without Root or Device keeps its value.
+			if( elem != null && elem.Root != null && elem.Root.Device != null ) {
 				Device device = elem.Root.Device;
 				// The final false is passed to ImageResourceEditor as it stands; the editor is
 				// disposed when the dialog closes.
