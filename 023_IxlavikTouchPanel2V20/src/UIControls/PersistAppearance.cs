@@ -25,9 +25,6 @@ namespace Ixlavik.TouchPanel2V20.UIControls
         {
             bool boResizable = (clForm.FormBorderStyle == FormBorderStyle.Sizable || clForm.FormBorderStyle == FormBorderStyle.SizableToolWindow);
 
-            // This picks the screen the form is on before the saved position is applied.
-            Screen clCurrentScreen = Screen.FromControl(clForm);
-
             int iLeft = 0;
             int iTop = 0;
 
@@ -42,6 +39,9 @@ namespace Ixlavik.TouchPanel2V20.UIControls
             // saved 20 give Left 120.
             clForm.Left = iLeft + (int)GlobalUserSettings.Get(m_strKey + "Left", clForm.Left);
             clForm.Top = iTop + (int)GlobalUserSettings.Get(m_strKey + "Top", clForm.Top);
+
+            // This picks the screen the saved position lies on.
+            Screen clCurrentScreen = Screen.FromControl(clForm);
 
             if (boResizable)
             {
