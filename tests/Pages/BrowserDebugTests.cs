@@ -155,6 +155,25 @@ namespace Tests.Pages
         }
 
         [Fact]
+        public void BarHomeLongTouchOpensEditorAndReleaseDoesNotNavigate()
+        {
+            Control clHome = (Control)Panel.Field(Panel.Get<BrowserNavigation>("clBrowserNavigation"), "m_clBtnHome");
+            GUI.GUI.clGeneralSettings.strStartPage = "http://127.0.0.1/other.html";
+            MouseEventArgs clArgs = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+            m_clPanel.AnswerDialogs(() => Panel.Raise(clHome, "OnMouseDown", clArgs), delegate(BaseDialog clDialog)
+            {
+                Assert.IsType<DialogEditURL>(clDialog);
+                Panel.Answer(clDialog, DialogResult.Cancel);
+            });
+            m_clPanel.Ui(() => Panel.Raise(clHome, "OnMouseUp", clArgs));
+
+            // only the next short touch goes to the start page
+            GUI.GUI.clGeneralSettings.strStartPage = "http://127.0.0.1/start.html";
+            m_clPanel.Ui(() => m_clPanel.Touch(clHome));
+            Assert.Equal("0;4;http://127.0.0.1/start.html -> 0;4;OK;http://127.0.0.1/start.html", m_clFixture.strBrowserLine("0;4;"));
+        }
+
+        [Fact]
         public void DebugMenuLocksNavigatesAsksPasswordAndBifTestPageWritesObject()
         {
             GUIPage clHome = (GUIPage)m_clPanel.clStartPage;

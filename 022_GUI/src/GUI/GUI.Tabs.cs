@@ -922,7 +922,7 @@ namespace GUIControls
         public DialogResult enDialogResult;
 
         /// <summary>
-        /// Set only while a PushedLong handler runs.
+        /// Set when the long-press path runs, cleared on the next press.
         /// </summary>
         private bool m_boLongPush;
         /// <summary>
@@ -957,7 +957,6 @@ namespace GUIControls
 				Configuration.TButton l_tThis = (Configuration.TButton)this.Tag;
 				PushedLong.Invoke(this, null);
 			}
-			m_boLongPush = false;
 		}
 
         /// <summary>
@@ -1251,6 +1250,7 @@ namespace GUIControls
             }
             // If the button is held for 3000 ms, the long-press path runs. The period is Infinite,
             // so the timer fires at most once.
+            m_boLongPush = false;
             m_clTimerButtonPressDuration = new System.Threading.Timer(LongButtonPush, null, 3000, System.Threading.Timeout.Infinite);
         }
 
@@ -1267,7 +1267,7 @@ namespace GUIControls
                 m_clTimerButtonPressDuration = null;
             }
 
-            // PushedShort is skipped while a long-press handler is running.
+            // PushedShort is skipped once the long-press path has run for this press.
             if (!m_boLongPush && PushedShort != null)
             {            
                 PushedShort.Invoke(this, null);
