@@ -85,9 +85,8 @@ namespace GUIControls
         public bool boRetriggerStandByTimer = true;
 
         /// <summary>
-        /// Runs on the UI thread after the long press timer fires. m_boLongPush stays true only
-        /// while PushedLong handlers run, so a MouseUp raised from inside a handler skips
-        /// PushedShort.
+        /// Runs on the UI thread after the long press timer fires. m_boLongPush stays true until
+        /// the next press, so the release after a long press skips PushedShort.
         /// </summary>
         private void LongButtonPushInvoke()
         {
@@ -97,7 +96,6 @@ namespace GUIControls
                 Configuration.TButton clButton = (Configuration.TButton)Tag;
                 PushedLong(this, null);
             }
-            m_boLongPush = false;
         }
 
         /// <summary>
@@ -373,6 +371,7 @@ namespace GUIControls
             // A one-shot timer: after 3000 ms held down it raises PushedLong via the start page.
             // It is only cancelled in OnMouseUp; a press that never gets a MouseUp keeps its
             // timer.
+            m_boLongPush = false;
             m_clTimerButtonPressDuration = new System.Threading.Timer(
                 new System.Threading.TimerCallback(LongButtonPush),
                 null,
@@ -382,8 +381,7 @@ namespace GUIControls
 
         /// <summary>
         /// Releasing disposes the pending long press timer, so a release before 3000 ms gives only
-        /// PushedShort. If the timer already fired, PushedShort is still raised, since m_boLongPush
-        /// is false again by then.
+        /// PushedShort. If the timer already fired, m_boLongPush is set and PushedShort is skipped.
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
