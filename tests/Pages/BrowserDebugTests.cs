@@ -174,6 +174,48 @@ namespace Tests.Pages
         }
 
         [Fact]
+        public void BifTestPageWritesNothingForAValueThatIsNoHex()
+        {
+            GUIPage clHome = (GUIPage)m_clPanel.clStartPage;
+            m_clPanel.Ui(() => clMenuItem(clHome, "Test", "Test Page Bif").PerformClick());
+            TestPageBif clTestPage = Application.OpenForms.OfType<TestPageBif>().Single();
+            TextBox clValue = (TextBox)Panel.Field(clTestPage, "clTextBoxObjectValue");
+            Control clWrite = (Control)Panel.Field(clTestPage, "clButtonWriteObjectValue");
+            ManualResetEvent clReported = new ManualResetEvent(false);
+            m_clPanel.Ui(delegate
+            {
+                // the parse error's message box is closed from within its own loop
+                System.Windows.Forms.Timer clTimer = new System.Windows.Forms.Timer();
+                clTimer.Interval = 200;
+                clTimer.Tick += delegate
+                {
+                    Form clBox = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (clBox != null)
+                    {
+                        clTimer.Stop();
+                        clBox.Close();
+                        clReported.Set();
+                    }
+                };
+                clTimer.Start();
+                ((TextBox)Panel.Field(clTestPage, "clTextBoxObjectNumber")).Text = "12";
+                clValue.Text = "ZZ";
+                Panel.Raise(clWrite, "OnClick", EventArgs.Empty);
+            });
+            Assert.True(clReported.WaitOne(10000));
+
+            // the next bus write is the one of a valid value
+            m_clPanel.Ui(delegate
+            {
+                clValue.Text = "5A";
+                Panel.Raise(clWrite, "OnClick", EventArgs.Empty);
+            });
+            Assert.Equal("bus 12 5A", m_clPanel.clBcu.WaitForLine(l => l.StartsWith("bus "), 5000));
+            m_clPanel.Ui(() => Panel.Raise((Control)Panel.Field(clTestPage, "clButtonClose"), "OnClick", EventArgs.Empty));
+            Assert.True(boWaitFor(() => !Application.OpenForms.OfType<TestPageBif>().Any()));
+        }
+
+        [Fact]
         public void DebugMenuLocksNavigatesAsksPasswordAndBifTestPageWritesObject()
         {
             GUIPage clHome = (GUIPage)m_clPanel.clStartPage;

@@ -234,9 +234,9 @@ namespace GUI
 
 		/// <summary>
 		/// Parses both text boxes into the fields read by the worker threads; it runs on the UI
-		/// thread before any thread is started.
+		/// thread before any thread is started. Returns false if either box does not parse.
 		/// </summary>
-		private void ParseParameters()
+		private bool ParseParameters()
 		{
 			try
 			{
@@ -252,18 +252,17 @@ namespace GUI
 				// gives 1; only a single byte is ever sent.
 				m_abObjectValue[0] = Byte.Parse( clTextBoxObjectValue.Text,
 					System.Globalization.NumberStyles.HexNumber );
-
+				return true;
 
 			}
 			catch( Exception clException )
 			{
-				// A parse failure is reported asynchronously and the fields keep their previous
-				// values, so the caller still starts the thread with the last good number and
-				// value, or with a null value array if no parse has ever succeeded.
+				// A parse failure is reported asynchronously and false is returned, so write and
+				// set start no thread; read and get still run with the last good object number.
 				this.BeginInvoke(
 					new ViewAndLogExceptionDelegate( LogException ),
 					clException );
-
+				return false;
 			}
 
 		}// ParseParameters
@@ -274,7 +273,8 @@ namespace GUI
 
 		private void clButtonWriteObjectValue_Click( object sender, System.EventArgs e )
 		{
-			ParseParameters();
+			if ( !ParseParameters() )
+				return;
 
 			// The count is set after parsing and before the thread starts; the worker reads it
 			// only once it runs, so a second click before then changes the count the first thread
@@ -288,7 +288,8 @@ namespace GUI
 
 		private void clButtonWriteObjectValue10x_Click( object sender, System.EventArgs e )
 		{
-			ParseParameters();
+			if ( !ParseParameters() )
+				return;
 
 			m_dwIterationCount = 10;
 			m_BifInterfaceThread = new Thread( new ThreadStart( WriteObjectValue ) );
@@ -306,7 +307,8 @@ namespace GUI
 		*/
 		private void clButtonSetObjectValue_Click( object sender, System.EventArgs e )
 		{
-			ParseParameters();
+			if ( !ParseParameters() )
+				return;
 
 			m_dwIterationCount = 1;
 			m_BifInterfaceThread = new Thread( new ThreadStart( SetObjectValue ) );
