@@ -301,5 +301,25 @@ namespace Tests.DeviceProgram
                 Assert.Contains("False</m_boUpdateTablesIsRequired>", File.ReadAllText("/Application Data/Eib/Commissioning/Persistence.xml"));
             }
         }
+
+        /// <summary>
+        /// The commissioner's record asks for new BCU tables, but the image holds none: the start reports
+        /// that the table write failed.
+        /// </summary>
+        [Fact]
+        public void StartWithTablesThatFailToWriteReportsIt()
+        {
+            string strFirmware = "/Application Data/Eib/EtsPlugIn/msp";
+            WriteFirmware(strFirmware, "1.0", new byte[] { 0x00, 0xC5, 0x11, 0x22, 0x33, 0x44 });
+            WriteRecord(false, true);
+            using (PseudoTerminalPair clCable = new PseudoTerminalPair(Path.Combine(m_strDirectory, "COM1"), Path.Combine(m_strDirectory, "COM1.bsl")))
+            using (LoaderDevice clLoader = new LoaderDevice(clCable.strDeviceSide))
+            {
+                clLoader.LoadHex(Path.Combine(strFirmware, "TOUCH2.HEX"));
+                StartGui(m_clWatchdog.Hwnd.ToInt32().ToString());
+
+                Assert.True(WaitFor(() => Log().Contains("Writing BCU tables failed"), 20000), Log());
+            }
+        }
     }
 }

@@ -1218,15 +1218,15 @@ namespace GUI
 
         private static void ThrowException(Exception clException)
         {
-            // Runs on the GUI thread through BeginInvoke. A programmer error therefore surfaces in
-            // that thread's message loop instead of on the programmer's own thread.
+            // Throws clException on the thread that runs it.
             throw clException;
         }
 
         private static void clProgrammer_OnExceptionOccured(Exception clException)
         {
-            // throw exception in GUI thread
-            clStartPage.BeginInvoke(new ThrowExceptionDelegate(ThrowException), new object[] { clException });
+            // Shown and logged, not thrown: the completion that ends the wait for the job comes
+            // through the same message loop, so that loop must go on.
+            clStartPage.BeginInvoke(new ViewAndLogExceptionDelegate(ViewAndLogException), new object[] { clException });
         }
 
         private static void clProgrammer_OnBcuTablesProgressIndication(Byte bProgressValue)
