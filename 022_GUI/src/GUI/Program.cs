@@ -46,7 +46,6 @@ namespace GUI
         private delegate void BcuResetIndicationDelegate();
         private delegate void CloseStartupWindowDelegate();
         private delegate void RemoteCommissioningDelegate();
-        private delegate void ThrowExceptionDelegate(Exception clException);
         private delegate void WatchDogRetriggerDelegate();
 
         #endregion
@@ -1214,12 +1213,6 @@ namespace GUI
         private static void OperationCompleted()
         {
             m_boProgrammerBusy = false;
-        }
-
-        private static void ThrowException(Exception clException)
-        {
-            // Throws clException on the thread that runs it.
-            throw clException;
         }
 
         private static void clProgrammer_OnExceptionOccured(Exception clException)
